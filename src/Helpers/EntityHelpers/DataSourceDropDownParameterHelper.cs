@@ -1,0 +1,26 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ElviLor.Web.Helpers.EntityHelpers;
+
+/// <summary>
+/// Supplies data source choices keyed by the Guid string and shown by name, ordered alphabetically.
+/// </summary>
+public class DataSourceDropDownParameterHelper
+    : LookupDropDownParameterHelper
+{
+    /// <summary>
+    /// Evaluated on every read; each access loads every data source before projecting and sorting.
+    /// </summary>
+    public override List<KeyValuePair<string, string>> Data =>
+        (BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
+            .GetFeature<IDirectoryCarbonFeature>()
+            .GetContext()
+            .DataSourceRepository.ToList()
+            .Select(x => new KeyValuePair<string, string>(x.Guid.ToString(), x.Name))
+            .OrderBy(x => x.Value)
+            .ToList());
+}

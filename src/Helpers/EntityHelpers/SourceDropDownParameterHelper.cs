@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Linq;
+using ElviLor.Abstractions.Managers;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
+
+namespace ElviLor.Web.Helpers.EntityHelpers;
+
+/// <summary>
+/// Supplies the source choices for a drop-down parameter field, one entry per source record.
+/// </summary>
+public class SourceDropDownParameterHelper : LookupDropDownParameterHelper
+{
+    public override List<KeyValuePair<string, string>> Data
+    {
+        get
+        {
+            // Rebuilt on every read. Key is the Guid string and value the name; the whole
+            // repository is read and then sorted by name.
+            return BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>
+                .GetManager()
+                .GetFeature<IDirectoryCarbonFeature>()
+                .GetContext()
+                .SourceRepository
+                .ToList()
+                .Select(x => new KeyValuePair<string, string>(x.Guid.ToString(), x.Name))
+                .OrderBy(x => x.Value)
+                .ToList();
+        }
+    }
+}

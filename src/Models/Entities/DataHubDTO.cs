@@ -1,0 +1,17 @@
+using ElviLor.Web.ViewModel.Attributes.Grid;
+using ElviLor.Web.ViewModel.Attributes.Grid.DataTables;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Web.Models.Entities.Base;
+using ElviLor.Web.ViewModel.Attributes.Grid.Kendo;
+
+namespace ElviLor.Web.Models.Entities
+{
+    /// <summary>
+    /// Grid row for data hubs, built on the shared component columns.
+    /// </summary>
+    [DataTablesGridSource]
+    [KendoGridSource]
+    public class DataHubDTO : BaseComponentDTO<IDataHub>
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Utils.Extensions;
+using ElviLor.Web.Models.Entities.Base;
+using ElviLor.Web.ViewModel.Attributes;
+using ElviLor.Web.ViewModel.Attributes.Grid;
+using ElviLor.Web.ViewModel.Attributes.Grid.DataTables;
+using ElviLor.Web.ViewModel.Attributes.Grid.Kendo;
+
+namespace ElviLor.Web.Models.Entities
+{
+    [DataTablesGridSource]
+    [KendoGridSource]
+    public class IdentityProviderDTO : BaseComponentDTO<IIdentityProvider>
+    {
+    }
+}

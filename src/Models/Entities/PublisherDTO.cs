@@ -1,0 +1,19 @@
+namespace ElviLor.Web.Models.Entities;
+
+using ElviLor.Web.Models.Entities.Base;
+using Data.Directory.Entities;
+using ViewModel.Attributes.Grid.Kendo;
+using ViewModel.Attributes.Grid.DataTables;
+
+/// <summary>
+/// Grid model for a publisher, using only the shared component fields.
+/// </summary>
+[KendoGridSource]
+[DataTablesGridSource]
+public class PublisherDTO : BaseComponentDTO<IPublisher>
+{
+    public PublisherDTO()
+    {
+
+    }
+}

@@ -1,0 +1,97 @@
+using ElviLor.Data.Directory.Entities.Base;
+using ElviLor.Web.ViewModel.Attributes.Edit;
+using ElviLor.Web.ViewModel.Enums;
+using DateTimeExtensions = ElviLor.Identity.Extensions.DateTimeExtensions;
+
+namespace ElviLor.Web.ViewModel.Base.Directory
+{
+    /// <summary>
+    /// Adds name, enabled flag, description, notes and effective dates to directory entity view
+    /// models.
+    /// </summary>
+    public abstract class BaseNamedDirectoryVM<TViewModel, TEntity> :
+        BaseDirectoryVM<TViewModel, TEntity>
+        where TViewModel : BaseVM
+        where TEntity : INamedDirectoryEntity
+    {
+        /// <summary>
+        /// Without an entity the base gets default(TEntity), which is null for reference types.
+        /// </summary>
+        public BaseNamedDirectoryVM() : this(default(TEntity))
+        {
+        }
+
+        public BaseNamedDirectoryVM(string id) : this(id, default(TEntity))
+        {
+        }
+
+        /// <summary>
+        /// The id is accepted but not passed on; only the entity reaches the base.
+        /// </summary>
+        public BaseNamedDirectoryVM(string? id, TEntity entity) : base(entity)
+        {
+        }
+
+        public BaseNamedDirectoryVM(TEntity entity) : this(null, entity)
+        {
+        }
+
+        [EditField(
+            order: 1, 
+            labelResource: "Name", 
+            fieldType: FieldType.TextInput)]
+        public string? Name
+        {
+            get => Get<string?>();
+            set => Set(value);
+        }
+
+        /// <summary>
+        /// Shares order 1 with Name, so the relative position of the two fields depends on how the
+        /// form sorts ties.
+        /// </summary>
+        [EditField(
+            order: 1, 
+            labelResource: "Enabled", 
+            fieldType: FieldType.Checkbox)]
+        public bool EnabledFlag
+        {
+            get => Get<bool>();
+            set => Set(value);
+        }
+
+        [EditField(
+            order: 2, 
+            labelResource: "Description", 
+            fieldType: FieldType.TextArea)]
+        public string? Description
+        {
+            get => Get<string?>();
+            set => Set(value);
+        }
+
+        [EditField(
+            order: 3, 
+            labelResource: "Notes", 
+            fieldType: FieldType.TextArea)]
+        public string? Notes
+        {
+            get => Get<string?>();
+            set => Set(value);
+        }
+
+        public DateTime EffectiveFromDate
+        {
+            get => Get<DateTime>().ToUserDateTime();
+            set => Set(value);
+        }
+
+        public DateTime? EffectiveToDate
+        {
+            // Reads a non-nullable DateTime, so an unset end date comes back as DateTime.MinValue,
+            // not null.
+            get => Get<DateTime>().ToUserDateTime();
+            set => Set(value);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using ElviLor.Abstractions.Database;
+using ElviLor.Data.Common.Middleware;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Data.Directory.Services;
+using ElviLor.Data.Directory.Services.Base;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
+namespace ElviLor.Web.ViewModel.Engine.Directory.Application
+{
+    /// <summary>
+    /// Application picker list. IsPaged is false so the list is not split into pages.
+    /// </summary>
+    public class EngineApplicationLookupVM : EngineDirectoryListVM<IApplication>
+    {
+        public EngineApplicationLookupVM()
+        { 
+            IsPaged = false;
+            IsLoaded = true;
+        }
+
+        public override IDirectoryRepository<IApplication> GetContext()
+            => CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ApplicationRepository;
+
+    }
+}

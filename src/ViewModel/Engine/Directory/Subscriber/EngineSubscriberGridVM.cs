@@ -1,0 +1,29 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Data.Directory.Services;
+using ElviLor.Data.Directory.Services.Base;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
+using ElviLor.Web.Models;
+using ElviLor.Web.Models.Entities;
+using ElviLor.Web.ViewModel.Base.Directory;
+using ElviLor.Web.ViewModel.Base.List;
+
+namespace ElviLor.Web.ViewModel.Engine.Directory.Subscriber
+{
+    /// <summary>
+    /// Subscriber grid backed by the directory subscriber repository; paging and filtering come
+    /// from the base grid.
+    /// </summary>
+    public class EngineSubscriberGridVM : EngineDirectoryGridVM<SubscriberDTO, ISubscriber>
+    {
+        public EngineSubscriberGridVM() : base()
+        {
+            IsLoaded = true;
+        }
+
+        public override IDirectoryRepository<ISubscriber> GetContext() => BaseManager.GetManager()
+                    .GetFeature<IDirectoryCarbonFeature>().GetContext().SubscriberRepository;
+    }
+}
