@@ -33,6 +33,10 @@ namespace ElviLor.Web.ViewModel.Enums
         [LocalizedDisplay(Name = "Multi-Select")]
         MultiSelect,
         [LocalizedDisplay(Name = "Button")]
-        Button
+        Button,
+        [LocalizedDisplay(Name = "Drop-Down List")]
+        DropDownList,
+        [LocalizedDisplay(Name = "Select List")]
+        SelectList
     }
 }

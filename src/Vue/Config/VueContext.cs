@@ -6,7 +6,7 @@ namespace ElviLor.Web.Vue.Config
     public class VueContext : IVueContext
     {
         public HttpContext HttpContext { get; set; }
-        public ViewModel ViewModel { get; set; }
+        public Component.ViewModel ViewModel { get; set; }
         public string Method { get; set; }
     }
 }

@@ -221,8 +221,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         [EditCommand(
             order: 0, 
-            textResource: "Save", 
-            commandName: "Save", 
+            text: "Save", 
+            name: "Save", 
             CommandType = CommandType.Submit, 
             ButtonClass = "btn-primary")]
         [EditFieldConfig("disable", "IsSaving")]

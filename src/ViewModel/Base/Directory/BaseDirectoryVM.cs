@@ -38,8 +38,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
         /// </summary>
         [EditField(
             order: 4, 
-            labelResource: "Source", 
-            fieldType: FieldType.Select,
+            label: "Source", 
+            type: FieldType.Select,
             Required = true)]
         [EditFieldConfig("data", "Sources")]
         [EditFieldConfig("dataTextField", "'Value'")]
@@ -125,8 +125,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
         
         [EditField(
             order: 5, 
-            labelResource: "Tenant", 
-            fieldType: FieldType.TextInput)]
+            label: "Tenant", 
+            type: FieldType.TextInput)]
         [EditFieldConfig("disable", "1")]
         public string? TenantName
         {
@@ -154,8 +154,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         [EditCommand(
             order: 0, 
-            textResource: "Save", 
-            commandName: "Save", 
+            text: "Save", 
+            name: "Save", 
             CommandType = CommandType.Submit, 
             ButtonClass = "btn-primary")]
         [EditFieldConfig("disable", "IsSaving")]

@@ -38,8 +38,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         [EditField(
             order: 1, 
-            labelResource: "Name", 
-            fieldType: FieldType.TextInput)]
+            label: "Name", 
+            type: FieldType.TextInput)]
         public string? Name
         {
             get => Get<string?>();
@@ -52,8 +52,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
         /// </summary>
         [EditField(
             order: 1, 
-            labelResource: "Enabled", 
-            fieldType: FieldType.Checkbox)]
+            label: "Enabled", 
+            type: FieldType.Checkbox)]
         public bool EnabledFlag
         {
             get => Get<bool>();
@@ -62,8 +62,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         [EditField(
             order: 2, 
-            labelResource: "Description", 
-            fieldType: FieldType.TextArea)]
+            label: "Description", 
+            type: FieldType.TextArea)]
         public string? Description
         {
             get => Get<string?>();
@@ -72,8 +72,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         [EditField(
             order: 3, 
-            labelResource: "Notes", 
-            fieldType: FieldType.TextArea)]
+            label: "Notes", 
+            type: FieldType.TextArea)]
         public string? Notes
         {
             get => Get<string?>();

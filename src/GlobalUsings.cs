@@ -1,0 +1,8 @@
+// Usings that files of the first commit rely on without writing them.
+global using System;
+global using System.Collections.Generic;
+global using System.Linq;
+global using System.Threading.Tasks;
+global using System.Runtime.Serialization;
+global using System.Xml.Serialization;
+global using Newtonsoft.Json;
