@@ -36,7 +36,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Timezone
 
         public IRepository<ITimeZone> GetContext()
         {
-            return Managers.Engine.CarbonManagerAdapter.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TimeZoneRepository;
+            return Abstractions.Managers.BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TimeZoneRepository;
         }
 
         /// <summary>

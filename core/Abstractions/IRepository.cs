@@ -1,0 +1,25 @@
+using ElviLor.Abstractions.Types;
+
+namespace ElviLor.Abstractions;
+
+/// <summary>
+/// The records of one kind in a unit of work. Enumerating it reads every row, so LINQ written on
+/// the repository runs in memory; GetAll is a query that goes to the database. Add, Update and
+/// Remove stage a change and Save commits it.
+/// </summary>
+public interface IRepository<T> : IEnumerable<T> where T : class
+{
+    T Create();
+
+    T Find(GuidString guid);
+
+    IQueryable<T> GetAll();
+
+    void Add(T entity);
+
+    void Update(T entity);
+
+    void Remove(T entity);
+
+    void Save();
+}

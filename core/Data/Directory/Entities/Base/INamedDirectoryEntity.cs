@@ -1,0 +1,7 @@
+namespace ElviLor.Data.Directory.Entities.Base;
+
+/// <summary>A directory record with a name.</summary>
+public interface INamedDirectoryEntity : IDirectoryEntity
+{
+    string Name { get; }
+}

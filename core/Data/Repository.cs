@@ -1,0 +1,39 @@
+using System.Collections;
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using Microsoft.EntityFrameworkCore;
+
+namespace ElviLor.Data;
+
+/// <summary>
+/// The repository of one EF entity class, seen through its interface. Enumerating it loads the
+/// rows, so LINQ on the repository runs in memory; GetAll stays a database query.
+/// </summary>
+public class Repository<T, TEntity> : IRepository<T>
+    where T : class
+    where TEntity : class, T, new()
+{
+    protected readonly DbContext Context;
+
+    public Repository(DbContext context) => Context = context;
+
+    protected DbSet<TEntity> Set => Context.Set<TEntity>();
+
+    public virtual T Create() => new TEntity();
+
+    public virtual T Find(GuidString guid) => Set.Find(guid);
+
+    public IQueryable<T> GetAll() => Set;
+
+    public virtual void Add(T entity) => Set.Add((TEntity)entity);
+
+    public virtual void Update(T entity) => Set.Update((TEntity)entity);
+
+    public virtual void Remove(T entity) => Set.Remove((TEntity)entity);
+
+    public virtual void Save() => Context.SaveChanges();
+
+    public IEnumerator<T> GetEnumerator() => Set.AsEnumerable().GetEnumerator();
+
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+}

@@ -1,0 +1,9 @@
+namespace ElviLor.Web.Events;
+
+/// <summary>The outcome of a change to a view model's record, shown to the user as a notification.</summary>
+public class VMItemRemovedEventArgs : EventArgs
+{
+    public bool Success { get; set; }
+
+    public string Message { get; set; }
+}

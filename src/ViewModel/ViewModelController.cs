@@ -1,0 +1,151 @@
+using System.Collections.Concurrent;
+using System.Reflection;
+using ElviLor.Web.Events;
+using ElviLor.Web.ViewModel.Base;
+using Newtonsoft.Json.Linq;
+
+namespace ElviLor.Web.ViewModel;
+
+/// <summary>
+/// The view models of one connection. A view model is addressed by its class name, "Name$instance"
+/// for an instance id, and "Master.Child" for a view model that its master hands out.
+/// </summary>
+public class ViewModelController : IDisposable
+{
+    public delegate Task VMResponseDelegate(string connectionId, string vmId, string vmData);
+
+    private readonly string _connectionId;
+    private readonly VMResponseDelegate _response;
+    private readonly ConcurrentDictionary<string, BaseVM> _viewModels = new();
+    private readonly object _sendLock = new();
+    private Task _sending = Task.CompletedTask;
+    private int _sent;
+
+    public ViewModelController(string connectionId, VMResponseDelegate response)
+    {
+        _connectionId = connectionId;
+        _response = response;
+    }
+
+    /// <summary>Builds the view model of that class name, or null when there is none.</summary>
+    public static BaseVM CreateInstanceByTypeName(string typeName, string instanceId)
+    {
+        var type = AppDomain.CurrentDomain.GetAssemblies()
+            .SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+            .FirstOrDefault(x => x.Name == typeName && typeof(BaseVM).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+        if (type is null)
+            return null;
+        if (instanceId != null && type.GetConstructor(new[] { typeof(string) }) is { } withId)
+            return (BaseVM)withId.Invoke(new object[] { instanceId });
+        return (BaseVM)Activator.CreateInstance(type);
+    }
+
+    /// <summary>Sends the whole state of the view model, then what its PostLoad changed.</summary>
+    public async Task<int> RequestVM(string vmId, object vmArg)
+    {
+        var start = _sent;
+        var vm = _viewModels.GetOrAdd(vmId, Resolve);
+        vm.Pusher = x => Send(vmId, x);
+        vm.TakeChanges();
+        Enqueue(vmId, ViewModelJson.Serialize(vm));
+        await vm.PostLoad();
+        vm.PushUpdates();
+        return await Flush(start);
+    }
+
+    /// <summary>Runs the setters of the properties the browser sent, then sends what they changed.</summary>
+    public async Task<int> UpdateVM(string vmId, IDictionary<string, JToken> vmData)
+    {
+        var start = _sent;
+        var vm = Find(vmId);
+        foreach (var (name, value) in vmData)
+        {
+            try
+            {
+                ViewModelJson.SetProperty(vm, name, value);
+            }
+            catch (TargetInvocationException e) when (e.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+        }
+        vm.PushUpdates();
+        return await Flush(start);
+    }
+
+    /// <summary>Raises OnCommand for the masters that relay it, then runs the command on the view model.</summary>
+    public async Task<int> CommandVM(string vmId, string command)
+    {
+        var start = _sent;
+        var vm = Find(vmId);
+        var args = new ViewModelCommandEventArgs { Command = command };
+        vm.RaiseCommand(args);
+        vm.ExecuteVMCommand(args);
+        vm.PushUpdates();
+        return await Flush(start);
+    }
+
+    public void DisposeVM(string vmId)
+    {
+        if (_viewModels.TryRemove(vmId, out var vm))
+            vm.Dispose();
+    }
+
+    public void Dispose()
+    {
+        foreach (var vmId in _viewModels.Keys.ToList())
+            DisposeVM(vmId);
+    }
+
+    private BaseVM Find(string vmId)
+    {
+        return _viewModels.TryGetValue(vmId, out var vm) ? vm : throw new InvalidOperationException($"{vmId} has not been requested.");
+    }
+
+    private BaseVM Resolve(string vmId)
+    {
+        var parts = vmId.Split('.');
+        BaseVM vm = null;
+        for (var i = 0; i < parts.Length; i++)
+        {
+            var nameAndInstance = parts[i].Split('$', 2);
+            var name = nameAndInstance[0];
+            var instanceId = nameAndInstance.Length > 1 ? nameAndInstance[1] : null;
+            var key = string.Join('.', parts.Take(i + 1));
+            vm = i == 0
+                ? (_viewModels.TryGetValue(key, out var root) ? root : CreateInstanceByTypeName(name, instanceId))
+                : (instanceId is null ? vm.GetSubVM(name) : vm.GetSubVM(name, instanceId));
+            if (vm is null)
+                throw new InvalidOperationException($"There is no view model {key}.");
+            if (i < parts.Length - 1)
+                _viewModels.TryAdd(key, vm);
+        }
+        return vm;
+    }
+
+    private void Send(string vmId, BaseVM vm)
+    {
+        var changes = vm.TakeChanges();
+        if (changes is null || changes.Count > 0)
+            Enqueue(vmId, ViewModelJson.Serialize(vm, changes));
+    }
+
+    private void Enqueue(string vmId, string json)
+    {
+        lock (_sendLock)
+        {
+            _sent++;
+            _sending = _sending.ContinueWith(_ => _response(_connectionId, vmId, json)).Unwrap();
+        }
+    }
+
+    /// <summary>Waits until everything queued is sent; answers how many answers went out since <paramref name="start"/>.</summary>
+    private async Task<int> Flush(int start)
+    {
+        Task sending;
+        lock (_sendLock)
+            sending = _sending;
+        await sending;
+        return _sent - start;
+    }
+}

@@ -1,0 +1,77 @@
+using System.Collections.Concurrent;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http.Connections;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.SignalR.Client;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ElviLor.Tests;
+
+/// <summary>The real host in-process, on an in-memory database, shared by every test.</summary>
+public class HostFixture : WebApplicationFactory<Program>
+{
+    protected override void ConfigureWebHost(IWebHostBuilder builder)
+    {
+        builder.UseSetting("ConnectionStrings:Directory", "Data Source=file:elvilor-tests?mode=memory&cache=shared");
+    }
+
+    public async Task<VmClient> Connect()
+    {
+        var connection = new HubConnectionBuilder()
+            .WithUrl(new Uri(Server.BaseAddress, "vm"), options =>
+            {
+                options.Transports = HttpTransportType.LongPolling;
+                options.HttpMessageHandlerFactory = _ => Server.CreateHandler();
+            })
+            .Build();
+        var client = new VmClient(connection);
+        await connection.StartAsync();
+        return client;
+    }
+}
+
+[CollectionDefinition("host")]
+public class HostCollection : ICollectionFixture<HostFixture>
+{
+}
+
+/// <summary>A browser's side of /vm: it keeps the state of each view model from the ResponseVM answers.</summary>
+public sealed class VmClient : IAsyncDisposable
+{
+    private readonly HubConnection _connection;
+    private readonly ConcurrentDictionary<string, JObject> _states = new();
+    private int _received;
+
+    public VmClient(HubConnection connection)
+    {
+        _connection = connection;
+        _connection.On<string, string>("ResponseVM", (vmId, json) =>
+        {
+            var state = _states.GetOrAdd(vmId, _ => new JObject());
+            lock (state)
+                state.Merge(JObject.Parse(json), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+            Interlocked.Increment(ref _received);
+        });
+    }
+
+    public JObject this[string vmId] => _states.GetOrAdd(vmId, _ => new JObject());
+
+    public Task<JObject> Request(string vmId) => Call(vmId, "RequestVM", null);
+
+    public Task<JObject> Update(string vmId, object data) => Call(vmId, "UpdateVM", data);
+
+    public Task<JObject> Command(string vmId, string command) => Call(vmId, "CommandVM", command);
+
+    /// <summary>Calls the hub, then waits until the answers it says it sent have arrived.</summary>
+    private async Task<JObject> Call(string vmId, string method, object argument)
+    {
+        var start = Volatile.Read(ref _received);
+        var sent = await _connection.InvokeAsync<int>(method, vmId, argument);
+        for (var i = 0; i < 500 && Volatile.Read(ref _received) < start + sent; i++)
+            await Task.Delay(10);
+        return this[vmId];
+    }
+
+    public ValueTask DisposeAsync() => _connection.DisposeAsync();
+}

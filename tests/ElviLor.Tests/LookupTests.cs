@@ -1,0 +1,63 @@
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ElviLor.Tests;
+
+/// <summary>Picking a country, culture, currency or time zone through /vm.</summary>
+[Collection("host")]
+public class LookupTests(HostFixture host)
+{
+    private static string[] Values(JObject state) => state["Items"].Select(x => (string)x["Value"]).ToArray();
+
+    [Fact]
+    public async Task PickACountry()
+    {
+        await using var client = await host.Connect();
+        var state = await client.Request("EngineCountryLookupVM");
+        var all = Values(state);
+        Assert.Equal(all.OrderBy(x => x, StringComparer.CurrentCulture), all);
+        Assert.Contains("Germany (DE)", all);
+
+        await client.Update("EngineCountryLookupVM", new Dictionary<string, object> { ["FilterText"] = "united", ["Filter"] = true });
+        Assert.Equal(new[] { "United Kingdom (GB)", "United States (US)" }, Values(state));
+
+        await client.Update("EngineCountryLookupVM", new Dictionary<string, object> { ["ClearFilter"] = true });
+        Assert.Equal(all, Values(state));
+
+        var japan = state["Items"].First(x => (string)x["Value"] == "Japan (JP)");
+        await client.Update("EngineCountryLookupVM", new Dictionary<string, object> { ["SelectedKey"] = (string)japan["Key"] });
+        Assert.Equal((string)japan["Key"], (string)state["Key"]);
+        Assert.Equal("Japan (JP)", (string)state["Value"]);
+    }
+
+    [Fact]
+    public async Task PickACulture()
+    {
+        await using var client = await host.Connect();
+        var state = await client.Request("EngineCultureLookupVM");
+        await client.Update("EngineCultureLookupVM", new Dictionary<string, object> { ["FilterText"] = "EN-", ["Filter"] = true });
+        Assert.Equal(new[] { "English (Australia)", "English (United Kingdom)", "English (United States)" }, Values(state));
+    }
+
+    [Fact]
+    public async Task PickACurrency()
+    {
+        await using var client = await host.Connect();
+        var state = await client.Request("EngineCurrencyLookupVM");
+        await client.Update("EngineCurrencyLookupVM", new Dictionary<string, object> { ["FilterText"] = "dollar", ["Filter"] = true });
+        Assert.Equal(new[] { "Australian Dollar (AUD)", "Canadian Dollar (CAD)", "US Dollar (USD)" }, Values(state));
+    }
+
+    [Fact]
+    public async Task PickATimeZone()
+    {
+        await using var client = await host.Connect();
+        var state = await client.Request("EngineTimeZoneLookupVM");
+        var all = Values(state);
+        Assert.StartsWith("(UTC-08:00)", all.First());
+        Assert.StartsWith("(UTC+10:00)", all.Last());
+
+        await client.Update("EngineTimeZoneLookupVM", new Dictionary<string, object> { ["FilterText"] = "tokyo", ["Filter"] = true });
+        Assert.Equal(new[] { "(UTC+09:00) Osaka, Sapporo, Tokyo" }, Values(state));
+    }
+}

@@ -1,0 +1,46 @@
+using ElviLor.Web.ViewModel.Base;
+using ElviLor.Web.ViewModel.Engine.Directory.Currency;
+using Microsoft.AspNetCore.SignalR;
+using Xunit;
+
+namespace ElviLor.Tests;
+
+/// <summary>A screen with a server-only property, reached through /vm like any other.</summary>
+public class SecretProbeVM : BaseVM
+{
+    [Ignore]
+    public string Secret { get => Get<string>(); set => Set(value); }
+
+    public string Shown { get => Get<string>(); set { Set(value); Secret = value; } }
+}
+
+/// <summary>The rules of the view-model runtime behind /vm.</summary>
+[Collection("host")]
+public class RuntimeTests(HostFixture host)
+{
+    [Fact]
+    public async Task AnIgnoredPropertyNeverLeavesTheServer()
+    {
+        await using var client = await host.Connect();
+        var state = await client.Request("SecretProbeVM");
+        await client.Update("SecretProbeVM", new Dictionary<string, object> { ["Shown"] = "x" });
+        Assert.Equal("x", (string)state["Shown"]);
+        Assert.Null(state["Secret"]);
+    }
+
+    [Fact]
+    public async Task AnUnknownScreenIsRefused()
+    {
+        await using var client = await host.Connect();
+        var error = await Assert.ThrowsAsync<HubException>(() => client.Request("NoSuchScreenVM"));
+        Assert.Contains("NoSuchScreenVM", error.Message);
+    }
+
+    [Fact]
+    public void APushWithNoConnectionDoesNothing()
+    {
+        _ = host.Server;
+        var vm = new EngineCurrencyLookupVM { Refresh = true };
+        Assert.NotEmpty(vm.Items);
+    }
+}
