@@ -12,7 +12,7 @@ public static class Seed
         using var context = directory.GetContext();
         if (context.CountryRepository.Any())
             return;
-        var seed = JObject.Parse(File.ReadAllText(path));
+        var seed = JObject.Parse(System.IO.File.ReadAllText(path));
         foreach (var item in seed["Countries"].ToObject<List<Country>>())
             context.CountryRepository.Add(item);
         foreach (var item in seed["Cultures"].ToObject<List<Culture>>())

@@ -80,7 +80,7 @@ namespace ElviLor.Web.Models.Entities
                 {
                     // A lookup that finds nothing is not cached, so it is repeated for every row
                     // that carries that Guid.
-                    provider = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityProviderRepository.Find(entity.IdentityProviderGuid.Value);
+                    provider = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityProviderRepository.Find(entity.IdentityProviderGuid.Value);
 
                     if (provider != null)
                     {

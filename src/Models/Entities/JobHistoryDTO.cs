@@ -217,7 +217,7 @@ namespace ElviLor.Web.Models.Entities
                 if (FileGuids != null)
                 {
                     // One data context is opened for all the lookups and disposed afterwards.
-                    using (var context =  CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+                    using (var context =  BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
                     {
                         foreach (var fileGuid in this.FileGuids)
                         {

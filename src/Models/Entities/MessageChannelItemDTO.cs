@@ -135,7 +135,7 @@ public class MessageChannelItemDTO : AuditableModel<IMessageChannelItem>
 
             // Shown when the sender Guid is empty or no user account is found for it.
             DisplayName = "(Unknown)";
-            var identityFeature = Manager.GetManager().GetFeature<Identity.Feature.IIdentityCarbonFeature>();
+            var identityFeature = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.Feature.IIdentityCarbonFeature>();
             if (!FromUserAccountGuid.IsNullOrEmpty())
             {
                 
@@ -150,7 +150,7 @@ public class MessageChannelItemDTO : AuditableModel<IMessageChannelItem>
             if (FileGuids != null)
             {
                 // One context serves every file lookup and is disposed when the block ends.
-                using var context = Manager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
+                using var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
                 foreach (var file in FileGuids)
                 {
                     // The found file, possibly null, goes straight to the file model constructor,

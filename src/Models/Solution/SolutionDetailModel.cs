@@ -51,7 +51,7 @@ namespace ElviLor.Web.Models.Solution
         /// dictionary instead, so Arguments is never null after either constructor unless the
         /// entity call returns null.
         /// </summary>
-        public SolutionDetailModel(Kit.Data.Directory.Entities.ISolutionItem solutionItem)
+        public SolutionDetailModel(Data.Directory.Entities.ISolutionItem solutionItem)
         {
             SolutionItemGuid = solutionItem.Guid;
             ParentSolutionItemGuid = solutionItem.ParentGuid;

@@ -1,5 +1,7 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
+using ElviLor.Abstractions.Managers;
+using ElviLor.Managers.Engine;
 using ElviLor.Web.Events;
 
 namespace ElviLor.Web.ViewModel.Base;
@@ -71,6 +73,11 @@ public class BaseVM : ElviLor.ViewModel.Observable, IDisposable
             return result;
         }
     }
+
+    /// <summary>The engine's manager.</summary>
+    protected static ICarbonManagerAdapter GetManager() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager();
+
+    protected static TAdapter GetManager<TAdapter>() where TAdapter : class => GetManager() as TAdapter;
 
     public void PushUpdates()
     {

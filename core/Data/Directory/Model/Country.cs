@@ -9,5 +9,7 @@ public class Country : Record, ICountry, IEnabled
 
     public string IsoCode2 { get; set; }
 
-    public bool IsEnabled { get; set; } = true;
+    public bool EnabledFlag { get; set; } = true;
+
+    public bool IsEnabled => EnabledFlag;
 }

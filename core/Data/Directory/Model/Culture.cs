@@ -11,5 +11,7 @@ public class Culture : Record, ICulture, IEnabled
 
     public string Iso2Code { get; set; }
 
-    public bool IsEnabled { get; set; } = true;
+    public bool EnabledFlag { get; set; } = true;
+
+    public bool IsEnabled => EnabledFlag;
 }

@@ -11,5 +11,7 @@ public class Currency : Record, ICurrency, IEnabled
 
     public string Symbol { get; set; }
 
-    public bool IsEnabled { get; set; } = true;
+    public bool EnabledFlag { get; set; } = true;
+
+    public bool IsEnabled => EnabledFlag;
 }

@@ -11,5 +11,7 @@ public class TimeZone : Record, ITimeZone, IEnabled
 
     public TimeSpan UtcOffset { get; set; }
 
-    public bool IsEnabled { get; set; } = true;
+    public bool EnabledFlag { get; set; } = true;
+
+    public bool IsEnabled => EnabledFlag;
 }

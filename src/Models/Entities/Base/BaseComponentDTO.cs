@@ -36,7 +36,7 @@ public class BaseComponentDTO<TEntity> : BaseEntityDirectoryDTO<TEntity>
         {
             // Only found components are cached, so a missing Guid is queried again on every
             // mapping.
-            component = Manager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository
+            component = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository
                 .Find(entity.ComponentGuid);
             if (component != null)
             {

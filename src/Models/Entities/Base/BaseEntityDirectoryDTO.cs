@@ -44,7 +44,7 @@ public class BaseEntityDirectoryDTO<TEntity> : BaseDirectoryDTO<TEntity>
         {
             // Only found sources are cached, so a missing source Guid is queried again on every
             // mapping.
-            source = Manager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
+            source = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
                 .Find(entity.SourceGuid);
             if (source != null)
             {

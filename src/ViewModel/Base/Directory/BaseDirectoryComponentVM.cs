@@ -113,7 +113,7 @@ public abstract class BaseDirectoryComponentVM<TModel, TEntity, TComponent>
 			// while the guid is empty.
 			if (_component == null && ComponentGuid != GuidString.Empty)
 			{
-				var featureComponents = Manager.GetManager()
+				var featureComponents = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
 					.GetFeature<IComponentsCarbonFeature>();
 				_component = (TComponent)featureComponents
 					.ActivateComponentByGuid(ComponentGuid);

@@ -1,7 +1,8 @@
+using ElviLor.Abstractions;
+
 namespace ElviLor.Data.Directory.Entities.Base;
 
 /// <summary>A directory record with a name.</summary>
-public interface INamedDirectoryEntity : IDirectoryEntity
+public interface INamedDirectoryEntity : IDirectoryEntity, INamed
 {
-    string Name { get; }
 }

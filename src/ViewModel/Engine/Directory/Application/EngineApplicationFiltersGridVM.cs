@@ -42,7 +42,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
         }
 
         public IApplicationIPFilterRepository GetContext()       
-            => CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ApplicationIPFilterRepository;
+            => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ApplicationIPFilterRepository;
         
         public override IApplicationIPFilter GetItem(GuidString key) => GetContext().Find(key);
         public override IEnumerable<IApplicationIPFilter> GetItems()

@@ -57,7 +57,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
             // the parent is not told, but the panel still redraws.
             GridVM.OnDelete += () =>
             {
-                var repo = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ApplicationIPFilterRepository;
+                var repo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ApplicationIPFilterRepository;
 
                      
                 var appFilter = repo.Find(GridVM.SelectedKey);

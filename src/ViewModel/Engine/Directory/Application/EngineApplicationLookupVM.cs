@@ -19,7 +19,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
         }
 
         public override IDirectoryRepository<IApplication> GetContext()
-            => CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ApplicationRepository;
+            => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ApplicationRepository;
 
     }
 }

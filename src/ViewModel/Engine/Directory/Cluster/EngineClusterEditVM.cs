@@ -30,7 +30,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Cluster
 
         public override ICluster CreateEntity()
         {
-            var entity = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository.Create();
+            var entity = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository.Create();
             entity.Name = "New Cluster";
 
             // A new cluster defaults to the first component the lookup returns, ordered by name;
@@ -66,7 +66,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Cluster
         public override ICluster GetEntity(GuidString guid)
         {
             // An empty guid means there is no stored cluster, so null is returned.
-            return guid == GuidString.Empty ? null : CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository.Find(guid);
+            return guid == GuidString.Empty ? null : BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository.Find(guid);
         }
 
         public override bool RemoveRecord(EngineClusterEditVM model = null)
@@ -77,7 +77,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Cluster
 
             try
             {
-                var clusterRepository = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository;
+                var clusterRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository;
                 clusterRepository.Remove(Entity);
                 clusterRepository.Save();
 
@@ -99,7 +99,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Cluster
 
             try
             {
-                var clusterRepository = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository;
+                var clusterRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository;
 
                 UpdateEntity();
 

@@ -19,7 +19,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Cluster
 
         public override IDirectoryRepository<ICluster> GetContext()
         {
-            return CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository;
+            return BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ClusterRepository;
         }
     }
 }

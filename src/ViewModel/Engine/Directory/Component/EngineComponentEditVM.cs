@@ -87,7 +87,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
         /// </summary>
         public override IComponent CreateEntity()
         {
-            var entity = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository.Create();
             entity.Name = "New Component";
 
             return entity;
@@ -113,7 +113,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
         /// </summary>
         public override IComponent GetEntity(GuidString guid)
         {
-            return guid == GuidString.Empty ? null : CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository.Find(guid);
+            return guid == GuidString.Empty ? null : ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository.Find(guid);
         }
 
         public override bool RemoveRecord(EngineComponentEditVM model = null)
@@ -125,7 +125,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
 
             try
             {
-                var ccomponentRepository = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
+                var ccomponentRepository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
                 ccomponentRepository.Remove(Entity);
                 ccomponentRepository.Save();
 
@@ -149,7 +149,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
 
             try
             {
-                var componentRepository = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
+                var componentRepository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
 
                 // Form values must be copied onto the entity before Add or Update, otherwise the
                 // repository would persist the old values.

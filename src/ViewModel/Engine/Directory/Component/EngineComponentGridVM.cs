@@ -21,7 +21,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
 
 		public override IDirectoryRepository<IComponent> GetContext()
 		{
-            return CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
+            return BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
         }
 	}
 }

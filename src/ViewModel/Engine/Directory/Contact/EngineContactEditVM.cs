@@ -366,7 +366,7 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
    	/// </summary>
    	public override IContact? CreateEntity()
    	{
-        var created = Manager.GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository.Create();
+        var created = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository.Create();
 	    created.IsHTMLEMailFlag = true;
 	    created.HasOptedOutOfEmailFlag = false;
 	    created.DoNotCallFlag = false;
@@ -519,7 +519,7 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
         if (guid == GuidString.Empty)
             return null;
 
-        return Manager.GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository.Find(guid);
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository.Find(guid);
     }
 
 	/// <summary>
@@ -536,7 +536,7 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
 
 		try
 		{
-			var feature = Manager.GetFeature<IDirectoryCarbonFeature>();
+			var feature = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>();
             var repository = feature.GetContext().ContactRepository;
 			repository.Remove(Entity!);
 			repository.Save();
@@ -565,7 +565,7 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
 
 		try
 		{
-            var feature = Manager.GetFeature<IDirectoryCarbonFeature>();
+            var feature = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>();
             var repository = feature.GetContext().ContactRepository;
 
             // Must run before Add or Update so the repository receives the current form values,

@@ -21,7 +21,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Contact
 
         public IDirectoryRepository<IContact> GetContext()
         {
-            return Manager.GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository;
         }
         public override IQueryable<IContact> Entities => GetContext().GetAll();
 

@@ -23,7 +23,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Contact
 
         public override IDirectoryRepository<IContact> GetContext()
         {
-            return Manager.GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ContactRepository;
         }
 
         public override IEnumerable<ListItemModel<GuidString, string>> GetItems()

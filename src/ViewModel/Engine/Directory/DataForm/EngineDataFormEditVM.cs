@@ -18,7 +18,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataForm
     /// Placeholder data form editor. It only inherits EditableVM behaviour and adds no fields or
     /// save logic.
     /// </summary>
-    public class EngineDataFormEditVM : Kit.Web.ViewModel.Base.EditableVM<EngineDataFormEditVM>
+    public class EngineDataFormEditVM : Web.ViewModel.Base.EditableVM<EngineDataFormEditVM>
     {        
         public EngineDataFormEditVM()
         {

@@ -18,7 +18,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataForm
     /// Placeholder editor for data form field values. It only inherits EditableVM behaviour and
     /// adds no members.
     /// </summary>
-    public class EngineDataFormFieldValuesEditVM : Kit.Web.ViewModel.Base.EditableVM<EngineDataFormFieldValuesEditVM>
+    public class EngineDataFormFieldValuesEditVM : Web.ViewModel.Base.EditableVM<EngineDataFormFieldValuesEditVM>
     {        
         public EngineDataFormFieldValuesEditVM()
         {

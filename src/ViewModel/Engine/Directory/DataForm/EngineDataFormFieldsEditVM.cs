@@ -18,7 +18,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataForm
     /// Placeholder editor for data form fields. It only inherits EditableVM behaviour and adds no
     /// members.
     /// </summary>
-    public class EngineDataFormFieldsEditVM : Kit.Web.ViewModel.Base.EditableVM<EngineDataFormFieldsEditVM>
+    public class EngineDataFormFieldsEditVM : Web.ViewModel.Base.EditableVM<EngineDataFormFieldsEditVM>
     {        
         public EngineDataFormFieldsEditVM()
         {

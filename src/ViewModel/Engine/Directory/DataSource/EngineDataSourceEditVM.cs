@@ -59,7 +59,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
                     {
                         // The entity's configured component is activated. A result that is not an
                         // IDataSourceComponent comes back as null.
-                        var component = CarbonManagerAdapter.GetManager().GetFeature<IComponentsCarbonFeature>()
+                        var component = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IComponentsCarbonFeature>()
                             .ActivateDirectoryComponent(Entity, null, null) as IDataSourceComponent;
 
                         if (component != null)
@@ -114,7 +114,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
         /// </summary>
         public override IDataSource CreateEntity()
         {
-            var entity = CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository.Create();
             entity.Name = "New Data Source";
             var modelList = ComponentListVM.GetItems();
             if (modelList != null && modelList.Any())
@@ -146,7 +146,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
             {
                 return null;
             }
-            return CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository.Find(guid);
         }
 
         public override bool RemoveRecord(EngineDataSourceEditVM model = null)
@@ -156,7 +156,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
             IsSaving = true; PushUpdates();
             try
             {
-                var repository = CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository;
                 repository.Remove(Entity);
                 repository.Save();
                 ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"Data Source saved successfully." });
@@ -171,7 +171,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
             IsSaving = true; PushUpdates();
             try
             {
-                var repository = CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository;
 
                 // Screen values are copied into the entity before the duplicate check runs.
                 UpdateEntity();

@@ -25,7 +25,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
         public override IDirectoryRepository<IDataSource> GetContext()
         {
             // The repository is fetched from the manager on every call.
-            return CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository;
         }
     }
 }

@@ -87,7 +87,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
         /// </summary>
         public override IDataTransform CreateEntity()
         {
-            var entity = CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository.Create();
             entity.Name = "New Data Transform";
             var modelList = ComponentListVM.GetItems();
             if (modelList != null && modelList.Any())
@@ -119,7 +119,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
             {
                 return null;
             }
-            return CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository.Find(guid);
         }
 
         public override bool RemoveRecord(EngineDataTransformEditVM model = null)
@@ -129,7 +129,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
             IsSaving = true; PushUpdates();
             try
             {
-                var repository = CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
                 repository.Remove(Entity);
                 repository.Save();
                 ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"Data Transform saved successfully." });
@@ -144,7 +144,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
             IsSaving = true; PushUpdates();
             try
             {
-                var repository = CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
 
                 // Screen values are copied into the entity before validation and the duplicate
                 // check, so both of those see the current input.

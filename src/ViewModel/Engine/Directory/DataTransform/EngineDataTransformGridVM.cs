@@ -26,7 +26,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
         {
             // The repository is fetched from the manager on every call instead of being held by
             // the grid.
-            return CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
         }
         public override IDirectoryRepository<IDataTransform> GetContext()
         {
-            return CarbonManagerAdapter.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
         }
     }
 }

@@ -78,7 +78,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
                         {
                             // Activation happens once per guid; the cast throws if the activated
                             // component is not a document component.
-                            Component = (IDocumentComponent)CarbonManager.GetFeature<IComponentsCarbonFeature>().ActivateComponentByGuid(ComponentGuid);
+                            Component = (IDocumentComponent)ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IComponentsCarbonFeature>().ActivateComponentByGuid(ComponentGuid);
 
                             _componentCache.Add(ComponentGuid, Component);
                         }
@@ -115,7 +115,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
         /// <returns>Initialized entity.</returns>
         public override IDocument CreateEntity()
         {
-            var entity = CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository.Create();
 
             entity.Name = "New Document";
 
@@ -207,7 +207,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
             if (guid == GuidString.Empty)
                 return null;
 
-            return CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository.Find(guid);
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
 
             try
             {
-                var context = CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository;
+                var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository;
 
                 context.Remove(Entity);
 
@@ -260,7 +260,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
 
             try
             {
-                var context = CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository;
+                var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository;
 
                 // The editor content must be copied into the entity before the duplicate check and
                 // persistence.

@@ -31,7 +31,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
         /// </summary>
         /// <returns>List of items.</returns>
         public override IDirectoryRepository<IDocument> GetContext()
-            => CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository;
+            => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DocumentRepository;
 
         #endregion IDirectoryVM<EngineDocumentListVM,IDocument> Members
     }

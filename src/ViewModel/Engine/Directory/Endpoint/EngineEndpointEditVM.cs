@@ -63,7 +63,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Endpoint
         {
             // The entity is only created here; it reaches the repository only when SaveRecord adds
             // it.
-            var entity = CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository.Create();
 
             entity.Name = "New Endpoint";
 
@@ -110,7 +110,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Endpoint
             if (guid == GuidString.Empty)
                 return null;
 
-            return CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository.Find(guid);
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Endpoint
 
             try
             {
-                var context = CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository;
+                var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository;
 
                 context.Remove(Entity);
 
@@ -165,7 +165,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Endpoint
 
             try
             {
-                var context = CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository;
+                var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository;
 
                 // The entity must be updated from the form before the duplicate check and
                 // persistence, otherwise stale values would be stored.

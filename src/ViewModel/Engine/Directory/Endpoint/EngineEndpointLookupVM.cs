@@ -31,7 +31,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Endpoint
         /// </summary>
         /// <returns>List of items.</returns>
         public override IDirectoryRepository<IEndpoint> GetContext()
-            => CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository;
+            => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().EndpointRepository;
 
         #endregion IDirectoryVM<EngineEndpointListVM,IEndpoint> Members
     }

@@ -31,7 +31,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.FileSystem
         /// </summary>
         /// <returns>List of items.</returns>
         public override IDirectoryRepository<IFileSystem> GetContext()
-            => CarbonManager.GetFeature<IDirectoryCarbonFeature>().GetContext().FileSystemRepository;
+            => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().FileSystemRepository;
 
         #endregion IDirectoryVM<EngineFileSystemListVM,IFileSystem> Members
     }

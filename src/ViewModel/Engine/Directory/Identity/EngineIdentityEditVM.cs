@@ -82,7 +82,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Identity
         /// <returns>The <see cref="IIdentity"/></returns>
         public override IIdentity CreateEntity()
         {
-            var entity = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityRepository.Create();
             entity.Name = "New Identity";
 
             // With no components listed, the new identity keeps the component the repository gave
@@ -158,7 +158,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Identity
         {
             // An empty guid means a new identity, so no lookup is done.
             if (guid == GuidString.Empty) { return null; }
-            return CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityRepository.Find(guid);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Identity
 
             try
             {
-                var repo = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityRepository;
+                var repo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityRepository;
 
                 // Remove is committed by Save; the finally block always clears the saving flag and
                 // pushes it.
@@ -205,7 +205,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Identity
             PushUpdates();
             try
             {
-                var repo = CarbonManager.GetManager()
+                var repo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager()
                     .GetFeature<IDirectoryCarbonFeature>().GetContext().IdentityRepository;
                 // The screen values are copied to the entity first, so the duplicate check and the
                 // save see the current input.

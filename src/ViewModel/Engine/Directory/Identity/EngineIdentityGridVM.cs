@@ -27,7 +27,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Identity
         public override IDirectoryRepository<IIdentity> GetContext()
         {
             // Grid rows are read from the identity repository of the directory feature's context.
-            return CarbonManager.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().IdentityRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().IdentityRepository;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Identity
         public override IDirectoryRepository<IIdentity> GetContext()
         {
             // The lookup reads the same identity repository that the edit screen saves to.
-            return CarbonManager.GetManager().GetFeature<Kit.Features.Directory.IDirectoryCarbonFeature>().GetContext().IdentityRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().IdentityRepository;
         }
     }
 }

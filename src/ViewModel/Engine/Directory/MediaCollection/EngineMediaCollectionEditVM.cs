@@ -137,7 +137,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
             PushUpdates();
             try
             {
-                var _repository = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository;
+                var _repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository;
 
                 // Entity must carry the screen values before the duplicate check and Add or
                 // Update, or stale data would be compared and stored.
@@ -197,7 +197,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
         /// <returns>The <see cref="IMediaCollection"/></returns>
         public override IMediaCollection CreateEntity()
         {
-            var entity = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository.Create();
             entity.Name = "New Media Collection";
 
             // With no components listed, the new entity keeps the component the repository gave
@@ -305,7 +305,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
         {
             // An empty guid means a new record, so no repository lookup is made.
             if (guid == GuidString.Empty) { return null; }
-            return CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository.Find(guid);
         }
 
         /// <summary>
@@ -320,7 +320,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
 
             try
             {
-                var repo = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository;
+                var repo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository;
 
                 // Remove runs and is then committed by Save; if either throws, no success event
                 // fires and the saving flag is still cleared.

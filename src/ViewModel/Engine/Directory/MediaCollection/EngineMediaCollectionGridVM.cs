@@ -28,7 +28,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
         {
             // Grid rows are read from the media collection repository of the directory feature's
             // context.
-            return CarbonManager.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().MediaCollectionRepository;
         }
     }
 }

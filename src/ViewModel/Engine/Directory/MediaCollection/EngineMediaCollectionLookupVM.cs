@@ -28,7 +28,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
         {
             // The lookup reads the same media collection repository that the edit screen writes
             // to.
-            return CarbonManager.GetManager()
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager()
                 .GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>()
                 .GetContext().MediaCollectionRepository;
         }

@@ -236,7 +236,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
         /// </summary>
         public override IPost CreateEntity()
         {
-            var entity = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository.Create();
             entity.Name = "New Post";
             // FirstOrDefault without ?. here and on the author line throws when the component or
             // user list is empty; only the blog may be missing, leaving BlogGuid null.
@@ -399,7 +399,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
                 return null;
             }
 
-            return CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository.Find(guid);
         }
 
         /// <summary>
@@ -413,7 +413,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
             PushUpdates();
             try
             {
-                var repo = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository;
+                var repo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository;
 
                 repo.Remove(Entity);
                 repo.Save();
@@ -441,7 +441,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
 
             try
             {
-                var repo = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository;
+                var repo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository;
 
                 // The entity must hold the edited values before the duplicate check and before Add
                 // or Update.

@@ -190,7 +190,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
 
             try
             {
-                using (var dbContext = DependencyService.GetDirectoryCarbonManager().GetContext())
+                using (var dbContext = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
                 {
                     var databaseConnection = dbContext.DatabaseConnectionRepository.Find(databaseConnectionGuid);
 
@@ -205,7 +205,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
                         // reports this as a failure to invoke the component.
                         if (Entity is not null)
                         {
-                            result = DependencyService.GetFeature<IComponentsCarbonFeature>()
+                            result = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IComponentsCarbonFeature>()
                                                       .ActivateDirectoryComponent(databaseConnection)
                                                             as IDatabaseConnectionComponent;
 
@@ -341,7 +341,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
                     throw new CarbonException("No Database Connection selected!");
                 }
 
-                using (var dbContext = DependencyService.GetDirectoryCarbonManager().GetContext())
+                using (var dbContext = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
                 {
                     _databaseConnection = dbContext.DatabaseConnectionRepository.Find(SelectedDatabaseConnection);
                 }
@@ -547,7 +547,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
         {
             // The repository comes from a context that is never disposed. New queries default to
             // the first listed component when there is one.
-            var entity = DependencyService.GetDirectoryCarbonManager().GetContext().QueryRepository.Create();
+            var entity = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueryRepository.Create();
 
             entity.Name = "New Query";
 
@@ -616,7 +616,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
                 return null;
             }
 
-            return DependencyService.GetDirectoryCarbonManager().GetContext().QueryRepository.Find(guid);
+            return BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueryRepository.Find(guid);
         }
 
         public override bool RemoveRecord(EngineQueryEditVM model = null)
@@ -626,7 +626,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
 
             try
             {
-                var repository = DependencyService.GetDirectoryCarbonManager().GetContext().QueryRepository;
+                var repository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueryRepository;
 
                 repository.Remove(Entity);
                 repository.Save();
@@ -655,7 +655,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
 
             try
             {
-                var repository = DependencyService.GetDirectoryCarbonManager().GetContext().QueryRepository;
+                var repository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueryRepository;
 
                 // The entity must be updated from the view model before the duplicate check, so
                 // the check sees the current Name.

@@ -29,7 +29,7 @@ public class EngineQueryGridVM : EngineDirectoryGridVM<QueryDTO, IQuery>
     /// A new directory context is opened on every call and is not disposed here.
     /// </summary>
     public override IDirectoryRepository<IQuery> GetContext()
-        => DependencyService.GetDirectoryCarbonManager().GetContext().QueryRepository;
+        => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().QueryRepository;
 
     #endregion
 }

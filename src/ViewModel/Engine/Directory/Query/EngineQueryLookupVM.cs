@@ -25,7 +25,7 @@ public class EngineQueryLookupVM : EngineDirectoryListVM<IQuery>
     #region Methods
 
     public override IDirectoryRepository<IQuery> GetContext()
-        => DependencyService.GetDirectoryCarbonManager().GetContext().QueryRepository;
+        => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().QueryRepository;
 
     #endregion
 }

@@ -42,7 +42,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Queue
         /// </summary>
         public override IQueue CreateEntity()
         {
-            var _instance = DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository.Create();
+            var _instance = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository.Create();
 
             _instance.Name = "New Queue";
             var _components = ComponentListVM.GetItems();
@@ -76,7 +76,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Queue
         {
             // An empty guid means no stored queue, so the repository is not queried.
             if (guid == GuidString.Empty) return null;
-            return DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository.Find(guid);
         }
 
         public override bool RemoveRecord(EngineQueueEditVM model = null)
@@ -88,7 +88,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Queue
 
             try
             {
-                var repository = DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository;
 
                 repository.Remove(Entity);
                 repository.Save();
@@ -120,7 +120,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Queue
 
             try
             {
-                var _repository = DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository;
+                var _repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository;
 
                 // Edited values must reach the entity before the duplicate check and the add or
                 // update.

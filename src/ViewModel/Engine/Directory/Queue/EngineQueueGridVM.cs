@@ -22,7 +22,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Queue
         /// </summary>
         public override IDirectoryRepository<IQueue> GetContext()
         {
-            return DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().QueueRepository;
         }
     }
 }

@@ -43,7 +43,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.RemoteCall
         /// </summary>
         public override IRemoteCall CreateEntity()
         {
-            var _instance = DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository.Create();
+            var _instance = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository.Create();
 
             _instance.Name = "New Remote Call";
             var _components = ComponentListVM.GetItems();
@@ -77,7 +77,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.RemoteCall
         {
             // An empty guid means no stored entry, so no repository lookup is made.
             if (guid == GuidString.Empty) return null;
-            return DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository.Find(guid);
         }
 
         public override bool RemoveRecord(EngineRemoteCallEditVM model = null)
@@ -89,7 +89,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.RemoteCall
 
             try
             {
-                var repository = DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository;
 
                 repository.Remove(Entity);
                 repository.Save();
@@ -121,7 +121,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.RemoteCall
 
             try
             {
-                var _repository = DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository;
+                var _repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository;
 
                 // The entity must hold the edited values before the duplicate check and the add or
                 // update read it.

@@ -21,7 +21,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.RemoteCall
         /// </summary>
         public override IDirectoryRepository<IRemoteCall> GetContext()
         {
-            return DefaultManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().RemoteCallRepository;
         }
     }
 }

@@ -55,7 +55,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                     // The component is activated once and cached, so a later change of the
                     // entity's component is not picked up by this instance.
                     if (_reportComponent == null)
-                        _reportComponent = DirectoryManager.ActivateDirectoryComponent<IReportComponent>(Entity);
+                        _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().ActivateDirectoryComponent<IReportComponent>(Entity);
 
                     if (_reportComponent != null)
                     {
@@ -130,7 +130,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
 
         public override IReport CreateEntity()
         {
-            var entity = DirectoryManager.GetContext().ReportRepository.Create();
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().ReportRepository.Create();
 
             entity.Name = "New Report";
 
@@ -191,7 +191,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
             if (guid == GuidString.Empty)
                 return null;
 
-            return DirectoryManager.GetContext().ReportRepository.Find(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().ReportRepository.Find(guid);
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
 
             try
             {
-                var repository = DirectoryManager.GetContext().ReportRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().ReportRepository;
 
                 repository.Remove(Entity);
                 repository.Save();
@@ -252,7 +252,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
 
             try
             {
-                var repository = DirectoryManager.GetContext().ReportRepository;
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().ReportRepository;
 
                 // The entity must be refreshed from the view-model before the duplicate check and
                 // the add or update.

@@ -19,7 +19,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
 
         public override IDirectoryRepository<IReport> GetContext()
         {
-            return DirectoryManager.GetContext().ReportRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().GetContext().ReportRepository;
         }
     }
 }

@@ -236,7 +236,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                         // The component is cached from the first report run, so picking another
                         // report keeps using the component activated for the first one.
                         if (_reportComponent == null)
-                            _reportComponent = DirectoryManager.ActivateDirectoryComponent<IReportComponent>(_reportEntity);
+                            _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().ActivateDirectoryComponent<IReportComponent>(_reportEntity);
 
                         if (_reportComponent != null)
                         {

@@ -127,7 +127,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
             }
             else
             {
-                var solutionItem = Manager.Context.GetFeature<IDirectoryCarbonFeature>().GetContext()
+                var solutionItem = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext()
                     .SolutionItemRepository.Find(value);
                 solutionDetail = Component.LoadSolutionDetail(solutionItem);
             }
@@ -231,7 +231,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
 
     private void UnlinkItem(GuidString solutionItemGuid)
     {
-        using (var context = Kit.Manager.Context.GetFeature<IDirectoryCarbonFeature>().GetContext())
+        using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
         {
             var repository = context.SolutionItemRepository;
             // FirstOrDefault may return null for an unknown guid; the recursive unlink reads its
@@ -262,7 +262,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
 
     private bool DeleteItem(GuidString solutionItemGuid)
     {
-        using (var context = Kit.Manager.Context.GetFeature<IDirectoryCarbonFeature>().GetContext())
+        using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
         {
             var repository = context.SolutionItemRepository;
             var solutionItem = repository.FirstOrDefault(x => x.Guid == solutionItemGuid);
@@ -323,7 +323,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
 
     public override ISolution CreateEntity()
     {
-        var solution = Manager.Context.GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionRepository.Create();
+        var solution = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionRepository.Create();
         solution.Name = "New Solution";
         // A new solution defaults to the first available component, or the empty guid when the
         // list is empty.
@@ -368,7 +368,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
             return null;
         }
 
-        return Manager.Context.GetFeature<IDirectoryCarbonFeature>()
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>()
             .GetContext().SolutionRepository.Find(guid);
     }
 
@@ -380,7 +380,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
         PushUpdates();
         try
         {
-            var repository = Manager.Context.GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionRepository;
+            var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionRepository;
             repository.Remove(Entity);
             repository.Save();
             ViewModelItemChanged(this, new VMItemChangedEventArgs
@@ -404,7 +404,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
         PushUpdates();
         try
         {
-            var repository = Manager.Context.GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionRepository;
+            var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionRepository;
             UpdateEntity();
             // The duplicate check applies only when adding; updates skip it.
             if (IsAdd)
@@ -453,7 +453,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
     {
         if (solutionItem != null)
         {
-            var repository = Manager.Context.GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionItemRepository;
+            var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SolutionItemRepository;
             // A model without a guid always gets a fresh one, so the lookup below finds nothing
             // and the item is created.
             var solutionItemGuid =

@@ -73,7 +73,7 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
 
     public override ITag CreateEntity()
     {
-        return CarbonManagerAdapter.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository.Create();
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository.Create();
     }
 
     public override void SetupVM()
@@ -152,7 +152,7 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
         if (guid == GuidString.Empty)
             return null;
 
-        return CarbonManagerAdapter.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository.Find(guid);
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository.Find(guid);
     }
 
     /// <summary>
@@ -198,7 +198,7 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
 
         try
         {
-            var repository = CarbonManagerAdapter.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository;
+            var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository;
 
             // Remove children recursively
             RemoveChildren(repository, Entity);
@@ -225,7 +225,7 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
 
         try
         {
-            var repository = CarbonManagerAdapter.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository;
+            var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TagRepository;
 
             // The entity must hold the form values before the duplicate check and before saving.
             UpdateEntity();

@@ -23,7 +23,7 @@ public class EngineTopicGridVM : EngineDirectoryGridVM<Models.Entities.TopicDTO,
     {
         // Resolved on every call, so the repository always comes from the current manager's
         // directory context.
-        return Managers.Engine.CarbonManagerAdapter.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TopicRepository;
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TopicRepository;
     }
 
     #endregion Methods

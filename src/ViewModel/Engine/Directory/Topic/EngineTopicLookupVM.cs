@@ -23,7 +23,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Topic
 
         public override IDirectoryRepository<ITopic> GetContext()
         {
-            return Managers.Engine.CarbonManagerAdapter.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TopicRepository;
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().TopicRepository;
         }
 
         #endregion Methods

@@ -42,7 +42,7 @@ public class EngineApiResourceScopeGridVM : BaseGridVM<GuidString, CarbonApiScop
 
     public IApiScopeRepository GetContext()
     {
-        return CarbonManager.GetManager().GetFeature<IIdentityCarbonFeature>().GetContext().ApiScopeRepository;
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetContext().ApiScopeRepository;
     }
     
     public override CarbonApiScope GetItem(GuidString key)

@@ -46,7 +46,7 @@ public class EngineApiResourceScopeVM : BaseVM
         };
         GridVM.OnDelete += () =>
         {
-            var ctx = CarbonManager.GetManager().GetFeature<IIdentityCarbonFeature>().GetContext().ApiScopeRepository;
+            var ctx = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetContext().ApiScopeRepository;
             var guid = GridVM.SelectedKey;
             var scope = ctx.Find(guid);
             // If the scope is already gone, nothing is removed and no message is sent, but the

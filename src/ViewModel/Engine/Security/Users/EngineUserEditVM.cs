@@ -60,7 +60,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                     return;
                 }
 
-                var fea = CarbonManager.GetManager().GetFeature<IIdentityCarbonFeature>();
+                var fea = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>();
 
                 // When no reset token is found for this account, only a generic error is shown and
                 // the password stays unchanged.
@@ -134,7 +134,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                         ConfirmedPhone = entity.PhoneNumberConfirmed;
 
                         //Get the user's roles
-                        UserRoles = CarbonManager.GetManager()
+                        UserRoles = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager()
                                                  .GetFeature<IIdentityCarbonFeature>()
                                                  .GetUserRolesByAccountGuid(entity.Guid)?
                                                  .ToList() ?? new List<string>();
@@ -153,7 +153,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                     UserName = null;
                     Email = null;
                     PhoneNumber = null;
-                    SourceGuid = UserManager.GetManager().Identity.SourceGuid;
+                    SourceGuid = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.User.IUserManagerAdapter, ElviLor.Managers.User.UserManagerAdapter>.GetManager().Identity.SourceGuid;
                     AllowLogin = false;
                     ConfirmedEmail = false;
                     ConfirmedPhone = false;
@@ -178,7 +178,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
         public override IUserAccount GetEntity(GuidString guid) {
             // An empty guid yields no entity, which SetupVM treats as a new user.
             if (guid == GuidString.Empty) { return null; }
-            return CarbonManager.GetManager().GetFeature<IIdentityCarbonFeature>().GetUserAccountByGuid(guid);
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetUserAccountByGuid(guid);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
             IsSaving = true;
             PushUpdates();
             try {
-                var cIdentity = CarbonManager.GetManager().GetFeature<IIdentityCarbonFeature>();
+                var cIdentity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>();
                 var entity = this.Entity;
 
                 if (this.IsAdd) {
@@ -200,8 +200,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                                                                         Password,
                                                                         Email,
                                                                         AllowLogin,
-                                                                        UserManager.GetManager().Identity.TenantGuid,
-                                                                        UserManager.GetManager().Identity.SourceGuid
+                                                                        ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.User.IUserManagerAdapter, ElviLor.Managers.User.UserManagerAdapter>.GetManager().Identity.TenantGuid,
+                                                                        ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.User.IUserManagerAdapter, ElviLor.Managers.User.UserManagerAdapter>.GetManager().Identity.SourceGuid
                                                                        );
 
                     if (!result.Succeeded) {

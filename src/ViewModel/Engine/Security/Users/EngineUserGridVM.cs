@@ -21,7 +21,7 @@ public class EngineUserGridVM : DataTablesGridVM<UserDTO, IUserAccount>
 
     public IRepository<IUserAccount> GetContext()
     {
-        return Managers.Engine.DefaultManagerAdapter.GetManager().GetFeature<ElviLor.Identity.Feature.IIdentityCarbonFeature>().GetContext().UserRepository;
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Identity.Feature.IIdentityCarbonFeature>().GetContext().UserRepository;
     }
 
     public override IQueryable<IUserAccount> Entities => GetContext().GetAll();

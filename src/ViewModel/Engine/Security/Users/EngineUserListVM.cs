@@ -28,7 +28,7 @@ public class EngineUserListVM : BaseListVM
 
     public IRepository<IUserAccount> GetContext()
     {
-        return Managers.Engine.DefaultManagerAdapter.GetManager().GetFeature<ElviLor.Identity.Feature.IIdentityCarbonFeature>().GetContext().UserRepository;
+        return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Identity.Feature.IIdentityCarbonFeature>().GetContext().UserRepository;
     }
 
     /// <summary>

@@ -81,7 +81,7 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
 
             if (Guid.IsEmpty) return;
 
-            using (var context = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+            using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
             {
                 var guid = Guid.ToString();
                 var history = context.JobHistoryRepository.Where(x => x.Guid == Guid).Join(x => x.Job).FirstOrDefault();
@@ -105,7 +105,7 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
 
             if (!Guid.IsEmpty)
             {
-                using (var context = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+                using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
                 {
                     var guid = Guid.ToString();
 
@@ -183,7 +183,7 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
 
             if (value.IsEmpty) return;
 
-            using (var context = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+            using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
             {
                 var guid = value.ToString();
 
@@ -338,7 +338,7 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
         {
             Set(value);
 
-            using (var context = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+            using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
             {
                 var job = context.JobRepository.Find(value);
                 if (job is not null) if (job.LastRunHistoryGuid.HasValue) Guid = job.LastRunHistoryGuid.Value;
@@ -434,7 +434,7 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
     {
         return guid == GuidString.Empty
             ? null
-            : CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().JobHistoryRepository
+            : ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().JobHistoryRepository
                 .Find(guid);
     }
 
@@ -494,7 +494,7 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
         FileGuids.Clear();
         if (history.Files is not null)
         {
-            using (var context = CarbonManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+            using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
             {
                 // Every file key adds one model, whatever Find returns for it, so a key whose file
                 // is gone still adds an entry.

@@ -77,7 +77,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                 Set<GuidString>(value);
                 // UpdateVM reads members of the returned event, so a Guid with no matching event
                 // fails here.
-                UpdateVM(Manager.GetFeature<Identity.User.Features.IUserCalendarEventFeature>().GetCalendarEventByGuid(value));
+                UpdateVM(ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().GetCalendarEventByGuid(value));
             }
         }
 
@@ -117,11 +117,11 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                 {
                     // A new event is only created when CalendarGuid matches one of the user's
                     // calendars. Otherwise nothing is stored, but the view is still refreshed.
-                    var cal = Manager.GetFeature<Identity.User.Features.IUserCalendarFeature>().GetCalendarByGuid(CalendarGuid);
+                    var cal = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarFeature>().GetCalendarByGuid(CalendarGuid);
                     if (cal != null)
                     {
                         // StartDate.Value throws if the form has no start date.
-                        if (Manager.GetFeature<Identity.User.Features.IUserCalendarEventFeature>().AddCalendarEvent(cal.Guid, Name, StartDate.Value, out ICalendarEvent calendarEvent))
+                        if (ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().AddCalendarEvent(cal.Guid, Name, StartDate.Value, out ICalendarEvent calendarEvent))
                         {
                             // The add call takes only the name and start, so the other fields are
                             // written and saved in a second step. EventRepeat is not copied on
@@ -133,7 +133,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                             calendarEvent.AllDayFlag = AllDayFlag;
                             calendarEvent.IsPublicFlag = IsPublicFlag;
 
-                            Manager.GetFeature<Identity.User.Features.IUserCalendarEventFeature>().UpdateCalendarEvent(calendarEvent);
+                            ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().UpdateCalendarEvent(calendarEvent);
 
                             // Switches the form to the stored event, which clears IsAdd so the
                             // next save updates it.
@@ -143,7 +143,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                 }
                 else 
                 {
-                    _Save(Manager.GetFeature<Identity.User.Features.IUserCalendarEventFeature>().GetCalendarEventByGuid(Guid));
+                    _Save(ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().GetCalendarEventByGuid(Guid));
                 }
 
                 Refresh();
@@ -164,7 +164,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
             calendarEvent.IsPublicFlag = IsPublicFlag;
             calendarEvent.EventRepeat = EventRepeat;
 
-            Manager.GetFeature<Identity.User.Features.IUserCalendarEventFeature>().UpdateCalendarEvent(calendarEvent);
+            ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().UpdateCalendarEvent(calendarEvent);
         }
 
         public bool AddEvent 
@@ -179,7 +179,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
 
                 // Defaults the new event to the user's first calendar. With no calendars,
                 // CalendarGuid keeps its previous value.
-                var calendars = Manager.GetFeature<Identity.User.Features.IUserCalendarFeature>().GetCalendars();
+                var calendars = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarFeature>().GetCalendars();
                 if (calendars != null) 
                 {
                     if (calendars.Any()) 
@@ -214,7 +214,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                 Set<bool>(value);
                 // Guid is not cleared, so the deleted event's Guid stays in the form. EntityLoaded
                 // = false is what hides the form.
-                Manager.GetFeature<Identity.User.Features.IUserCalendarEventFeature>().DeleteCalendarEvent(Guid);
+                ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().DeleteCalendarEvent(Guid);
                 EntityLoaded = false;
                 Refresh();
             }
@@ -325,7 +325,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
             get 
             {
                 // Queried again on every read and sorted by name for the drop-down.
-                return Manager.GetFeature<Identity.User.Features.IUserCalendarFeature>().GetCalendars().Select(x => new KeyValuePair<GuidString, string>(x.Guid, x.Name)).OrderBy(x => x.Value).ToList();
+                return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarFeature>().GetCalendars().Select(x => new KeyValuePair<GuidString, string>(x.Guid, x.Name)).OrderBy(x => x.Value).ToList();
             }
         }
 
@@ -553,7 +553,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
             {
                 // Loads the whole source repository into memory, then projects and sorts it by
                 // name.
-                return Manager.GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().SourceRepository.ToList().Select(x => new KeyValuePair<GuidString, string>(x.Guid, x.Name)).OrderBy(x => x.Value).ToList();
+                return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Features.Directory.IDirectoryCarbonFeature>().GetContext().SourceRepository.ToList().Select(x => new KeyValuePair<GuidString, string>(x.Guid, x.Name)).OrderBy(x => x.Value).ToList();
             }
         }
 

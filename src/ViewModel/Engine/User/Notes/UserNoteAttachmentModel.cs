@@ -27,7 +27,7 @@ using System.Runtime.Serialization;
         {
             get
             {
-                return Kit.Abstractions.Types.ByteSize.FromBytes(ContentSize).ToString("#.#");
+                return Abstractions.Types.ByteSize.FromBytes(ContentSize).ToString("#.#");
             }
         }
 

@@ -1,0 +1,12 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities.Base;
+
+namespace ElviLor.Data.Directory.Entities;
+
+public interface IDatabaseConnection : IDirectoryComponent
+{
+    string ConnectionString { get; set; }
+
+    GuidString? IdentityGuid { get; set; }
+}

@@ -1,0 +1,9 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities.Base;
+
+namespace ElviLor.Data.Directory.Entities;
+
+public interface IRemoteCall : IDirectoryComponent
+{
+}

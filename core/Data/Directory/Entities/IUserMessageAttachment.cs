@@ -1,0 +1,13 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+
+namespace ElviLor.Data.Directory.Entities;
+
+public interface IUserMessageAttachment : IEntity
+{
+    IFile File { get; }
+
+    GuidString FileGuid { get; }
+
+    string Name { get; }
+}

@@ -1,0 +1,9 @@
+namespace ElviLor.Data.Directory.Enums;
+
+/// <summary>A client account's gender.</summary>
+public enum GenderType
+{
+    Unspecified,
+    Female,
+    Male
+}

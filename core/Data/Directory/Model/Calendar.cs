@@ -1,0 +1,10 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities;
+
+namespace ElviLor.Data.Directory.Model;
+
+public class Calendar : ComponentRecord, ICalendar
+{
+    public bool IsReadOnly { get; set; }
+}

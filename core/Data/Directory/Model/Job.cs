@@ -1,0 +1,42 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Models;
+using ElviLor.Models.ChartModel;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace ElviLor.Data.Directory.Model;
+
+public class Job : ComponentRecord, IJob
+{
+    public string CronExpression { get; set; }
+
+    [NotMapped]
+    public Histogram Histogram { get; set; }
+
+    public int HistoryKeepCount { get; set; }
+
+    public bool IsTrackHistoryFlag { get; set; }
+
+    public string JobGroup { get; set; }
+
+    public DateTime? LastRunDate { get; set; }
+
+    public TimeSpan? LastRunDuration { get; set; }
+
+    public TimeSpan? LastRunDurationAvg { get; set; }
+
+    public GuidString? LastRunHistoryGuid { get; set; }
+
+    public string LastRunMessage { get; set; }
+
+    public bool LastRunSuccessFlag { get; set; }
+
+    [NotMapped]
+    public MetaDataModel MetaData { get; set; }
+
+    public int? Sequence { get; set; }
+
+    [NotMapped]
+    public IEnumerable<string> Tags { get; set; }
+}

@@ -1,0 +1,10 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities;
+
+namespace ElviLor.Data.Directory.Model;
+
+public class Query : ComponentRecord, IQuery
+{
+    public string QueryText { get; set; }
+}

@@ -1,0 +1,26 @@
+using ElviLor.Abstractions;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities;
+
+namespace ElviLor.Data.Directory.Model;
+
+public class Tag : DirectoryRecord, ITag
+{
+    public GuidString ComponentGuid { get; set; }
+
+    public GuidString? CultureGuid { get; set; }
+
+    public string Description { get; set; }
+
+    public string Name { get; set; }
+
+    public string Notes { get; set; }
+
+    public GuidString? ParentGuid { get; set; }
+
+    public int Sequence { get; set; }
+
+    public string Synonyms { get; set; }
+
+    public GuidString TagSetGuid { get; set; }
+}

@@ -1,0 +1,12 @@
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Data.Directory.Services;
+using Microsoft.EntityFrameworkCore;
+
+namespace ElviLor.Data.Directory.Repositories;
+
+public class ComponentRepository : DirectoryRepository<IComponent, Model.Component>, IComponentRepository
+{
+    public ComponentRepository(DbContext context) : base(context)
+    {
+    }
+}

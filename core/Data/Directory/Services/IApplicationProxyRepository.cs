@@ -1,0 +1,8 @@
+using ElviLor.Abstractions;
+using ElviLor.Data.Directory.Entities;
+
+namespace ElviLor.Data.Directory.Services;
+
+public interface IApplicationProxyRepository : IRepository<IApplicationProxy>
+{
+}

@@ -1,0 +1,9 @@
+namespace ElviLor.Engine.Service;
+
+/// <summary>When a service or application starts.</summary>
+public enum StartupType
+{
+    Manual,
+    Automatic,
+    WebApplication
+}

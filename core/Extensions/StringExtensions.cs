@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+
+namespace ElviLor.Extensions;
+
+public static class StringExtensions
+{
+    /// <summary>Whether the text is JSON that reads as a <typeparamref name="T"/>.</summary>
+    public static bool IsValidJson<T>(this string value)
+    {
+        if (string.IsNullOrWhiteSpace(value))
+            return false;
+        try
+        {
+            JsonConvert.DeserializeObject<T>(value);
+            return true;
+        }
+        catch (JsonException)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>The text with its %NAME% environment variables replaced by their values.</summary>
+    public static string ExpandVariables(this string value) => value == null ? null : Environment.ExpandEnvironmentVariables(value);
+}
