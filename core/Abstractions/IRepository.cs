@@ -21,5 +21,8 @@ public interface IRepository<T> : IEnumerable<T> where T : class
 
     void Remove(T entity);
 
+    /// <summary>Tracks a record read elsewhere as unchanged, so a later change or removal applies to it.</summary>
+    void Attach(T entity);
+
     void Save();
 }

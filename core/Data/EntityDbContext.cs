@@ -4,17 +4,17 @@ using Microsoft.EntityFrameworkCore;
 namespace ElviLor.Data;
 
 /// <summary>
-/// An EF context on SQLite whose entity classes are the classes of one namespace, each keyed by
+/// An EF context on SQLite whose entity classes are the classes of its namespaces, each keyed by
 /// its Guid and stored in a table of its own name.
 /// </summary>
 public abstract class EntityDbContext : DbContext
 {
-    private readonly string _modelNamespace;
+    private readonly string[] _modelNamespaces;
 
-    protected EntityDbContext(string connectionString, string modelNamespace)
+    protected EntityDbContext(string connectionString, params string[] modelNamespaces)
         : base(new DbContextOptionsBuilder().UseSqlite(connectionString).Options)
     {
-        _modelNamespace = modelNamespace;
+        _modelNamespaces = modelNamespaces;
     }
 
     protected override void ConfigureConventions(ModelConfigurationBuilder builder)
@@ -25,7 +25,7 @@ public abstract class EntityDbContext : DbContext
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
         var types = typeof(EntityDbContext).Assembly.GetTypes()
-            .Where(t => t.Namespace == _modelNamespace && t.IsClass && !t.IsAbstract && !t.IsNested);
+            .Where(t => _modelNamespaces.Contains(t.Namespace) && t.IsClass && !t.IsAbstract && !t.IsNested);
         foreach (var type in types)
             modelBuilder.Entity(type).ToTable(type.Name).HasKey("Guid");
     }

@@ -31,6 +31,8 @@ public class Repository<T, TEntity> : IRepository<T>
 
     public virtual void Remove(T entity) => Set.Remove((TEntity)entity);
 
+    public void Attach(T entity) => Set.Attach((TEntity)entity);
+
     public virtual void Save() => Context.SaveChanges();
 
     public IEnumerator<T> GetEnumerator() => Set.AsEnumerable().GetEnumerator();

@@ -27,12 +27,18 @@ public class ViewModelController : IDisposable
         _response = response;
     }
 
+    /// <summary>The view-model class of that name, or null when there is none.</summary>
+    public static Type FindType(string typeName)
+    {
+        return AppDomain.CurrentDomain.GetAssemblies()
+            .SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+            .FirstOrDefault(x => x.Name == typeName && typeof(BaseVM).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+    }
+
     /// <summary>Builds the view model of that class name, or null when there is none.</summary>
     public static BaseVM CreateInstanceByTypeName(string typeName, string instanceId)
     {
-        var type = AppDomain.CurrentDomain.GetAssemblies()
-            .SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-            .FirstOrDefault(x => x.Name == typeName && typeof(BaseVM).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+        var type = FindType(typeName);
         if (type is null)
             return null;
         if (instanceId != null && type.GetConstructor(new[] { typeof(string) }) is { } withId)

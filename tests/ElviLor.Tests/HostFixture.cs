@@ -14,15 +14,27 @@ public class HostFixture : WebApplicationFactory<Program>
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
         builder.UseSetting("ConnectionStrings:Directory", "Data Source=file:elvilor-tests?mode=memory&cache=shared");
+        builder.UseSetting("ConnectionStrings:Identity", "Data Source=file:elvilor-tests-identity?mode=memory&cache=shared");
+        builder.UseSetting("Administrator:Password", AdministratorPassword);
     }
 
-    public async Task<VmClient> Connect()
+    public const string AdministratorPassword = "Test-Admin-1";
+
+    /// <summary>A connection to /vm signed in with these credentials, the administrator's by default.</summary>
+    public async Task<VmClient> Connect(string userName = "admin", string password = AdministratorPassword)
     {
+        var credentials = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes($"{userName}:{password}"));
         var connection = new HubConnectionBuilder()
             .WithUrl(new Uri(Server.BaseAddress, "vm"), options =>
             {
-                options.Transports = HttpTransportType.LongPolling;
-                options.HttpMessageHandlerFactory = _ => Server.CreateHandler();
+                options.Transports = HttpTransportType.WebSockets;
+                options.SkipNegotiation = true;
+                options.WebSocketFactory = (context, cancel) =>
+                {
+                    var client = Server.CreateWebSocketClient();
+                    client.ConfigureRequest = request => request.Headers["Authorization"] = "Basic " + credentials;
+                    return new ValueTask<System.Net.WebSockets.WebSocket>(client.ConnectAsync(context.Uri, cancel));
+                };
             })
             .Build();
         var client = new VmClient(connection);

@@ -1,0 +1,11 @@
+using System.Linq.Expressions;
+using Microsoft.EntityFrameworkCore;
+
+namespace ElviLor.Data.Extensions;
+
+public static class QueryableExtensions
+{
+    /// <summary>Loads the related records of the navigation with the query's rows.</summary>
+    public static IQueryable<T> Join<T, TProperty>(this IQueryable<T> query, Expression<Func<T, TProperty>> navigation) where T : class =>
+        query.Include(navigation);
+}

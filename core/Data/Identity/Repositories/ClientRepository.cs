@@ -1,0 +1,12 @@
+using ElviLor.Data.Identity.Services;
+using ElviLor.Identity.Entities.Client;
+using Microsoft.EntityFrameworkCore;
+
+namespace ElviLor.Data.Identity.Repositories;
+
+public class ClientRepository : Repository<CarbonClient, CarbonClient>, IClientRepository
+{
+    public ClientRepository(DbContext context) : base(context)
+    {
+    }
+}
