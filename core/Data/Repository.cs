@@ -35,7 +35,14 @@ public class Repository<T, TEntity> : IRepository<T>
 
     public virtual void Save() => Context.SaveChanges();
 
-    public IEnumerator<T> GetEnumerator() => Set.AsEnumerable().GetEnumerator();
+    /// <summary>Every row, with the records of its navigations, so they are there without a Join.</summary>
+    public IEnumerator<T> GetEnumerator()
+    {
+        IQueryable<TEntity> rows = Set;
+        foreach (var navigation in Context.Model.FindEntityType(typeof(TEntity))?.GetNavigations() ?? Enumerable.Empty<Microsoft.EntityFrameworkCore.Metadata.INavigation>())
+            rows = rows.Include(navigation.Name);
+        return rows.AsEnumerable().GetEnumerator();
+    }
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }

@@ -81,7 +81,7 @@ public static class ViewModelJson
     private static PropertyInfo FindProperty(Type type, string name)
     {
         var properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-            .Where(x => x.GetIndexParameters().Length == 0 && !x.IsDefined(typeof(IgnoreAttribute), true))
+            .Where(x => x.GetIndexParameters().Length == 0)
             .ToList();
         return properties.FirstOrDefault(x => x.Name == name)
             ?? properties.FirstOrDefault(x => x.GetCustomAttribute<JsonPropertyAttribute>()?.PropertyName == name)

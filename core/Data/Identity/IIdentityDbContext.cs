@@ -1,6 +1,6 @@
 using ElviLor.Abstractions;
 using ElviLor.Data.Directory.Entities;
-using ElviLor.Data.Identity.Services;
+using ElviLor.Identity.Services;
 using ElviLor.Identity.Entities;
 using ElviLor.Identity.Entities.Api;
 using ElviLor.Identity.Entities.Client;

@@ -1,10 +1,11 @@
 using ElviLor.Abstractions;
 using ElviLor.Data.Directory.Entities;
-using ElviLor.Data.Identity.Services;
+using ElviLor.Identity.Services;
 using ElviLor.Identity.Entities;
 using ElviLor.Identity.Entities.Api;
 using ElviLor.Identity.Entities.Client;
 using ElviLor.Identity.Models;
+using Microsoft.EntityFrameworkCore;
 
 namespace ElviLor.Data.Identity;
 
@@ -14,6 +15,27 @@ public class IdentityDbContext : EntityDbContext, IIdentityDbContext
     public IdentityDbContext(string connectionString)
         : base(connectionString, typeof(UserIdentity).Namespace, typeof(CarbonIdentityResource).Namespace, typeof(CarbonApiResource).Namespace, typeof(CarbonClient).Namespace)
     {
+    }
+
+    /// <summary>The child records of clients and resources hang off their parent's Guid.</summary>
+    protected override void OnModelCreating(ModelBuilder modelBuilder)
+    {
+        base.OnModelCreating(modelBuilder);
+        modelBuilder.Entity<CarbonClient>(client =>
+        {
+            client.HasMany(x => x.AllowedScopes).WithOne().HasForeignKey(x => x.ClientGuid);
+            client.HasMany(x => x.RedirectUris).WithOne().HasForeignKey(x => x.ClientGuid);
+            client.HasMany(x => x.PostLogoutRedirectUris).WithOne().HasForeignKey(x => x.ClientGuid);
+            client.HasMany(x => x.AllowedGrantTypes).WithOne().HasForeignKey(x => x.ClientGuid);
+            client.HasMany(x => x.ClientSecrets).WithOne().HasForeignKey(x => x.ClientGuid);
+        });
+        modelBuilder.Entity<CarbonApiResource>(resource =>
+        {
+            resource.HasMany(x => x.UserClaims).WithOne().HasForeignKey(x => x.ApiResourceGuid);
+            resource.HasMany(x => x.Scopes).WithOne().HasForeignKey(x => x.ApiResourceGuid);
+            resource.HasMany(x => x.Secrets).WithOne().HasForeignKey(x => x.ApiResourceGuid);
+        });
+        modelBuilder.Entity<CarbonIdentityResource>().HasMany(x => x.UserClaims).WithOne().HasForeignKey(x => x.IdentityResourceGuid);
     }
 
     public IRepository<IUserAccount> UserRepository => new Repository<IUserAccount, UserIdentity>(this);

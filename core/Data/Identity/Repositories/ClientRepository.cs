@@ -1,4 +1,4 @@
-using ElviLor.Data.Identity.Services;
+using ElviLor.Identity.Services;
 using ElviLor.Identity.Entities.Client;
 using Microsoft.EntityFrameworkCore;
 

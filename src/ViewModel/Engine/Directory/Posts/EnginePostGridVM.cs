@@ -21,7 +21,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
         /// <summary>
         /// Resolved on each call through the manager, not cached.
         /// </summary>
-        public override IDirectoryRepository<IPost> GetContext() => CarbonManager
+        public override IDirectoryRepository<IPost> GetContext() => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>
             .GetManager()
             .GetFeature<IDirectoryCarbonFeature>()
             .GetContext()

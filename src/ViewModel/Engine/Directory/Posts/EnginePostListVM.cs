@@ -18,7 +18,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
             IsLoaded = true;
         }
 
-        public override IDirectoryRepository<IPost> GetContext() => CarbonManager
+        public override IDirectoryRepository<IPost> GetContext() => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>
             .GetManager()
             .GetFeature<IDirectoryCarbonFeature>()
             .GetContext()

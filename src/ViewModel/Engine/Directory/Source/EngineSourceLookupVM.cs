@@ -31,7 +31,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Source
             Refresh = true;
             return Task.CompletedTask;
         }
-        public IRepository<ISource> GetContext() => BaseManager.GetManager()
+        public IRepository<ISource> GetContext() => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager()
                     .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository;
 
         public override IEnumerable<ListItemModel<GuidString, string>> GetItems()

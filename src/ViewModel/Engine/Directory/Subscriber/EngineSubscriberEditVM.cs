@@ -32,7 +32,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Subscriber
         {
             // A new subscriber starts with a placeholder name and the first listed component, if
             // any, so it can be saved without picking one.
-            var subscriber = BaseManager.GetManager().GetFeature<IDirectoryCarbonFeature>()
+            var subscriber = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>()
                             .GetContext().SubscriberRepository.Create();
             subscriber.Name = "New Subscriber";
 
@@ -64,7 +64,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Subscriber
             // An empty guid means no subscriber is loaded, so no lookup is made.
             if (guid == GuidString.Empty) return null;
 
-            return BaseManager.GetManager().GetFeature<IDirectoryCarbonFeature>()
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>()
                             .GetContext().SubscriberRepository.Find(guid);
         }
 
@@ -76,7 +76,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Subscriber
             PushUpdates();
             try
             {
-                var repository = BaseManager.GetManager().GetFeature<IDirectoryCarbonFeature>()
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>()
                       .GetContext().SubscriberRepository;
                 repository.Remove(Entity);
                 repository.Save();
@@ -98,7 +98,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Subscriber
             PushUpdates();
             try
             {
-                var repository = BaseManager.GetManager().GetFeature<IDirectoryCarbonFeature>()
+                var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>()
                        .GetContext().SubscriberRepository;
                 // Screen values are copied onto the entity before the duplicate check and the save
                 // read it.

@@ -24,7 +24,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Subscriber
 
         }
 
-        public override IDirectoryRepository<ISubscriber> GetContext() => BaseManager.GetManager()
+        public override IDirectoryRepository<ISubscriber> GetContext() => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager()
                     .GetFeature<IDirectoryCarbonFeature>().GetContext().SubscriberRepository;
     }
 }

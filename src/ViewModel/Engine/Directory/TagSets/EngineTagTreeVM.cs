@@ -66,7 +66,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.TagSets
             OnChange?.Invoke();
         }
 
-        private ITagRepository GetRepository() => BaseManager.GetManager()
+        private ITagRepository GetRepository() => ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager()
                     .GetFeature<IDirectoryCarbonFeature>().GetContext().TagRepository;
         public override void ParentRecord(EngineTagEditVM record)
         {
@@ -91,7 +91,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.TagSets
                 item.ParentGuid = null;
             }
             int sequence = EngineTagEditVM.SequenceDefault;
-            using (var repo = BaseManager.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TagRepository)
+            using (var repo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TagRepository)
             {
                 // Siblings are tags of the same set under the same parent; for a root tag this
                 // compares against a null parent.

@@ -176,7 +176,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.ApiResources
         /// <returns></returns>
         public override CarbonApiResource CreateEntity()
         {
-            var entity = CarbonManager
+            var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>
                 .GetManager()
                 .GetFeature<IIdentityCarbonFeature>()
                 .GetContext()
@@ -253,7 +253,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.ApiResources
         {
             // An empty Guid returns null without querying.
             if (guid == GuidString.Empty) return null;
-            var apiResourceRepo = CarbonManager
+            var apiResourceRepo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>
                 .GetManager()
                 .GetFeature<IIdentityCarbonFeature>()
                 .GetContext()
@@ -280,7 +280,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.ApiResources
 
             try
             {
-                var apiResourceRepo = CarbonManager
+                var apiResourceRepo = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>
                     .GetManager()
                     .GetFeature<IIdentityCarbonFeature>()
                     .GetContext()
@@ -313,7 +313,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.ApiResources
             IsSaving = true;
             PushUpdates();
 
-            var ctx = CarbonManager
+            var ctx = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>
                 .GetManager()
                 .GetFeature<IIdentityCarbonFeature>()
                 .GetContext();

@@ -20,7 +20,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.ApiResources
         /// </summary>
         public IRepository<CarbonApiResource> GetContext()
         {
-            return CarbonManager.
+            return ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.
                 GetManager().
                 GetFeature<Identity.Feature.IIdentityCarbonFeature>().
                 GetContext().ApiResourceRepository;

@@ -175,6 +175,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
             ResetTracking(this);
         }
 
+        public override bool RemoveRecord(EngineUserEditVM? model = null) { var users = GetManager().GetFeature<IIdentityCarbonFeature>().GetContext().UserRepository; users.Remove(users.Find(Guid)); users.Save(); return true; }
+
         public override IUserAccount GetEntity(GuidString guid) {
             // An empty guid yields no entity, which SetupVM treats as a new user.
             if (guid == GuidString.Empty) { return null; }
@@ -213,7 +215,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                     }
 
                     // From here on, the shared updates apply to the newly created account.
-                    entity = result.Entity;
+                    Entity = entity = result.Entity;
                 } else {
                     if (this.UserName != this.Entity.UserName) {
                         cIdentity.ChangeUsername(Guid, UserName);

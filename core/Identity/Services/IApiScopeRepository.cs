@@ -1,7 +1,7 @@
 using ElviLor.Abstractions;
 using ElviLor.Identity.Entities.Api;
 
-namespace ElviLor.Data.Identity.Services;
+namespace ElviLor.Identity.Services;
 
 public interface IApiScopeRepository : IRepository<CarbonApiScope>
 {

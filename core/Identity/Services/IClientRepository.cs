@@ -1,7 +1,7 @@
 using ElviLor.Abstractions;
 using ElviLor.Identity.Entities.Client;
 
-namespace ElviLor.Data.Identity.Services;
+namespace ElviLor.Identity.Services;
 
 public interface IClientRepository : IRepository<CarbonClient>
 {

@@ -1,0 +1,85 @@
+using Microsoft.AspNetCore.SignalR;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ElviLor.Tests;
+
+/// <summary>Signing in, and the security screens: users, roles, API resources, clients, identity resources.</summary>
+[Collection("host")]
+public class SecurityTests(HostFixture host)
+{
+    private const string Users = "EngineUserMasterVM.EngineUserEditVM";
+    private const string UserList = "EngineUserMasterVM.EngineUserListVM";
+
+    private static Dictionary<string, object> Values(params (string, object)[] values) => values.ToDictionary(x => x.Item1, x => x.Item2);
+
+    /// <summary>Creates a user through the user screen, signed in as the administrator.</summary>
+    private static async Task<JObject> AddUser(VmClient admin, string userName, string password, params string[] roles)
+    {
+        await admin.Request("EngineUserMasterVM");
+        await admin.Request(UserList);
+        var edit = await admin.Request(Users);
+        await admin.Command(Users, "AddEntity");
+        await admin.Update(Users, Values(("UserName", userName), ("Password", password), ("Email", userName + "@example.org"), ("AllowLogin", true), ("UserRoles", roles)));
+        await admin.Command(Users, "SaveEntity");
+        return edit;
+    }
+
+    /// <summary>Opens the user of the list in the editor, which loads it afresh.</summary>
+    private static async Task Select(VmClient admin, string userName)
+    {
+        var guid = (string)admin[UserList]["Items"].First(x => (string)x["Value"] == userName)["Key"];
+        await admin.Update(Users, Values(("SelectedGuid", guid)));
+    }
+
+    [Fact]
+    public async Task AWrongPasswordIsRefused()
+    {
+        await Assert.ThrowsAnyAsync<Exception>(() => host.Connect("admin", "not-the-password"));
+    }
+
+    [Fact]
+    public async Task ManageUserAccounts()
+    {
+        await using var admin = await host.Connect();
+        var edit = await AddUser(admin, "carol", "Carol-Pass-1", "User");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        Assert.Contains(admin[UserList]["Items"], x => (string)x["Value"] == "carol");
+
+        await admin.Update(Users, Values(("UserName", "caroline"), ("Email", "caroline@example.org"), ("UserRoles", new[] { "User", "Administrator" })));
+        await admin.Command(Users, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        await using (var caroline = await host.Connect("caroline", "Carol-Pass-1"))
+            await caroline.Request("EngineRoleGridVM");
+
+        await Select(admin, "caroline");
+        Assert.Equal(new[] { "Administrator", "User" }, edit["UserRoles"].Select(x => (string)x).OrderBy(x => x));
+        await admin.Update(Users, Values(("UserRoles", new[] { "User" }), ("Password", "Carol-Pass-2")));
+        await admin.Command(Users, "SaveEntity");
+        await admin.Update(Users, Values(("ChangePassword", true)));
+        Assert.Equal("Password has been changed.", (string)edit["NotificationMessage"]);
+        await using (var caroline = await host.Connect("caroline", "Carol-Pass-2"))
+            await Assert.ThrowsAsync<HubException>(() => caroline.Request("EngineRoleGridVM"));
+
+        await admin.Update(Users, Values(("AllowLogin", false)));
+        await admin.Command(Users, "SaveEntity");
+        await Assert.ThrowsAnyAsync<Exception>(() => host.Connect("caroline", "Carol-Pass-2"));
+        await Select(admin, "caroline");
+        await admin.Update(Users, Values(("AllowLogin", true)));
+        await admin.Command(Users, "SaveEntity");
+        await (await host.Connect("caroline", "Carol-Pass-2")).DisposeAsync();
+
+        await admin.Command(Users, "DeleteEntity");
+        await admin.Update(UserList, Values(("Refresh", true)));
+        Assert.DoesNotContain(admin[UserList]["Items"], x => (string)x["Value"] == "caroline");
+    }
+
+    [Fact]
+    public async Task ADuplicateUserNameIsRefused()
+    {
+        await using var admin = await host.Connect();
+        var edit = await AddUser(admin, "admin", "Another-Pass-1");
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Contains("already taken", (string)edit["NotificationMessage"]);
+    }
+}
