@@ -1,3 +1,6 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Identity.Feature;
+using ElviLor.Managers.Engine;
 using Microsoft.AspNetCore.SignalR;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -81,5 +84,19 @@ public class SecurityTests(HostFixture host)
         var edit = await AddUser(admin, "admin", "Another-Pass-1");
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Contains("already taken", (string)edit["NotificationMessage"]);
+    }
+
+    [Fact]
+    public async Task RemovingARoleTheUserLacksChangesNothing()
+    {
+        await using var admin = await host.Connect();
+        await AddUser(admin, "dave", "Dave-Pass-1", "User");
+        var identity = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>();
+        var dave = identity.GetAllUsers().Single(x => x.UserName == "dave");
+        var administrator = identity.GetUserAccountByGuid(identity.GetAllUsers().Single(x => x.UserName == "admin").Guid).Roles.Single().Role;
+
+        identity.RemoveRoleFromAccountByGuid(dave.Guid, administrator.Guid);
+
+        Assert.Equal(new[] { "User" }, identity.GetUserRolesByAccountGuid(dave.Guid));
     }
 }
