@@ -73,6 +73,7 @@ namespace ElviLor.Data.Enums { }
 namespace ElviLor.Data.Extensions { }
 namespace ElviLor.Data.Guids { }
 namespace ElviLor.Data.Identity.Entities { }
+namespace ElviLor.Data.Identity.Entities.Maintainer { }
 namespace ElviLor.Data.Identity.Services { }
 namespace ElviLor.Data.Logging.Entities { }
 namespace ElviLor.Data.Logging.Services { }
@@ -145,6 +146,7 @@ namespace ElviLor.Utils { }
 namespace ElviLor.Utils.Dynamic { }
 namespace ElviLor.Utils.Extensions { }
 namespace ElviLor.Utils.Identity { }
+namespace ElviLor.Versioning.Requests { }
 namespace ElviLor.ViewModel.Attributes { }
 namespace ElviLor.ViewModel.Enums { }
 namespace ElviLor.Web.AspNetCore { }

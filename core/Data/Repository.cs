@@ -27,15 +27,34 @@ public class Repository<T, TEntity> : IRepository<T>
 
     public virtual void Add(T entity) => Set.Add((TEntity)entity);
 
-    public virtual void Update(T entity) => Set.Update((TEntity)entity);
+    /// <summary>Stages the record's values; a copy of it that the unit of work already tracks takes them.</summary>
+    public virtual void Update(T entity)
+    {
+        if (TrackedCopy(entity) is { } tracked)
+            Context.Entry(tracked).CurrentValues.SetValues(entity);
+        else
+            Set.Update((TEntity)entity);
+    }
 
-    public virtual void Remove(T entity) => Set.Remove((TEntity)entity);
+    public virtual void Remove(T entity) => Set.Remove(TrackedCopy(entity) ?? (TEntity)entity);
 
-    public void Attach(T entity) => Set.Attach((TEntity)entity);
+    public void Attach(T entity)
+    {
+        if (TrackedCopy(entity) is null)
+            Set.Attach((TEntity)entity);
+    }
 
     public virtual void Save() => Context.SaveChanges();
 
     /// <summary>Every row, with the records of its navigations, so they are there without a Join.</summary>
+    /// <summary>Another instance of the same record that the unit of work tracks already, if any.</summary>
+    private TEntity TrackedCopy(T entity)
+    {
+        var key = Context.Model.FindEntityType(typeof(TEntity)).FindPrimaryKey().Properties[0].PropertyInfo;
+        var value = key.GetValue(entity);
+        return Set.Local.FirstOrDefault(x => !ReferenceEquals(x, entity) && Equals(key.GetValue(x), value));
+    }
+
     public IEnumerator<T> GetEnumerator()
     {
         IQueryable<TEntity> rows = Set;

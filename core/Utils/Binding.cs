@@ -9,10 +9,14 @@ namespace ElviLor.Utils;
 /// </summary>
 public static class Binding
 {
-    public static void Create(Expression<Func<bool>> binding)
+    public static void Create(Expression<Func<bool>> binding) => Bind(binding.Body);
+
+    public static void Create<T>(Expression<Func<T>> binding) => Bind(binding.Body);
+
+    private static void Bind(Expression body)
     {
-        if (binding.Body is not BinaryExpression { NodeType: ExpressionType.Equal } equal)
-            throw new ArgumentException("A binding is written as () => a.X == b.Y.", nameof(binding));
+        if (body is not BinaryExpression { NodeType: ExpressionType.Equal } equal)
+            throw new ArgumentException("A binding is written as () => a.X == b.Y.", nameof(body));
         var left = Side.Of(equal.Left);
         var right = Side.Of(equal.Right);
         left.Follow(right);

@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
+
 namespace ElviLor.Tests;
 
 /// <summary>The real host in-process, on an in-memory database, shared by every test.</summary>
@@ -86,4 +87,34 @@ public sealed class VmClient : IAsyncDisposable
     }
 
     public ValueTask DisposeAsync() => _connection.DisposeAsync();
+}
+
+/// <summary>What a page does with a screen, in a line each.</summary>
+public static class Screen
+{
+    public static Dictionary<string, object> Values(params (string, object)[] values) => values.ToDictionary(x => x.Item1, x => x.Item2);
+
+    /// <summary>A page of a DataTables grid: its rows after the page request.</summary>
+    public static async Task<JArray> Grid(VmClient client, string grid, object pageInfo)
+    {
+        var state = await client.Request(grid);
+        await client.Update(grid, Values(("PageInfo", pageInfo)));
+        return (JArray)state["Data"];
+    }
+
+    /// <summary>The first 50 rows of a DataTables grid sorted by the field, as the field's values.</summary>
+    public static async Task<string[]> GridValues(VmClient client, string grid, string field = "Name") =>
+        (await Grid(client, grid, new { start = 0, length = 50, draw = 1, columns = new[] { new { data = field } }, order = new[] { new { column = 0, dir = "asc" } } }))
+            .Select(x => (string)x[field]).ToArray();
+
+    /// <summary>Adds a record through an editor: AddEntity, the values, SaveEntity; the save must succeed.</summary>
+    public static async Task<JObject> Add(VmClient client, string editor, Dictionary<string, object> values)
+    {
+        var state = await client.Request(editor);
+        await client.Command(editor, "AddEntity");
+        await client.Update(editor, values);
+        await client.Command(editor, "SaveEntity");
+        Assert.True((bool)state["ChangeSuccess"], (string)state["NotificationMessage"]);
+        return state;
+    }
 }

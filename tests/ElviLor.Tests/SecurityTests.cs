@@ -14,8 +14,6 @@ public class SecurityTests(HostFixture host)
     private const string Users = "EngineUserMasterVM.EngineUserEditVM";
     private const string UserList = "EngineUserMasterVM.EngineUserListVM";
 
-    private static Dictionary<string, object> Values(params (string, object)[] values) => values.ToDictionary(x => x.Item1, x => x.Item2);
-
     /// <summary>Creates a user through the user screen, signed in as the administrator.</summary>
     private static async Task<JObject> AddUser(VmClient admin, string userName, string password, params string[] roles)
     {
@@ -23,7 +21,7 @@ public class SecurityTests(HostFixture host)
         await admin.Request(UserList);
         var edit = await admin.Request(Users);
         await admin.Command(Users, "AddEntity");
-        await admin.Update(Users, Values(("UserName", userName), ("Password", password), ("Email", userName + "@example.org"), ("AllowLogin", true), ("UserRoles", roles)));
+        await admin.Update(Users, Screen.Values(("UserName", userName), ("Password", password), ("Email", userName + "@example.org"), ("AllowLogin", true), ("UserRoles", roles)));
         await admin.Command(Users, "SaveEntity");
         return edit;
     }
@@ -32,7 +30,7 @@ public class SecurityTests(HostFixture host)
     private static async Task Select(VmClient admin, string userName)
     {
         var guid = (string)admin[UserList]["Items"].First(x => (string)x["Value"] == userName)["Key"];
-        await admin.Update(Users, Values(("SelectedGuid", guid)));
+        await admin.Update(Users, Screen.Values(("SelectedGuid", guid)));
     }
 
     [Fact]
@@ -49,7 +47,7 @@ public class SecurityTests(HostFixture host)
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
         Assert.Contains(admin[UserList]["Items"], x => (string)x["Value"] == "carol");
 
-        await admin.Update(Users, Values(("UserName", "caroline"), ("Email", "caroline@example.org"), ("UserRoles", new[] { "User", "Administrator" })));
+        await admin.Update(Users, Screen.Values(("UserName", "caroline"), ("Email", "caroline@example.org"), ("UserRoles", new[] { "User", "Administrator" })));
         await admin.Command(Users, "SaveEntity");
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
         await using (var caroline = await host.Connect("caroline", "Carol-Pass-1"))
@@ -57,23 +55,23 @@ public class SecurityTests(HostFixture host)
 
         await Select(admin, "caroline");
         Assert.Equal(new[] { "Administrator", "User" }, edit["UserRoles"].Select(x => (string)x).OrderBy(x => x));
-        await admin.Update(Users, Values(("UserRoles", new[] { "User" }), ("Password", "Carol-Pass-2")));
+        await admin.Update(Users, Screen.Values(("UserRoles", new[] { "User" }), ("Password", "Carol-Pass-2")));
         await admin.Command(Users, "SaveEntity");
-        await admin.Update(Users, Values(("ChangePassword", true)));
+        await admin.Update(Users, Screen.Values(("ChangePassword", true)));
         Assert.Equal("Password has been changed.", (string)edit["NotificationMessage"]);
         await using (var caroline = await host.Connect("caroline", "Carol-Pass-2"))
             await Assert.ThrowsAsync<HubException>(() => caroline.Request("EngineRoleGridVM"));
 
-        await admin.Update(Users, Values(("AllowLogin", false)));
+        await admin.Update(Users, Screen.Values(("AllowLogin", false)));
         await admin.Command(Users, "SaveEntity");
         await Assert.ThrowsAnyAsync<Exception>(() => host.Connect("caroline", "Carol-Pass-2"));
         await Select(admin, "caroline");
-        await admin.Update(Users, Values(("AllowLogin", true)));
+        await admin.Update(Users, Screen.Values(("AllowLogin", true)));
         await admin.Command(Users, "SaveEntity");
         await (await host.Connect("caroline", "Carol-Pass-2")).DisposeAsync();
 
         await admin.Command(Users, "DeleteEntity");
-        await admin.Update(UserList, Values(("Refresh", true)));
+        await admin.Update(UserList, Screen.Values(("Refresh", true)));
         Assert.DoesNotContain(admin[UserList]["Items"], x => (string)x["Value"] == "caroline");
     }
 

@@ -6,4 +6,5 @@ namespace ElviLor.Data.Directory.Entities;
 
 public interface IPerson : IDirectoryEntity
 {
+    GuidString? ContactGuid { get; set; }
 }

@@ -6,4 +6,5 @@ namespace ElviLor.Data.Directory.Model;
 
 public class Person : DirectoryRecord, IPerson
 {
+    public GuidString? ContactGuid { get; set; }
 }

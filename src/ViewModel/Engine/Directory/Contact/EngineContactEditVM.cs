@@ -542,7 +542,7 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
 			repository.Save();
 
 			// Raise event that item was changed
-			ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Contact saved successfully."});
+			ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Contact removed successfully."});
 		}
 		finally
 		{

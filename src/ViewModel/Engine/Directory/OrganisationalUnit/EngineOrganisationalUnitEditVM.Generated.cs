@@ -116,7 +116,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.OrganisationalUnit
                 context.Remove(Entity);
                 context.Save();
                 
-                ViewModelItemChanged(this, new VMItemChangedEventArgs() {Success = true, Message = "Organisational Unit saved successfully."});
+                ViewModelItemChanged(this, new VMItemChangedEventArgs() {Success = true, Message = "Organisational Unit removed successfully."});
             } finally {
             	// The finally block always clears IsSaving and pushes again, even when Remove or
             	// Save throws. The method returns true only when no exception occurred.

@@ -101,7 +101,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Package
                     .Invoke(this, 
                            new VMItemChangedEventArgs { 
                                 Success = true, 
-                                Message = "Package saved successfully." });
+                                Message = "Package removed successfully." });
                
             }
             finally 

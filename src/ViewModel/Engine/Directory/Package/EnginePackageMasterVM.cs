@@ -70,7 +70,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Package
             InnerModels.Add(edit.GetType().Name, edit);
 
             // Links the key selected in the list to the guid selected in the editor.
-            BindingExpression.Create<bool>(() => list.Key == edit.SelectedGuid);
+            Binding.Create<bool>(() => list.Key == edit.SelectedGuid);
         }
     }
 }

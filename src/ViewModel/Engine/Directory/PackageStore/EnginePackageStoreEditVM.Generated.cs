@@ -116,7 +116,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.PackageStore
                 context.Remove(Entity);
                 context.Save();
                 
-                ViewModelItemChanged(this, new VMItemChangedEventArgs() {Success = true, Message = "Package Store saved successfully."});
+                ViewModelItemChanged(this, new VMItemChangedEventArgs() {Success = true, Message = "Package Store removed successfully."});
             } finally {
             	// The finally block always clears IsSaving and pushes again, even when Remove or
             	// Save throws. The exception still propagates, so the method returns true only on

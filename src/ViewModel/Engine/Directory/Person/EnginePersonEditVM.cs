@@ -101,7 +101,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Person
                     .Invoke(this, 
                            new VMItemChangedEventArgs { 
                                 Success = true, 
-                                Message = "Person saved successfully." });
+                                Message = "Person removed successfully." });
                
             }
             finally 

@@ -108,7 +108,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Position
                     .Invoke(this, 
                            new VMItemChangedEventArgs { 
                                 Success = true, 
-                                Message = "Position saved successfully." });
+                                Message = "Position removed successfully." });
                
             }
             finally 

@@ -207,7 +207,7 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
             repository.Remove(Entity);
             repository.Save();
 
-            ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() { Success = true, Message = "Tag saved successfully." });
+            ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() { Success = true, Message = "Tag removed successfully." });
         }
         finally
         {
@@ -232,8 +232,6 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
 
             if (IsAdd)
             {
-                repository.Add(Entity);
-
                 if (DuplicateExists(repository))
                 {
                     ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() { Success = false, Message = $"Tag '{Name}' already exists." });

@@ -106,7 +106,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.TagSets
 
                 // The tag is added through a fresh repository rather than the one the sibling
                 // query used.
-                GetRepository().Add(item);
+                using (var fresh = GetRepository()) { fresh.Add(item); fresh.Save(); }
                 UpdateVM();
             }
 

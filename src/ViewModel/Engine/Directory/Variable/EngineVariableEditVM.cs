@@ -82,7 +82,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
                 vre.Remove(Entity);
                 vre.Save();
 
-                ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Variable saved successfully." });
+                ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Variable removed successfully." });
             }
             finally
             {
