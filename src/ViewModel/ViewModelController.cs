@@ -27,12 +27,15 @@ public class ViewModelController : IDisposable
         _response = response;
     }
 
+    private static readonly Lazy<Dictionary<string, Type>> s_types = new(() => AppDomain.CurrentDomain.GetAssemblies()
+        .SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+        .Where(x => typeof(BaseVM).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
+        .GroupBy(x => x.Name).ToDictionary(x => x.Key, x => x.First()));
+
     /// <summary>The view-model class of that name, or null when there is none.</summary>
     public static Type FindType(string typeName)
     {
-        return AppDomain.CurrentDomain.GetAssemblies()
-            .SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-            .FirstOrDefault(x => x.Name == typeName && typeof(BaseVM).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+        return s_types.Value.GetValueOrDefault(typeName);
     }
 
     /// <summary>Builds the view model of that class name, or null when there is none.</summary>

@@ -1,3 +1,6 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static ElviLor.Tests.Screen;
@@ -58,5 +61,78 @@ public class DirectoryTests(HostFixture host)
         await admin.Command(editor, "DeleteEntity");
         Assert.Equal(removed, (string)edit["NotificationMessage"]);
         Assert.Equal(before, await Count(admin, list));
+    }
+
+    /// <summary>The tags of a tree, depth first, as "name" or "parent/name".</summary>
+    private static IEnumerable<(string Path, string Guid)> Tags(JToken items, string parent = null) =>
+        items.SelectMany(x => new[] { ((parent == null ? "" : parent + "/") + (string)x["text"], (string)x["id"]) }
+            .Concat(Tags(x["items"] ?? new JArray(), (parent == null ? "" : parent + "/") + (string)x["text"])));
+
+    [Fact]
+    public async Task ManageTagSetsAndTheirTagTrees()
+    {
+        await using var admin = await host.Connect();
+        const string set = "EngineTagSetEditVM", tag = "EngineTagSetEditVM.EngineTagEditVM";
+        var state = await Add(admin, set, Values(("Name", "Colours")));
+        Assert.Contains("Colours", await GridValues(admin, "EngineTagSetGridVM"));
+        string Guid(string path) => Tags(state["TreeVM"]["Data"]).Single(x => x.Path == path).Guid;
+
+        foreach (var name in new[] { "Red", "Blue" })
+            await admin.Update(set, Values(("AddTagName", name), ("AddTag", true)));
+        await admin.Update(set, Values(("SelectedTagGuid", Guid("Red")), ("AddTagName", "Dark red"), ("AddTag", true)));
+        Assert.Equal(new[] { "Red", "Red/Dark red", "Blue" }, Tags(state["TreeVM"]["Data"]).Select(x => x.Path));
+
+        await admin.Request(tag);
+        await admin.Update(tag, Values(("Name", "Crimson")));
+        await admin.Command(tag, "SaveEntity");
+        await admin.Update(set, Values(("DragDropTag", new { SourceTagGuid = Guid("Crimson/Dark red"), DestinationTagGuid = Guid("Blue"), DropPosition = "over" })));
+        var tree = await admin.Request(set + ".EngineTagTreeVM");
+        Assert.Equal(new[] { "Crimson", "Blue", "Blue/Dark red" }, Tags(tree["Data"]).Select(x => x.Path));
+
+        await admin.Update(set, Values(("SelectedTagGuid", Guid("Blue"))));
+        await admin.Command(tag, "DeleteEntity");
+        Assert.Equal(new[] { "Crimson" }, Tags(state["TreeVM"]["Data"]).Select(x => x.Path));
+
+        await admin.Command(set, "AddEntity");
+        await admin.Update(set, Values(("Name", "Colours")));
+        await admin.Command(set, "SaveEntity");
+        Assert.Equal("Tag Set 'Colours' already exists.", (string)state["NotificationMessage"]);
+    }
+
+    [Fact]
+    public async Task BrowseAndPickStoredFilesAndSources()
+    {
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+        {
+            var file = context.FileRepository.Create();
+            file.Name = "report.pdf";
+            file.MimeType = "application/pdf";
+            file.Content = new byte[] { 1, 2, 3 };
+            context.FileRepository.Add(file);
+            context.FileRepository.Save();
+        }
+        await using var admin = await host.Connect();
+        Assert.Contains("report.pdf", await GridValues(admin, "EngineFileGridVM"));
+        Assert.Contains(await admin.Request("EngineFileLookupVM").ContinueWith(x => x.Result["Items"]), x => (string)x["Value"] == "report.pdf");
+        Assert.Contains(await admin.Request("EngineSourceLookupVM").ContinueWith(x => x.Result["Items"]), x => (string)x["Value"] == "Local");
+    }
+
+    /// <summary>The grid's page request: the page, filters of each method, and the sort.</summary>
+    [Fact]
+    public async Task TheGridPagesFiltersAndSorts()
+    {
+        await using var admin = await host.Connect();
+        foreach (var (name, latitude) in new[] { ("Grid Anna", 10m), ("Grid Bert", 20m), ("Grid Carl", 30m), ("Grid Dora", 40m) })
+            await Add(admin, "EngineContactEditVM", Values(("CompanyName", name), ("Latitude", latitude)));
+        string[] Names(JArray rows) => rows.Select(x => (string)x["Name"]).ToArray();
+        object Page(int start, int length, string dir, params object[] filter) =>
+            new { start, length, draw = 1, columns = new[] { new { data = "CompanyName" } }, order = new[] { new { column = 0, dir } },
+                filter = filter.Prepend(new { field = "CompanyName", term = "grid", method = "Contains" }) };
+
+        Assert.Equal(new[] { "Grid Carl", "Grid Dora" }, Names(await Grid(admin, "EngineContactGridVM", Page(2, 2, "asc"))));
+        Assert.Equal(new[] { "Grid Dora", "Grid Carl", "Grid Bert", "Grid Anna" }, Names(await Grid(admin, "EngineContactGridVM", Page(0, 10, "desc"))));
+        Assert.Equal(new[] { "Grid Bert" }, Names(await Grid(admin, "EngineContactGridVM", Page(0, 10, "asc", new { field = "CompanyName", term = "grid bert", method = "Equals" }))));
+        Assert.Equal(new[] { "Grid Bert", "Grid Carl" }, Names(await Grid(admin, "EngineContactGridVM", Page(0, 10, "asc",
+            new { field = "Latitude", term = "15", method = "GreaterThanOrEqual" }, new { field = "Latitude", term = "30", method = "LessThanOrEqual" }))));
     }
 }

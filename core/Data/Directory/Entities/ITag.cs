@@ -4,19 +4,19 @@ using ElviLor.Data.Directory.Entities.Base;
 
 namespace ElviLor.Data.Directory.Entities;
 
-public interface ITag : IDirectoryEntity, IParentedEntity
+public interface ITag : INamedDirectoryEntity, IParentedEntity
 {
     GuidString ComponentGuid { get; set; }
 
     GuidString? CultureGuid { get; set; }
 
-    string Description { get; set; }
+    new string Description { get; set; }
 
-    string Name { get; set; }
+    new string Name { get; set; }
 
-    string Notes { get; set; }
+    new string Notes { get; set; }
 
-    GuidString? ParentGuid { get; set; }
+    new GuidString? ParentGuid { get; set; }
 
     int Sequence { get; set; }
 

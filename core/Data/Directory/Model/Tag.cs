@@ -4,17 +4,11 @@ using ElviLor.Data.Directory.Entities;
 
 namespace ElviLor.Data.Directory.Model;
 
-public class Tag : DirectoryRecord, ITag
+public class Tag : NamedDirectoryRecord, ITag
 {
     public GuidString ComponentGuid { get; set; }
 
     public GuidString? CultureGuid { get; set; }
-
-    public string Description { get; set; }
-
-    public string Name { get; set; }
-
-    public string Notes { get; set; }
 
     public GuidString? ParentGuid { get; set; }
 
