@@ -23,6 +23,8 @@ public static class Seed
                 Add(seed, "Cultures", context.CultureRepository, typeof(Culture));
                 Add(seed, "Currencies", context.CurrencyRepository, typeof(Currency));
                 Add(seed, "TimeZones", context.TimeZoneRepository, typeof(ElviLor.Data.Directory.Model.TimeZone));
+                Add(seed, "Components", context.ComponentRepository, typeof(Component));
+                Add(seed, "ParameterDefinitions", context.ObjectParameterDefinitionRepository, typeof(ObjectParameterDefinition));
                 context.SaveChanges();
             }
         }

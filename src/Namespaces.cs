@@ -196,3 +196,4 @@ namespace ElviLor.Web.ViewModel.ModelInput { }
 namespace ElviLor.Web.ViewModel.Response { }
 namespace ElviLor.Web.ViewModel.Vendor.MMenu { }
 namespace ElviLor.Web.Vue.Component { }
+namespace RazorEngine.Compilation.ImpromptuInterface { }

@@ -20,6 +20,10 @@ public static class StringExtensions
         }
     }
 
-    /// <summary>The text with its %NAME% environment variables replaced by their values.</summary>
-    public static string ExpandVariables(this string value) => value == null ? null : Environment.ExpandEnvironmentVariables(value);
+    /// <summary>
+    /// The text with its %NAME% variables replaced by their values: the engine's %AppBase% (the
+    /// folder the program runs from), then the environment's.
+    /// </summary>
+    public static string ExpandVariables(this string value) =>
+        value == null ? null : Environment.ExpandEnvironmentVariables(value.Replace("%AppBase%", AppContext.BaseDirectory, StringComparison.OrdinalIgnoreCase));
 }

@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Reflection;
+using ElviLor.Abstractions.Managers;
 using ElviLor.Web.Events;
 using ElviLor.Web.ViewModel.Base;
 using Newtonsoft.Json.Linq;
@@ -38,15 +39,32 @@ public class ViewModelController : IDisposable
         return s_types.Value.GetValueOrDefault(typeName);
     }
 
-    /// <summary>Builds the view model of that class name, or null when there is none.</summary>
+    /// <summary>
+    /// Builds the view model of that class name, or null when there is none: with the instance id
+    /// when it takes one, else with no arguments.
+    /// </summary>
     public static BaseVM CreateInstanceByTypeName(string typeName, string instanceId)
     {
         var type = FindType(typeName);
         if (type is null)
             return null;
-        if (instanceId != null && type.GetConstructor(new[] { typeof(string) }) is { } withId)
-            return (BaseVM)withId.Invoke(new object[] { instanceId });
-        return (BaseVM)Activator.CreateInstance(type);
+        try
+        {
+            if (instanceId != null && type.GetConstructor(new[] { typeof(string) }) is { } withId)
+                return (BaseVM)withId.Invoke(new object[] { instanceId });
+            if (type.GetConstructor(Type.EmptyTypes) is { } plain)
+                return (BaseVM)plain.Invoke(null);
+            // Otherwise the shortest constructor, with the program's services for its parameters
+            // (nothing where none is registered).
+            var constructor = type.GetConstructors().OrderBy(x => x.GetParameters().Length).First();
+            return (BaseVM)constructor.Invoke(constructor.GetParameters()
+                .Select(x => ServiceLocator.Current.Provider?.GetService(x.ParameterType)).ToArray());
+        }
+        catch (TargetInvocationException e) when (e.InnerException != null)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            throw;
+        }
     }
 
     /// <summary>Sends the whole state of the view model, then what its PostLoad changed.</summary>

@@ -58,13 +58,19 @@ public static class ViewModelJson
 
     /// <summary>
     /// Runs the setter of the property the browser names (its C# or JSON name; a dotted path sets a
-    /// property of an object the view model holds) with the value converted to its type.
+    /// property of an object the view model holds, a number in it picks an item of a list) with the
+    /// value converted to its type.
     /// </summary>
     public static void SetProperty(object target, string path, JToken value)
     {
         var names = path.Split('.');
         for (var i = 0; i < names.Length; i++)
         {
+            if (target is System.Collections.IList list && int.TryParse(names[i], out var index) && i < names.Length - 1)
+            {
+                target = list[index];
+                continue;
+            }
             var property = FindProperty(target.GetType(), names[i])
                 ?? throw new InvalidOperationException($"{target.GetType().Name} has no property {names[i]}.");
             if (i < names.Length - 1)
@@ -78,10 +84,14 @@ public static class ViewModelJson
         }
     }
 
+    private static int Depth(Type type) => type == null ? 0 : 1 + Depth(type.BaseType);
+
     private static PropertyInfo FindProperty(Type type, string name)
     {
+        // A property that hides an inherited one of the same name comes first.
         var properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(x => x.GetIndexParameters().Length == 0)
+            .OrderByDescending(x => Depth(x.DeclaringType))
             .ToList();
         return properties.FirstOrDefault(x => x.Name == name)
             ?? properties.FirstOrDefault(x => x.GetCustomAttribute<JsonPropertyAttribute>()?.PropertyName == name)

@@ -1,4 +1,5 @@
 using ElviLor.Abstractions;
+using ElviLor.Abstractions.Exceptions;
 using ElviLor.Data.Directory.Entities.Base;
 using ElviLor.Data.Directory.Services.Base;
 using ElviLor.Utils;
@@ -18,10 +19,13 @@ public class DirectoryRepository<T, TEntity> : Repository<T, TEntity>, IDirector
 
     /// <summary>
     /// Writes the value of each definition that has one, as text for strings and bools and as
-    /// JSON otherwise, and commits.
+    /// JSON otherwise, and commits; nothing is written while a required parameter has no value.
     /// </summary>
     public void SaveParameters(T entity, List<IObjectParameterDefinition> definitions, Dictionary<string, object> values)
     {
+        var missing = definitions.FirstOrDefault(x => x.RequiredFlag && (!values.TryGetValue(x.ParameterName, out var value) || string.IsNullOrEmpty(value?.ToString())));
+        if (missing != null)
+            throw new CarbonException(missing.RequiredMessage ?? $"{missing.DisplayName ?? missing.ParameterName} is required.");
         var parameters = Context.Set<Model.ObjectParameter>();
         foreach (var definition in definitions)
         {

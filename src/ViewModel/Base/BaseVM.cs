@@ -1,6 +1,8 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
 using ElviLor.Abstractions.Managers;
+using ElviLor.Data.Directory;
+using ElviLor.Features.Directory;
 using ElviLor.Managers.Engine;
 using ElviLor.Web.Events;
 
@@ -78,6 +80,9 @@ public class BaseVM : ElviLor.ViewModel.Observable, IDisposable
     protected static ICarbonManagerAdapter GetManager() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager();
 
     protected static TAdapter GetManager<TAdapter>() where TAdapter : class => GetManager() as TAdapter;
+
+    /// <summary>A new unit of work on the directory.</summary>
+    protected static IDirectoryDbContext CurrentContext => GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
 
     public void PushUpdates()
     {

@@ -99,7 +99,7 @@ public abstract class BaseDirectoryComponentVM<TModel, TEntity, TComponent>
 	public GuidString ComponentGuid
 	{
 		get => Get<GuidString>();
-		private set => Set(value);
+		protected set { Set(value); if (!value.IsEmpty && ParameterDefinitions != null) LoadParameters(Guid, value); }
 	}
 
 	public override bool DisplayParameters => true;

@@ -84,7 +84,7 @@ namespace ElviLor.Web.ViewModel.Engine.Storage
                 this.ViewModelItemChanged.Invoke(this, new Events.VMItemChangedEventArgs()
                 {
                     Success = true,
-                    Message = "Storage saved successfully."
+                    Message = "Storage removed successfully."
 
                 });
             }

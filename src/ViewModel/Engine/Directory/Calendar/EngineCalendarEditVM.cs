@@ -108,7 +108,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Calendar
 				var repo = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().CalendarRepository;
 				repo.Remove(Entity);
 				repo.Save();
-				ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs { Success = true, Message = $"Calendar saved successfully." });
+				ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs { Success = true, Message = $"Calendar removed successfully." });
 			}
 			finally
 			{

@@ -96,7 +96,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Certificate
 				var repo = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().CertificateRepository;
 				repo.Remove(Entity);
 				repo.Save();
-				ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs { Success = true, Message = $"Certificate saved successfully." });
+				ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs { Success = true, Message = $"Certificate removed successfully." });
 			}
 			finally
 			{

@@ -81,7 +81,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Cluster
                 clusterRepository.Remove(Entity);
                 clusterRepository.Save();
 
-                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs { Success = true, Message = "Cluster saved successfully." });
+                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs { Success = true, Message = "Cluster removed successfully." });
             }
             finally
             {

@@ -131,7 +131,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
 
                 // The success event is raised only after Save returns; an exception skips it and
                 // propagates to the caller.
-                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs { Success = true, Message = "Cluster saved successfully." });
+                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs { Success = true, Message = "Component removed successfully." });
             }
             finally
             {

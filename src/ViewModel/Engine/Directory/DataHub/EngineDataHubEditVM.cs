@@ -99,7 +99,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataHub
         #region EditableVM
         /// <summary>
         /// IsSaving is always cleared in the finally. Exceptions go on to the caller without
-        /// raising an event. The message says "saved" for a remove.
+        /// raising an event.
         /// </summary>
         public override bool RemoveRecord(EngineDataHubEditVM model = null)
         {
@@ -119,7 +119,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataHub
                     new Events.VMItemChangedEventArgs()
                     {
                         Success = true,
-                        Message = "Data Hub saved successfully."
+                        Message = "Data Hub removed successfully."
                     });
             }
             finally

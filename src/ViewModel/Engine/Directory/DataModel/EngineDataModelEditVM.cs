@@ -191,12 +191,11 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataModel
 
                 dataModelRepo.Save();
 
-                // The success message says "saved" even though this is a remove.
                 ViewModelItemChanged.Invoke(this,
                     new Events.VMItemChangedEventArgs()
                     {
                         Success = true,
-                        Message = "Data Model saved successfully."
+                        Message = "Data Model removed successfully."
                     });
             }
             finally

@@ -132,7 +132,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
                 var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataTransformRepository;
                 repository.Remove(Entity);
                 repository.Save();
-                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"Data Transform saved successfully." });
+                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"Data Transform removed successfully." });
 
             }
             finally { IsSaving = false; PushUpdates(); }

@@ -159,7 +159,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.FileSystem
                 ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs()
                 {
                     Success = true,
-                    Message = $@"File System saved successfully."
+                    Message = $@"File System removed successfully."
                 });
             }
             finally

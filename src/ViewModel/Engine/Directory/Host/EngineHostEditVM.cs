@@ -204,7 +204,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Host
                 ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs()
                 {
                     Success = true,
-                    Message = $@"Host saved successfully."
+                    Message = $@"Host removed successfully."
                 });
             }
             finally

@@ -159,7 +159,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.IdentityProvider
                 ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs()
                 {
                     Success = true,
-                    Message = $@"Identity Provider saved successfully."
+                    Message = $@"Identity Provider removed successfully."
                 });
             }
             finally

@@ -98,7 +98,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MicroService
             
             // Tracking is reset after setup, so the values just loaded are not counted as user
             // changes.
-            ResetTracking(vm: this);
+            ResetTracking(model: this);
         }
 		
 		public override void UpdateEntity()
@@ -134,7 +134,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MicroService
                 context.Remove(Entity);
                 context.Save();
                 
-                ViewModelItemChanged(this, new VMItemChangedEventArgs() {Success = true, Message = "MicroService saved successfully."});
+                ViewModelItemChanged(this, new VMItemChangedEventArgs() {Success = true, Message = "MicroService removed successfully."});
             } finally {
             	// The finally block always clears IsSaving and pushes again, even when Remove or
             	// Save throws.
@@ -176,7 +176,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MicroService
                 context.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());
                 
                 // Tracking is reset after saving, so the saved values count as the new baseline.
-                ResetTracking(vm: this);
+                ResetTracking(model: this);
                 
                 // The guid is taken from the entity after Save, so a newly added service is
                 // addressed by its stored guid from then on.

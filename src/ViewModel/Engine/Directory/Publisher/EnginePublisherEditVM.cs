@@ -1,3 +1,8 @@
+using ElviLor.Web.Events;
+using ElviLor.Components.Publisher;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Web.ViewModel.Base.Directory;
+
 namespace ElviLor.Web.ViewModel.Engine.Directory.Publisher
 {
 	public class EnginePublisherEditVM : BaseDirectoryComponentVM<EnginePublisherEditVM, IPublisher, IPublisherComponent>
@@ -110,7 +115,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Publisher
 				preop.Remove(Entity);
 				preop.Save();
 
-				ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = $"Publisher saved successfully." });
+				ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = $"Publisher removed successfully." });
 			}
 			finally
 			{

@@ -1,3 +1,7 @@
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Data.Directory.Services.Base;
+using ElviLor.Web.Models.Entities;
+
 namespace ElviLor.Web.ViewModel.Engine.Directory.Publisher
 {
 	public class EnginePublisherGridVM : EngineDirectoryGridVM<PublisherDTO, IPublisher>

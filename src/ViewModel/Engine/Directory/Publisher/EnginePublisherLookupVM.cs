@@ -1,3 +1,6 @@
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Data.Directory.Services.Base;
+
 namespace ElviLor.Web.ViewModel.Engine.Directory.Publisher
 {
 	public class EnginePublisherLookupVM : EngineDirectoryListVM<IPublisher>

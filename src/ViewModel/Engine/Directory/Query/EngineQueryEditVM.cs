@@ -631,12 +631,11 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
                 repository.Remove(Entity);
                 repository.Save();
 
-                // The success message says "saved" even though this path deletes the query.
                 ViewModelItemChanged(this,
                                      new VMItemChangedEventArgs
                                      {
                                          Success = true,
-                                         Message = "Query saved successfully."
+                                         Message = "Query removed successfully."
                                      });
             }
             finally

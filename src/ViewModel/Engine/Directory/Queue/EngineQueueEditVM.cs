@@ -96,7 +96,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Queue
                 ViewModelItemChanged(this, new Events.VMItemChangedEventArgs
                 {
                     Success = true,
-                    Message = "Queue saved successfully."
+                    Message = "Queue removed successfully."
                 });
             }
             finally

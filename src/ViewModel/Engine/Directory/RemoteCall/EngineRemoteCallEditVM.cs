@@ -97,7 +97,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.RemoteCall
                 ViewModelItemChanged(this, new Events.VMItemChangedEventArgs
                 {
                     Success = true,
-                    Message = "Remote Call saved successfully."
+                    Message = "Remote Call removed successfully."
                 });
             }
             finally

@@ -81,8 +81,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Subscriber
                 repository.Remove(Entity);
                 repository.Save();
 
-                // Deletion reports success with the same message text as saving.
-                ViewModelItemChanged(this, new VMItemChangedEventArgs() { Success = true, Message = $"Subscriber saved successfully." });
+                ViewModelItemChanged(this, new VMItemChangedEventArgs() { Success = true, Message = $"Subscriber removed successfully." });
 
             }
             finally

@@ -90,7 +90,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Topic
                 tre.Remove(Entity);
                 tre.Save();
 
-                ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Topic saved successfully." });
+                ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Topic removed successfully." });
             }
             finally
             {

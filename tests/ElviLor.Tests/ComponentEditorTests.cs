@@ -1,0 +1,122 @@
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static ElviLor.Tests.Screen;
+
+namespace ElviLor.Tests;
+
+/// <summary>The component editors: each saves a record with its component, and the calendar's parameters.</summary>
+[Collection("host")]
+public class ComponentEditorTests(HostFixture host)
+{
+    /// <summary>Each row is one screen: the editor, its grid and lookup, and the word its messages use.</summary>
+    [Theory]
+    [InlineData("Certificate", "Certificate")]
+    [InlineData("Cluster", "Cluster")]
+    [InlineData("DataHub", "Data Hub")]
+    [InlineData("DataModel", "Data Model")]
+    [InlineData("DataTransform", "Data Transform")]
+    [InlineData("Device", "Device")]
+    [InlineData("DocumentManagement", "Document Management")]
+    [InlineData("Endpoint", "Endpoint")]
+    [InlineData("FileSystem", "File System")]
+    [InlineData("Host", "Host")]
+    [InlineData("Identity", "Identity")]
+    [InlineData("IdentityProvider", "Identity Provider")]
+    [InlineData("MicroService", "Micro Service")]
+    [InlineData("Publisher", "Publisher")]
+    [InlineData("Queue", "Queue")]
+    [InlineData("RemoteCall", "Remote Call")]
+    [InlineData("Storage", "Storage")]
+    [InlineData("Subscriber", "Subscriber")]
+    [InlineData("Topic", "Topic")]
+    public async Task ManageAComponentRecord(string screen, string word)
+    {
+        await using var admin = await host.Connect();
+        var editor = $"Engine{screen}EditVM";
+        var name = $"Test {word} {Guid.NewGuid():N}";
+        var edit = await admin.Request(editor);
+        await admin.Command(editor, "AddEntity");
+        var component = (string)edit["ComponentListVM"]["Items"].First()["Key"];
+        await admin.Update(editor, Values(("Name", name), ("Description", "made by a test")));
+        await admin.Request(editor + ".EngineComponentLookupVM");
+        await admin.Update(editor + ".EngineComponentLookupVM", Values(("SelectedKey", component)));
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        Assert.Contains(name, await GridValues(admin, $"Engine{screen}GridVM"));
+        var item = (await admin.Request($"Engine{screen}LookupVM"))["Items"].Single(x => (string)x["Value"] == name);
+        await admin.Update(editor, Values(("SelectedGuid", (string)item["Key"])));
+        Assert.Equal("made by a test", (string)edit["Description"]);
+        Assert.Equal(component, (string)edit["ComponentGuid"]);
+
+        await admin.Command(editor, "DeleteEntity");
+        Assert.Contains("removed successfully", (string)edit["NotificationMessage"]);
+    }
+
+    /// <summary>
+    /// The calendar's component takes parameters: a country from a drop-down (required), the working
+    /// days and whether weekends show.
+    /// </summary>
+    [Fact]
+    public async Task ManageCalendarsWithTheirParameters()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineCalendarEditVM";
+        var edit = await admin.Request(editor);
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("Name", "Team calendar")));
+        var groups = edit["ParameterGroups"];
+        Assert.Equal(new[] { "Region", "Working week" }, groups.Select(x => (string)x["GroupName"]));
+        var country = groups[0]["Parameters"][0];
+        Assert.Equal("dropdown", (string)country["InputRenderer"]);
+        var japan = (string)country["Helper"]["Data"].Single(x => (string)x["Value"] == "Japan (JP)")["Key"];
+
+        await admin.Command(editor, "SaveEntity");
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Contains("Please choose the country of the calendar.", (string)edit["NotificationMessage"]);
+
+        // The record itself was saved before its parameters were refused, so it is reopened to finish it.
+        var calendar = (string)(await admin.Request("EngineCalendarLookupVM"))["Items"].Single(x => (string)x["Value"] == "Team calendar")["Key"];
+        await admin.Update(editor, Values(("SelectedGuid", calendar)));
+        await admin.Update(editor, Values(("ParameterGroups.0.Parameters.0.Value", japan), ("ParameterGroups.1.Parameters.0.Value", 4)));
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", calendar)));
+        Assert.Equal(japan, (string)edit["ParameterGroups"][0]["Parameters"][0]["Value"]);
+        Assert.Equal(4, (int)edit["ParameterGroups"][1]["Parameters"][0]["Value"]);
+        Assert.True((bool)edit["ParameterGroups"][1]["Parameters"][1]["Value"]);
+    }
+
+    [Fact]
+    public async Task ManageComponentRegistrations()
+    {
+        await using var admin = await host.Connect();
+        var edit = await Add(admin, "EngineComponentEditVM", Values());
+        Assert.Contains("New Component", await GridValues(admin, "EngineComponentGridVM"));
+        await admin.Command("EngineComponentEditVM", "DeleteEntity");
+        Assert.Equal("Component removed successfully.", (string)edit["NotificationMessage"]);
+
+        // An editor's component list offers only the components of its own kind.
+        var calendars = await admin.Request("EngineCalendarEditVM");
+        Assert.Equal(new[] { "Calendar" }, calendars["ComponentListVM"]["Items"].Select(x => (string)x["Value"]));
+    }
+
+    [Fact]
+    public async Task ADataTransformIsValidatedWithTheDefaultValidator()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineDataTransformEditVM";
+        var edit = await admin.Request(editor);
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("Name", "")));
+        await admin.Command(editor, "SaveEntity");
+        Assert.False((bool)edit["ValidationVM"]["IsValid"]);
+        Assert.Contains("Name is required.", edit["ValidationVM"]["ValidationResult"].ToString());
+
+        await admin.Update(editor, Values(("Name", "Orders to invoices")));
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)edit["ValidationVM"]["IsValid"]);
+    }
+}
