@@ -1,6 +1,7 @@
 // Usings that files of the first commit rely on without writing them.
 global using System;
 global using System.Collections.Generic;
+global using System.Diagnostics;
 global using System.Linq;
 global using System.Threading.Tasks;
 global using System.Runtime.Serialization;

@@ -5,6 +5,9 @@ namespace ElviLor.Extensions;
 
 public static class ObjectExtensions
 {
+    /// <summary>Disposes the object when it is disposable.</summary>
+    public static void TryDispose(this object value) => (value as IDisposable)?.Dispose();
+
     /// <summary>The value as the given type: text is parsed, numbers are converted, null stays null.</summary>
     public static object ConvertToType(this object value, Type type)
     {

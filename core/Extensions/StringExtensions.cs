@@ -20,6 +20,8 @@ public static class StringExtensions
         }
     }
 
+    public static bool IsNotNullOrEmpty(this string value) => !string.IsNullOrEmpty(value);
+
     /// <summary>
     /// The text with its %NAME% variables replaced by their values: the engine's %AppBase% (the
     /// folder the program runs from), then the environment's.

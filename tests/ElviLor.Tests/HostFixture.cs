@@ -86,6 +86,14 @@ public sealed class VmClient : IAsyncDisposable
         return this[vmId];
     }
 
+    /// <summary>Waits until the view model's state, which work in the background pushes, meets the condition.</summary>
+    public async Task<JObject> WaitFor(string vmId, Func<JObject, bool> condition)
+    {
+        for (var i = 0; i < 1000 && !condition(this[vmId]); i++)
+            await Task.Delay(10);
+        return this[vmId];
+    }
+
     public ValueTask DisposeAsync() => _connection.DisposeAsync();
 }
 

@@ -10,6 +10,6 @@ public interface IComponentsCarbonFeature
     /// <summary>A new instance of the class registered under the component's Guid, or null.</summary>
     ICarbonComponent ActivateComponentByGuid(GuidString componentGuid);
 
-    /// <summary>The component that does the entity's work.</summary>
+    /// <summary>The component that does the entity's work, set up with the entity's parameters.</summary>
     ICarbonComponent ActivateDirectoryComponent(IDirectoryComponent entity);
 }

@@ -60,7 +60,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
                         // The entity's configured component is activated. A result that is not an
                         // IDataSourceComponent comes back as null.
                         var component = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IComponentsCarbonFeature>()
-                            .ActivateDirectoryComponent(Entity, null, null) as IDataSourceComponent;
+                            .ActivateDirectoryComponent(Entity) as IDataSourceComponent;
 
                         if (component != null)
                         {

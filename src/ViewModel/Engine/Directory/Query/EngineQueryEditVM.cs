@@ -133,9 +133,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
             {
                 Set(value);
 
-                // The token is passed to Task.Run but _ExecuteQueryTask never checks it.
-                // Cancelling only prevents a task that has not started yet; a query already inside
-                // ExecuteQuery runs until it ends.
+                // The run stops waiting for the query and reports it cancelled; a query already
+                // inside ExecuteQuery still runs to its end, and its result is dropped.
                 _queryCancellationTokenSource?.Cancel();
             }
         }
@@ -357,10 +356,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
 
                 try
                 {
-                    // Wait wraps failures in AggregateException, so a cancelled task lands in the
-                    // general catch rather than the OperationCanceledException catch below. The
-                    // base exception then reaches the outer handler.
-                    task.Wait();
+                    // Waiting stops with an OperationCanceledException when the run is cancelled;
+                    // other failures are wrapped in an AggregateException whose base exception
+                    // reaches the outer handler.
+                    task.Wait(cancellationTokenSource.Token);
 
                     QueryResult = task.Result;
 
@@ -602,9 +601,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
 
             if (entity is not null && EditorVM is not null)
             {
-                // The query text is taken from Cooked, not from Content, so whatever transform
-                // Cooked applies is what gets stored.
-                entity.QueryText = EditorVM.Cooked;
+                // The query text is taken from Content, where it was loaded.
+                entity.QueryText = EditorVM.Content;
             }
         }
 

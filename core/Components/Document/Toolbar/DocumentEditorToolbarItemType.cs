@@ -1,0 +1,8 @@
+namespace ElviLor.Components.Document.Toolbar;
+
+public enum DocumentEditorToolbarItemType
+{
+    Button,
+    ButtonGroup,
+    Separator
+}

@@ -1,0 +1,140 @@
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static ElviLor.Tests.Screen;
+
+namespace ElviLor.Tests;
+
+/// <summary>What components do: test a data source and a connection, run queries, work on documents.</summary>
+[Collection("host")]
+public class ComponentActionTests(HostFixture host) : IDisposable
+{
+    private readonly string _database = Path.Combine(Path.GetTempPath(), $"elvilor-sales-{Guid.NewGuid():N}.db");
+
+    public void Dispose() => File.Delete(_database);
+
+    /// <summary>A small database for the components to work on.</summary>
+    private string SalesDatabase()
+    {
+        using var connection = new SqliteConnection($"Data Source={_database}");
+        connection.Open();
+        using var command = connection.CreateCommand();
+        command.CommandText = "CREATE TABLE Sales (Region TEXT, Amount INTEGER); INSERT INTO Sales VALUES ('North', 10), ('South', 20), ('East', 30);";
+        command.ExecuteNonQuery();
+        SqliteConnection.ClearAllPools();
+        return $"Data Source={_database}";
+    }
+
+    /// <summary>Adds a record whose component is the one of that name.</summary>
+    private static async Task<JObject> AddWithComponent(VmClient admin, string editor, string component, Dictionary<string, object> values)
+    {
+        var edit = await admin.Request(editor);
+        await admin.Command(editor, "AddEntity");
+        await admin.Request(editor + ".EngineComponentLookupVM");
+        await admin.Update(editor + ".EngineComponentLookupVM", Values(("SelectedKey", (string)edit["ComponentListVM"]["Items"].Single(x => (string)x["Value"] == component)["Key"])));
+        await admin.Update(editor, values);
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        return edit;
+    }
+
+    [Fact]
+    public async Task TestADatabaseConnection()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineDatabaseConnectionEditVM";
+        var edit = await AddWithComponent(admin, editor, "SQLite Database", Values(("Name", "Sales"), ("ConnectionString", SalesDatabase())));
+        await admin.Update(editor, Values(("TestConnection", true)));
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        await admin.Update(editor, Values(("ConnectionString", "Data Source=/no/such/folder/sales.db"), ("TestConnection", true)));
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.StartsWith("Errors: ", (string)edit["NotificationMessage"]);
+    }
+
+    [Fact]
+    public async Task TestADataSource()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineDataSourceEditVM";
+        var edit = await admin.Request(editor);
+        await AddWithComponent(admin, editor, "SQLite Data Source", Values(("Name", "Sales feed"), ("ParameterGroups.0.Parameters.0.Value", SalesDatabase())));
+        await admin.Update(editor, Values(("TestDataSource", true)));
+        Assert.Equal("Success!", (string)edit["NotificationMessage"]);
+
+        await admin.Update(editor, Values(("ParameterGroups.0.Parameters.0.Value", "Data Source=/no/such/folder/feed.db")));
+        await admin.Command(editor, "SaveEntity");
+        await admin.Update(editor, Values(("TestDataSource", true)));
+        Assert.StartsWith("Errors: ", (string)edit["NotificationMessage"]);
+    }
+
+    /// <summary>Runs the SQL of the query editor on the database connection and waits for the run to end.</summary>
+    private static async Task<JObject> Run(VmClient admin, string sql, bool stop = false)
+    {
+        const string editor = "EngineQueryEditVM";
+        await admin.Update(editor, Values(("EditorVM.Content", sql), ("ExecuteQuery", true)));
+        if (stop)
+        {
+            await admin.WaitFor(editor, x => (bool?)x["IsExecuting"] == true);
+            await admin.Update(editor, Values(("StopQuery", true)));
+        }
+        return (JObject)(await admin.WaitFor(editor, x => (bool?)x["IsExecuting"] == false && (bool?)x["QueryResult"]?["IsExecuted"] == true))["QueryResult"];
+    }
+
+    [Fact]
+    public async Task RunAQueryAgainstADatabaseConnection()
+    {
+        await using var admin = await host.Connect();
+        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", "Sales for queries"), ("ConnectionString", SalesDatabase())));
+        var connection = (string)(await admin.Request("EngineDatabaseConnectionLookupVM"))["Items"].Single(x => (string)x["Value"] == "Sales for queries")["Key"];
+        const string editor = "EngineQueryEditVM";
+        var edit = await AddWithComponent(admin, editor, "Query", Values(("Name", "Big sales"), ("SelectedDatabaseConnection", connection),
+            ("EditorVM.Content", "SELECT Region, Amount FROM Sales WHERE Amount >= 20 ORDER BY Amount")));
+
+        var result = await Run(admin, "SELECT Region, Amount FROM Sales WHERE Amount >= 20 ORDER BY Amount");
+        Assert.False((bool)result["IsError"], (string)result["ErrorMessage"]);
+        Assert.Equal(new[] { "Region", "Amount" }, result["Columns"].Select(x => (string)x["title"]));
+        Assert.Equal(new[] { "South", "East" }, result["Items"].Select(x => (string)x["Region"]));
+
+        result = await Run(admin, "SELECT Amount FROM Nowhere");
+        Assert.True((bool)result["IsError"]);
+        Assert.Contains("no such table: Nowhere", (string)result["ErrorMessage"]);
+
+        result = await Run(admin, "WITH RECURSIVE n(x) AS (SELECT 1 UNION ALL SELECT x + 1 FROM n WHERE x < 30000000) SELECT count(*) FROM n", stop: true);
+        Assert.True((bool)result["IsCancelled"]);
+
+        var query = (string)(await admin.Request("EngineQueryLookupVM"))["Items"].Single(x => (string)x["Value"] == "Big sales")["Key"];
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", query)));
+        Assert.Equal("SELECT Region, Amount FROM Sales WHERE Amount >= 20 ORDER BY Amount", (string)edit["EditorVM"]["Content"]);
+    }
+
+    [Fact]
+    public async Task EditAndRunADocument()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineDocumentEditVM";
+        var edit = await AddWithComponent(admin, editor, "JSON Document", Values(("Name", "Prices"),
+            ("EditorVM.Content", "{\"fruit\":[{\"name\":\"apple\",\"price\":3},{\"name\":\"pear\",\"price\":5}]}"),
+            ("ParameterGroups.0.Parameters.0.Value", "$.fruit[?(@.price > 4)].name")));
+        JToken Editor() => edit["EditorVM"];
+
+        await admin.Update(editor, Values(("Validate", true)));
+        Assert.Equal("Valid JSON.", (string)Editor()["StatusText"]);
+        await admin.Update(editor, Values(("Execute", true)));
+        Assert.Equal(new[] { "pear" }, JArray.Parse((string)Editor()["Output"]).Select(x => (string)x));
+        await admin.Update(editor, Values(("Parse", true)));
+        Assert.Contains("fruit[1].price", (string)Editor()["Output"]);
+        await admin.Update(editor, Values(("Compile", true)));
+        Assert.Equal("{\"fruit\":[{\"name\":\"apple\",\"price\":3},{\"name\":\"pear\",\"price\":5}]}", (string)Editor()["Output"]);
+        await admin.Update(editor, Values(("Format", true)));
+        Assert.StartsWith("{\r\n  \"fruit\"".Replace("\r\n", Environment.NewLine), (string)Editor()["Content"]);
+
+        await admin.Update(editor, Values(("ExecuteCommand", "Compile")));
+        Assert.Equal("Compiled.", (string)Editor()["StatusText"]);
+        await admin.Update(editor, Values(("EditorVM.Content", "{ \"fruit\": [ }"), ("Validate", true)));
+        Assert.Contains("Unexpected character", (string)Editor()["StatusText"]);
+        await admin.Update(editor, Values(("ExecuteCommand", "NoSuchCommand")));
+        Assert.Equal("Unable to find method NoSuchCommand on component.", (string)Editor()["StatusText"]);
+    }
+}
