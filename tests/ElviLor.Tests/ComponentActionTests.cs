@@ -72,15 +72,16 @@ public class ComponentActionTests(HostFixture host) : IDisposable
     private static async Task<JObject> Run(VmClient admin, string sql, bool stop = false)
     {
         const string editor = "EngineQueryEditVM";
-        var previous = admin[editor]["QueryResult"]?["StartDate"]?.ToString();
+        var previous = admin[editor]["QueryResult"]?["StartDate"]?.DeepClone();
         await admin.Update(editor, Values(("EditorVM.Content", sql), ("ExecuteQuery", true)));
         if (stop)
         {
             await admin.WaitFor(editor, x => (bool?)x["IsExecuting"] == true);
             await admin.Update(editor, Values(("StopQuery", true)));
+            return (JObject)(await admin.WaitFor(editor, x => (bool?)x["IsExecuting"] == false && (bool?)x["QueryResult"]["IsCancelled"] == true))["QueryResult"];
         }
         return (JObject)(await admin.WaitFor(editor, x => (bool?)x["IsExecuting"] == false && (bool?)x["QueryResult"]?["IsExecuted"] == true
-            && x["QueryResult"]["StartDate"]?.ToString() != previous))["QueryResult"];
+            && !JToken.DeepEquals(x["QueryResult"]["StartDate"], previous)))["QueryResult"];
     }
 
     [Fact]
