@@ -14,6 +14,7 @@ using ElviLor.Web.ViewModel;
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.AddSignalR();
 builder.Services.AddSingleton<IViewModelControllerFactory, ViewModelControllerFactory>();
+builder.Services.AddTransient(_ => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext());
 builder.Services.AddAuthentication("Basic")
     .AddScheme<BasicAuthenticationOptions, BasicAuthenticationHandler>("Basic", null);
 builder.Services.AddAuthorization(options =>

@@ -20,6 +20,7 @@ public abstract class EntityDbContext : DbContext
     protected override void ConfigureConventions(ModelConfigurationBuilder builder)
     {
         builder.Properties<GuidString>().HaveConversion<GuidStringConverter>();
+        builder.Properties<Models.ReportModel.Report>().HaveConversion<JsonTextConverter<Models.ReportModel.Report>>();
     }
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)

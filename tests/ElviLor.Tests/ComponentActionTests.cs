@@ -140,4 +140,39 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         await admin.Update(editor, Values(("ExecuteCommand", "NoSuchCommand")));
         Assert.Equal("Unable to find method NoSuchCommand on component.", (string)Editor()["StatusText"]);
     }
+
+    [Fact]
+    public async Task DesignAndRunAReport()
+    {
+        await using var admin = await host.Connect();
+        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", "Sales for reports"), ("ConnectionString", SalesDatabase())));
+        var connection = (string)(await admin.Request("EngineDatabaseConnectionLookupVM"))["Items"].Single(x => (string)x["Value"] == "Sales for reports")["Key"];
+        const string editor = "EngineReportEditVM";
+        var edit = await AddWithComponent(admin, editor, "Tabular Report", Values(("Name", "Sales by region"),
+            ("ParameterGroups.0.Parameters.0.Value", connection), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
+
+        await admin.Update(editor, Values(("GetSchema", true)));
+        var fields = (JArray)edit["ReportEditorVM"]["ChooseFields"];
+        Assert.Equal(new[] { "Region", "Amount" }, fields.Select(x => (string)x["fieldName"]));
+        fields[1]["isFilterable"] = true;
+        await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = fields }.ToString())));
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        const string viewer = "EngineReportViewerVM";
+        var view = await admin.Request(viewer);
+        var report = (string)(await admin.Request("EngineReportLookupVM"))["Items"].Single(x => (string)x["Value"] == "Sales by region")["Key"];
+        await admin.Update(viewer, Values(("PagerVM.PageSize", 2), ("SelectedGuid", report)));
+        Assert.Equal(3, (int)view["ReportResult"]["Pager"]["TotalRecords"]);
+        Assert.Equal(new[] { "North", "South" }, view["ReportResult"]["Data"]["Rows"].Select(x => (string)x["Region"]));
+
+        await admin.Update(viewer, Values(("PagerVM.CurrentPage", 2), ("RunReport", true)));
+        Assert.Equal(new[] { "East" }, view["ReportResult"]["Data"]["Rows"].Select(x => (string)x["Region"]));
+
+        await admin.Update(viewer, Values(("PagerVM.CurrentPage", 1), ("Filters.0.FieldOperator", ">="), ("Filters.0.Value", "20"), ("RunReport", true)));
+        Assert.Equal(2, (int)view["ReportResult"]["Pager"]["TotalRecords"]);
+        Assert.Equal(new[] { "South", "East" }, view["ReportResult"]["Data"]["Rows"].Select(x => (string)x["Region"]));
+        await admin.Update(viewer, Values(("SelectedGuid", report)));
+        Assert.Equal(3, (int)view["ReportResult"]["Pager"]["TotalRecords"]);
+    }
 }

@@ -6,4 +6,5 @@ namespace ElviLor.Data.Directory.Entities;
 
 public interface IReport : IDirectoryComponent
 {
+    ElviLor.Models.ReportModel.Report Model { get; set; }
 }

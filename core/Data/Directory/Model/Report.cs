@@ -6,4 +6,5 @@ namespace ElviLor.Data.Directory.Model;
 
 public class Report : ComponentRecord, IReport
 {
+    public ElviLor.Models.ReportModel.Report Model { get; set; }
 }

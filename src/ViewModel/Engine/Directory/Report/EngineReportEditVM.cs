@@ -55,7 +55,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                     // The component is activated once and cached, so a later change of the
                     // entity's component is not picked up by this instance.
                     if (_reportComponent == null)
-                        _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().ActivateDirectoryComponent<IReportComponent>(Entity);
+                        _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Components.IComponentsCarbonFeature>().ActivateDirectoryComponent(Entity) as IReportComponent;
 
                     if (_reportComponent != null)
                     {
@@ -210,8 +210,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                 repository.Remove(Entity);
                 repository.Save();
 
-                // The success message reads "saved" even though this path deletes the report.
-                ViewModelItemChanged(this, new() { Success = true, Message = "Report saved successfully." });
+                ViewModelItemChanged(this, new() { Success = true, Message = "Report removed successfully." });
             }
             finally
             {

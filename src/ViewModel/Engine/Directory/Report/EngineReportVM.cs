@@ -21,7 +21,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
         /// stored report. Every list is created here, so the designer can add to them without null
         /// checks. FormulaFields is the one list left null.
         /// </summary>
-        public EngineReportVM (Models.ReportModel.Report model = null)
+        public EngineReportVM (ReportModel model = null)
         {
             // The flags and list defaults below apply to both new and edited reports; the model
             // values that follow overwrite only the five options and SelectedFields.

@@ -143,13 +143,13 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                 if (!SelectedGuid.IsEmpty && _directoryDbContext != null)
                 {
                     _reportEntity = _directoryDbContext.ReportRepository.Find(_selectedGuid);
+                    Filters.Clear();
 
                     // Find may return null; reading Model then throws and the error is shown
                     // through ReportResult.
                     if (_reportEntity.Model?.DataModel?.Columns != null)
                     {
-                        // Filters are appended, not replaced, so picking a report again adds
-                        // another copy of each filterable column.
+                        // The filters of the report just picked replace those of the one before.
                         foreach (var report in _reportEntity.Model?.DataModel?.Columns)
                         {
                             if (report.IsFilterable)
@@ -236,7 +236,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                         // The component is cached from the first report run, so picking another
                         // report keeps using the component activated for the first one.
                         if (_reportComponent == null)
-                            _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Directory.IDirectoryCarbonFeature>().ActivateDirectoryComponent<IReportComponent>(_reportEntity);
+                            _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Components.IComponentsCarbonFeature>().ActivateDirectoryComponent(_reportEntity) as IReportComponent;
 
                         if (_reportComponent != null)
                         {
