@@ -152,7 +152,6 @@ namespace ElviLor.ViewModel.Enums { }
 namespace ElviLor.Web.AspNetCore { }
 namespace ElviLor.Web.Authentication.Basic.Events { }
 namespace ElviLor.Web.Compilation { }
-namespace ElviLor.Web.Components.Button { }
 namespace ElviLor.Web.Engine.Config { }
 namespace ElviLor.Web.Enums { }
 namespace ElviLor.Web.Extensions { }

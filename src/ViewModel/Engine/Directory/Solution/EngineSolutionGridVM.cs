@@ -3,7 +3,6 @@ using ElviLor.Data.Directory.Entities;
 using ElviLor.Data.Directory.Services.Base;
 using ElviLor.Features.Directory;
 using ElviLor.Managers.Engine;
-using ElviLor.Web.Components.Button;
 using ElviLor.Web.Models.Entities;
 using static ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>;
 
