@@ -2,9 +2,11 @@
 // engine's manager to its features, loads the seed data into an empty database, signs users in
 // with HTTP Basic and maps the view-model hub at /vm.
 using ElviLor.Abstractions.Managers;
+using ElviLor.Features.ClientAccount;
 using ElviLor.Features.Components;
 using ElviLor.Features.Directory;
 using ElviLor.Host;
+using ElviLor.Identity.Extensions;
 using ElviLor.Identity.Feature;
 using ElviLor.Managers.Engine;
 using ElviLor.Web.Authentication.Basic;
@@ -32,6 +34,9 @@ var identity = new IdentityCarbonFeature(app.Configuration.GetConnectionString("
 manager.AddFeature<IDirectoryCarbonFeature>(directory);
 manager.AddFeature<IIdentityCarbonFeature>(identity);
 manager.AddFeature<IComponentsCarbonFeature>(new ComponentsCarbonFeature(directory));
+var clientAccounts = new ClientAccountCarbonFeature(directory);
+manager.AddFeature<IClientAccountCarbonFeature>(clientAccounts);
+DateTimeExtensions.UserTimeZone = () => clientAccounts.UserTimeZone;
 app.Lifetime.ApplicationStopped.Register(directory.Dispose);
 app.Lifetime.ApplicationStopped.Register(identity.Dispose);
 Seed.Load(directory, identity, Path.Combine(app.Environment.ContentRootPath, app.Configuration["SeedFile"]), app.Configuration.GetSection("Administrator"));

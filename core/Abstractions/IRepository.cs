@@ -21,6 +21,9 @@ public interface IRepository<T> : IEnumerable<T> where T : class
 
     void Remove(T entity);
 
+    /// <summary>Stages the removal of the record with that Guid, when there is one.</summary>
+    void Remove(GuidString guid);
+
     /// <summary>Tracks a record read elsewhere as unchanged, so a later change or removal applies to it.</summary>
     void Attach(T entity);
 

@@ -21,6 +21,12 @@ public abstract class EntityDbContext : DbContext
     {
         builder.Properties<GuidString>().HaveConversion<GuidStringConverter>();
         builder.Properties<Models.ReportModel.Report>().HaveConversion<JsonTextConverter<Models.ReportModel.Report>>();
+        builder.Properties<IEnumerable<GuidString>>().HaveConversion<JsonTextConverter<IEnumerable<GuidString>>>();
+        builder.Properties<IEnumerable<string>>().HaveConversion<JsonTextConverter<IEnumerable<string>>>();
+        builder.Properties<Models.MetaDataModel>().HaveConversion<JsonTextConverter<Models.MetaDataModel>>();
+        builder.Properties<Models.ChartModel.Histogram>().HaveConversion<JsonTextConverter<Models.ChartModel.Histogram>>();
+        builder.Properties<Models.GeoCoordinateModel>().HaveConversion<JsonTextConverter<Models.GeoCoordinateModel>>();
+        builder.Properties<Maths.Vector3>().HaveConversion<JsonTextConverter<Maths.Vector3>>();
     }
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)

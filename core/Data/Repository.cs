@@ -38,6 +38,12 @@ public class Repository<T, TEntity> : IRepository<T>
 
     public virtual void Remove(T entity) => Set.Remove(TrackedCopy(entity) ?? (TEntity)entity);
 
+    public void Remove(GuidString guid)
+    {
+        if (Set.Find(guid) is { } entity)
+            Set.Remove(entity);
+    }
+
     public void Attach(T entity)
     {
         if (TrackedCopy(entity) is null)

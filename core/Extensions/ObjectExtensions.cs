@@ -5,6 +5,10 @@ namespace ElviLor.Extensions;
 
 public static class ObjectExtensions
 {
+    /// <summary>The object as indented JSON, for logs.</summary>
+    public static string PrettyPrint(this object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value, Newtonsoft.Json.Formatting.Indented,
+        new Newtonsoft.Json.JsonSerializerSettings { ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore });
+
     /// <summary>Disposes the object when it is disposable.</summary>
     public static void TryDispose(this object value) => (value as IDisposable)?.Dispose();
 

@@ -71,7 +71,7 @@ public class ViewModelController : IDisposable
     public async Task<int> RequestVM(string vmId, object vmArg)
     {
         var start = _sent;
-        var vm = _viewModels.GetOrAdd(vmId, Resolve);
+        var vm = Resolve(vmId);
         vm.Pusher = x => Send(vmId, x);
         vm.TakeChanges();
         Enqueue(vmId, ViewModelJson.Serialize(vm));
@@ -124,11 +124,18 @@ public class ViewModelController : IDisposable
             DisposeVM(vmId);
     }
 
+    /// <summary>A view model that the browser has requested.</summary>
     private BaseVM Find(string vmId)
     {
-        return _viewModels.TryGetValue(vmId, out var vm) ? vm : throw new InvalidOperationException($"{vmId} has not been requested.");
+        return _viewModels.ContainsKey(vmId.Split('.')[0]) && (!vmId.Contains('.') || _viewModels.ContainsKey(vmId))
+            ? Resolve(vmId)
+            : throw new InvalidOperationException($"{vmId} has not been requested.");
     }
 
+    /// <summary>
+    /// The view model at that address: the root is built once per connection, and each child is
+    /// asked of its parent every time, so a child the parent has replaced is the one found.
+    /// </summary>
     private BaseVM Resolve(string vmId)
     {
         var parts = vmId.Split('.');
@@ -140,13 +147,12 @@ public class ViewModelController : IDisposable
             var instanceId = nameAndInstance.Length > 1 ? nameAndInstance[1] : null;
             var key = string.Join('.', parts.Take(i + 1));
             vm = i == 0
-                ? (_viewModels.TryGetValue(key, out var root) ? root : CreateInstanceByTypeName(name, instanceId))
+                ? _viewModels.GetOrAdd(key, _ => CreateInstanceByTypeName(name, instanceId) ?? throw new InvalidOperationException($"There is no view model {key}."))
                 : (instanceId is null ? vm.GetSubVM(name) : vm.GetSubVM(name, instanceId));
             if (vm is null)
                 throw new InvalidOperationException($"There is no view model {key}.");
-            if (i < parts.Length - 1)
-                _viewModels.TryAdd(key, vm);
         }
+        _viewModels.TryAdd(vmId, vm);
         return vm;
     }
 

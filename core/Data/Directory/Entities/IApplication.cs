@@ -1,7 +1,7 @@
 using ElviLor.Abstractions;
 using ElviLor.Abstractions.Types;
 using ElviLor.Data.Directory.Entities.Base;
-using ElviLor.Engine.Service;
+using ElviLor.Configuration;
 
 namespace ElviLor.Data.Directory.Entities;
 

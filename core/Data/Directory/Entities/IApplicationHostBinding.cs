@@ -5,11 +5,11 @@ namespace ElviLor.Data.Directory.Entities;
 
 public interface IApplicationHostBinding : IEntity
 {
-    GuidString ApplicationGuid { get; }
+    GuidString ApplicationGuid { get; set; }
 
-    string IPV4Address { get; }
+    string IPV4Address { get; set; }
 
-    string IPV6Address { get; }
+    string IPV6Address { get; set; }
 
-    string Type { get; }
+    string Type { get; set; }
 }

@@ -5,9 +5,9 @@ namespace ElviLor.Data.Directory.Entities;
 
 public interface IApplicationIPFilter : IEntity
 {
-    GuidString ApplicationGuid { get; }
+    GuidString ApplicationGuid { get; set; }
 
-    string Blacklist { get; }
+    string Blacklist { get; set; }
 
-    string Whitelist { get; }
+    string Whitelist { get; set; }
 }

@@ -5,9 +5,9 @@ namespace ElviLor.Data.Directory.Entities;
 
 public interface IApplicationProxy : IEntity
 {
-    GuidString ApplicationGuid { get; }
+    GuidString ApplicationGuid { get; set; }
 
-    string ReverseRoute { get; }
+    string ReverseRoute { get; set; }
 
-    string Route { get; }
+    string Route { get; set; }
 }

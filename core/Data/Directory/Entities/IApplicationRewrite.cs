@@ -5,11 +5,11 @@ namespace ElviLor.Data.Directory.Entities;
 
 public interface IApplicationRewrite : IEntity
 {
-    GuidString ApplicationGuid { get; }
+    GuidString ApplicationGuid { get; set; }
 
-    string Regex { get; }
+    string Regex { get; set; }
 
-    string Replacement { get; }
+    string Replacement { get; set; }
 
-    int Sequence { get; }
+    int Sequence { get; set; }
 }

@@ -3,7 +3,6 @@ using ElviLor.Abstractions.Types;
 using ElviLor.Data.Directory.Entities;
 using ElviLor.Models;
 using ElviLor.Models.ChartModel;
-using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ElviLor.Data.Directory.Model;
 
@@ -11,7 +10,6 @@ public class Job : ComponentRecord, IJob
 {
     public string CronExpression { get; set; }
 
-    [NotMapped]
     public Histogram Histogram { get; set; }
 
     public int HistoryKeepCount { get; set; }
@@ -32,11 +30,9 @@ public class Job : ComponentRecord, IJob
 
     public bool LastRunSuccessFlag { get; set; }
 
-    [NotMapped]
     public MetaDataModel MetaData { get; set; }
 
     public int? Sequence { get; set; }
 
-    [NotMapped]
     public IEnumerable<string> Tags { get; set; }
 }

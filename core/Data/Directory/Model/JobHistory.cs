@@ -19,19 +19,16 @@ public class JobHistory : Record, IJobHistory
 
     public DateTime? Elapsed { get; set; }
 
-    [NotMapped]
     public GeoCoordinateModel EndCoordinate { get; set; }
 
     public DateTime? EndDate { get; set; }
 
-    [NotMapped]
     public Vector3 EndVector { get; set; }
 
     public string Exception { get; set; }
 
     public DateTime? ExpectedEndDate { get; set; }
 
-    [NotMapped]
     public IEnumerable<GuidString> Files { get; set; }
 
     public GuidString? HistoryGuid { get; set; }
@@ -55,7 +52,6 @@ public class JobHistory : Record, IJobHistory
 
     public StatusState JobStatus { get; set; }
 
-    [NotMapped]
     public MetaDataModel MetaData { get; set; }
 
     public GuidString? MetricGuid { get; set; }
@@ -64,7 +60,6 @@ public class JobHistory : Record, IJobHistory
 
     public long ProgressBatch { get; set; }
 
-    [NotMapped]
     public GeoCoordinateModel ProgressCoordinate { get; set; }
 
     public GuidString? ProgressCurrentGuid { get; set; }
@@ -77,7 +72,6 @@ public class JobHistory : Record, IJobHistory
 
     public long ProgressTotal { get; set; }
 
-    [NotMapped]
     public Vector3 ProgressVector { get; set; }
 
     public DateTime ScheduledStartDate { get; set; }
@@ -86,12 +80,10 @@ public class JobHistory : Record, IJobHistory
 
     public string StackTrace { get; set; }
 
-    [NotMapped]
     public GeoCoordinateModel StartCoordinate { get; set; }
 
     public DateTime StartDate { get; set; }
 
-    [NotMapped]
     public Vector3 StartVector { get; set; }
 
     public bool SuccessFlag { get; set; }

@@ -3,7 +3,6 @@ using ElviLor.Abstractions.Types;
 using ElviLor.Data.Directory.Entities;
 using ElviLor.Data.Directory.Enums;
 using ElviLor.Models;
-using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ElviLor.Data.Directory.Model;
 
@@ -11,7 +10,6 @@ public class MessageChannelItem : Record, IMessageChannelItem
 {
     public string? Body { get; set; }
 
-    [NotMapped]
     public IEnumerable<GuidString> Files { get; set; }
 
     public GuidString? FromUserAccountGuid { get; set; }
@@ -22,18 +20,15 @@ public class MessageChannelItem : Record, IMessageChannelItem
 
     public GuidString? MessageChannelGuid { get; set; }
 
-    [NotMapped]
     public MetaDataModel MetaData { get; set; }
 
     public DateTime? Sent { get; set; }
 
     public string? Subject { get; set; }
 
-    [NotMapped]
     public IEnumerable<string>? Tags { get; set; }
 
     public string? Topic { get; set; }
 
-    [NotMapped]
     public IEnumerable<GuidString>? ToUserAccounts { get; set; }
 }

@@ -35,7 +35,7 @@ public class EngineApplicationBindingVM : BaseVM
         GridVM.OnEdit += () =>
         {
             IsEdit = true;
-            EditVM.ApplicationGuid = GridVM.SelectedKey;
+            EditVM.ApplicationGuid = GridVM.ApplicationGuid;
             EditVM.SelectedGuid = GridVM.SelectedKey;
             UpdateVM();
         };

@@ -42,7 +42,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
             GridVM.OnEdit += () =>
             {
                 IsEdit = true;
-                EditVM.ApplicationGuid = GridVM.SelectedKey;
+                EditVM.ApplicationGuid = GridVM.ApplicationGuid;
                 EditVM.SelectedGuid = GridVM.SelectedKey;
 
                 UpdateVM();

@@ -32,7 +32,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
             this.GridVM.OnEdit += () =>
             {
                 this.IsEdit = true;
-                this.EditVM.ApplicationGuid = this.GridVM.SelectedKey;
+                this.EditVM.ApplicationGuid = this.GridVM.ApplicationGuid;
                 this.EditVM.SelectedGuid = this.GridVM.SelectedKey;
                 UpdateVM();
             };

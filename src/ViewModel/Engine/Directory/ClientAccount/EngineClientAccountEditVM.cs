@@ -329,10 +329,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                 UserAccountGuid = Entity.UserAccountGuid;
 
                 // Map cover and profile images
-                UserProfileImageFileGuid = GuidString.Parse(Entity.ProfileImageFileGUID);
-                // Both stored file guids are strings on the entity and are parsed here into
-                // GuidString values.
-                UserCoverImageFileGuid = GuidString.Parse(Entity.ProfileCoverImageFileGUID);
+                UserProfileImageFileGuid = new GuidString(Entity.ProfileImageFileGUID);
+                // Both stored file guids are strings on the entity and are read here into
+                // GuidString values; an account without a picture gets the empty guid.
+                UserCoverImageFileGuid = new GuidString(Entity.ProfileCoverImageFileGUID);
 
                 // Map more values
                 CountryGuid = Entity.CountryGuid;
@@ -555,10 +555,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                 IsSaving = true;
 
                 // The value is expected as a data URL such as "data:image/png;base64,AAAA"; the
-                // regex captures everything after the first comma as the base64 payload. If the
-                // pattern does not match, the captured group is empty and an empty byte array is
-                // stored rather than an error being raised.
-                if (!String.IsNullOrEmpty(value))
+                // regex captures everything after the first comma as the base64 payload. A value
+                // that is not an image data URL is refused.
+                if (!String.IsNullOrEmpty(value) && value.StartsWith("data:image/"))
                 {
                     using (var dbProvider = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
                         .GetFeature<IDirectoryCarbonFeature>()
@@ -660,10 +659,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                 IsSaving = true;
 
                 // The value is expected as a data URL such as "data:image/png;base64,AAAA"; the
-                // regex captures everything after the first comma as the base64 payload. If the
-                // pattern does not match, the captured group is empty and an empty byte array is
-                // stored rather than an error being raised.
-                if (!String.IsNullOrEmpty(value))
+                // regex captures everything after the first comma as the base64 payload. A value
+                // that is not an image data URL is refused.
+                if (!String.IsNullOrEmpty(value) && value.StartsWith("data:image/"))
                 {
                     using (var dbProvider = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
                         .GetFeature<IDirectoryCarbonFeature>()
@@ -739,7 +737,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                     ViewModelItemChanged(this, new VMItemChangedEventArgs()
                     {
                         Success = false,
-                        Message = "Profile image has not been set!"
+                        Message = "Cover image has not been set!"
                     });
                 }
 

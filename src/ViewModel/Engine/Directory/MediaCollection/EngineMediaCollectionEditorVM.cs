@@ -241,9 +241,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
                         context.FileRepository.Save();
                     }
                     context.MediaCollectionItemRepository.Remove(item);
-                    // The item removal is committed through Save on another repository of the same
-                    // context.
-                    context.MessageChannelItemRepository.Save();
+                    context.MediaCollectionItemRepository.Save();
                     retValue = true;
                 }
             }

@@ -103,7 +103,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MessageChannel
             // Falls back to the default message channel component when none is set.
             if (ComponentGuid.IsEmpty)
             {
-                ComponentGuid = Constants.CarbonComponents.DefaultMessageChannelComponentGuid;
+                ComponentGuid = ElviLor.Components.Constants.CarbonComponents.DefaultMessageChannelComponentGuid;
             }
 
             // Runs last, so the defaults set above do not count as user edits.

@@ -1,3 +1,6 @@
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Data.Directory.Services.Base;
+using ElviLor.Web.Models;
 using ElviLor.Data.Directory.Entities.Base;
 using System.Linq.Expressions;
 

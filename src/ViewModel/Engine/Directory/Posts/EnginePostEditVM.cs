@@ -222,10 +222,12 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
             };
 
             // Keeps each selected key in its lookup and the matching Guid property in step, so
-            // choosing an item in a lookup sets the post's blog, parent or author.
+            // choosing an item in a lookup sets the post's blog, parent or author; the parent
+            // lookup leaves out the post being edited.
             Binding.Create(() => BlogGuid == BlogListVM.Key);
             Binding.Create(() => ParentPostGuid == ParentPostListVM.Key);
             Binding.Create(() => PostAuthorGuid == UserListVM.Key);
+            Binding.Create(() => Guid == ParentPostListVM.PostGuid);
 
             IsLoaded = true;
         }

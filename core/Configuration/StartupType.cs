@@ -1,4 +1,4 @@
-namespace ElviLor.Engine.Service;
+namespace ElviLor.Configuration;
 
 /// <summary>When a service or application starts.</summary>
 public enum StartupType
