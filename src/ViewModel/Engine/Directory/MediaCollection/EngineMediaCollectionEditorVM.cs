@@ -251,13 +251,13 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
 
         internal void DeleteItem()
         {
-            // Each GetContext call opens a new context, so the Find, Remove and Save below can
-            // each use a different one.
-            var item = GetContext().Find(SelectedGuid);
+            // The Find, Remove and Save below use one repository, so the removal is saved.
+            var repository = GetContext();
+            var item = repository.Find(SelectedGuid);
             if (item != null)
             {
-                GetContext().Remove(item);
-                GetContext().Save();
+                repository.Remove(item);
+                repository.Save();
                 SelectedItem = null;
                 // Clearing the selection does not reset item flags, because an empty guid skips
                 // the selection loop.

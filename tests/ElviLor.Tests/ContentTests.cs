@@ -1,0 +1,117 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static ElviLor.Tests.Screen;
+
+namespace ElviLor.Tests;
+
+/// <summary>Blogs and posts, media collections, message channels and client accounts.</summary>
+[Collection("host")]
+public class ContentTests(HostFixture host)
+{
+    /// <summary>A stored file, as an upload leaves it.</summary>
+    private static string StoreFile(string name)
+    {
+        using var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
+        var file = context.FileRepository.Create();
+        file.Name = name;
+        file.MimeType = "image/png";
+        file.Content = new byte[] { 137, 80, 78, 71 };
+        context.FileRepository.Add(file);
+        context.FileRepository.Save();
+        return file.Guid.ToString();
+    }
+
+    private static async Task<string> KeyOf(VmClient client, string lookup, string value) =>
+        (string)(await client.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
+
+    [Fact]
+    public async Task ManageBlogsAndPosts()
+    {
+        await using var admin = await host.Connect();
+        const string blogs = "EngineBlogMasterVM", posts = "EnginePostMasterVM";
+        await admin.Request(blogs);
+        var blog = await Screen.Add(admin, blogs + ".EngineBlogEditVM", Values(("Name", "News")));
+        Assert.Contains(await admin.Request(blogs + ".EngineBlogListVM").ContinueWith(x => x.Result["Items"]), x => (string)x["Value"] == "News");
+
+        await admin.Request(posts);
+        const string post = posts + ".EnginePostEditVM";
+        var edit = await Screen.Add(admin, post, Values(("Name", "Launch"), ("Title", "We launched"), ("BlogGuid", await KeyOf(admin, "EngineBlogLookupVM", "News"))));
+        var launch = await KeyOf(admin, "EnginePostLookupVM", "Launch");
+        await Screen.Add(admin, post, Values(("Name", "Follow-up"), ("Title", "More news")));
+        await admin.Update(post, Values(("SelectedGuid", launch)));
+        var parents = await admin.Request(post + ".EngineParentPostLookupVM");
+        await admin.Update(post + ".EngineParentPostLookupVM", Values(("Refresh", true)));
+        Assert.Contains(parents["Items"], x => (string)x["Value"] == "Follow-up");
+        Assert.DoesNotContain(parents["Items"], x => (string)x["Value"] == "Launch");
+    }
+
+    [Fact]
+    public async Task CurateAMediaCollection()
+    {
+        await using var admin = await host.Connect();
+        const string collection = "EngineMediaCollectionEditVM", editor = collection + ".EngineMediaCollectionEditorVM";
+        await Screen.Add(admin, collection, Values(("Name", "Holiday")));
+        await admin.Update(collection, Values(("SelectedGuid", await KeyOf(admin, "EngineMediaCollectionLookupVM", "Holiday"))));
+        var items = await admin.Request(editor);
+        await admin.Update(editor, Values(("FileGuids", new[] { StoreFile("beach.png"), StoreFile("hills.png") })));
+        await admin.Update(collection, Values(("SaveItems", true), ("Refresh", true)));
+        await admin.Request(editor);
+        Assert.Equal(new[] { "beach.png", "hills.png" }, items["Items"].Select(x => (string)x["Name"]).OrderBy(x => x));
+
+        var beach = (string)items["Items"].Single(x => (string)x["Name"] == "beach.png")["Guid"];
+        await admin.Update(editor, Values(("SelectedGuid", beach), ("SelectedItem.Caption", "On the beach"), ("SelectedItem.Sequence", 2)));
+        await admin.Update(collection, Values(("SaveItem", true)));
+        Assert.Equal("On the beach", (string)items["Items"].Single(x => (string)x["Guid"] == beach)["Caption"]);
+
+        await admin.Update(collection, Values(("DeleteItem", true), ("Refresh", true)));
+        await admin.Request(editor);
+        Assert.Equal(new[] { "hills.png" }, items["Items"].Select(x => (string)x["Name"]));
+        await admin.Update(collection, Values(("Purge", true), ("Refresh", true)));
+        await admin.Request(editor);
+        Assert.Empty(items["Items"]);
+    }
+
+    [Fact]
+    public async Task PostToAMessageChannel()
+    {
+        await using var admin = await host.Connect();
+        const string channel = "EngineMessageChannelEditVM", editor = channel + ".EngineMessageChannelEditorVM";
+        await Screen.Add(admin, channel, Values(("Name", "Operations")));
+        await admin.Update(channel, Values(("SelectedGuid", await KeyOf(admin, "EngineMessageChannelLookupVM", "Operations"))));
+        var messages = await admin.Request(editor);
+        foreach (var text in new[] { "Backup done", "Disk at 80%" })
+            await admin.Update(editor, Values(("Message", text), ("SendMessage", true)));
+        Assert.Equal(new[] { "Disk at 80%", "Backup done" }, messages["Items"].Select(x => (string)x["Body"]));
+
+        await admin.Update(editor, Values(("DeleteMessage", (string)messages["Items"][0]["Guid"])));
+        Assert.Equal(new[] { "Backup done" }, messages["Items"].Select(x => (string)x["Body"]));
+        await admin.Update(editor, Values(("PurgeChannel", true), ("Refresh", true)));
+        Assert.Empty(messages["Items"]);
+    }
+
+    [Fact]
+    public async Task ManageClientAccountsWithTheirPictures()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineClientAccountEditVM";
+        var rows = await Grid(admin, "EngineClientAccountGridVM", new { start = 0, length = 50, draw = 1 });
+        var account = (string)rows.First()["Guid"];
+        var edit = await admin.Request(editor);
+        await admin.Update(editor, Values(("SelectedGuid", account)));
+        await admin.Update(editor, Values(("FirstName", "Ada"), ("SaveEntity", null)));
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        await admin.Update(editor, Values(("SaveProfileImage", "data:image/png;base64,iVBORw0KGgo=")));
+        Assert.Equal("User profile image successfully updated.", (string)edit["NotificationMessage"]);
+        await admin.Update(editor, Values(("SaveCoverImage", "a picture, but not a data URL")));
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Equal("Cover image has not been set!", (string)edit["NotificationMessage"]);
+
+        await admin.Update(editor, Values(("SelectedGuid", account)));
+        Assert.Equal("Ada", (string)edit["FirstName"]);
+        Assert.NotEqual(Guid.Empty.ToString(), (string)edit["UserProfileImageFileGuid"]);
+    }
+}
