@@ -8,6 +8,7 @@ using ElviLor.Features.Directory;
 using ElviLor.Host;
 using ElviLor.Identity.Extensions;
 using ElviLor.Identity.Feature;
+using ElviLor.Identity.User.Features;
 using ElviLor.Managers.Engine;
 using ElviLor.Web.Authentication.Basic;
 using ElviLor.Web.Authorization;
@@ -37,6 +38,16 @@ manager.AddFeature<IComponentsCarbonFeature>(new ComponentsCarbonFeature(directo
 var clientAccounts = new ClientAccountCarbonFeature(directory);
 manager.AddFeature<IClientAccountCarbonFeature>(clientAccounts);
 DateTimeExtensions.UserTimeZone = () => clientAccounts.UserTimeZone;
+// The signed-in user's own calendar, messages, notes, task lists and links.
+var calendar = new UserCalendarFeature(directory);
+manager.AddFeature<IUserCalendarFeature>(calendar);
+manager.AddFeature<IUserCalendarEventFeature>(calendar);
+manager.AddFeature<IUserMessageFeature>(new UserMessageFeature(directory));
+manager.AddFeature<IUserNotesFeature>(new UserNotesFeature(directory));
+var tasks = new UserTaskFeature(directory);
+manager.AddFeature<IUserTaskListFeature>(tasks);
+manager.AddFeature<IUserTaskFeature>(tasks);
+manager.AddFeature<IUserLinkFeature>(new UserLinkFeature(directory));
 app.Lifetime.ApplicationStopped.Register(directory.Dispose);
 app.Lifetime.ApplicationStopped.Register(identity.Dispose);
 Seed.Load(directory, identity, Path.Combine(app.Environment.ContentRootPath, app.Configuration["SeedFile"]), app.Configuration.GetSection("Administrator"));

@@ -25,6 +25,7 @@ public static class Seed
                 Add(seed, "TimeZones", context.TimeZoneRepository, typeof(ElviLor.Data.Directory.Model.TimeZone));
                 Add(seed, "Components", context.ComponentRepository, typeof(Component));
                 Add(seed, "ParameterDefinitions", context.ObjectParameterDefinitionRepository, typeof(ObjectParameterDefinition));
+                Add(seed, "Calendars", context.CalendarRepository, typeof(Calendar));
                 context.SaveChanges();
             }
         }

@@ -20,10 +20,15 @@ public class Observable : INotifyPropertyChanged
             return _values.TryGetValue(propertyName, out var value) && value is T typed ? typed : default;
     }
 
+    /// <summary>Stores the value; PropertyChanged is raised only when it differs from the stored one.</summary>
     protected void Set<T>(T value, [CallerMemberName] string propertyName = null)
     {
         lock (_values)
+        {
+            if (_values.TryGetValue(propertyName, out var old) && Equals(old, value))
+                return;
             _values[propertyName] = value;
+        }
         OnPropertyChanged(propertyName);
     }
 

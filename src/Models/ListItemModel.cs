@@ -16,4 +16,7 @@ public class ListItemModel<TKey, TValue>
     public string Description { get; set; }
 
     public bool IsSelected { get; set; }
+
+    /// <summary>A short count or label shown beside the text.</summary>
+    public string Badge { get; set; }
 }

@@ -26,4 +26,7 @@ public class CalendarEvent : Record, ICalendarEvent
     public string Notes { get; set; }
 
     public DateTime? StartDate { get; set; }
+
+    /// <summary>The user whose event this is.</summary>
+    public GuidString UserAccountGuid { get; set; }
 }

@@ -30,4 +30,7 @@ public class UserMessage : Record, IUserMessage
     public UserMessageFolder UserMessageFolder { get; set; }
 
     public UserMessagePriority UserMessagePriority { get; set; }
+
+    /// <summary>The user whose copy of the message this is: the recipient's in the inbox, the sender's in sent.</summary>
+    public GuidString UserAccountGuid { get; set; }
 }

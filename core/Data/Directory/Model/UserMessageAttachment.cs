@@ -13,4 +13,6 @@ public class UserMessageAttachment : Record, IUserMessageAttachment
     public GuidString FileGuid { get; set; }
 
     public string Name { get; set; }
+
+    public GuidString UserMessageGuid { get; set; }
 }

@@ -17,4 +17,7 @@ public class UserNote : Record, IUserNote
     public string Description { get; set; }
 
     public string Name { get; set; }
+
+    /// <summary>The user whose note this is.</summary>
+    public GuidString UserAccountGuid { get; set; }
 }

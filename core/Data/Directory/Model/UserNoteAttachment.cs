@@ -13,4 +13,6 @@ public class UserNoteAttachment : Record, IUserNoteAttachment
     public GuidString FileGuid { get; set; }
 
     public string Name { get; set; }
+
+    public GuidString UserNoteGuid { get; set; }
 }

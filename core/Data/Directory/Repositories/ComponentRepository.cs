@@ -9,4 +9,7 @@ public class ComponentRepository : DirectoryRepository<IComponent, Model.Compone
     public ComponentRepository(DbContext context) : base(context)
     {
     }
+
+    public IEnumerable<IComponent> GetByComponentType(Type componentInterface) =>
+        this.Where(x => x.ComponentType == componentInterface.FullName).ToList();
 }

@@ -9,4 +9,6 @@ public class TaskListItemRepository : Repository<ITaskListItem, Model.TaskListIt
     public TaskListItemRepository(DbContext context) : base(context)
     {
     }
+
+    public void Reload(ITaskListItem item) => Context.Entry((Model.TaskListItem)item).Reload();
 }

@@ -5,4 +5,6 @@ namespace ElviLor.Data.Directory.Services;
 
 public interface IComponentRepository : IDirectoryRepository<IComponent>
 {
+    /// <summary>The components registered for that component interface.</summary>
+    IEnumerable<IComponent> GetByComponentType(Type componentInterface);
 }

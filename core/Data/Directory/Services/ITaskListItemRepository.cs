@@ -5,4 +5,6 @@ namespace ElviLor.Data.Directory.Services;
 
 public interface ITaskListItemRepository : IRepository<ITaskListItem>
 {
+    /// <summary>Reads the task's stored values again.</summary>
+    void Reload(ITaskListItem item);
 }

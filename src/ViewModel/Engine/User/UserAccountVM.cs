@@ -38,7 +38,7 @@ namespace ElviLor.Web.ViewModel.Engine.User
         private readonly IDirectoryCarbonFeature _directoryService = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>();
         private readonly IClientAccountCarbonFeature _clientAccountFeature = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IClientAccountCarbonFeature>();
 
-        private readonly IAccount _userAccount;
+        private readonly IUserAccount _userAccount;
         private readonly IClientAccount _clientAccount;
 
         private readonly IUserManagerAdapter _userManager = BaseManager<IUserManagerAdapter, UserManagerAdapter>.GetManager();

@@ -1,3 +1,4 @@
+using ElviLor.Abstractions.Managers;
 using System;
 using ElviLor.Abstractions.Types;
 using ElviLor.Web.ViewModel.Base;
@@ -34,14 +35,11 @@ namespace ElviLor.Web.ViewModel.Engine.User
         
         private readonly UserProfileTasksVM _userProfileTasksVM;
 
-        /// <summary>
-        /// Both sub view models are set to null here, so GetSubVM returns null for those two names.
-        /// </summary>
         public UserProfileMasterVM()
         {
-            _userProfileTasksVM = null;
+            _userProfileTasksVM = ServiceLocator.Current.GetInstance<UserProfileTasksVM>();
             
-            _userProfileLinksVM = null;
+            _userProfileLinksVM = ServiceLocator.Current.GetInstance<UserProfileLinksVM>();
         }
         
         /// <summary>

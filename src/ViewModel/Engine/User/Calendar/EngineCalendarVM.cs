@@ -6,12 +6,14 @@ using ElviLor.Abstractions.Extensions;
 using ElviLor.Abstractions.Managers;
 using ElviLor.Abstractions.Types;
 using ElviLor.Data.Directory.Entities;
+using ElviLor.Extensions;
 using ElviLor.Features.Directory;
 using ElviLor.Identity.User.Features;
 using ElviLor.Logging;
 using ElviLor.Managers.Engine;
 using ElviLor.Managers.User.Features;
 using ElviLor.ViewModel;
+using ElviLor.Web.Areas.Engine.DataObject;
 using ElviLor.Web.Models;
 using ElviLor.Web.ViewModel.Base;
 using Newtonsoft.Json;
@@ -141,8 +143,12 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
             set
             {
                 this.Set(value);
-                // Deleting clears the selection and then re-announces CalendarEvents so the client
-                // reloads the list.
+                // Deletes the selected event, clears the selection and then re-announces
+                // CalendarEvents so the client reloads the list.
+                if (!string.IsNullOrEmpty(this.SelectedEventGuid))
+                {
+                    BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IUserCalendarEventFeature>().DeleteCalendarEvent(GuidString.Parse(this.SelectedEventGuid));
+                }
                 this.SelectedEventGuid = null;
                 UpdateEvents();
             }

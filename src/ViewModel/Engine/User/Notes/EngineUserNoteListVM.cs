@@ -51,7 +51,7 @@ using global::System.Collections.Generic;
             }
 
         [Ignore]
-        [Attributes.JsonIgnoreInternal]
+        [Web.Attributes.JsonIgnoreInternal]
         public EngineUserNoteEditVM EditVM { get; internal set; }
 
         #endregion

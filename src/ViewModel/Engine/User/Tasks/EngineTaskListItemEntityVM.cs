@@ -192,15 +192,13 @@ public class EngineTaskListItemEntityVM : EditableVM<EngineTaskListItemEntityVM>
                 
                 if(isAdd)
                 {
-                    // New tasks are only added to the repository; no Save call is made on this
-                    // path, unlike on the update path.
                     context.TaskListItemRepository.Add(taskListItem);
                 }
                 else
                 {
                     context.TaskListItemRepository.Update(taskListItem);
-                    context.TaskListItemRepository.Save();
                 }
+                context.TaskListItemRepository.Save();
                 
                 // Assigning Guid reloads the task through SetupVM, so the view shows the stored
                 // values again.

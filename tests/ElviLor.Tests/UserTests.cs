@@ -1,0 +1,144 @@
+using Microsoft.AspNetCore.SignalR;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ElviLor.Tests;
+
+/// <summary>The signed-in user's own screens: calendar, messages, notes, tasks, account and links.</summary>
+[Collection("host")]
+public class UserTests(HostFixture host)
+{
+    /// <summary>A new user, signed in.</summary>
+    private async Task<VmClient> SignIn(string userName)
+    {
+        await using (var admin = await host.Connect())
+            await SecurityTests.AddUser(admin, userName, "User-Pass-1", "User");
+        return await host.Connect(userName, "User-Pass-1");
+    }
+
+    private const string Calendar = "EngineCalendarMasterVM.EngineCalendarVM";
+    private const string Event = "EngineCalendarMasterVM.EngineCalendarEventVM";
+
+    [Fact]
+    public async Task MyCalendar()
+    {
+        await using var user = await SignIn("calendar-user");
+        await user.Request("EngineCalendarMasterVM");
+        await user.Request(Calendar);
+        await user.Request(Event);
+        await user.Update(Event, Screen.Values(("AddEvent", true)));
+        await user.Update(Event, Screen.Values(("Name", "Dentist"), ("SaveEvent", true)));
+        var events = (JArray)(await user.Request(Calendar))["CalendarEvents"];
+        var id = (string)Assert.Single(events)["id"];
+
+        // Moved by dragging: the calendar sends the event back as JSON.
+        await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Dentist\",\"start\":\"2030-01-02T10:00:00Z\",\"end\":\"2030-01-02T11:00:00Z\"}}")));
+        await user.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
+        Assert.Equal(new DateTime(2030, 1, 2, 10, 0, 0), ((DateTime)user[Event]["StartDate"]).ToUniversalTime());
+        var refused = await Assert.ThrowsAsync<HubException>(() => user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Dentist\",\"start\":\"2030-01-02T10:00:00Z\",\"end\":\"2030-01-02T09:00:00Z\"}}"))));
+        Assert.Contains("cannot end before it starts", refused.Message);
+
+        await user.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
+        var calendar = await user.Update(Calendar, Screen.Values(("DeleteEvent", id)));
+        Assert.Empty((JArray)calendar["CalendarEvents"]);
+    }
+
+    private const string NoteList = "EngineUserNoteMasterVM.EngineUserNoteListVM";
+    private const string Note = "EngineUserNoteMasterVM.EngineUserNoteEditVM";
+
+    private static async Task<string[]> Notes(VmClient user)
+    {
+        var list = await user.Update(NoteList, Screen.Values(("Refresh", true)));
+        return list["Items"].Select(x => (string)x["Value"]).ToArray();
+    }
+
+    [Fact]
+    public async Task MyNotesWithAttachments()
+    {
+        await using var user = await SignIn("notes-user");
+        await user.Request("EngineUserNoteMasterVM");
+        await user.Request(NoteList);
+        await user.Request(Note);
+        await user.Update(NoteList, Screen.Values(("AddNote", true)));
+        var note = await user.Update(Note, Screen.Values(("Name", "Groceries"), ("Body", "milk"), ("SaveNote", true)));
+        Assert.Equal("Note saved successfully.", (string)note["NotificationMessage"]);
+        Assert.Equal(new[] { "Groceries" }, await Notes(user));
+
+        await using var other = await SignIn("notes-other");
+        await other.Request("EngineUserNoteMasterVM");
+        await other.Request(NoteList);
+        Assert.Empty(await Notes(other));
+
+        await user.Update(Note, Screen.Values(("DeleteNote", true)));
+        Assert.Empty(await Notes(user));
+    }
+
+    private const string TaskLists = "EngineUserTasksMasterVM.EngineTaskListVM";
+    private const string TaskList = "EngineUserTasksMasterVM.EngineTaskListEntityVM";
+    private const string Tasks = "EngineUserTasksMasterVM.EngineTaskListMasterVM";
+
+    [Fact]
+    public async Task MyTaskListsAndTasks()
+    {
+        await using var user = await SignIn("tasks-user");
+        await user.Request("EngineUserTasksMasterVM");
+        await user.Request(TaskLists);
+        await user.Request(TaskList);
+        await user.Request(Tasks);
+        await user.Command(TaskLists, "AddTaskList");
+        await user.Update(TaskList, Screen.Values(("Name", "Chores")));
+        await user.Command(TaskList, "SaveEntity");
+        var lists = await user.Update(TaskLists, Screen.Values(("Refresh", true)));
+        var listGuid = (string)Assert.Single(lists["Items"])["Key"];
+
+        await user.Update(TaskLists, Screen.Values(("Key", listGuid)));
+        await user.Update(Tasks, Screen.Values(("NewTask", true)));
+        var tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Sweep"), ("SelectedTask.UpdateTask", true)));
+        var task = Assert.Single(tasks["Items"]);
+        Assert.Equal("Sweep", (string)task["Name"]);
+
+        await user.Update(Tasks, Screen.Values(("SelectedTaskGuid", (string)task["Guid"])));
+        await user.Update(Tasks, Screen.Values(("SelectedTask.CompleteTask", true)));
+        Assert.True((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
+        await user.Update(Tasks, Screen.Values(("SelectedTask.OpenTask", true)));
+        Assert.False((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
+
+        await using var other = await SignIn("tasks-other");
+        await other.Request("EngineUserTasksMasterVM");
+        Assert.Empty((await other.Request(TaskLists))["Items"]);
+
+        tasks = await user.Update(Tasks, Screen.Values(("DeleteTask", (string)task["Guid"])));
+        Assert.Empty(tasks["Items"]);
+    }
+
+    private const string Links = "UserProfileMasterVM.UserProfileLinksVM";
+
+    [Fact]
+    public async Task MyLinks()
+    {
+        await using var user = await SignIn("links-user");
+        await user.Request("UserProfileMasterVM");
+        await user.Request(Links);
+        await user.Update(Links, Screen.Values(("LinkText", "https://example.org/a"), ("AddItem", "add")));
+        var links = await user.Update(Links, Screen.Values(("LinkText", "https://example.org/b"), ("AddItem", "add")));
+        Assert.Equal(2, links["Items"].Count());
+        links = await user.Update(Links, Screen.Values(("SearchText", "/b")));
+        var link = Assert.Single(links["Items"]);
+        links = await user.Update(Links, Screen.Values(("SearchText", ""), ("DeleteItem", (string)link["Guid"])));
+        Assert.Single(links["Items"]);
+    }
+
+    [Fact]
+    public async Task MyAccount()
+    {
+        await using var user = await SignIn("account-user");
+        await user.Request("UserAccountVM");
+        var account = await user.Update("UserAccountVM", Screen.Values(("FirstName", "Ada"), ("GenderType", "Female"), ("SaveInfoButton", true)));
+        Assert.Equal("Ada", (string)(await user.Request("UserAccountVM"))["FirstName"]);
+
+        await Assert.ThrowsAsync<HubException>(() => user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "wrong"), ("NewPassword", "User-Pass-2"), ("ReTypePassword", "User-Pass-2"), ("ChangePasswordButton", true))));
+        account = await user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "User-Pass-1"), ("ChangePasswordButton", true)));
+        Assert.Equal("User password updated successfully.", (string)account["NotificationMessage"]);
+        await using var again = await host.Connect("account-user", "User-Pass-2");
+    }
+}
