@@ -41,6 +41,34 @@ app.Lifetime.ApplicationStopped.Register(directory.Dispose);
 app.Lifetime.ApplicationStopped.Register(identity.Dispose);
 Seed.Load(directory, identity, Path.Combine(app.Environment.ContentRootPath, app.Configuration["SeedFile"]), app.Configuration.GetSection("Administrator"));
 
+// Engine services (issue 10): the settings of Config:Services, the system log, the scheduler and the
+// stand-ins of the network servers; each service whose StartupType is Automatic starts here.
+manager.Config = app.Configuration.GetSection("Config").Get<ElviLor.Configuration.Services.EngineConfig>() ?? new();
+var systemLog = new ElviLor.Features.Logging.LoggingCarbonFeature(app.Configuration.GetConnectionString("Log"));
+manager.AddFeature<ElviLor.Features.Logging.ILoggingCarbonFeature>(systemLog);
+app.Lifetime.ApplicationStopped.Register(systemLog.Dispose);
+var scheduler = new ElviLor.Services.Scheduler.SchedulerCarbonService(directory, manager.GetFeature<IComponentsCarbonFeature>(), manager.EventBus);
+var services = new (ElviLor.Engine.Service.ICarbonService Service, ElviLor.Configuration.Services.ServiceConfig Settings)[]
+{
+    (scheduler, manager.Config.Services.Scheduler),
+    (new ElviLor.Services.Documents.DocumentsEngineService(), manager.Config.Services.Documents),
+    (new ElviLor.Stubs.SmtpStandIn(), manager.Config.Services.SMTP),
+    (new ElviLor.Stubs.SmbStandIn(), manager.Config.Services.SMB),
+    (new ElviLor.Stubs.SshStandIn(), manager.Config.Services.SSH),
+    (new ElviLor.Stubs.MessagingStandIn(), manager.Config.Services.Messaging),
+    (new ElviLor.Stubs.WebServerStandIn(), manager.Config.Services.Web),
+};
+manager.AddFeature<ElviLor.Services.Scheduler.ISchedulerCarbonService>(scheduler);
+manager.AddFeature<ElviLor.Services.Documents.IDocumentsEngineService>((ElviLor.Services.Documents.IDocumentsEngineService)services[1].Service);
+manager.AddFeature<ElviLor.Services.Network.ISmtpEngineService>((ElviLor.Services.Network.ISmtpEngineService)services[2].Service);
+manager.AddFeature<ElviLor.Services.Network.ISMEngineService>((ElviLor.Services.Network.ISMEngineService)services[3].Service);
+manager.AddFeature<ElviLor.Services.Network.ISshEngineService>((ElviLor.Services.Network.ISshEngineService)services[4].Service);
+manager.AddFeature<ElviLor.Services.Messaging.IMessagingEngineService>((ElviLor.Services.Messaging.IMessagingEngineService)services[5].Service);
+manager.AddFeature<ElviLor.Services.Web.IWebCarbonService>((ElviLor.Services.Web.IWebCarbonService)services[6].Service);
+foreach (var (service, settings) in services.Where(x => x.Settings.StartupType == ElviLor.Configuration.StartupType.Automatic))
+    service.StartAsync(manager).Wait();
+app.Lifetime.ApplicationStopping.Register(() => { foreach (var (service, _) in services) service.StopAsync(manager).Wait(); });
+
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapHub<ViewModelHub>("/vm").RequireAuthorization("SignedIn");

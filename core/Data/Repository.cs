@@ -61,7 +61,7 @@ public class Repository<T, TEntity> : IRepository<T>
         return Set.Local.FirstOrDefault(x => !ReferenceEquals(x, entity) && Equals(key.GetValue(x), value));
     }
 
-    public IEnumerator<T> GetEnumerator()
+    public virtual IEnumerator<T> GetEnumerator()
     {
         IQueryable<TEntity> rows = Set;
         foreach (var navigation in Context.Model.FindEntityType(typeof(TEntity))?.GetNavigations() ?? Enumerable.Empty<Microsoft.EntityFrameworkCore.Metadata.INavigation>())

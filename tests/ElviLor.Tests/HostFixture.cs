@@ -17,6 +17,9 @@ public class HostFixture : WebApplicationFactory<Program>
         builder.UseSetting("ConnectionStrings:Directory", "Data Source=file:elvilor-tests?mode=memory&cache=shared");
         builder.UseSetting("ConnectionStrings:Identity", "Data Source=file:elvilor-tests-identity?mode=memory&cache=shared");
         builder.UseSetting("Administrator:Password", AdministratorPassword);
+        builder.UseSetting("ConnectionStrings:Log", "Data Source=file:elvilor-tests-log?mode=memory&cache=shared");
+        foreach (var service in new[] { "SMTP", "SMB", "SSH", "Messaging", "Web" })
+            builder.UseSetting($"Config:Services:{service}:Port", "0");
     }
 
     public const string AdministratorPassword = "Test-Admin-1";

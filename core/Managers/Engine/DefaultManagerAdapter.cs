@@ -9,5 +9,9 @@ public class DefaultManagerAdapter : ICarbonManagerAdapter
 
     public T GetFeature<T>() where T : class => _features.TryGetValue(typeof(T), out var feature) ? (T)feature : null;
 
+    public Configuration.Services.EngineConfig Config { get; set; } = new();
+
+    public ElviLor.Engine.Bus.EventBus EventBus { get; } = new();
+
     public void AddFeature<T>(T feature) where T : class => _features[typeof(T)] = feature;
 }

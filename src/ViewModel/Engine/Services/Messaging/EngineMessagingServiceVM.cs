@@ -220,10 +220,8 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Messaging
             StartupType = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.StartupType;
             EnableUdp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.UDP.Enable;
             EnableMulticast = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.MULTICAST.Enable;
-            // The AMQP switches are filled from the MULTICAST feature entry, not from an AMQP
-            // entry. Changing either source changes both screens' values.
-            EnableAmqp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.MULTICAST.Enable;
-            EnableAmqpNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.MULTICAST.EnableNIO;
+            EnableAmqp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.AMQP.Enable;
+            EnableAmqpNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.AMQP.EnableNIO;
             EnableWebSocket = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.WebSocket.Enable;
             EnableStomp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.Stomp.Enable;
             // The NIO switches for Stomp, XMPP and MQTT are loaded from each protocol's Enable

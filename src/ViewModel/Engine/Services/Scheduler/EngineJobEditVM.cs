@@ -483,9 +483,9 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
                 var response = service?.ScheduleJobByGuid(this.Guid);
                 if (response != null)
                 {
-                    // Only Successful and Failure results produce a message; any other result code
+                    // Only Success and Failure results produce a message; any other result code
                     // is silent.
-                    if (response.Result == ElviLor.Scheduler.ResultCode.Successful)
+                    if (response.Result == ElviLor.Scheduler.ResultCode.Success)
                     {
                         ViewModelItemChanged.Invoke(this, new Events.VMItemChangedEventArgs
                         {

@@ -233,6 +233,7 @@ public class EngineSchedulerVM : NotifiableVM<EngineSchedulerVM>
                     var job = context.JobRepository.Find(guid);
 
                     context.JobRepository.Remove(job);
+                    context.JobRepository.Save();
 
                     // The list refresh runs while the context is still open; Jobs opens a context
                     // of its own.

@@ -1,0 +1,8 @@
+using ElviLor.Engine.Service;
+
+namespace ElviLor.Services.Network;
+
+/// <summary>The engine's SMB file server.</summary>
+public interface ISMEngineService : ICarbonService
+{
+}
