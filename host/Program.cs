@@ -24,6 +24,8 @@ builder.Services.AddAuthorization(options =>
     options.AddPolicy("SignedIn", new CookieAuthorizationPolicy("Basic"));
     options.AddPolicy("Administrators", new RolesAuthorizationPolicy(new List<string> { "Administrator" }, "Basic"));
 });
+// Web infrastructure (issue 12): sessions, cookie/OIDC/JWT schemes, policies, notifications; see WebInfrastructure.cs.
+builder.AddWebInfrastructure();
 
 var app = builder.Build();
 ServiceLocator.Current.Provider = app.Services;
@@ -41,6 +43,8 @@ app.Lifetime.ApplicationStopped.Register(directory.Dispose);
 app.Lifetime.ApplicationStopped.Register(identity.Dispose);
 Seed.Load(directory, identity, Path.Combine(app.Environment.ContentRootPath, app.Configuration["SeedFile"]), app.Configuration.GetSection("Administrator"));
 
+// Web infrastructure (issue 12): buffering, .vue, robots/sitemap, routing, sessions, MS-OFBA and the pages the policies guard.
+app.UseWebInfrastructure();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapHub<ViewModelHub>("/vm").RequireAuthorization("SignedIn");

@@ -102,7 +102,6 @@ namespace ElviLor.Identity.Feature { }
 namespace ElviLor.Identity.Managers { }
 namespace ElviLor.Identity.Models { }
 namespace ElviLor.Identity.Services { }
-namespace ElviLor.Identity.Session { }
 namespace ElviLor.Identity.User.Features { }
 namespace ElviLor.JavaScript.Json { }
 namespace ElviLor.Logging { }
@@ -119,7 +118,6 @@ namespace ElviLor.Models.DataLoaderModel { }
 namespace ElviLor.Models.Engine { }
 namespace ElviLor.Models.FilterModel { }
 namespace ElviLor.Models.ReportModel { }
-namespace ElviLor.Notification { }
 namespace ElviLor.Parameters { }
 namespace ElviLor.RDE.Web { }
 namespace ElviLor.Report { }
@@ -137,11 +135,8 @@ namespace ElviLor.Services.Presence.Logins { }
 namespace ElviLor.Services.Scheduler { }
 namespace ElviLor.Services.Web { }
 namespace ElviLor.Services.WebSocket { }
-namespace ElviLor.Shell { }
 namespace ElviLor.Solution { }
 namespace ElviLor.TaskScheduler.Base { }
-namespace ElviLor.Terminal { }
-namespace ElviLor.Terminal.Protocols { }
 namespace ElviLor.Utils { }
 namespace ElviLor.Utils.Dynamic { }
 namespace ElviLor.Utils.Extensions { }
@@ -149,7 +144,6 @@ namespace ElviLor.Utils.Identity { }
 namespace ElviLor.Versioning.Requests { }
 namespace ElviLor.ViewModel.Attributes { }
 namespace ElviLor.ViewModel.Enums { }
-namespace ElviLor.Web.AspNetCore { }
 namespace ElviLor.Web.Authentication.Basic.Events { }
 namespace ElviLor.Web.Compilation { }
 namespace ElviLor.Web.Engine.Config { }
@@ -194,5 +188,4 @@ namespace ElviLor.Web.ViewModel.Kendo.Types { }
 namespace ElviLor.Web.ViewModel.ModelInput { }
 namespace ElviLor.Web.ViewModel.Response { }
 namespace ElviLor.Web.ViewModel.Vendor.MMenu { }
-namespace ElviLor.Web.Vue.Component { }
 namespace RazorEngine.Compilation.ImpromptuInterface { }

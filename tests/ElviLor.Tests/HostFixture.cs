@@ -17,6 +17,7 @@ public class HostFixture : WebApplicationFactory<Program>
         builder.UseSetting("ConnectionStrings:Directory", "Data Source=file:elvilor-tests?mode=memory&cache=shared");
         builder.UseSetting("ConnectionStrings:Identity", "Data Source=file:elvilor-tests-identity?mode=memory&cache=shared");
         builder.UseSetting("Administrator:Password", AdministratorPassword);
+        builder.UseSetting("Oidc:StandIn", "http://127.0.0.1:0");
     }
 
     public const string AdministratorPassword = "Test-Admin-1";

@@ -15,7 +15,7 @@ public class SecurityTests(HostFixture host)
     private const string UserList = "EngineUserMasterVM.EngineUserListVM";
 
     /// <summary>Creates a user through the user screen, signed in as the administrator.</summary>
-    private static async Task<JObject> AddUser(VmClient admin, string userName, string password, params string[] roles)
+    internal static async Task<JObject> AddUser(VmClient admin, string userName, string password, params string[] roles)
     {
         await admin.Request("EngineUserMasterVM");
         await admin.Request(UserList);

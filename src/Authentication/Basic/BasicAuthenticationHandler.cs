@@ -63,7 +63,7 @@ namespace ElviLor.Web.Authentication.Basic
                     }
                 }
 
-                return AuthenticateResult.Success(ticket);
+                return ticket == null ? AuthenticateResult.NoResult() : AuthenticateResult.Success(ticket);
 
             }
             catch(Exception ex)

@@ -1,0 +1,140 @@
+using System.Security.Claims;
+using ElviLor.Identity.Feature;
+using ElviLor.Identity.Session;
+using ElviLor.Managers.Engine;
+using ElviLor.Abstractions.Managers;
+using ElviLor.Stubs;
+using ElviLor.Web;
+using ElviLor.Web.AspNetCore;
+using ElviLor.Web.Authentication;
+using ElviLor.Web.Authentication.Config;
+using ElviLor.Web.Authentication.MSOFBA;
+using ElviLor.Web.Authentication.MSOFBA.Extensions;
+using ElviLor.Web.Authorization;
+using ElviLor.Web.Hubs;
+using ElviLor.Web.Middleware.Buffering;
+using ElviLor.Web.Middleware.Meta;
+using ElviLor.Web.Vue.Config;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.AspNetCore.Authentication.OpenIdConnect;
+
+namespace ElviLor.Host;
+
+/// <summary>
+/// The web infrastructure of the start: sessions, the cookie, OpenID Connect and JWT bearer
+/// schemes, the named policies and the pages they guard, response buffering, robots and sitemap,
+/// .vue components, MS-OFBA and user notifications.
+/// </summary>
+public static class WebInfrastructure
+{
+    public static void AddWebInfrastructure(this WebApplicationBuilder builder)
+    {
+        var services = builder.Services;
+        var config = builder.Configuration;
+        services.AddHttpContextAccessor();
+        services.AddDistributedMemoryCache();
+        services.AddSession();
+        services.AddSingleton<EngineSessionStore>();
+        services.AddSingleton<ISessionCache, SessionCache>();
+        services.AddDotVue();
+        services.AddSingleton<IUserNotificationHub, UserNotificationSender>();
+
+        // Without an outside authority the stand-in identity provider (stubs/) is started on Oidc:StandIn.
+        services.AddSingleton(_ => string.IsNullOrEmpty(config["Oidc:Authority"])
+            ? new IdentityProviderStandIn(SignIn, config["Oidc:StandIn"] ?? "http://127.0.0.1:0") : null);
+        services.AddSingleton(sp =>
+        {
+            var standIn = sp.GetService<IdentityProviderStandIn>();
+            return new EngineAuthenticationOptions(standIn?.Authority ?? new Uri(config["Oidc:Authority"]))
+            {
+                ClientId = config["Oidc:ClientId"],
+                ClientSecret = config["Oidc:ClientSecret"],
+                SessionStore = sp.GetRequiredService<EngineSessionStore>(),
+            };
+        });
+        services.AddSingleton(sp =>
+        {
+            var bearer = config.GetSection("Bearer").Get<ExternalBearerTokenConfiguration>() ?? new ExternalBearerTokenConfiguration();
+            var standIn = sp.GetService<IdentityProviderStandIn>();
+            if (standIn != null)
+            {
+                bearer.SigningCert = standIn.SigningCertificate;
+                bearer.Issuer = standIn.Issuer;
+            }
+            return bearer;
+        });
+
+        services.AddAuthentication(o =>
+            {
+                o.DefaultScheme = CookieAuthenticationDefaults.AuthenticationScheme;
+                o.DefaultChallengeScheme = "oidc";
+            })
+            .AddCookie("Cookies")
+            .AddOpenIdConnect("oidc", _ => { })
+            .AddJwtBearer(JwtBearerDefaults.AuthenticationScheme, _ => { });
+        services.AddOptions<CookieAuthenticationOptions>("Cookies")
+            .Configure<EngineAuthenticationOptions>((o, engine) => o.SessionStore = engine.SessionStore);
+        services.AddOptions<OpenIdConnectOptions>("oidc").Configure<EngineAuthenticationOptions>((o, engine) =>
+        {
+            o.Authority = engine.Authority.AbsoluteUri;
+            o.MetadataAddress = engine.ConfigurationUri.AbsoluteUri;
+            o.RequireHttpsMetadata = engine.Authority.Scheme == "https";
+            o.ClientId = engine.ClientId;
+            o.ClientSecret = engine.ClientSecret;
+            o.ResponseType = string.Join(" ", engine.ResponseTypes);
+            o.Scope.Clear();
+            foreach (var scope in engine.Scopes) o.Scope.Add(scope);
+            o.SignInScheme = engine.AuthenticationType;
+            o.SignedOutRedirectUri = engine.PostLogoutRedirectUri.AbsoluteUri;
+            o.Events = engine.AuthenticationNotifications;
+            o.MapInboundClaims = false;
+            // Over plain HTTP (a loopback start) the correlation and nonce cookies can't be Secure.
+            o.CorrelationCookie.SecurePolicy = o.NonceCookie.SecurePolicy = CookieSecurePolicy.SameAsRequest;
+        });
+        services.AddOptions<JwtBearerOptions>(JwtBearerDefaults.AuthenticationScheme)
+            .Configure<ExternalBearerTokenConfiguration, EngineAuthenticationOptions>((o, bearer, engine) =>
+            {
+                o.TokenValidationParameters = bearer.ValidationParameters;
+                o.Events = engine.BearerNotifications;
+                o.MapInboundClaims = false;
+            });
+
+        services.AddAuthorization(o =>
+        {
+            o.AddPolicy("Web", new CookieAuthorizationPolicy());
+            o.AddPolicy("WebAdministrators", new RolesAuthorizationPolicy(new List<string> { "Administrator" }, "Cookies", "Basic"));
+            o.AddPolicy("Api", new ClaimsAuthorizationPolicy(new List<Claim> { new("scope", "read") }, JwtBearerDefaults.AuthenticationScheme));
+            o.AddPolicy("Notified", new CookieAuthorizationPolicy("Cookies", "Basic"));
+        });
+    }
+
+    public static void UseWebInfrastructure(this WebApplication app)
+    {
+        AspNetCoreHttpContext.Accessor = app.Services.GetRequiredService<IHttpContextAccessor>();
+        // SignalR streams its answers, so the hubs are not buffered.
+        app.UseWhen(c => !c.Request.Path.StartsWithSegments("/vm") && !c.Request.Path.StartsWithSegments("/notifications"),
+            b => b.UseMiddleware<ResponseBufferingMiddleware>());
+        app.UseDotVue(typeof(WebInfrastructure).Assembly);
+        app.UseMiddleware<CarbonMetaMiddleware>();
+        app.UseRouting();
+        app.UseSession();
+        app.UseMSOFBAuthentication(new MSOFBAuthenticationOptions());
+
+        app.MapGet("/meta/Robots", (HttpRequest r) => Results.Text($"User-agent: *\nDisallow: /admin/\nSitemap: {Origin(r)}/sitemap.xml\n"));
+        app.MapGet("/meta/Sitemap", (HttpRequest r) => Results.Text(
+            $"<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<urlset xmlns=\"http://www.sitemaps.org/schemas/sitemap/0.9\"><url><loc>{Origin(r)}/</loc></url></urlset>\n",
+            "application/xml"));
+        app.MapGet("/account", (ClaimsPrincipal user) => Results.Text(user.Identity?.Name)).RequireAuthorization("Web");
+        app.MapGet("/account/logout", () => Results.SignOut(null, new[] { "Cookies", "oidc" })).RequireAuthorization("Web");
+        app.MapGet("/admin/status", () => Results.Text("ok")).RequireAuthorization("WebAdministrators");
+        app.MapGet("/api/me", (ClaimsPrincipal user) => Results.Json(new { name = user.Identity?.Name, roles = user.FindAll("role").Select(c => c.Value) }))
+            .RequireAuthorization("Api");
+        app.MapHub<UserNotificationHub>("/notifications").RequireAuthorization("Notified");
+    }
+
+    private static string Origin(HttpRequest request) => $"{request.Scheme}://{request.Host}{request.PathBase}";
+
+    private static ClaimsPrincipal SignIn(string userName, string password) =>
+        BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>()?.SignIn(userName, password, "oidc");
+}
