@@ -15,6 +15,7 @@ using ElviLor.Web.Hubs;
 using ElviLor.Web.Middleware.Buffering;
 using ElviLor.Web.Middleware.Meta;
 using ElviLor.Web.Vue.Config;
+using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
@@ -125,6 +126,8 @@ public static class WebInfrastructure
         app.MapGet("/meta/Sitemap", (HttpRequest r) => Results.Text(
             $"<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<urlset xmlns=\"http://www.sitemaps.org/schemas/sitemap/0.9\"><url><loc>{Origin(r)}/</loc></url></urlset>\n",
             "application/xml"));
+        // The login page of the cookie scheme and of MS-OFBA: a sign-in at the identity provider that comes back to ReturnUrl.
+        app.MapGet("/Account/Login", (string returnUrl) => Results.Challenge(new AuthenticationProperties { RedirectUri = LocalPath(returnUrl) }, new[] { "oidc" }));
         app.MapGet("/account", (ClaimsPrincipal user) => Results.Text(user.Identity?.Name)).RequireAuthorization("Web");
         app.MapGet("/account/logout", () => Results.SignOut(null, new[] { "Cookies", "oidc" })).RequireAuthorization("Web");
         app.MapGet("/admin/status", () => Results.Text("ok")).RequireAuthorization("WebAdministrators");
@@ -132,6 +135,9 @@ public static class WebInfrastructure
             .RequireAuthorization("Api");
         app.MapHub<UserNotificationHub>("/notifications").RequireAuthorization("Notified");
     }
+
+    private static string LocalPath(string url) =>
+        Uri.TryCreate(url, UriKind.Absolute, out var uri) ? uri.PathAndQuery : url?.StartsWith('/') == true && !url.StartsWith("//") ? url : "/";
 
     private static string Origin(HttpRequest request) => $"{request.Scheme}://{request.Host}{request.PathBase}";
 

@@ -68,7 +68,7 @@ public sealed class TerminalServerStandIn : IAsyncDisposable
                 if (command == "exit")
                 {
                     await Send(socket, new TerminalPacket { PacketType = TerminalPacketType.Exit, Data = "logout" + Environment.NewLine }, cancel);
-                    await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "exit", cancel);
+                    await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "exit", cancel);
                     break;
                 }
                 if (command.Length > 0)

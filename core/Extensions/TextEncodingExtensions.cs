@@ -3,10 +3,16 @@ using System.Text;
 
 namespace ElviLor.Extensions;
 
-/// <summary>UTF-8 bytes of strings, and strings compressed with GZip and carried as Base64 text.</summary>
+/// <summary>UTF-8 bytes of strings and streams, and strings compressed with GZip and carried as Base64 text.</summary>
 public static class TextEncodingExtensions
 {
     public static byte[] ToBytes(this string value) => Encoding.UTF8.GetBytes(value);
+
+    public static string ReadToString(this Stream stream)
+    {
+        using var reader = new StreamReader(stream, Encoding.UTF8);
+        return reader.ReadToEnd();
+    }
 
     public static string CompressString(this string value)
     {

@@ -88,6 +88,8 @@ public class WebInfrastructureTests(HostFixture host)
         Assert.Contains("/Account/Login?ReturnUrl=", response.Headers.GetValues("X-FORMS_BASED_AUTH_REQUIRED").Single());
         Assert.EndsWith("/account?doc=1", response.Headers.GetValues("X-FORMS_BASED_AUTH_RETURN_URL").Single());
         Assert.Single(response.Headers.GetValues("X-FORMS_BASED_AUTH_DIALOG_SIZE"));
+        var login = await Browser().GetAsync(response.Headers.GetValues("X-FORMS_BASED_AUTH_REQUIRED").Single());
+        Assert.Contains("/connect/authorize", login.Headers.Location.AbsoluteUri);
     }
 
     [Fact]
@@ -98,9 +100,9 @@ public class WebInfrastructureTests(HostFixture host)
         Assert.StartsWith("User-agent: *", await robots.Content.ReadAsStringAsync());
         Assert.Equal(robots.Content.Headers.ContentLength, (await robots.Content.ReadAsByteArrayAsync()).Length);
         Assert.Contains("<urlset", await client.GetStringAsync("/sitemap.xml"));
-        var vue = await client.GetAsync("/components/Welcome.vue");
-        Assert.Contains("Welcome to ElviLor", await vue.Content.ReadAsStringAsync());
+        var vue = await client.GetAsync("/components/Welcome.vue", HttpCompletionOption.ResponseHeadersRead);
         Assert.NotNull(vue.Content.Headers.ContentLength);
+        Assert.Contains("Welcome to ElviLor", await vue.Content.ReadAsStringAsync());
         Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/Missing.vue")).StatusCode);
     }
 

@@ -5,8 +5,10 @@ using System.Threading.Tasks;
 namespace ElviLor.Web.Middleware.Buffering;
 
 /// <summary>
-/// Holds a response's writes in memory until Flush, which copies them to the real body, so the
-/// whole length is known before anything is sent.
+/// Holds a response's writes in memory until an explicit flush, which copies them to the real
+/// body, so the whole length is known before anything is sent. The flushes the response's pipe
+/// writer makes after each write (with its own cancellable token) and synchronous flushes keep
+/// buffering.
 /// </summary>
 public class BufferingWriteStream : Stream
 {
@@ -39,16 +41,11 @@ public class BufferingWriteStream : Stream
 
     public override void Flush()
     {
-        if (_buffer.Length == 0) return;
-        _buffer.Position = 0;
-        _buffer.CopyTo(_inner);
-        _buffer.SetLength(0);
-        _inner.Flush();
     }
 
     public override async Task FlushAsync(CancellationToken cancellationToken)
     {
-        if (_buffer.Length == 0) return;
+        if (_buffer.Length == 0 || cancellationToken.CanBeCanceled) return;
         _buffer.Position = 0;
         await _buffer.CopyToAsync(_inner, cancellationToken);
         _buffer.SetLength(0);

@@ -31,7 +31,7 @@ public class SendFileFeatureWrapper : IHttpResponseBodyFeature
 
     public async Task SendFileAsync(string path, long offset, long? count, CancellationToken cancellationToken = default)
     {
-        await _buffer.FlushAsync(cancellationToken);
+        await _buffer.FlushAsync(CancellationToken.None);
         await _inner.SendFileAsync(path, offset, count, cancellationToken);
     }
 
