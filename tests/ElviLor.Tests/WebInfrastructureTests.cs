@@ -81,7 +81,7 @@ public class WebInfrastructureTests(HostFixture host)
     public async Task AnOfficeClientGetsTheFormsBasedAuthenticationHeaders()
     {
         var office = Browser();
-        office.DefaultRequestHeaders.Add("X-FORMS_BASED_AUTH_ACCEPTED", "t");
+        office.DefaultRequestHeaders.Add("X-FORMS_BASED_AUTH_ACCEPTED", "f");
         var response = await office.GetAsync("/account?doc=1");
         Assert.Equal(HttpStatusCode.Forbidden, response.StatusCode);
         Assert.Null(response.Headers.Location);

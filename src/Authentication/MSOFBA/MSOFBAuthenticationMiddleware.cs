@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Options;
@@ -7,7 +6,7 @@ using Microsoft.Extensions.Options;
 namespace ElviLor.Web.Authentication.MSOFBA;
 
 /// <summary>
-/// MS-OFBA: for an Office client, turns a sign-in challenge (401, or a redirect to the login page)
+/// MS-OFBA: for an Office client (one that sends X-FORMS_BASED_AUTH_ACCEPTED or an Office user agent), turns a sign-in challenge (401, or a redirect to the login page)
 /// into 403 with the headers that make Office open the login page in its own dialog.
 /// </summary>
 public class MSOFBAuthenticationMiddleware
@@ -49,7 +48,7 @@ public class MSOFBAuthenticationMiddleware
 
     private static bool IsOfficeClient(HttpRequest request)
     {
-        if (request.Headers[AcceptedHeader].Any(v => "t".Equals(v, StringComparison.OrdinalIgnoreCase)))
+        if (request.Headers.ContainsKey(AcceptedHeader))
             return true;
         var agent = request.Headers.UserAgent.ToString();
         return agent.Contains("Microsoft Office", StringComparison.OrdinalIgnoreCase)
