@@ -25,6 +25,8 @@ builder.Services.AddAuthorization(options =>
     options.AddPolicy("SignedIn", new CookieAuthorizationPolicy("Basic"));
     options.AddPolicy("Administrators", new RolesAuthorizationPolicy(new List<string> { "Administrator" }, "Basic"));
 });
+// Web infrastructure (issue 12): sessions, cookie/OIDC/JWT schemes, policies, notifications; see WebInfrastructure.cs.
+builder.AddWebInfrastructure();
 
 var app = builder.Build();
 ServiceLocator.Current.Provider = app.Services;
@@ -80,6 +82,8 @@ foreach (var (service, settings) in services.Where(x => x.Settings.StartupType =
     service.StartAsync(manager).Wait();
 app.Lifetime.ApplicationStopping.Register(() => { foreach (var (service, _) in services) service.StopAsync(manager).Wait(); });
 
+// Web infrastructure (issue 12): buffering, .vue, robots/sitemap, routing, sessions, MS-OFBA and the pages the policies guard.
+app.UseWebInfrastructure();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapHub<ViewModelHub>("/vm").RequireAuthorization("SignedIn");

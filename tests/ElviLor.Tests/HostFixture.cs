@@ -20,6 +20,7 @@ public class HostFixture : WebApplicationFactory<Program>
         builder.UseSetting("ConnectionStrings:Log", "Data Source=file:elvilor-tests-log?mode=memory&cache=shared");
         foreach (var service in new[] { "SMTP", "SMB", "SSH", "Messaging", "Web" })
             builder.UseSetting($"Config:Services:{service}:Port", "0");
+        builder.UseSetting("Oidc:StandIn", "http://127.0.0.1:0");
     }
 
     public const string AdministratorPassword = "Test-Admin-1";
