@@ -37,6 +37,8 @@ manager.AddFeature<IComponentsCarbonFeature>(new ComponentsCarbonFeature(directo
 var clientAccounts = new ClientAccountCarbonFeature(directory);
 manager.AddFeature<IClientAccountCarbonFeature>(clientAccounts);
 DateTimeExtensions.UserTimeZone = () => clientAccounts.UserTimeZone;
+// Code generation and scaffolding (issue 11): converters and the scaffolder components run into the manager's temp folder.
+manager.AddFeature<ElviLor.Features.Modeling.IScaffoldingCarbonFeature>(new ElviLor.Features.Modeling.ScaffoldingCarbonFeature(manager.GetFeature<IComponentsCarbonFeature>()));
 app.Lifetime.ApplicationStopped.Register(directory.Dispose);
 app.Lifetime.ApplicationStopped.Register(identity.Dispose);
 Seed.Load(directory, identity, Path.Combine(app.Environment.ContentRootPath, app.Configuration["SeedFile"]), app.Configuration.GetSection("Administrator"));

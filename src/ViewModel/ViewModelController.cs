@@ -148,7 +148,8 @@ public class ViewModelController : IDisposable
             var key = string.Join('.', parts.Take(i + 1));
             vm = i == 0
                 ? _viewModels.GetOrAdd(key, _ => CreateInstanceByTypeName(name, instanceId) ?? throw new InvalidOperationException($"There is no view model {key}."))
-                : (instanceId is null ? vm.GetSubVM(name) : vm.GetSubVM(name, instanceId));
+                // A child with an instance id is built by its parent once (a dashboard makes a new widget each time it is asked) and then held.
+                : (instanceId is null ? vm.GetSubVM(name) : _viewModels.TryGetValue(key, out var held) ? held : vm.GetSubVM(name, instanceId));
             if (vm is null)
                 throw new InvalidOperationException($"There is no view model {key}.");
         }

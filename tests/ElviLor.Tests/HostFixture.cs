@@ -76,6 +76,8 @@ public sealed class VmClient : IAsyncDisposable
 
     public Task<JObject> Command(string vmId, string command) => Call(vmId, "CommandVM", command);
 
+    public Task Dispose(string vmId) => _connection.InvokeAsync("DisposeVM", vmId);
+
     /// <summary>Calls the hub, then waits until the answers it says it sent have arrived.</summary>
     private async Task<JObject> Call(string vmId, string method, object argument)
     {

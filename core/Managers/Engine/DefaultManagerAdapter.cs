@@ -9,5 +9,7 @@ public class DefaultManagerAdapter : ICarbonManagerAdapter
 
     public T GetFeature<T>() where T : class => _features.TryGetValue(typeof(T), out var feature) ? (T)feature : null;
 
+    public CarbonEnvironment Environment { get; } = new();
+
     public void AddFeature<T>(T feature) where T : class => _features[typeof(T)] = feature;
 }

@@ -4,4 +4,6 @@ namespace ElviLor.Managers.Engine;
 public interface ICarbonManagerAdapter
 {
     T GetFeature<T>() where T : class;
+
+    CarbonEnvironment Environment { get; }
 }

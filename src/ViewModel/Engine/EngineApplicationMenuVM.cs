@@ -28,7 +28,7 @@ public class EngineApplicationMenuVM : NotifiableVM<EngineApplicationMenuVM>
     public virtual MenuModel Menu
     {
         get { return Get<MenuModel>(); }
-        set { Set(value); }
+        set { Set(value); MenuAsHtml = MenuRenderer.Render(value); }
     }
 
     public virtual MMenuVM MenuRenderer

@@ -35,6 +35,11 @@ public class EngineDashboardToolbarVM : NotifiableVM<EngineDashboardToolbarVM>
 
     public EngineDashboardToolbarVM()
     {
+        // The widget kinds the toolbar offers: every widget view model of the program, by class name.
+        _widgetTypeModels = typeof(EngineDashboardWidgetVM).Assembly.GetTypes()
+            .Where(x => x.IsSubclassOf(typeof(EngineDashboardWidgetVM)) && !x.IsAbstract)
+            .Select(x => new WidgetTypeModel { Type = x, ViewName = x.Name, DisplayName = x.Name.Replace("EngineDashboard", "").Replace("WidgetVM", "") })
+            .ToList();
         IsLoaded = true;
     }
 

@@ -9,4 +9,9 @@ public class ComponentRepository : DirectoryRepository<IComponent, Model.Compone
     public ComponentRepository(DbContext context) : base(context)
     {
     }
+
+    public IEnumerable<IComponent> GetByComponentType(Type componentInterface) => this
+        .Where(x => x.ComponentType == componentInterface.FullName
+            || (x is Model.Component { ClassName: { } name } && Type.GetType(name) is { } type && componentInterface.IsAssignableFrom(type)))
+        .ToList();
 }

@@ -18,6 +18,7 @@ using ElviLor.Scaffold.Configuration.Scaffold;
 using ElviLor.Scaffold.Configuration.ScaffoldProduct;
 using ElviLor.Scaffold.Configuration.ScaffoldSolution;
 using ElviLor.Web.Events;
+using ElviLor.Web.Models.Entities;
 using ElviLor.Web.ViewModel.Base;
 using ElviLor.Web.ViewModel.Base.Parameters;
 using Microsoft.CodeAnalysis.CSharp;
@@ -93,9 +94,9 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
                     Changed(() => TargetScaffolderList);
                     // The component and parameter panel change only when the Guid is in the target
                     // list; otherwise the earlier component stays on screen.
-                    if (_targetScaffolders.TryGetValue(_selectedScaffolder, out var item))
+                    if (_targetScaffolders.TryGetValue(_selectedScaffolder, out var selected))
                     {
-                        ScaffolderComponent = item.Component;
+                        ScaffolderComponent = selected.Component;
                         // A component loads when its Component property is set, so a component
                         // that has not loaded yet gets its Guid string here.
                         if (!ScaffolderComponent.IsLoaded) // We must set this so the Component loads
@@ -593,16 +594,14 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
                 using (var dbc = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
                     .GetFeature<IDirectoryCarbonFeature>().GetContext())
                 {
-                    // DatabaseConnectionsList returns every stored connection, not the
-                    // DatabaseConnections selection, so each connection found in the repository
-                    // goes into the config.
-                    foreach (var databaseConnectionDto in DatabaseConnectionsList)
+                    // Only the connections the user chose (DatabaseConnections) go into the config.
+                    foreach (var databaseConnectionDto in DatabaseConnections ?? new List<DatabaseConnectionDTO>())
                     {
                         var databaseConnection = dbc.DatabaseConnectionRepository.Find(databaseConnectionDto.Guid);
                         if (databaseConnection != null)
                         {
                             // Config.Databases is recreated just above, so this lookup only finds
-                            // an entry when DatabaseConnectionsList returns the same Guid twice;
+                            // an entry when DatabaseConnections holds the same Guid twice;
                             // in that case the later connection replaces the earlier one.
                             var database = Config.Databases.FirstOrDefault(c => c.DatabaseConnectionGuid.Equals(databaseConnectionDto.Guid));
                             if (database != null) Config.Databases.Remove(database);
