@@ -141,4 +141,29 @@ public class UserTests(HostFixture host)
         Assert.Equal("User password updated successfully.", (string)account["NotificationMessage"]);
         await using var again = await host.Connect("account-user", "User-Pass-2");
     }
+
+    private const string Body = "EngineMessagesMasterVM.EngineMessagesBodyVM";
+    private const string Sidebar = "EngineMessagesMasterVM.EngineMessagesSidebarVM";
+
+    [Fact]
+    public async Task MyMessages()
+    {
+        await using var other = await SignIn("messages-other");
+        await using var user = await SignIn("messages-user");
+        await user.Request("EngineMessagesMasterVM");
+        await user.Request(Sidebar);
+        var body = await user.Request(Body);
+        var to = (string)body["MessagableUsers"].First(x => (string)x["Value"] == "messages-other")["Key"];
+        await user.Update(Sidebar, Screen.Values(("Compose", true)));
+        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", "Hello"), ("SelectedMessage.Body", "Hi there"), ("SelectedMessage.ToUserGuids", new[] { to }), ("SendMessage", true)));
+
+        await other.Request("EngineMessagesMasterVM");
+        var sidebar = await other.Request(Sidebar);
+        await other.Request(Body);
+        await other.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
+        var message = Assert.Single((await other.Request(Body))["Messages"]);
+        Assert.Equal("Hello", (string)message["Subject"]);
+        await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
+        Assert.Empty((await user.Request(Body))["Messages"]);
+    }
 }

@@ -12,6 +12,7 @@ public class DefaultManagerAdapter : ICarbonManagerAdapter
     public Configuration.Services.EngineConfig Config { get; set; } = new();
 
     public ElviLor.Engine.Bus.EventBus EventBus { get; } = new();
+    public CarbonEnvironment Environment { get; } = new();
 
     public void AddFeature<T>(T feature) where T : class => _features[typeof(T)] = feature;
 }

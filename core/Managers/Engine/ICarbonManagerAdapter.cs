@@ -8,4 +8,5 @@ public interface ICarbonManagerAdapter
     Configuration.Services.EngineConfig Config { get; }
 
     ElviLor.Engine.Bus.EventBus EventBus { get; }
+    CarbonEnvironment Environment { get; }
 }

@@ -10,6 +10,8 @@ public class ComponentRepository : DirectoryRepository<IComponent, Model.Compone
     {
     }
 
-    public IEnumerable<IComponent> GetByComponentType(Type componentInterface) =>
-        this.Where(x => x.ComponentType == componentInterface.FullName).ToList();
+    public IEnumerable<IComponent> GetByComponentType(Type componentInterface) => this
+        .Where(x => x.ComponentType == componentInterface.FullName
+            || (x is Model.Component { ClassName: { } name } && Type.GetType(name) is { } type && componentInterface.IsAssignableFrom(type)))
+        .ToList();
 }

@@ -72,7 +72,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Tasks
             {
                 _taskListEntityVM.ExecuteVMCommand(args);
             };
-            Utils.Binding.Create<bool>(() => _taskListVM.Key == _taskListMasterVM.SelectedGuid);
+            ElviLor.Utils.Binding.Create<bool>(() => _taskListVM.Key == _taskListMasterVM.SelectedGuid);
         }
 
         /// <summary>
