@@ -52,6 +52,8 @@ manager.AddFeature<IUserTaskFeature>(tasks);
 manager.AddFeature<IUserLinkFeature>(new UserLinkFeature(directory));
 // Code generation and scaffolding (issue 11): converters and the scaffolder components run into the manager's temp folder.
 manager.AddFeature<ElviLor.Features.Modeling.IScaffoldingCarbonFeature>(new ElviLor.Features.Modeling.ScaffoldingCarbonFeature(manager.GetFeature<IComponentsCarbonFeature>()));
+// Solutions (issue 8): the solution feature activates the registered kinds of solution items.
+manager.AddFeature<ElviLor.Features.Solution.ISolutionCarbonFeature>(new ElviLor.Features.Solution.SolutionCarbonFeature(manager.GetFeature<IComponentsCarbonFeature>()));
 app.Lifetime.ApplicationStopped.Register(directory.Dispose);
 app.Lifetime.ApplicationStopped.Register(identity.Dispose);
 Seed.Load(directory, identity, Path.Combine(app.Environment.ContentRootPath, app.Configuration["SeedFile"]), app.Configuration.GetSection("Administrator"));

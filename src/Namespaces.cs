@@ -50,7 +50,6 @@ namespace ElviLor.Components.Queue { }
 namespace ElviLor.Components.RemoteCall { }
 namespace ElviLor.Components.Report { }
 namespace ElviLor.Components.SecurityGroup { }
-namespace ElviLor.Components.Solution { }
 namespace ElviLor.Components.Storage { }
 namespace ElviLor.Components.TaskList { }
 namespace ElviLor.Components.Topic { }
@@ -92,7 +91,6 @@ namespace ElviLor.Features.ClientAccount { }
 namespace ElviLor.Features.Components { }
 namespace ElviLor.Features.Logging { }
 namespace ElviLor.Features.Modeling { }
-namespace ElviLor.Features.Solution { }
 namespace ElviLor.Identity { }
 namespace ElviLor.Identity.Entities { }
 namespace ElviLor.Identity.Entities.Api { }
@@ -135,7 +133,6 @@ namespace ElviLor.Services.Presence.Logins { }
 namespace ElviLor.Services.Scheduler { }
 namespace ElviLor.Services.Web { }
 namespace ElviLor.Services.WebSocket { }
-namespace ElviLor.Solution { }
 namespace ElviLor.TaskScheduler.Base { }
 namespace ElviLor.Utils { }
 namespace ElviLor.Utils.Dynamic { }

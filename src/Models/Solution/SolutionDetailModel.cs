@@ -1,5 +1,6 @@
 using ElviLor.Abstractions.Managers;
 using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Entities;
 using ElviLor.Enums;
 using ElviLor.Features.Solution;
 using ElviLor.Managers.Engine;

@@ -291,33 +291,33 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
     {
         base.InitVM();
         TreeVM = new EngineSolutionTreeVM();
-        TreeVM.OnChange = () =>
+        TreeVM.OnChange += () =>
         {
             Changed(() => TreeVM);
             PushUpdates();
         };
         MenuVM = new EngineSolutionMenuVM();
-        MenuVM.OnChange = () =>
+        MenuVM.OnChange += () =>
         {
             Changed(() => MenuVM);
             PushUpdates();
         };
         ObjectListVM = new EngineSolutionObjectListVM();
-        ObjectListVM.OnChange = () =>
+        ObjectListVM.OnChange += () =>
         {
             Changed(() => ObjectListVM);
             PushUpdates();
         };
         // Paging pushes updates the same way as OnChange, so a page change refreshes the client.
-        ObjectListVM.Pagination.OnPage = () =>
+        ObjectListVM.Pagination.OnPage += () =>
         {
             Changed(() => ObjectListVM);
             PushUpdates();
         };
         // These bindings keep each child view model's SolutionGuid tied to this view model's Guid.
-        CreateBindingExpression(() => Guid == TreeVM.SolutionGuid);
-        CreateBindingExpression(() => Guid == MenuVM.SolutionGuid);
-        CreateBindingExpression(() => Guid == ObjectListVM.SolutionGuid);
+        ElviLor.Utils.Binding.Create(() => Guid == TreeVM.SolutionGuid);
+        ElviLor.Utils.Binding.Create(() => Guid == MenuVM.SolutionGuid);
+        ElviLor.Utils.Binding.Create(() => Guid == ObjectListVM.SolutionGuid);
         IsLoaded = true;
     }
 

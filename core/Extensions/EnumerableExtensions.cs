@@ -1,0 +1,11 @@
+namespace ElviLor.Extensions;
+
+public static class EnumerableExtensions
+{
+    /// <summary>Runs the action on each item, in order.</summary>
+    public static void Each<T>(this IEnumerable<T> items, Action<T> action)
+    {
+        foreach (var item in items)
+            action(item);
+    }
+}
