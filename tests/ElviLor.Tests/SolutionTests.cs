@@ -14,20 +14,19 @@ public class SolutionTests(HostFixture host)
     private static JObject Node(JObject state, string text) =>
         ((JContainer)state["TreeVM"]["Data"]).Descendants().OfType<JObject>().SingleOrDefault(x => (string)x["text"] == text);
 
-    [Fact]
-    public async Task AddOpenAndUnlinkAnExistingObject()
+    /// <summary>Adds a blog and a solution, opens the solution and links the blog into it: the workspace state, the item and the blog.</summary>
+    private static async Task<(JObject State, string Item, string Blog)> LinkNewBlog(VmClient admin, string blogName, string solutionName)
     {
-        await using var admin = await host.Connect();
         await admin.Request("EngineBlogMasterVM");
-        await Add(admin, "EngineBlogMasterVM.EngineBlogEditVM", Values(("Name", "Release notes")));
-        await Add(admin, "EngineSolutionEditVM", Values(("Name", "Website")));
-        var rows = await Grid(admin, "EngineSolutionGridVM", new { start = 0, length = 10, draw = 1, filter = new[] { new { field = "Name", term = "Website", method = "Equals" } } });
+        await Add(admin, "EngineBlogMasterVM.EngineBlogEditVM", Values(("Name", blogName)));
+        await Add(admin, "EngineSolutionEditVM", Values(("Name", solutionName)));
+        var rows = await Grid(admin, "EngineSolutionGridVM", new { start = 0, length = 50, draw = 1 });
 
         var state = await admin.Request(Workspace);
-        await admin.Update(Workspace, Values(("SelectedGuid", (string)rows.Single()["Guid"])));
-        Assert.Equal("Website", (string)Node(state, "Website")["text"]);
+        await admin.Update(Workspace, Values(("SelectedGuid", (string)rows.Single(x => (string)x["Name"] == solutionName)["Guid"])));
+        Assert.NotNull(Node(state, solutionName));
         await admin.Update(Workspace, Values(("ObjectToAddGuid", (string)state["ObjectListVM"]["Items"].Single(x => (string)x["Value"] == "Blog")["Key"])));
-        var blog = (string)state["ExistingItemsListVM"]["Items"].Single(x => (string)x["Value"] == "Release notes")["Key"];
+        var blog = (string)state["ExistingItemsListVM"]["Items"].Single(x => (string)x["Value"] == blogName)["Key"];
         var kind = state["MenuVM"]["Menu"]["MenuGroups"][0]["MenuItems"].Single(x => (string)x["Text"] == "Directory Object");
         await admin.Update(Workspace, Values(("SaveSolutionDetail", JsonConvert.SerializeObject(new
         {
@@ -35,7 +34,20 @@ public class SolutionTests(HostFixture host)
             itemType = "File",
             Arguments = new { ENTITY_TYPE = "Blog", ENTITY_GUID = blog },
         }))));
-        var item = (string)Node(state, "Release notes")["solutionItemGuid"];
+        return (state, (string)Node(state, blogName)["solutionItemGuid"], blog);
+    }
+
+    private static async Task<JToken> Blogs(VmClient admin, JObject state)
+    {
+        await admin.Update(Workspace, Values(("ObjectToAddGuid", (string)state["ObjectListVM"]["Items"].Single(x => (string)x["Value"] == "Blog")["Key"])));
+        return state["ExistingItemsListVM"]["Items"];
+    }
+
+    [Fact]
+    public async Task AddOpenAndUnlinkAnExistingObject()
+    {
+        await using var admin = await host.Connect();
+        var (state, item, blog) = await LinkNewBlog(admin, "Release notes", "Website");
 
         await admin.Update(Workspace, Values(("SelectedSolutionItemGuid", item)));
         var opened = JObject.Parse((string)state["SelectedSolutionItem"]);
@@ -44,7 +56,17 @@ public class SolutionTests(HostFixture host)
 
         await admin.Update(Workspace, Values(("UnlinkSolutionItem", item)));
         Assert.Null(Node(state, "Release notes"));
-        await admin.Update(Workspace, Values(("ObjectToAddGuid", (string)state["ObjectListVM"]["Items"].Single(x => (string)x["Value"] == "Blog")["Key"])));
-        Assert.Contains(state["ExistingItemsListVM"]["Items"], x => (string)x["Key"] == blog);
+        Assert.Contains(await Blogs(admin, state), x => (string)x["Key"] == blog);
+    }
+
+    [Fact]
+    public async Task DeletingAnItemDeletesTheObjectItLinks()
+    {
+        await using var admin = await host.Connect();
+        var (state, item, blog) = await LinkNewBlog(admin, "Old announcements", "Intranet");
+
+        await admin.Update(Workspace, Values(("DeleteSolutionItem", item)));
+        Assert.Null(Node(state, "Old announcements"));
+        Assert.DoesNotContain(await Blogs(admin, state), x => (string)x["Key"] == blog);
     }
 }
