@@ -4,6 +4,7 @@ using ElviLor.Abstractions.Types;
 using ElviLor.Features.Directory;
 using ElviLor.Managers.User;
 using Microsoft.EntityFrameworkCore;
+using File = ElviLor.Data.Directory.Model.File;
 
 namespace ElviLor.Identity.User.Features;
 
@@ -28,6 +29,13 @@ public abstract class UserFeature
     {
         using var db = Open();
         return db.Set<T>().AsNoTracking().AsEnumerable().Where(filter).ToList();
+    }
+
+    /// <summary>The stored files with those Guids, read in one pass.</summary>
+    protected List<File> ReadFiles(IEnumerable<GuidString> guids)
+    {
+        var wanted = guids?.ToHashSet() ?? new HashSet<GuidString>();
+        return Read<File>(x => wanted.Contains(x.Guid));
     }
 
     /// <summary>Runs a change in a unit of work and saves it.</summary>

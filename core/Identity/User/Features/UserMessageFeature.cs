@@ -6,7 +6,6 @@ using ElviLor.Data.Directory.Entities;
 using ElviLor.Data.Directory.Model;
 using ElviLor.Enums;
 using ElviLor.Features.Directory;
-using File = ElviLor.Data.Directory.Model.File;
 using ElviLor.Managers.User;
 
 namespace ElviLor.Identity.User.Features;
@@ -30,7 +29,7 @@ public class UserMessageFeature : UserFeature, IUserMessageFeature
             return false;
         var me = Me;
         var sender = BaseManager<IUserManagerAdapter, UserManagerAdapter>.GetManager().UserAccount?.UserName;
-        var files = Read<File>(x => attachmentFileGuids?.Contains(x.Guid) == true);
+        var files = ReadFiles(attachmentFileGuids);
         Write(db =>
         {
             foreach (var to in toUserAccountGuids)
@@ -55,9 +54,11 @@ public class UserMessageFeature : UserFeature, IUserMessageFeature
         var message = Mine().FirstOrDefault(x => x.Guid == guid);
         if (message != null && withAttachments)
         {
-            message.Attachments = Read<UserMessageAttachment>(x => x.UserMessageGuid == guid);
-            foreach (UserMessageAttachment attachment in message.Attachments)
-                attachment.File = Read<File>(x => x.Guid == attachment.FileGuid).FirstOrDefault();
+            var attachments = Read<UserMessageAttachment>(x => x.UserMessageGuid == guid);
+            var files = ReadFiles(attachments.Select(x => x.FileGuid));
+            foreach (var attachment in attachments)
+                attachment.File = files.FirstOrDefault(x => x.Guid == attachment.FileGuid);
+            message.Attachments = attachments;
         }
         return message;
     }

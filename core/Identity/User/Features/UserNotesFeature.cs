@@ -5,7 +5,6 @@ using ElviLor.Abstractions.Utils;
 using ElviLor.Data.Directory.Entities;
 using ElviLor.Data.Directory.Model;
 using ElviLor.Features.Directory;
-using File = ElviLor.Data.Directory.Model.File;
 using Microsoft.EntityFrameworkCore;
 
 namespace ElviLor.Identity.User.Features;
@@ -32,9 +31,11 @@ public class UserNotesFeature : UserFeature, IUserNotesFeature
         var note = Mine().FirstOrDefault(x => x.Guid == guid);
         if (note != null)
         {
-            note.Attachments = Read<UserNoteAttachment>(x => x.UserNoteGuid == guid);
-            foreach (UserNoteAttachment attachment in note.Attachments)
-                attachment.File = Read<File>(x => x.Guid == attachment.FileGuid).FirstOrDefault();
+            var attachments = Read<UserNoteAttachment>(x => x.UserNoteGuid == guid);
+            var files = ReadFiles(attachments.Select(x => x.FileGuid));
+            foreach (var attachment in attachments)
+                attachment.File = files.FirstOrDefault(x => x.Guid == attachment.FileGuid);
+            note.Attachments = attachments;
         }
         return note;
     }
@@ -53,7 +54,7 @@ public class UserNotesFeature : UserFeature, IUserNotesFeature
 
     private void Attach(DbContext db, GuidString noteGuid, IEnumerable<GuidString> fileGuids)
     {
-        var files = Read<File>(x => fileGuids?.Contains(x.Guid) == true);
+        var files = ReadFiles(fileGuids);
         db.AddRange(files.Select(file => new UserNoteAttachment { UserNoteGuid = noteGuid, FileGuid = file.Guid, Name = file.Name }));
     }
 
@@ -79,7 +80,7 @@ public class UserNotesFeature : UserFeature, IUserNotesFeature
         {
             db.RemoveRange(attachments);
             if (deleteFiles)
-                db.RemoveRange(Read<File>(x => attachments.Any(a => a.FileGuid == x.Guid)));
+                db.RemoveRange(ReadFiles(attachments.Select(x => x.FileGuid)));
             db.Remove(note);
         });
     }
