@@ -25,7 +25,7 @@ builder.Services.AddAuthorization(options =>
     options.AddPolicy("SignedIn", new CookieAuthorizationPolicy("Basic"));
     options.AddPolicy("Administrators", new RolesAuthorizationPolicy(new List<string> { "Administrator" }, "Basic"));
 });
-// Web infrastructure (issue 12): sessions, cookie/OIDC/JWT schemes, policies, notifications; see WebInfrastructure.cs.
+// Sessions, the cookie, OIDC and JWT bearer schemes, the web policies and notifications (WebInfrastructure.cs).
 builder.AddWebInfrastructure();
 
 var app = builder.Build();
@@ -50,15 +50,15 @@ var tasks = new UserTaskFeature(directory);
 manager.AddFeature<IUserTaskListFeature>(tasks);
 manager.AddFeature<IUserTaskFeature>(tasks);
 manager.AddFeature<IUserLinkFeature>(new UserLinkFeature(directory));
-// Code generation and scaffolding (issue 11): converters and the scaffolder components run into the manager's temp folder.
+// Code generation and scaffolding: converters and the scaffolder components run into the manager's temp folder.
 manager.AddFeature<ElviLor.Features.Modeling.IScaffoldingCarbonFeature>(new ElviLor.Features.Modeling.ScaffoldingCarbonFeature(manager.GetFeature<IComponentsCarbonFeature>()));
-// Solutions (issue 8): the solution feature activates the registered kinds of solution items.
+// Solutions: the solution feature activates the registered kinds of solution items.
 manager.AddFeature<ElviLor.Features.Solution.ISolutionCarbonFeature>(new ElviLor.Features.Solution.SolutionCarbonFeature(manager.GetFeature<IComponentsCarbonFeature>()));
 app.Lifetime.ApplicationStopped.Register(directory.Dispose);
 app.Lifetime.ApplicationStopped.Register(identity.Dispose);
 Seed.Load(directory, identity, Path.Combine(app.Environment.ContentRootPath, app.Configuration["SeedFile"]), app.Configuration.GetSection("Administrator"));
 
-// Engine services (issue 10): the settings of Config:Services, the system log, the scheduler and the
+// Engine services: the settings of Config:Services, the system log, the scheduler and the
 // stand-ins of the network servers; each service whose StartupType is Automatic starts here.
 manager.Config = app.Configuration.GetSection("Config").Get<ElviLor.Configuration.Services.EngineConfig>() ?? new();
 var systemLog = new ElviLor.Features.Logging.LoggingCarbonFeature(app.Configuration.GetConnectionString("Log"));
@@ -86,7 +86,7 @@ foreach (var (service, settings) in services.Where(x => x.Settings.StartupType =
     service.StartAsync(manager).Wait();
 app.Lifetime.ApplicationStopping.Register(() => { foreach (var (service, _) in services) service.StopAsync(manager).Wait(); });
 
-// Web infrastructure (issue 12): buffering, .vue, robots/sitemap, routing, sessions, MS-OFBA and the pages the policies guard.
+// Buffering, .vue, robots/sitemap, routing, sessions, MS-OFBA and the pages the policies guard (WebInfrastructure.cs).
 app.UseWebInfrastructure();
 app.UseAuthentication();
 app.UseAuthorization();
