@@ -19,6 +19,7 @@ using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
+using Microsoft.IdentityModel.Protocols.OpenIdConnect;
 
 namespace ElviLor.Host;
 
@@ -87,11 +88,24 @@ public static class WebInfrastructure
             o.Scope.Clear();
             foreach (var scope in engine.Scopes) o.Scope.Add(scope);
             o.SignInScheme = engine.AuthenticationType;
-            o.SignedOutRedirectUri = engine.PostLogoutRedirectUri.AbsoluteUri;
             o.Events = engine.AuthenticationNotifications;
+            // Sign-out goes through its own event, where the first commit's handler adds the id_token_hint;
+            // the provider then sends the user back to the site's root (the default SignedOutRedirectUri).
+            o.Events.OnRedirectToIdentityProviderForSignOut = context =>
+            {
+                context.ProtocolMessage.RequestType = OpenIdConnectRequestType.Logout;
+                return engine.AuthenticationNotifications.RedirectToIdentityProvider(context);
+            };
             o.MapInboundClaims = false;
             // Over plain HTTP (a loopback start) the correlation and nonce cookies can't be Secure.
             o.CorrelationCookie.SecurePolicy = o.NonceCookie.SecurePolicy = CookieSecurePolicy.SameAsRequest;
+        });
+        // Over plain HTTP a browser drops a SameSite=None cookie, which can't be Secure there (the
+        // correlation and nonce cookies of the sign-in): such a cookie goes out as Lax.
+        services.Configure<CookiePolicyOptions>(o =>
+        {
+            o.OnAppendCookie = c => LaxOverHttp(c.Context, c.CookieOptions);
+            o.OnDeleteCookie = c => LaxOverHttp(c.Context, c.CookieOptions);
         });
         services.AddOptions<JwtBearerOptions>(JwtBearerDefaults.AuthenticationScheme)
             .Configure<ExternalBearerTokenConfiguration, EngineAuthenticationOptions>((o, bearer, engine) =>
@@ -120,6 +134,7 @@ public static class WebInfrastructure
         app.UseMiddleware<CarbonMetaMiddleware>();
         app.UseRouting();
         app.UseSession();
+        app.UseCookiePolicy();
         app.UseMSOFBAuthentication(new MSOFBAuthenticationOptions());
 
         app.MapGet("/meta/Robots", (HttpRequest r) => Results.Text($"User-agent: *\nDisallow: /admin/\nSitemap: {Origin(r)}/sitemap.xml\n"));
@@ -134,6 +149,11 @@ public static class WebInfrastructure
         app.MapGet("/api/me", (ClaimsPrincipal user) => Results.Json(new { name = user.Identity?.Name, roles = user.FindAll("role").Select(c => c.Value) }))
             .RequireAuthorization("Api");
         app.MapHub<UserNotificationHub>("/notifications").RequireAuthorization("Notified");
+    }
+
+    private static void LaxOverHttp(HttpContext context, CookieOptions options)
+    {
+        if (!context.Request.IsHttps && options.SameSite == SameSiteMode.None) options.SameSite = SameSiteMode.Lax;
     }
 
     private static string LocalPath(string url) =>

@@ -11,6 +11,7 @@ using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.Logging;
 using Microsoft.IdentityModel.JsonWebTokens;
 using Microsoft.IdentityModel.Tokens;
@@ -43,7 +44,7 @@ public sealed class IdentityProviderStandIn : IAsyncDisposable
         _app.MapPost("/connect/authorize", Authorize);
         _app.MapPost("/connect/token", Token);
         _app.MapGet("/connect/userinfo", UserInfo);
-        _app.MapGet("/connect/endsession", (HttpRequest r) => Results.Redirect(r.Query["post_logout_redirect_uri"].FirstOrDefault() ?? "/"));
+        _app.MapGet("/connect/endsession", EndSession);
         _app.StartAsync().GetAwaiter().GetResult();
         Authority = new Uri(_app.Urls.First().TrimEnd('/') + "/");
     }
@@ -63,6 +64,20 @@ public sealed class IdentityProviderStandIn : IAsyncDisposable
     {
         var user = _checkCredentials(userName, password);
         return user == null ? null : AccessToken(user, audience);
+    }
+
+    // As an IdentityServer-style provider does, it sends the user back (with the state) only when the
+    // id_token_hint is an id token it issued; otherwise the user stays on its signed-out page.
+    private async Task<IResult> EndSession(HttpRequest request)
+    {
+        string hint = request.Query["id_token_hint"], back = request.Query["post_logout_redirect_uri"], state = request.Query["state"];
+        var result = hint == null ? null : await _tokens.ValidateTokenAsync(hint, new TokenValidationParameters
+        {
+            ValidIssuer = Issuer, ValidateAudience = false, ValidateLifetime = false, IssuerSigningKey = Key
+        });
+        if (result is not { IsValid: true } || back == null)
+            return Results.Content("<html><body>You are signed out.</body></html>", "text/html");
+        return Results.Redirect(state == null ? back : QueryHelpers.AddQueryString(back, "state", state));
     }
 
     private IResult Discovery() => Results.Json(new Dictionary<string, object>

@@ -36,8 +36,9 @@ public class WebInfrastructureTests(HostFixture host)
         var challenge = await browser.GetAsync("/account");
         Assert.Equal(HttpStatusCode.Redirect, challenge.StatusCode);
         Assert.Contains("/connect/authorize", challenge.Headers.Location.AbsoluteUri);
+        Assert.All(challenge.Headers.GetValues("Set-Cookie"), c => Assert.Contains("samesite=lax", c));
 
-        using var provider = new HttpClient();
+        using var provider = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
         var signIn = Fields(await (await provider.GetAsync(challenge.Headers.Location)).Content.ReadAsStringAsync());
         Assert.Equal(HttpStatusCode.Unauthorized, (await provider.PostAsync(new Uri(challenge.Headers.Location, "/connect/authorize"),
             new FormUrlEncodedContent(new Dictionary<string, string>(signIn) { ["username"] = "admin", ["password"] = "wrong" }))).StatusCode);
@@ -50,6 +51,12 @@ public class WebInfrastructureTests(HostFixture host)
         Assert.Equal("admin", await account.Content.ReadAsStringAsync());
         Assert.Contains("admin", started);
         Assert.Equal("ok", await (await browser.GetAsync("/admin/status")).Content.ReadAsStringAsync());
+
+        var logout = await browser.GetAsync("/account/logout");
+        Assert.Contains("id_token_hint=", logout.Headers.Location.Query);
+        var back = await browser.GetAsync((await provider.GetAsync(logout.Headers.Location)).Headers.Location);
+        Assert.Equal(host.Server.BaseAddress, back.Headers.Location);
+        Assert.Equal(HttpStatusCode.Redirect, (await browser.GetAsync("/account")).StatusCode);
     }
 
     [Fact]
