@@ -1,4 +1,7 @@
 using System.Security.Claims;
+using System.Xml.Linq;
+using ElviLor.Data.Directory;
+using ElviLor.Data.Directory.Enums;
 using ElviLor.Identity.Feature;
 using ElviLor.Identity.Session;
 using ElviLor.Managers.Engine;
@@ -138,9 +141,7 @@ public static class WebInfrastructure
         app.UseMSOFBAuthentication(new MSOFBAuthenticationOptions());
 
         app.MapGet("/meta/Robots", (HttpRequest r) => Results.Text($"User-agent: *\nDisallow: /admin/\nSitemap: {Origin(r)}/sitemap.xml\n"));
-        app.MapGet("/meta/Sitemap", (HttpRequest r) => Results.Text(
-            $"<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<urlset xmlns=\"http://www.sitemaps.org/schemas/sitemap/0.9\"><url><loc>{Origin(r)}/</loc></url></urlset>\n",
-            "application/xml"));
+        app.MapGet("/meta/Sitemap", (HttpRequest r, IDirectoryDbContext directory) => Results.Text(Sitemap(new Uri(Origin(r) + "/"), directory), "application/xml"));
         // The login page of the cookie scheme and of MS-OFBA: a sign-in at the identity provider that comes back to ReturnUrl.
         app.MapGet("/Account/Login", (string returnUrl) => Results.Challenge(new AuthenticationProperties { RedirectUri = LocalPath(returnUrl) }, new[] { "oidc" }));
         app.MapGet("/account", (ClaimsPrincipal user) => Results.Text(user.Identity?.Name)).RequireAuthorization("Web");
@@ -149,6 +150,17 @@ public static class WebInfrastructure
         app.MapGet("/api/me", (ClaimsPrincipal user) => Results.Json(new { name = user.Identity?.Name, roles = user.FindAll("role").Select(c => c.Value) }))
             .RequireAuthorization("Api");
         app.MapHub<UserNotificationHub>("/notifications").RequireAuthorization("Notified");
+    }
+
+    /// <summary>The site's root and the public pages of the directory (public blogs, published public posts) by their URL.</summary>
+    private static string Sitemap(Uri site, IDirectoryDbContext directory)
+    {
+        var pages = directory.BlogRepository.GetAll().Where(b => b.IsPublic).Select(b => b.BlogUrl).ToList()
+            .Concat(directory.PostRepository.GetAll().Where(p => p.IsPublic && !p.IsDeleted && p.PostStatus == PostStatus.Publish).Select(p => p.PostUrl).ToList())
+            .Where(url => !string.IsNullOrWhiteSpace(url)).Select(url => new Uri(site, url).AbsoluteUri);
+        XNamespace ns = "http://www.sitemaps.org/schemas/sitemap/0.9";
+        var urlset = new XElement(ns + "urlset", pages.Prepend(site.AbsoluteUri).Distinct().Select(url => new XElement(ns + "url", new XElement(ns + "loc", url))));
+        return "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + urlset.ToString(SaveOptions.DisableFormatting) + "\n";
     }
 
     private static void LaxOverHttp(HttpContext context, CookieOptions options)

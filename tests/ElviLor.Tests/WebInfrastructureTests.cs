@@ -106,7 +106,19 @@ public class WebInfrastructureTests(HostFixture host)
         var robots = await client.GetAsync("/robots.txt");
         Assert.StartsWith("User-agent: *", await robots.Content.ReadAsStringAsync());
         Assert.Equal(robots.Content.Headers.ContentLength, (await robots.Content.ReadAsByteArrayAsync()).Length);
-        Assert.Contains("<urlset", await client.GetStringAsync("/sitemap.xml"));
+        await using (var admin = await host.Connect())
+        {
+            const string post = "EnginePostMasterVM.EnginePostEditVM";
+            await admin.Request("EnginePostMasterVM");
+            await Screen.Add(admin, post, Screen.Values(("Name", "Map post"), ("PostUrl", "/posts/mapped"), ("IsPublic", true), ("PostStatus", "Publish")));
+            await Screen.Add(admin, post, Screen.Values(("Name", "Map draft"), ("PostUrl", "/posts/draft"), ("IsPublic", true)));
+            await admin.Request("EngineBlogMasterVM");
+            await Screen.Add(admin, "EngineBlogMasterVM.EngineBlogEditVM", Screen.Values(("Name", "Map blog"), ("BlogUrl", "/blogs/mapped"), ("IsPublic", true)));
+        }
+        var sitemap = await client.GetStringAsync("/sitemap.xml");
+        Assert.Contains("<loc>http://localhost/posts/mapped</loc>", sitemap);
+        Assert.Contains("<loc>http://localhost/blogs/mapped</loc>", sitemap);
+        Assert.DoesNotContain("/posts/draft", sitemap);
         var vue = await client.GetAsync("/components/Welcome.vue", HttpCompletionOption.ResponseHeadersRead);
         Assert.NotNull(vue.Content.Headers.ContentLength);
         Assert.Contains("Welcome to ElviLor", await vue.Content.ReadAsStringAsync());
