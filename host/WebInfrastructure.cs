@@ -1,6 +1,8 @@
 using System.Security.Claims;
 using System.Xml.Linq;
+using ElviLor.Abstractions.Types;
 using ElviLor.Data.Directory;
+using ElviLor.Data.Directory.Entities;
 using ElviLor.Data.Directory.Enums;
 using ElviLor.Identity.Feature;
 using ElviLor.Identity.Session;
@@ -124,6 +126,7 @@ public static class WebInfrastructure
             o.AddPolicy("WebAdministrators", new RolesAuthorizationPolicy(new List<string> { "Administrator" }, "Cookies", "Basic"));
             o.AddPolicy("Api", new ClaimsAuthorizationPolicy(new List<Claim> { new("scope", "read") }, JwtBearerDefaults.AuthenticationScheme));
             o.AddPolicy("Notified", new CookieAuthorizationPolicy("Cookies", "Basic"));
+            o.AddPolicy("Upload", new CookieAuthorizationPolicy("Cookies", "Basic"));
         });
     }
 
@@ -150,6 +153,28 @@ public static class WebInfrastructure
         app.MapGet("/api/me", (ClaimsPrincipal user) => Results.Json(new { name = user.Identity?.Name, roles = user.FindAll("role").Select(c => c.Value) }))
             .RequireAuthorization("Api");
         app.MapHub<UserNotificationHub>("/notifications").RequireAuthorization("Notified");
+        // The directory's files: a media collection item shows its file at its Url, and a signed-in user
+        // uploads files (multipart) whose Guids the screens take as FileGuids.
+        app.MapGet("/_carbon/file/thumbnail", (string guid, IDirectoryDbContext directory) =>
+            directory.FileRepository.Find(new GuidString(guid)) is { } file ? Results.Stream(file.ReadStream(), file.MimeType) : Results.NotFound());
+        app.MapPost("/_carbon/file/upload", async (IFormFileCollection uploads, IDirectoryDbContext directory) =>
+        {
+            var guids = new List<string>();
+            foreach (var upload in uploads)
+            {
+                var file = directory.FileRepository.Create();
+                file.Name = upload.FileName;
+                file.MimeType = upload.ContentType;
+                file.ContentSize = upload.Length;
+                using var content = new MemoryStream();
+                await upload.CopyToAsync(content);
+                file.Content = content.ToArray();
+                directory.FileRepository.Add(file);
+                guids.Add(file.Guid.ToString());
+            }
+            directory.FileRepository.Save();
+            return Results.Json(guids);
+        }).RequireAuthorization("Upload").DisableAntiforgery();
     }
 
     /// <summary>The site's root and the public pages of the directory (public blogs, published public posts) by their URL.</summary>

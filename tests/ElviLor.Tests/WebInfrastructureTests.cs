@@ -126,6 +126,34 @@ public class WebInfrastructureTests(HostFixture host)
     }
 
     [Fact]
+    public async Task UploadedFilesJoinAMediaCollectionAndAnswerAtTheirItemUrl()
+    {
+        MultipartFormDataContent Files() => new()
+        {
+            { new ByteArrayContent(new byte[] { 137, 80, 78, 71 }) { Headers = { ContentType = new("image/png") } }, "files", "upload-a.png" },
+            { new StringContent("second file"), "files", "upload-b.txt" },
+        };
+        var client = Browser();
+        Assert.NotEqual(HttpStatusCode.OK, (await client.PostAsync("/_carbon/file/upload", Files())).StatusCode);
+        client.DefaultRequestHeaders.Authorization = Basic("admin", HostFixture.AdministratorPassword);
+        var guids = Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(await (await client.PostAsync("/_carbon/file/upload", Files())).Content.ReadAsStringAsync());
+
+        await using var admin = await host.Connect();
+        const string collection = "EngineMediaCollectionEditVM", editor = collection + ".EngineMediaCollectionEditorVM";
+        await Screen.Add(admin, collection, Screen.Values(("Name", "Uploaded media")));
+        var lookup = await admin.Request("EngineMediaCollectionLookupVM");
+        await admin.Update(collection, Screen.Values(("SelectedGuid", (string)lookup["Items"].Single(x => (string)x["Value"] == "Uploaded media")["Key"])));
+        var items = await admin.Request(editor);
+        await admin.Update(editor, Screen.Values(("FileGuids", guids)));
+        await admin.Update(collection, Screen.Values(("SaveItems", true), ("Refresh", true)));
+        await admin.Request(editor);
+        var png = await Browser().GetAsync((string)items["Items"].Single(x => (string)x["Name"] == "upload-a.png")["Url"]);
+        Assert.Equal("image/png", png.Content.Headers.ContentType.MediaType);
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, await png.Content.ReadAsByteArrayAsync());
+        Assert.Contains(items["Items"], x => (string)x["Name"] == "upload-b.txt");
+    }
+
+    [Fact]
     public async Task ANotificationReachesItsSignedInUser()
     {
         var connection = new HubConnectionBuilder().WithUrl(new Uri(host.Server.BaseAddress, "notifications"), o =>
