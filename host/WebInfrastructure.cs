@@ -1,4 +1,9 @@
 using System.Security.Claims;
+using System.Xml.Linq;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Data.Directory.Enums;
 using ElviLor.Identity.Feature;
 using ElviLor.Identity.Session;
 using ElviLor.Managers.Engine;
@@ -19,6 +24,7 @@ using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
+using Microsoft.IdentityModel.Protocols.OpenIdConnect;
 
 namespace ElviLor.Host;
 
@@ -87,11 +93,24 @@ public static class WebInfrastructure
             o.Scope.Clear();
             foreach (var scope in engine.Scopes) o.Scope.Add(scope);
             o.SignInScheme = engine.AuthenticationType;
-            o.SignedOutRedirectUri = engine.PostLogoutRedirectUri.AbsoluteUri;
             o.Events = engine.AuthenticationNotifications;
+            // Sign-out goes through its own event, where the first commit's handler adds the id_token_hint;
+            // the provider then sends the user back to the site's root (the default SignedOutRedirectUri).
+            o.Events.OnRedirectToIdentityProviderForSignOut = context =>
+            {
+                context.ProtocolMessage.RequestType = OpenIdConnectRequestType.Logout;
+                return engine.AuthenticationNotifications.RedirectToIdentityProvider(context);
+            };
             o.MapInboundClaims = false;
             // Over plain HTTP (a loopback start) the correlation and nonce cookies can't be Secure.
             o.CorrelationCookie.SecurePolicy = o.NonceCookie.SecurePolicy = CookieSecurePolicy.SameAsRequest;
+        });
+        // Over plain HTTP a browser drops a SameSite=None cookie, which can't be Secure there (the
+        // correlation and nonce cookies of the sign-in): such a cookie goes out as Lax.
+        services.Configure<CookiePolicyOptions>(o =>
+        {
+            o.OnAppendCookie = c => LaxOverHttp(c.Context, c.CookieOptions);
+            o.OnDeleteCookie = c => LaxOverHttp(c.Context, c.CookieOptions);
         });
         services.AddOptions<JwtBearerOptions>(JwtBearerDefaults.AuthenticationScheme)
             .Configure<ExternalBearerTokenConfiguration, EngineAuthenticationOptions>((o, bearer, engine) =>
@@ -107,6 +126,7 @@ public static class WebInfrastructure
             o.AddPolicy("WebAdministrators", new RolesAuthorizationPolicy(new List<string> { "Administrator" }, "Cookies", "Basic"));
             o.AddPolicy("Api", new ClaimsAuthorizationPolicy(new List<Claim> { new("scope", "read") }, JwtBearerDefaults.AuthenticationScheme));
             o.AddPolicy("Notified", new CookieAuthorizationPolicy("Cookies", "Basic"));
+            o.AddPolicy("Upload", new CookieAuthorizationPolicy("Cookies", "Basic"));
         });
     }
 
@@ -120,12 +140,11 @@ public static class WebInfrastructure
         app.UseMiddleware<CarbonMetaMiddleware>();
         app.UseRouting();
         app.UseSession();
+        app.UseCookiePolicy();
         app.UseMSOFBAuthentication(new MSOFBAuthenticationOptions());
 
         app.MapGet("/meta/Robots", (HttpRequest r) => Results.Text($"User-agent: *\nDisallow: /admin/\nSitemap: {Origin(r)}/sitemap.xml\n"));
-        app.MapGet("/meta/Sitemap", (HttpRequest r) => Results.Text(
-            $"<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<urlset xmlns=\"http://www.sitemaps.org/schemas/sitemap/0.9\"><url><loc>{Origin(r)}/</loc></url></urlset>\n",
-            "application/xml"));
+        app.MapGet("/meta/Sitemap", (HttpRequest r, IDirectoryDbContext directory) => Results.Text(Sitemap(new Uri(Origin(r) + "/"), directory), "application/xml"));
         // The login page of the cookie scheme and of MS-OFBA: a sign-in at the identity provider that comes back to ReturnUrl.
         app.MapGet("/Account/Login", (string returnUrl) => Results.Challenge(new AuthenticationProperties { RedirectUri = LocalPath(returnUrl) }, new[] { "oidc" }));
         app.MapGet("/account", (ClaimsPrincipal user) => Results.Text(user.Identity?.Name)).RequireAuthorization("Web");
@@ -134,6 +153,44 @@ public static class WebInfrastructure
         app.MapGet("/api/me", (ClaimsPrincipal user) => Results.Json(new { name = user.Identity?.Name, roles = user.FindAll("role").Select(c => c.Value) }))
             .RequireAuthorization("Api");
         app.MapHub<UserNotificationHub>("/notifications").RequireAuthorization("Notified");
+        // The directory's files: a media collection item shows its file at its Url, and a signed-in user
+        // uploads files (multipart) whose Guids the screens take as FileGuids.
+        app.MapGet("/_carbon/file/thumbnail", (string guid, IDirectoryDbContext directory) =>
+            directory.FileRepository.Find(new GuidString(guid)) is { } file ? Results.Stream(file.ReadStream(), file.MimeType) : Results.NotFound());
+        app.MapPost("/_carbon/file/upload", async (IFormFileCollection uploads, IDirectoryDbContext directory) =>
+        {
+            var guids = new List<string>();
+            foreach (var upload in uploads)
+            {
+                var file = directory.FileRepository.Create();
+                file.Name = upload.FileName;
+                file.MimeType = upload.ContentType;
+                file.ContentSize = upload.Length;
+                using var content = new MemoryStream();
+                await upload.CopyToAsync(content);
+                file.Content = content.ToArray();
+                directory.FileRepository.Add(file);
+                guids.Add(file.Guid.ToString());
+            }
+            directory.FileRepository.Save();
+            return Results.Json(guids);
+        }).RequireAuthorization("Upload").DisableAntiforgery();
+    }
+
+    /// <summary>The site's root and the public pages of the directory (public blogs, published public posts) by their URL.</summary>
+    private static string Sitemap(Uri site, IDirectoryDbContext directory)
+    {
+        var pages = directory.BlogRepository.GetAll().Where(b => b.IsPublic).Select(b => b.BlogUrl).ToList()
+            .Concat(directory.PostRepository.GetAll().Where(p => p.IsPublic && !p.IsDeleted && p.PostStatus == PostStatus.Publish).Select(p => p.PostUrl).ToList())
+            .Where(url => !string.IsNullOrWhiteSpace(url)).Select(url => new Uri(site, url).AbsoluteUri);
+        XNamespace ns = "http://www.sitemaps.org/schemas/sitemap/0.9";
+        var urlset = new XElement(ns + "urlset", pages.Prepend(site.AbsoluteUri).Distinct().Select(url => new XElement(ns + "url", new XElement(ns + "loc", url))));
+        return "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + urlset.ToString(SaveOptions.DisableFormatting) + "\n";
+    }
+
+    private static void LaxOverHttp(HttpContext context, CookieOptions options)
+    {
+        if (!context.Request.IsHttps && options.SameSite == SameSiteMode.None) options.SameSite = SameSiteMode.Lax;
     }
 
     private static string LocalPath(string url) =>

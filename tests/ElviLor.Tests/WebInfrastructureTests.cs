@@ -36,8 +36,9 @@ public class WebInfrastructureTests(HostFixture host)
         var challenge = await browser.GetAsync("/account");
         Assert.Equal(HttpStatusCode.Redirect, challenge.StatusCode);
         Assert.Contains("/connect/authorize", challenge.Headers.Location.AbsoluteUri);
+        Assert.All(challenge.Headers.GetValues("Set-Cookie"), c => Assert.Contains("samesite=lax", c));
 
-        using var provider = new HttpClient();
+        using var provider = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
         var signIn = Fields(await (await provider.GetAsync(challenge.Headers.Location)).Content.ReadAsStringAsync());
         Assert.Equal(HttpStatusCode.Unauthorized, (await provider.PostAsync(new Uri(challenge.Headers.Location, "/connect/authorize"),
             new FormUrlEncodedContent(new Dictionary<string, string>(signIn) { ["username"] = "admin", ["password"] = "wrong" }))).StatusCode);
@@ -50,6 +51,12 @@ public class WebInfrastructureTests(HostFixture host)
         Assert.Equal("admin", await account.Content.ReadAsStringAsync());
         Assert.Contains("admin", started);
         Assert.Equal("ok", await (await browser.GetAsync("/admin/status")).Content.ReadAsStringAsync());
+
+        var logout = await browser.GetAsync("/account/logout");
+        Assert.Contains("id_token_hint=", logout.Headers.Location.Query);
+        var back = await browser.GetAsync((await provider.GetAsync(logout.Headers.Location)).Headers.Location);
+        Assert.Equal(host.Server.BaseAddress, back.Headers.Location);
+        Assert.Equal(HttpStatusCode.Redirect, (await browser.GetAsync("/account")).StatusCode);
     }
 
     [Fact]
@@ -99,11 +106,51 @@ public class WebInfrastructureTests(HostFixture host)
         var robots = await client.GetAsync("/robots.txt");
         Assert.StartsWith("User-agent: *", await robots.Content.ReadAsStringAsync());
         Assert.Equal(robots.Content.Headers.ContentLength, (await robots.Content.ReadAsByteArrayAsync()).Length);
-        Assert.Contains("<urlset", await client.GetStringAsync("/sitemap.xml"));
+        await using (var admin = await host.Connect())
+        {
+            const string post = "EnginePostMasterVM.EnginePostEditVM";
+            await admin.Request("EnginePostMasterVM");
+            await Screen.Add(admin, post, Screen.Values(("Name", "Map post"), ("PostUrl", "/posts/mapped"), ("IsPublic", true), ("PostStatus", "Publish")));
+            await Screen.Add(admin, post, Screen.Values(("Name", "Map draft"), ("PostUrl", "/posts/draft"), ("IsPublic", true)));
+            await admin.Request("EngineBlogMasterVM");
+            await Screen.Add(admin, "EngineBlogMasterVM.EngineBlogEditVM", Screen.Values(("Name", "Map blog"), ("BlogUrl", "/blogs/mapped"), ("IsPublic", true)));
+        }
+        var sitemap = await client.GetStringAsync("/sitemap.xml");
+        Assert.Contains("<loc>http://localhost/posts/mapped</loc>", sitemap);
+        Assert.Contains("<loc>http://localhost/blogs/mapped</loc>", sitemap);
+        Assert.DoesNotContain("/posts/draft", sitemap);
         var vue = await client.GetAsync("/components/Welcome.vue", HttpCompletionOption.ResponseHeadersRead);
         Assert.NotNull(vue.Content.Headers.ContentLength);
         Assert.Contains("Welcome to ElviLor", await vue.Content.ReadAsStringAsync());
         Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/Missing.vue")).StatusCode);
+    }
+
+    [Fact]
+    public async Task UploadedFilesJoinAMediaCollectionAndAnswerAtTheirItemUrl()
+    {
+        MultipartFormDataContent Files() => new()
+        {
+            { new ByteArrayContent(new byte[] { 137, 80, 78, 71 }) { Headers = { ContentType = new("image/png") } }, "files", "upload-a.png" },
+            { new StringContent("second file"), "files", "upload-b.txt" },
+        };
+        var client = Browser();
+        Assert.NotEqual(HttpStatusCode.OK, (await client.PostAsync("/_carbon/file/upload", Files())).StatusCode);
+        client.DefaultRequestHeaders.Authorization = Basic("admin", HostFixture.AdministratorPassword);
+        var guids = Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(await (await client.PostAsync("/_carbon/file/upload", Files())).Content.ReadAsStringAsync());
+
+        await using var admin = await host.Connect();
+        const string collection = "EngineMediaCollectionEditVM", editor = collection + ".EngineMediaCollectionEditorVM";
+        await Screen.Add(admin, collection, Screen.Values(("Name", "Uploaded media")));
+        var lookup = await admin.Request("EngineMediaCollectionLookupVM");
+        await admin.Update(collection, Screen.Values(("SelectedGuid", (string)lookup["Items"].Single(x => (string)x["Value"] == "Uploaded media")["Key"])));
+        var items = await admin.Request(editor);
+        await admin.Update(editor, Screen.Values(("FileGuids", guids)));
+        await admin.Update(collection, Screen.Values(("SaveItems", true), ("Refresh", true)));
+        await admin.Request(editor);
+        var png = await Browser().GetAsync((string)items["Items"].Single(x => (string)x["Name"] == "upload-a.png")["Url"]);
+        Assert.Equal("image/png", png.Content.Headers.ContentType.MediaType);
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, await png.Content.ReadAsByteArrayAsync());
+        Assert.Contains(items["Items"], x => (string)x["Name"] == "upload-b.txt");
     }
 
     [Fact]
