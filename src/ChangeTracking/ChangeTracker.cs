@@ -5,7 +5,8 @@ namespace ElviLor.Web.ChangeTracking;
 
 /// <summary>
 /// Compares the values set on a view model with those it had at the last Reset. Nothing counts as
-/// changed before the first Reset, or while recording is stopped.
+/// changed before the first Reset, or while recording is stopped, and the state that the base view
+/// models of the runtime declare (notifications, the saving, add and load flags, commands) is no edit.
 /// </summary>
 public class ChangeTracker<TModel> where TModel : BaseVM
 {
@@ -19,7 +20,8 @@ public class ChangeTracker<TModel> where TModel : BaseVM
         _current.Clear();
         foreach (var property in viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0)
+            if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0
+                || property.DeclaringType?.Namespace == typeof(BaseVM).Namespace)
                 continue;
             try
             {

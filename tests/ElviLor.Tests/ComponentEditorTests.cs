@@ -42,6 +42,7 @@ public class ComponentEditorTests(HostFixture host)
         await admin.Update(editor + ".EngineComponentLookupVM", Values(("SelectedKey", component)));
         await admin.Command(editor, "SaveEntity");
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        Assert.False((bool)edit["ChangeTrackerVM"]["IsDirty"]);
 
         Assert.Contains(name, await GridValues(admin, $"Engine{screen}GridVM"));
         var item = (await admin.Request($"Engine{screen}LookupVM"))["Items"].Single(x => (string)x["Value"] == name);

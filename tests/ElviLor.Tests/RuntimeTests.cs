@@ -1,4 +1,5 @@
 using ElviLor.Web.ViewModel.Base;
+using ElviLor.Web.ViewModel.Base.Tracking;
 using ElviLor.Web.ViewModel.Engine.Directory.Currency;
 using Microsoft.AspNetCore.SignalR;
 using Xunit;
@@ -42,5 +43,17 @@ public class RuntimeTests(HostFixture host)
         _ = host.Server;
         var vm = new EngineCurrencyLookupVM { Refresh = true };
         Assert.NotEmpty(vm.Items);
+    }
+
+    /// <summary>What base classes and models give where no screen shows it.</summary>
+    [Fact]
+    public void BaseClassesAndModelsGiveTheirValues()
+    {
+        var tracker = new ChangeTrackerVM<SecretProbeVM>();
+        var probe = new SecretProbeVM();
+        tracker.Reset(probe);
+        tracker.Change(nameof(probe.Shown), "x");
+        tracker.Reset(probe);
+        Assert.False(tracker.IsDirty);
     }
 }

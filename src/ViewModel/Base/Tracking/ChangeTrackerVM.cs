@@ -88,9 +88,9 @@ namespace ElviLor.Web.ViewModel.Base.Tracking
         /// <param name="viewModel">The view model instance to use for resetting the change tracking state.</param>
         public void Reset(TModel viewModel)
         {
-            // IsDirty and DirtyProperties are not refreshed here. They keep their values until the
-            // next Change.
             ChangeTracker.Reset(viewModel);
+            IsDirty = ChangeTracker.IsDirty;
+            DirtyProperties = ChangeTracker.DirtyProperties.Select(x => x.PropertyInfo.Name).ToList();
         }
 
         /// <summary>
