@@ -1,6 +1,8 @@
 using ElviLor.Web.ViewModel.Base;
 using ElviLor.Web.ViewModel.Base.Tracking;
+using ElviLor.Web.ViewModel.Base.Validation;
 using ElviLor.Web.ViewModel.Engine.Directory.Currency;
+using FluentValidation;
 using Microsoft.AspNetCore.SignalR;
 using Xunit;
 
@@ -13,6 +15,12 @@ public class SecretProbeVM : BaseVM
     public string Secret { get => Get<string>(); set => Set(value); }
 
     public string Shown { get => Get<string>(); set { Set(value); Secret = value; } }
+}
+
+/// <summary>A form whose save is refused.</summary>
+public class RefusedSaveProbeVM : EditableVM<RefusedSaveProbeVM>
+{
+    public override bool SaveRecord(RefusedSaveProbeVM record = null) => false;
 }
 
 /// <summary>The rules of the view-model runtime behind /vm.</summary>
@@ -47,7 +55,7 @@ public class RuntimeTests(HostFixture host)
 
     /// <summary>What base classes and models give where no screen shows it.</summary>
     [Fact]
-    public void BaseClassesAndModelsGiveTheirValues()
+    public async Task BaseClassesAndModelsGiveTheirValues()
     {
         var tracker = new ChangeTrackerVM<SecretProbeVM>();
         var probe = new SecretProbeVM();
@@ -55,5 +63,18 @@ public class RuntimeTests(HostFixture host)
         tracker.Change(nameof(probe.Shown), "x");
         tracker.Reset(probe);
         Assert.False(tracker.IsDirty);
+
+        var validation = new ValidationVM<SecretProbeVM>();
+        validation.RuleFor(x => x.Shown).NotEmpty();
+        validation.Validate(new SecretProbeVM { Shown = "x" });
+        await validation.ValidateAsync(new SecretProbeVM());
+        Assert.False(validation.IsValid);
+
+        var form = new RefusedSaveProbeVM();
+        var saved = "";
+        form.OnSaveRecordSuccess += () => saved = "success";
+        form.OnSaveRecordFail += () => saved = "fail";
+        form.Save = "x";
+        Assert.Equal("fail", saved);
     }
 }

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.SignalR;
 using Xunit;
 
 namespace ElviLor.Tests;
@@ -42,6 +43,12 @@ public class SecurityResourceTests(HostFixture host)
 
         await admin.Update("EngineApiResourceEditVM", Screen.Values(("SelectedGuid", (string)edit["Guid"])));
         Assert.Equal(new[] { "email" }, edit["UserClaims"].Select(x => (string)x));
+
+        // A scope of no API resource can't be stored: the save fails, and the form can be saved again.
+        const string alone = "EngineApiResourceScopeEditVM";
+        await admin.Request(alone);
+        await Assert.ThrowsAsync<HubException>(() => admin.Update(alone, Screen.Values(("Name", "orders.write"), ("Save", "x"))));
+        Assert.False((bool)(await admin.WaitFor(alone, x => (bool?)x["IsSaving"] == false))["IsSaving"]);
     }
 
     [Fact]

@@ -154,22 +154,27 @@ namespace ElviLor.Web.ViewModel.Base
             {
                 return Get<string>();
             }
-            // IsSaving pushes on each change, so the page sees true, then false. Success is raised
-            // even when SaveRecord returns false. If SaveRecord throws, IsSaving stays true.
+            // IsSaving pushes on each change, so the page sees true, then false, also when
+            // SaveRecord throws.
             set
             {
                 IsSaving = true;
-                OnSaveRecordBefore?.Invoke();
-                if (value.IsValidJson<TModel>())
+                try
                 {
-                    SaveRecord(JsonConvert.DeserializeObject<TModel>(value));
+                    OnSaveRecordBefore?.Invoke();
+                    if (value.IsValidJson<TModel>() ? SaveRecord(JsonConvert.DeserializeObject<TModel>(value)) : SaveRecord())
+                    {
+                        OnSaveRecordSuccess?.Invoke();
+                    }
+                    else
+                    {
+                        OnSaveRecordFail?.Invoke();
+                    }
                 }
-                else
+                finally
                 {
-                    SaveRecord();
+                    IsSaving = false;
                 }
-                OnSaveRecordSuccess?.Invoke();
-                IsSaving = false;
             }
         }
 

@@ -191,9 +191,12 @@ namespace ElviLor.Web.ViewModel.Base.Validation
         /// warnings.</returns>
         public async Task<EngineValidationResult> ValidateAsync(TModel model, CancellationToken cancellation = default)
         {
-            // Only ValidationResult is set here. IsValid keeps the value from the last synchronous
-            // Validate, and no Changed notification is raised on this path.
-            ValidationResult = (await Validator.ValidateAsync(model, cancellation)).ToEngineValidationResult();
+            var result = await Validator.ValidateAsync(model, cancellation);
+            ValidationResult = result.ToEngineValidationResult();
+            IsValid = result.IsValid;
+
+            Changed(() => ValidationResult);
+            Changed(() => IsValid);
             return ValidationResult;
         }
     }
