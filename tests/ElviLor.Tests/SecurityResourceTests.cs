@@ -18,6 +18,9 @@ public class SecurityResourceTests(HostFixture host)
         await admin.Update("EngineRoleEditVM", Screen.Values(("RoleName", "Reviewers")));
         await admin.Command("EngineRoleEditVM", "SaveEntity");
         Assert.Contains("Reviewers", await Screen.GridValues(admin, "EngineRoleGridVM"));
+        var sorted = (await Screen.Grid(admin, "EngineRoleGridVM", new { start = 0, length = 50, draw = 1, columns = new[] { new { data = "" }, new { data = "Name" } },
+            order = new[] { new { column = 0, dir = "asc" }, new { column = 1, dir = "asc" } } })).Select(x => (string)x["Name"]).ToArray();
+        Assert.Equal(sorted.Order(StringComparer.Ordinal), sorted);
 
         await admin.Command("EngineRoleEditVM", "DeleteEntity");
         Assert.Equal("Role removed successfully.", (string)edit["NotificationMessage"]);

@@ -361,6 +361,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
 
                     if (this.PageInfo.Sort != null && this.PageInfo.Sort.Count > 0)
                     {
+                        var ordered = false;
                         for (int i = 0; i < this.PageInfo.Sort.Count; i++)
                         {
                             PageSort sort = null;
@@ -369,10 +370,9 @@ namespace ElviLor.Web.ViewModel.Base.Grid
                                 sort = this.PageInfo.Sort[i];
                                 if (string.IsNullOrEmpty(sort.Field)) { continue;}
                                 // The first sort entry that gets here starts the ordering and
-                                // later ones add to it. If the first entry has an empty field, the
-                                // next entry calls ThenBy on an unordered query, which throws.
-                                // That entry is then logged and dropped.
-                                if (i == 0)
+                                // later ones add to it, so entries with an empty field are
+                                // skipped wherever they stand.
+                                if (!ordered)
                                 {
                                     if (sort.Direction == "asc")
                                     {
@@ -382,6 +382,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
                                     {
                                         Model = Model.OrderByDescending(sort.Field);
                                     }
+                                    ordered = true;
                                 }
                                 else
                                 {
