@@ -131,6 +131,7 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         await admin.Update(editor, Values(("Compile", true)));
         Assert.Equal("{\"fruit\":[{\"name\":\"apple\",\"price\":3},{\"name\":\"pear\",\"price\":5}]}", (string)Editor()["Output"]);
         await admin.Update(editor, Values(("Format", true)));
+        Assert.True((bool)Editor()["IncludeContent"]);
         Assert.StartsWith("{\r\n  \"fruit\"".Replace("\r\n", Environment.NewLine), (string)Editor()["Content"]);
 
         await admin.Update(editor, Values(("ExecuteCommand", "Compile")));

@@ -49,6 +49,16 @@ public class LookupTests(HostFixture host)
     }
 
     [Fact]
+    public async Task TheDataModelsCharacterSetIsSelected()
+    {
+        await using var client = await host.Connect();
+        await client.Request("EngineDataModelEditVM");
+        await client.Command("EngineDataModelEditVM", "AddEntity");
+        var state = await client.Request("EngineDataModelEditVM.CharacterSetLookupVM");
+        Assert.Equal(new[] { "utf-8" }, state["Items"].Where(x => (bool)x["IsSelected"]).Select(x => (string)x["Key"]));
+    }
+
+    [Fact]
     public async Task PickATimeZone()
     {
         await using var client = await host.Connect();

@@ -33,6 +33,10 @@ namespace ElviLor.Web.ViewModel.Engine
 
             writer.WriteStartObject();
 
+            // Written before the flag is cleared, so a payload that carries content reports true.
+            writer.WritePropertyName("IncludeContent");
+            serializer.Serialize(writer, editorEngine.IncludeContent);
+
             // Content and Cooked go out only once: the flag is cleared after writing, so later
             // serializations send only metadata until it is set again.
             if (editorEngine.IncludeContent)
@@ -45,11 +49,6 @@ namespace ElviLor.Web.ViewModel.Engine
 
                 editorEngine.IncludeContent = false;
             }
-
-            // Written after the possible reset, so a payload that carries content reports false
-            // here.
-            writer.WritePropertyName("IncludeContent");
-            serializer.Serialize(writer, editorEngine.IncludeContent);
 
             writer.WritePropertyName("MimeType");
             serializer.Serialize(writer, editorEngine.MimeType);

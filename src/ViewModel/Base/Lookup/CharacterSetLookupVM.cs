@@ -30,10 +30,11 @@ namespace ElviLor.Web.ViewModel.Base.Lookup
             var items = new List<ListItemModel<string, string>>();
 
             // Order follows the enumeration of CharacterSetMap.Map.Keys. The key serves as both
-            // key and value, and the description reads "<map value> (<key>)".
+            // key and value, the description reads "<map value> (<key>)", and the entry of the
+            // current Key is marked selected.
             foreach (var encodingName in CharacterSetMap.Map.Keys)
             {
-                var entry = new ListItemModel<string, string>(encodingName, encodingName);
+                var entry = ToListItemModel(encodingName);
                 entry.Description = CharacterSetMap.Map[encodingName] + " (" + encodingName + ")";
                 items.Add(entry);
             }
