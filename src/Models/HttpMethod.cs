@@ -22,8 +22,8 @@ namespace ElviLor.Web.Models
         OPTIONS,
         [Display(Name = "HEAD")]
         HEAD,
-        [Display(Name = "TRADE")]
-        TRADE,
+        [Display(Name = "TRACE")]
+        TRACE,
         [Display(Name = "CONNECT")]
         CONNECT
     }

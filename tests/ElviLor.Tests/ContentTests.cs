@@ -54,12 +54,14 @@ public class ContentTests(HostFixture host)
         await using var admin = await host.Connect();
         const string collection = "EngineMediaCollectionEditVM", editor = collection + ".EngineMediaCollectionEditorVM";
         await Screen.Add(admin, collection, Values(("Name", "Holiday")));
-        await admin.Update(collection, Values(("SelectedGuid", await KeyOf(admin, "EngineMediaCollectionLookupVM", "Holiday"))));
+        var holiday = await KeyOf(admin, "EngineMediaCollectionLookupVM", "Holiday");
+        await admin.Update(collection, Values(("SelectedGuid", holiday)));
         var items = await admin.Request(editor);
         await admin.Update(editor, Values(("FileGuids", new[] { StoreFile("beach.png"), StoreFile("hills.png") })));
         await admin.Update(collection, Values(("SaveItems", true), ("Refresh", true)));
         await admin.Request(editor);
         Assert.Equal(new[] { "beach.png", "hills.png" }, items["Items"].Select(x => (string)x["Name"]).OrderBy(x => x));
+        Assert.All(items["Items"], x => Assert.Equal(holiday, (string)x["MediaCollectionGUID"]));
 
         var beach = (string)items["Items"].Single(x => (string)x["Name"] == "beach.png")["Guid"];
         await admin.Update(editor, Values(("SelectedGuid", beach), ("SelectedItem.Caption", "On the beach"), ("SelectedItem.Sequence", 2)));

@@ -1,3 +1,8 @@
+using System.Globalization;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory.Model;
+using ElviLor.Web.Models.Entities;
+using ElviLor.Web.Models.Scoreboard;
 using ElviLor.Web.ViewModel.Base;
 using ElviLor.Web.ViewModel.Base.Tracking;
 using ElviLor.Web.ViewModel.Base.Validation;
@@ -76,5 +81,14 @@ public class RuntimeTests(HostFixture host)
         form.OnSaveRecordFail += () => saved = "fail";
         form.Save = "x";
         Assert.Equal("fail", saved);
+
+        var run = new JobHistory { JobGuid = GuidString.NewGuid(), Job = new Job { Name = "Nightly" } };
+        var row = new JobHistoryDTO(run);
+        Assert.Equal((run.Guid, run.JobGuid, "Nightly"), (row.Guid, row.JobGuid, row.JobName));
+        Assert.Empty(row.Files);
+        Assert.True(Enum.IsDefined(typeof(ElviLor.Web.Models.HttpMethod), "TRACE"));
+        Assert.IsType<MessageChannelItemFileModel>(new MessageChannelItemFileModel().Clone());
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Assert.Contains("width: 42.5%", new ScoreboardValue { Percentage = 42.5 }.PercentageHtml);
     }
 }

@@ -110,7 +110,7 @@ namespace ElviLor.Web.Models.Entities
         }
 
         /// <summary>
-        /// Unlike ToModel, this leaves JobGuid, the files, the job name and the audit fields unset.
+        /// Fills the same fields as ToModel; Files stays empty, as no FileGuids are given.
         /// </summary>
         public JobHistoryDTO(IJobHistory history)
         {
@@ -156,6 +156,12 @@ namespace ElviLor.Web.Models.Entities
             EndCoordinate = history.EndCoordinate;
 
             ProgressCoordinate = history.ProgressCoordinate;
+
+            JobGuid = history.JobGuid;
+            JobName = history.Job?.Name;
+            JobDescription = history.Job?.Description;
+            Files = new List<JobHistoryFileModel>();
+            base.ToModel(history);
         }
 
         public bool IsSelected { get; set; }

@@ -241,8 +241,7 @@ public class MediaCollectionItemDTO : BaseDirectoryDTO<IMediaCollectionItem>
         Caption = entity.Caption;
         AltText = entity.AltText;
         ItemType = entity.ItemType;
-        // This holds the item's own Guid as text, not a separate collection key.
-        MediaCollectionGUID = entity.Guid.ToString();
+        MediaCollectionGUID = entity.MediaCollectionGuid.ToString();
         Sequence = entity.Sequence;
         Rating = entity.Rating;
         ViewCount = entity.ViewCount;

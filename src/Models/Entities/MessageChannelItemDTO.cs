@@ -254,11 +254,11 @@ public class MessageChannelItemFileModel : ICloneable
     }
 
     /// <summary>
-    /// The copy is a UserMessageAttachmentModel, not this type, with every field carried over.
+    /// A copy with every field carried over.
     /// </summary>
     public virtual object Clone()
     {
-        return new UserMessageAttachmentModel()
+        return new MessageChannelItemFileModel()
         {
             FileGuid = this.FileGuid,
             Guid = this.Guid,

@@ -201,13 +201,13 @@ namespace ElviLor.Web.Models.Scoreboard
         }
 
         /// <summary>
-        /// Percentage 42.5 yields width 42.5% and aria-valuenow 42.5. When Percentage is null both
-        /// come out empty. Once PercentageHtml is set, the arguments are ignored.
+        /// Percentage 42.5 yields width 42.5% and aria-valuenow 42.5 in any culture. When Percentage
+        /// is null both come out empty. Once PercentageHtml is set, the arguments are ignored.
         /// </summary>
         public virtual string PercentageAsHtml(string sizeClass = "progress-xs", string colorClass = "bg-green")
         {
             if (String.IsNullOrEmpty(_percentageHtml))
-                return $"<div class='progress {sizeClass}'><div class='progress-bar {colorClass}' role='progressbar' style='width: {Percentage}%' aria-valuenow='{Percentage}' aria-valuemin='0' aria-valuemax='100'></div></div>";
+                return FormattableString.Invariant($"<div class='progress {sizeClass}'><div class='progress-bar {colorClass}' role='progressbar' style='width: {Percentage}%' aria-valuenow='{Percentage}' aria-valuemin='0' aria-valuemax='100'></div></div>");
             return _percentageHtml;
         }
     }
