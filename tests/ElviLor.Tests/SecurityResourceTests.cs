@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.SignalR;
 using Xunit;
 
 namespace ElviLor.Tests;
@@ -17,6 +18,9 @@ public class SecurityResourceTests(HostFixture host)
         await admin.Update("EngineRoleEditVM", Screen.Values(("RoleName", "Reviewers")));
         await admin.Command("EngineRoleEditVM", "SaveEntity");
         Assert.Contains("Reviewers", await Screen.GridValues(admin, "EngineRoleGridVM"));
+        var sorted = (await Screen.Grid(admin, "EngineRoleGridVM", new { start = 0, length = 50, draw = 1, columns = new[] { new { data = "" }, new { data = "Name" } },
+            order = new[] { new { column = 0, dir = "asc" }, new { column = 1, dir = "asc" } } })).Select(x => (string)x["Name"]).ToArray();
+        Assert.Equal(sorted.Order(StringComparer.Ordinal), sorted);
 
         await admin.Command("EngineRoleEditVM", "DeleteEntity");
         Assert.Equal("Role removed successfully.", (string)edit["NotificationMessage"]);
@@ -42,6 +46,12 @@ public class SecurityResourceTests(HostFixture host)
 
         await admin.Update("EngineApiResourceEditVM", Screen.Values(("SelectedGuid", (string)edit["Guid"])));
         Assert.Equal(new[] { "email" }, edit["UserClaims"].Select(x => (string)x));
+
+        // A scope of no API resource can't be stored: the save fails, and the form can be saved again.
+        const string alone = "EngineApiResourceScopeEditVM";
+        await admin.Request(alone);
+        await Assert.ThrowsAsync<HubException>(() => admin.Update(alone, Screen.Values(("Name", "orders.write"), ("Save", "x"))));
+        Assert.False((bool)(await admin.WaitFor(alone, x => (bool?)x["IsSaving"] == false))["IsSaving"]);
     }
 
     [Fact]
