@@ -74,6 +74,6 @@ public class SecurityResourceTests(HostFixture host)
     {
         await using var admin = await host.Connect();
         var lookup = await admin.Request("EngineUserLookupVM");
-        Assert.Contains(lookup["Items"], x => ((string)x["Value"]).Contains("admin"));
+        Assert.True((bool)lookup["Items"].Single(x => (string)x["Value"] == "admin")["IsEnabled"]);
     }
 }

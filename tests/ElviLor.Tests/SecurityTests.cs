@@ -65,6 +65,7 @@ public class SecurityTests(HostFixture host)
         await admin.Update(Users, Screen.Values(("AllowLogin", false)));
         await admin.Command(Users, "SaveEntity");
         await Assert.ThrowsAnyAsync<Exception>(() => host.Connect("caroline", "Carol-Pass-2"));
+        Assert.False((bool)(await admin.Request("EngineUserLookupVM"))["Items"].Single(x => (string)x["Value"] == "caroline")["IsEnabled"]);
         await Select(admin, "caroline");
         await admin.Update(Users, Screen.Values(("AllowLogin", true)));
         await admin.Command(Users, "SaveEntity");

@@ -1,11 +1,12 @@
 using System.ComponentModel.DataAnnotations.Schema;
+using ElviLor.Abstractions;
 using ElviLor.Abstractions.Types;
 using ElviLor.Data.Directory.Entities;
 
 namespace ElviLor.Identity.Models;
 
 /// <summary>A user account as the identity database stores it; the password only as its hash.</summary>
-public class UserIdentity : IUserAccount
+public class UserIdentity : IUserAccount, IEnabled
 {
     public GuidString Guid { get; set; } = GuidString.NewGuid();
 
@@ -22,6 +23,11 @@ public class UserIdentity : IUserAccount
     public bool PhoneNumberConfirmed { get; set; }
 
     public bool LockoutEnabled { get; set; }
+
+    /// <summary>An open account is enabled; a closed (locked) one is not.</summary>
+    public bool EnabledFlag => !LockoutEnabled;
+
+    public bool IsEnabled => EnabledFlag;
 
     public GuidString TenantGuid { get; set; }
 
