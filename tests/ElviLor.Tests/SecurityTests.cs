@@ -83,6 +83,13 @@ public class SecurityTests(HostFixture host)
         var edit = await AddUser(admin, "admin", "Another-Pass-1");
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Contains("already taken", (string)edit["NotificationMessage"]);
+
+        await AddUser(admin, "erin", "Erin-Pass-1");
+        await admin.Update(Users, Screen.Values(("UserName", "ADMIN")));
+        await admin.Command(Users, "SaveEntity");
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Contains("'ADMIN' is already taken", (string)edit["NotificationMessage"]);
+        await (await host.Connect("erin", "Erin-Pass-1")).DisposeAsync();
     }
 
     [Fact]

@@ -23,7 +23,8 @@ public interface IIdentityCarbonFeature
     /// <summary>Creates a user account, with a client account in the directory of the same tenant and source.</summary>
     IdentityOperationResult TrySaveUserWithClientAccount(string userName, string password, string email, bool allowLogin, GuidString tenantGuid, GuidString sourceGuid);
 
-    void ChangeUsername(GuidString guid, string userName);
+    /// <summary>Renames the account; a name another account has (in any case) is refused.</summary>
+    IdentityOperationResult ChangeUsername(GuidString guid, string userName);
 
     void ChangeEmail(GuidString guid, string email);
 

@@ -116,7 +116,13 @@ public class IdentityCarbonFeature : IIdentityCarbonFeature, IDisposable
         return new IdentityOperationResult { Entity = user };
     }
 
-    public void ChangeUsername(GuidString guid, string userName) => Change(guid, (_, user) => user.UserName = userName);
+    public IdentityOperationResult ChangeUsername(GuidString guid, string userName) => Change(guid, (context, user) =>
+    {
+        if (context.Set<UserIdentity>().Any(x => x.Guid != guid && x.UserName.ToLower() == userName.ToLower()))
+            return IdentityOperationResult.Failed($"User name '{userName}' is already taken.");
+        user.UserName = userName;
+        return new IdentityOperationResult { Entity = user };
+    }) ?? IdentityOperationResult.Failed("The account does not exist.");
 
     public void ChangeEmail(GuidString guid, string email) => Change(guid, (_, user) => user.Email = email);
 

@@ -186,7 +186,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
         /// <summary>
         /// IsSaving is set and pushed to the page before any work starts. The finally block clears
         /// it on success, on an early failure return and on an exception. Exceptions are not caught
-        /// here. False is returned only when creating a new account fails.
+        /// here. False is returned only when creating a new account fails or a rename is refused.
         /// </summary>
         public override bool SaveRecord(EngineUserEditVM? model = null) {
             IsSaving = true;
@@ -218,7 +218,11 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                     Entity = entity = result.Entity;
                 } else {
                     if (this.UserName != this.Entity.UserName) {
-                        cIdentity.ChangeUsername(Guid, UserName);
+                        var renamed = cIdentity.ChangeUsername(Guid, UserName);
+                        if (!renamed.Succeeded) {
+                            ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() { Success = false, Message = "Error occurred saving user:" + Environment.NewLine + string.Join(Environment.NewLine, renamed.Errors.Select(x => x.Description)) });
+                            return false;
+                        }
                     }
 
                     if (this.Email != this.Entity.Email) {
