@@ -1,4 +1,5 @@
 using ElviLor.Abstractions.Managers;
+using ElviLor.Abstractions.Types;
 using ElviLor.Identity.Feature;
 using ElviLor.Managers.Engine;
 using Microsoft.AspNetCore.SignalR;
@@ -71,9 +72,13 @@ public class SecurityTests(HostFixture host)
         await admin.Command(Users, "SaveEntity");
         await (await host.Connect("caroline", "Carol-Pass-2")).DisposeAsync();
 
+        var guid = GuidString.Parse((string)edit["Guid"]);
+        Assert.Contains("carol", await Screen.GridValues(admin, "EngineClientAccountGridVM", "DisplayName"));
         await admin.Command(Users, "DeleteEntity");
         await admin.Update(UserList, Screen.Values(("Refresh", true)));
         Assert.DoesNotContain(admin[UserList]["Items"], x => (string)x["Value"] == "caroline");
+        Assert.DoesNotContain("carol", await Screen.GridValues(admin, "EngineClientAccountGridVM", "DisplayName"));
+        Assert.Empty(BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetUserRolesByAccountGuid(guid));
     }
 
     [Fact]

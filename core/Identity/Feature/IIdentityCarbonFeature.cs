@@ -26,6 +26,9 @@ public interface IIdentityCarbonFeature
     /// <summary>Renames the account; a name another account has (in any case) is refused.</summary>
     IdentityOperationResult ChangeUsername(GuidString guid, string userName);
 
+    /// <summary>Deletes the account with its role links and the client account made with it.</summary>
+    void DeleteUser(GuidString guid);
+
     void ChangeEmail(GuidString guid, string email);
 
     void ReopenAccount(GuidString guid);

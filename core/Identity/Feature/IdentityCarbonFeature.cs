@@ -124,6 +124,20 @@ public class IdentityCarbonFeature : IIdentityCarbonFeature, IDisposable
         return new IdentityOperationResult { Entity = user };
     }) ?? IdentityOperationResult.Failed("The account does not exist.");
 
+    public void DeleteUser(GuidString guid)
+    {
+        using (var context = new IdentityDbContext(_connectionString))
+        {
+            context.Set<UserRole>().RemoveRange(context.Set<UserRole>().Where(x => x.UserGuid == guid));
+            context.UserRepository.Remove(guid);
+            context.SaveChanges();
+        }
+        using var directory = _directory.GetContext();
+        foreach (var account in directory.ClientAccountRepository.Where(x => x.UserAccountGuid == guid).ToList())
+            directory.ClientAccountRepository.Remove(account);
+        directory.ClientAccountRepository.Save();
+    }
+
     public void ChangeEmail(GuidString guid, string email) => Change(guid, (_, user) => user.Email = email);
 
     public void ReopenAccount(GuidString guid) => Change(guid, (_, user) => user.LockoutEnabled = false);

@@ -175,7 +175,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
             ResetTracking(this);
         }
 
-        public override bool RemoveRecord(EngineUserEditVM? model = null) { var users = GetManager().GetFeature<IIdentityCarbonFeature>().GetContext().UserRepository; users.Remove(users.Find(Guid)); users.Save(); return true; }
+        public override bool RemoveRecord(EngineUserEditVM? model = null) { GetManager().GetFeature<IIdentityCarbonFeature>().DeleteUser(Guid); return true; }
 
         public override IUserAccount GetEntity(GuidString guid) {
             // An empty guid yields no entity, which SetupVM treats as a new user.
