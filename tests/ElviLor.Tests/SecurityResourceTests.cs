@@ -70,6 +70,30 @@ public class SecurityResourceTests(HostFixture host)
     }
 
     [Fact]
+    public async Task ManageSecurityGroups()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "SecurityGroupEditVM";
+        var edit = await admin.Request(editor);
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Screen.Values(("Name", "Auditors group")));
+        await admin.Request(editor + ".EngineComponentLookupVM");
+        await admin.Update(editor + ".EngineComponentLookupVM", Screen.Values(("SelectedKey", (string)edit["ComponentListVM"]["Items"].First()["Key"])));
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        var guid = (string)edit["Guid"];
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Screen.Values(("SelectedGuid", guid)));
+        await admin.Update(editor, Screen.Values(("Description", "Reads the audit trail")));
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Screen.Values(("SelectedGuid", guid)));
+        Assert.Equal(("Auditors group", "Reads the audit trail"), ((string)edit["Name"], (string)edit["Description"]));
+    }
+
+    [Fact]
     public async Task PickAUser()
     {
         await using var admin = await host.Connect();

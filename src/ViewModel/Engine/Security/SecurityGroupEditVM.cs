@@ -45,9 +45,9 @@ namespace ElviLor.Web.ViewModel.Engine.Security
             {
                 var securityGroupRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SecurityGroupRepository;
 
-                // Checked before any write, so a rejected name leaves the repository untouched and
-                // listeners get Success false.
-                if (DuplicateExists(securityGroupRepository))
+                // Checked for a new group before any write, so a rejected name leaves the
+                // repository untouched and listeners get Success false.
+                if (IsAdd && DuplicateExists(securityGroupRepository))
                 {
                     ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() { Success = false, Message = $"Security Group '{Name}' already exists." });
                     return;
@@ -65,6 +65,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security
                     entity = securityGroupRepository.Create();
                     isNew = true;
                 }
+                Entity = entity;
+                UpdateEntity();
 
                 if (isNew)
                     securityGroupRepository.Add(entity);
@@ -91,11 +93,20 @@ namespace ElviLor.Web.ViewModel.Engine.Security
         }
 
         /// <summary>
+        /// Saves the group through <see cref="UpdateRecord"/>.
+        /// </summary>
+        public override bool SaveRecord(SecurityGroupEditVM model = null)
+        {
+            UpdateRecord();
+            return ChangeSuccess;
+        }
+
+        /// <summary>
         /// Gets the entity.
         /// </summary>
         /// <param name="guid">The GUID.</param>
         /// <returns>The entity as specified</returns>
-        public override ISecurityGroup? GetEntity(GuidString guid) => null;
+        public override ISecurityGroup? GetEntity(GuidString guid) => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SecurityGroupRepository.Find(guid);
 
     }
 
