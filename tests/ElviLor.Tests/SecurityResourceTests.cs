@@ -1,3 +1,6 @@
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ElviLor.Tests;
@@ -6,6 +9,37 @@ namespace ElviLor.Tests;
 [Collection("host")]
 public class SecurityResourceTests(HostFixture host)
 {
+    /// <summary>
+    /// Through a panel of the editor, on the record the editor shows: adds two records, reopens the
+    /// record, edits the first, deletes the second, saves and reopens the record; answers the
+    /// panel's rows then.
+    /// </summary>
+    internal static async Task<JToken> UsePanel(VmClient admin, string editor, string panel, Dictionary<string, object> first, Dictionary<string, object> second, Dictionary<string, object> edited)
+    {
+        string path = $"{editor}.{panel}", grid = $"{path}.{panel[..^2]}GridVM", edit = $"{path}.{panel[..^2]}EditVM", guid = (string)admin[editor]["Guid"];
+        await admin.Request(path);
+        await admin.Request(edit);
+        foreach (var values in new[] { first, second })
+        {
+            await admin.Update(path, Screen.Values(("AddButton", true)));
+            await admin.Update(edit, values);
+            await admin.Command(edit, "SaveEntity");
+            Assert.True((bool)admin[edit]["ChangeSuccess"], (string)admin[edit]["NotificationMessage"]);
+        }
+        await admin.Update(editor, Screen.Values(("SelectedGuid", guid)));
+        var rows = (await admin.Request(grid))["Items"];
+        await admin.Update(grid, Screen.Values(("EditButton", (string)rows[0]["Guid"])));
+        await admin.Update(edit, edited);
+        await admin.Command(edit, "SaveEntity");
+        await admin.Update(grid, Screen.Values(("DeleteButton", (string)rows[1]["Guid"])));
+        await admin.Command(editor, "SaveEntity");
+        Assert.True((bool)admin[editor]["ChangeSuccess"], (string)admin[editor]["NotificationMessage"]);
+        await admin.Update(editor, Screen.Values(("SelectedGuid", guid)));
+        return (await admin.Request(grid))["Items"];
+    }
+
+    private static string Sha256(string value) => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(value)));
+
     [Fact]
     public async Task ManageRoles()
     {
@@ -17,6 +51,9 @@ public class SecurityResourceTests(HostFixture host)
         await admin.Update("EngineRoleEditVM", Screen.Values(("RoleName", "Reviewers")));
         await admin.Command("EngineRoleEditVM", "SaveEntity");
         Assert.Contains("Reviewers", await Screen.GridValues(admin, "EngineRoleGridVM"));
+        var claim = (await UsePanel(admin, "EngineRoleEditVM", "EngineRoleClaimVM", Screen.Values(("Type", "department"), ("Value", "audit")),
+            Screen.Values(("Type", "level"), ("Value", "2")), Screen.Values(("Value", "internal audit")))).Single();
+        Assert.Equal(("department", "internal audit"), ((string)claim["Type"], (string)claim["Value"]));
 
         await admin.Command("EngineRoleEditVM", "DeleteEntity");
         Assert.Equal("Role removed successfully.", (string)edit["NotificationMessage"]);
@@ -42,6 +79,10 @@ public class SecurityResourceTests(HostFixture host)
 
         await admin.Update("EngineApiResourceEditVM", Screen.Values(("SelectedGuid", (string)edit["Guid"])));
         Assert.Equal(new[] { "email" }, edit["UserClaims"].Select(x => (string)x));
+
+        var secret = (await UsePanel(admin, "EngineApiResourceEditVM", "EngineApiResourceSecretVM", Screen.Values(("Description", "gateway"), ("Value", "api-secret-1")),
+            Screen.Values(("Description", "old"), ("Value", "api-secret-2")), Screen.Values(("Description", "gateway, rotated"), ("Value", "api-secret-3")))).Single();
+        Assert.Equal(("gateway, rotated", Sha256("api-secret-3")), ((string)secret["Description"], (string)secret["Value"]));
     }
 
     [Fact]
@@ -57,6 +98,10 @@ public class SecurityResourceTests(HostFixture host)
         await admin.Update("EngineClientEditVM", Screen.Values(("SelectedGuid", (string)edit["Guid"])));
         Assert.Equal(new[] { "https://portal.example.org/callback" }, edit["RedirectUris"].Select(x => (string)x));
         Assert.Equal(new[] { "openid", "orders.read" }, edit["ScopeRestrictions"].Select(x => (string)x).OrderBy(x => x));
+
+        var secret = (await UsePanel(admin, "EngineClientEditVM", "EngineClientSecretVM", Screen.Values(("Description", "web"), ("Value", "client-secret-1")),
+            Screen.Values(("Description", "old"), ("Value", "client-secret-2")), Screen.Values(("Expiration", "2031-01-31T00:00:00Z")))).Single();
+        Assert.Equal(("web", Sha256("client-secret-1"), new DateTime(2031, 1, 31)), ((string)secret["Description"], (string)secret["Value"], (DateTime)secret["Expiration"]));
     }
 
     [Fact]

@@ -46,6 +46,9 @@ public class SecurityTests(HostFixture host)
         await using var admin = await host.Connect();
         var edit = await AddUser(admin, "carol", "Carol-Pass-1", "User");
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        var claim = (await SecurityResourceTests.UsePanel(admin, Users, "EngineUserClaimVM", Screen.Values(("Type", "employee_id"), ("Value", "E-1")),
+            Screen.Values(("Type", "team"), ("Value", "blue")), Screen.Values(("Value", "E-2")))).Single();
+        Assert.Equal(("employee_id", "E-2"), ((string)claim["Type"], (string)claim["Value"]));
         Assert.Contains(admin[UserList]["Items"], x => (string)x["Value"] == "carol");
 
         await admin.Update(Users, Screen.Values(("UserName", "caroline"), ("Email", "caroline@example.org"), ("UserRoles", new[] { "User", "Administrator" })));

@@ -14,6 +14,10 @@ public interface IIdentityDbContext : IDisposable
 
     IRepository<IRole> RoleRepository { get; }
 
+    IRepository<CarbonUserClaim> UserClaimRepository { get; }
+
+    IRepository<CarbonRoleClaim> RoleClaimRepository { get; }
+
     IClientRepository ClientRepository { get; }
 
     IRepository<CarbonClientScope> ClientScopeRepository { get; }
@@ -24,11 +28,15 @@ public interface IIdentityDbContext : IDisposable
 
     IRepository<CarbonClientCustomGrantType> ClientGrantTypeRepository { get; }
 
+    IRepository<CarbonClientSecret> ClientSecretRepository { get; }
+
     IRepository<CarbonApiResource> ApiResourceRepository { get; }
 
     IRepository<CarbonApiResourceClaim> ApiClaimRepository { get; }
 
     IApiScopeRepository ApiScopeRepository { get; }
+
+    IRepository<CarbonApiSecret> ApiSecretRepository { get; }
 
     IRepository<CarbonIdentityResource> IdentityResourceRepository { get; }
 

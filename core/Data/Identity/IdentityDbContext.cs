@@ -17,7 +17,10 @@ public class IdentityDbContext : EntityDbContext, IIdentityDbContext
     {
     }
 
-    /// <summary>The child records of clients and resources hang off their parent's Guid.</summary>
+    /// <summary>
+    /// The child records of clients and resources hang off their parent's Guid; the claims of a user
+    /// or a role go with it when it is deleted.
+    /// </summary>
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
         base.OnModelCreating(modelBuilder);
@@ -36,11 +39,17 @@ public class IdentityDbContext : EntityDbContext, IIdentityDbContext
             resource.HasMany(x => x.Secrets).WithOne().HasForeignKey(x => x.ApiResourceGuid);
         });
         modelBuilder.Entity<CarbonIdentityResource>().HasMany(x => x.UserClaims).WithOne().HasForeignKey(x => x.IdentityResourceGuid);
+        modelBuilder.Entity<CarbonUserClaim>().HasOne<UserIdentity>().WithMany().HasForeignKey(x => x.UserGuid);
+        modelBuilder.Entity<CarbonRoleClaim>().HasOne<Role>().WithMany().HasForeignKey(x => x.RoleGuid);
     }
 
     public IRepository<IUserAccount> UserRepository => new Repository<IUserAccount, UserIdentity>(this);
 
     public IRepository<IRole> RoleRepository => new Repository<IRole, Role>(this);
+
+    public IRepository<CarbonUserClaim> UserClaimRepository => new Repository<CarbonUserClaim, CarbonUserClaim>(this);
+
+    public IRepository<CarbonRoleClaim> RoleClaimRepository => new Repository<CarbonRoleClaim, CarbonRoleClaim>(this);
 
     public IClientRepository ClientRepository => new Repositories.ClientRepository(this);
 
@@ -52,11 +61,15 @@ public class IdentityDbContext : EntityDbContext, IIdentityDbContext
 
     public IRepository<CarbonClientCustomGrantType> ClientGrantTypeRepository => new Repository<CarbonClientCustomGrantType, CarbonClientCustomGrantType>(this);
 
+    public IRepository<CarbonClientSecret> ClientSecretRepository => new Repository<CarbonClientSecret, CarbonClientSecret>(this);
+
     public IRepository<CarbonApiResource> ApiResourceRepository => new Repository<CarbonApiResource, CarbonApiResource>(this);
 
     public IRepository<CarbonApiResourceClaim> ApiClaimRepository => new Repository<CarbonApiResourceClaim, CarbonApiResourceClaim>(this);
 
     public IApiScopeRepository ApiScopeRepository => new Repositories.ApiScopeRepository(this);
+
+    public IRepository<CarbonApiSecret> ApiSecretRepository => new Repository<CarbonApiSecret, CarbonApiSecret>(this);
 
     public IRepository<CarbonIdentityResource> IdentityResourceRepository => new Repository<CarbonIdentityResource, CarbonIdentityResource>(this);
 

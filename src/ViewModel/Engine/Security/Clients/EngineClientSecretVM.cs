@@ -1,23 +1,25 @@
-using ElviLor.Web.ViewModel.Base;
+using ElviLor.Data.Identity;
+using ElviLor.Identity.Entities.Client;
 
 namespace ElviLor.Web.ViewModel.Engine.Security.Clients;
 
-/// <summary>The secrets panel of the client editor: it follows the client the editor shows.</summary>
-public class EngineClientSecretVM : BaseVM
+/// <summary>The secrets panel of the client editor: the secrets (description, hashed value, expiration) of the client the editor shows.</summary>
+public class EngineClientSecretVM : IdentityRecordPanelVM<EngineClientSecretGridVM, EngineClientSecretEditVM, CarbonClientSecret>
 {
     public EngineClientSecretVM(EngineClientEditVM parentVM)
     {
+        // The editor's copy of the client holds its secrets as they were read. It is read again, so
+        // saving or deleting the client does not write back secrets changed here since.
+        OnStored += () => parentVM.Entity = parentVM.GetEntity(SelectedGuid) ?? parentVM.Entity;
     }
 
-    public event Action OnChange = () => { };
+    protected override IRepository<CarbonClientSecret> Records(IIdentityDbContext context) => context.ClientSecretRepository;
+}
 
-    public GuidString SelectedGuid
-    {
-        get => Get<GuidString>();
-        set
-        {
-            Set(value);
-            OnChange();
-        }
-    }
+public class EngineClientSecretGridVM : IdentityRecordGridVM<CarbonClientSecret>
+{
+}
+
+public class EngineClientSecretEditVM : IdentitySecretEditVM<EngineClientSecretEditVM, CarbonClientSecret>
+{
 }

@@ -216,6 +216,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
 
                     // From here on, the shared updates apply to the newly created account.
                     Entity = entity = result.Entity;
+                    UserClaimVM.SelectedGuid = entity.Guid;
                 } else {
                     if (this.UserName != this.Entity.UserName) {
                         var renamed = cIdentity.ChangeUsername(Guid, UserName);
