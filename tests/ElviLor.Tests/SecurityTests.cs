@@ -1,4 +1,5 @@
 using ElviLor.Abstractions.Managers;
+using ElviLor.Abstractions.Types;
 using ElviLor.Identity.Feature;
 using ElviLor.Managers.Engine;
 using Microsoft.AspNetCore.SignalR;
@@ -45,6 +46,9 @@ public class SecurityTests(HostFixture host)
         await using var admin = await host.Connect();
         var edit = await AddUser(admin, "carol", "Carol-Pass-1", "User");
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        var claim = (await SecurityResourceTests.UsePanel(admin, Users, "EngineUserClaimVM", Screen.Values(("Type", "employee_id"), ("Value", "E-1")),
+            Screen.Values(("Type", "team"), ("Value", "blue")), Screen.Values(("Value", "E-2")))).Single();
+        Assert.Equal(("employee_id", "E-2"), ((string)claim["Type"], (string)claim["Value"]));
         Assert.Contains(admin[UserList]["Items"], x => (string)x["Value"] == "carol");
 
         await admin.Update(Users, Screen.Values(("UserName", "caroline"), ("Email", "caroline@example.org"), ("UserRoles", new[] { "User", "Administrator" })));
@@ -65,14 +69,19 @@ public class SecurityTests(HostFixture host)
         await admin.Update(Users, Screen.Values(("AllowLogin", false)));
         await admin.Command(Users, "SaveEntity");
         await Assert.ThrowsAnyAsync<Exception>(() => host.Connect("caroline", "Carol-Pass-2"));
+        Assert.False((bool)(await admin.Request("EngineUserLookupVM"))["Items"].Single(x => (string)x["Value"] == "caroline")["IsEnabled"]);
         await Select(admin, "caroline");
         await admin.Update(Users, Screen.Values(("AllowLogin", true)));
         await admin.Command(Users, "SaveEntity");
         await (await host.Connect("caroline", "Carol-Pass-2")).DisposeAsync();
 
+        var guid = GuidString.Parse((string)edit["Guid"]);
+        Assert.Contains("carol", await Screen.GridValues(admin, "EngineClientAccountGridVM", "DisplayName"));
         await admin.Command(Users, "DeleteEntity");
         await admin.Update(UserList, Screen.Values(("Refresh", true)));
         Assert.DoesNotContain(admin[UserList]["Items"], x => (string)x["Value"] == "caroline");
+        Assert.DoesNotContain("carol", await Screen.GridValues(admin, "EngineClientAccountGridVM", "DisplayName"));
+        Assert.Empty(BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetUserRolesByAccountGuid(guid));
     }
 
     [Fact]
@@ -82,6 +91,13 @@ public class SecurityTests(HostFixture host)
         var edit = await AddUser(admin, "admin", "Another-Pass-1");
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Contains("already taken", (string)edit["NotificationMessage"]);
+
+        await AddUser(admin, "erin", "Erin-Pass-1");
+        await admin.Update(Users, Screen.Values(("UserName", "ADMIN")));
+        await admin.Command(Users, "SaveEntity");
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Contains("'ADMIN' is already taken", (string)edit["NotificationMessage"]);
+        await (await host.Connect("erin", "Erin-Pass-1")).DisposeAsync();
     }
 
     [Fact]

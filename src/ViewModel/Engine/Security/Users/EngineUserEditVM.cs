@@ -175,7 +175,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
             ResetTracking(this);
         }
 
-        public override bool RemoveRecord(EngineUserEditVM? model = null) { var users = GetManager().GetFeature<IIdentityCarbonFeature>().GetContext().UserRepository; users.Remove(users.Find(Guid)); users.Save(); return true; }
+        public override bool RemoveRecord(EngineUserEditVM? model = null) { GetManager().GetFeature<IIdentityCarbonFeature>().DeleteUser(Guid); return true; }
 
         public override IUserAccount GetEntity(GuidString guid) {
             // An empty guid yields no entity, which SetupVM treats as a new user.
@@ -186,7 +186,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
         /// <summary>
         /// IsSaving is set and pushed to the page before any work starts. The finally block clears
         /// it on success, on an early failure return and on an exception. Exceptions are not caught
-        /// here. False is returned only when creating a new account fails.
+        /// here. False is returned only when creating a new account fails or a rename is refused.
         /// </summary>
         public override bool SaveRecord(EngineUserEditVM? model = null) {
             IsSaving = true;
@@ -216,9 +216,14 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
 
                     // From here on, the shared updates apply to the newly created account.
                     Entity = entity = result.Entity;
+                    UserClaimVM.SelectedGuid = entity.Guid;
                 } else {
                     if (this.UserName != this.Entity.UserName) {
-                        cIdentity.ChangeUsername(Guid, UserName);
+                        var renamed = cIdentity.ChangeUsername(Guid, UserName);
+                        if (!renamed.Succeeded) {
+                            ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() { Success = false, Message = "Error occurred saving user:" + Environment.NewLine + string.Join(Environment.NewLine, renamed.Errors.Select(x => x.Description)) });
+                            return false;
+                        }
                     }
 
                     if (this.Email != this.Entity.Email) {
