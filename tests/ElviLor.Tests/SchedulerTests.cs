@@ -66,9 +66,15 @@ public class SchedulerTests(HostFixture host)
             Assert.Equal(started, (bool)state["IsStarted"]);
         }
         Assert.Equal(Configuration.StartupType.Automatic, (Configuration.StartupType)(int)(await admin.Request("SchedulerServiceVM"))["StartupType"]);
-        var messaging = await admin.Request("EngineMessagingServiceVM");
+        var settings = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging;
+        (settings.Port, settings.Features.MQTT.EnableNIO) = (5673, true);
+        await using var other = await host.Connect();
+        var messaging = await other.Request("EngineMessagingServiceVM");
+        (settings.Port, settings.Features.MQTT.EnableNIO) = (0, false);
         Assert.True((bool)messaging["EnableAmqp"]);
         Assert.False((bool)messaging["EnableMulticast"]);
+        Assert.Equal(("127.0.0.1", 5673), ((string)messaging["HostName"], (int)messaging["Port"]));
+        Assert.Equal((false, true), ((bool)messaging["EnableMqtt"], (bool)messaging["EnableMqttNio"]));
         Assert.True((bool)(await admin.Request("EngineSshServiceVM"))["ForwardFilterCanConnect"]);
     }
 

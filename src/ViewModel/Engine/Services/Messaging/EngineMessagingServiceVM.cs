@@ -211,26 +211,26 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Messaging
         }
 
         /// <summary>
-        /// Only the startup type and the enable switches are read here. HostName and every port
-        /// keep their defaults (null and 0) until something else assigns them. Because Required is
-        /// true and the minimum is 0, a port of 0 still passes the range rule.
+        /// Reads the startup type, the host name and port, and the enable switches. Every protocol
+        /// port keeps its default (0) until something else assigns it. Because Required is true and
+        /// the minimum is 0, a port of 0 still passes the range rule.
         /// </summary>
         public override void LoadSettings()
         {
             StartupType = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.StartupType;
+            HostName = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.HostName;
+            Port = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Port;
             EnableUdp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.UDP.Enable;
             EnableMulticast = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.MULTICAST.Enable;
             EnableAmqp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.AMQP.Enable;
             EnableAmqpNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.AMQP.EnableNIO;
             EnableWebSocket = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.WebSocket.Enable;
             EnableStomp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.Stomp.Enable;
-            // The NIO switches for Stomp, XMPP and MQTT are loaded from each protocol's Enable
-            // value. So after loading, each one always equals its protocol's main switch.
-            EnableStompNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.Stomp.Enable;
+            EnableStompNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.Stomp.EnableNIO;
             EnableXmpp = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.XMPP.Enable;
-            EnableXmppNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.XMPP.Enable;
+            EnableXmppNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.XMPP.EnableNIO;
             EnableMqtt = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.MQTT.Enable;
-            EnableMqttNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.MQTT.Enable;
+            EnableMqttNio = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging.Features.MQTT.EnableNIO;
         }
     }
 }
