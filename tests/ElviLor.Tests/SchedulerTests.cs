@@ -113,6 +113,45 @@ public class SchedulerTests(HostFixture host)
     }
 
     [Fact]
+    public async Task AChangedJobIsRescheduledADisabledOneNeverRunsAndHistoryFollowsItsSettings()
+    {
+        await using var admin = await host.Connect();
+        var group = "Group" + Guid.NewGuid().ToString("N");
+        var guid = await AddJob(admin, "Changed " + Guid.NewGuid(), "0 0 3 * * ?");
+        async Task<JArray> Runs(Func<JArray, bool> until)
+        {
+            var items = new JArray();
+            for (var i = 0; i < 100 && !until(items = (JArray)(await admin.Update(History, Values(("FilterText", group))))["Items"]); i++)
+                await Task.Delay(100);
+            return items;
+        }
+        await admin.Request(History);
+        async Task<JToken> Job() => (await admin.Request(Jobs))["Jobs"].Single(x => (string)x["Guid"] == guid);
+
+        await admin.Update(Editor, Values(("JobGroup", group), ("HistoryKeepCount", 1), ("CronExpression", "* * * * * *")));
+        await admin.Command(Editor, "SaveEntity");
+        var runs = await Runs(x => x.Count == 1 && (int)x[0]["HistoryId"] >= 2 && (int)x[0]["JobStatus"] > 2);
+        Assert.True(runs.Count == 1 && (int)runs[0]["HistoryId"] >= 2, runs.ToString());
+
+        await admin.Update(Editor, Values(("EnabledFlag", false)));
+        await admin.Command(Editor, "SaveEntity");
+        var before = (await Runs(x => x.All(r => (int)r["JobStatus"] > 2))).ToString();
+        await admin.Update(Jobs, Values(("RunJob", guid)));
+        await Task.Delay(1200);
+        Assert.Equal(before, (await Runs(_ => true)).ToString());
+        Assert.DoesNotContain((await admin.Request(Jobs))["ScheduledJobs"], j => (string)j["JobGuid"] == guid);
+        var lastRun = (DateTime?)(await Job())["LastRunDate"];
+
+        await admin.Update(Editor, Values(("EnabledFlag", true), ("IsTrackHistoryFlag", false)));
+        await admin.Command(Editor, "SaveEntity");
+        for (var i = 0; i < 100 && (DateTime?)(await Job())["LastRunDate"] == lastRun; i++)
+            await Task.Delay(100);
+        Assert.NotEqual(lastRun, (DateTime?)(await Job())["LastRunDate"]);
+        Assert.Equal(before, (await Runs(_ => true)).ToString());
+        await admin.Update(Jobs, Values(("DeleteJob", guid)));
+    }
+
+    [Fact]
     public async Task AJobWithAnInvalidCronExpressionIsRefused()
     {
         await using var admin = await host.Connect();

@@ -15,9 +15,11 @@ using ElviLor.Scheduler;
 namespace ElviLor.Services.Scheduler;
 
 /// <summary>
-/// The engine's job scheduler. While started, it checks every second: a job of the directory it
-/// has not seen yet is scheduled on its cron expression (Cronos), and a scheduled job whose time
-/// has come runs. Each run writes a row of job history.
+/// The engine's job scheduler. While started, it checks every second: a job of the directory that
+/// is new, or whose cron expression or enabled flag changed, is scheduled on its cron expression
+/// (Cronos) while enabled and unscheduled while disabled, and a scheduled job whose time has come
+/// runs. A disabled job never runs. A run of a job that tracks history writes a row of job history,
+/// and only the job's newest HistoryKeepCount rows are kept.
 /// </summary>
 public class SchedulerCarbonService : ISchedulerCarbonService
 {
@@ -25,7 +27,7 @@ public class SchedulerCarbonService : ISchedulerCarbonService
     private readonly IComponentsCarbonFeature _components;
     private readonly Engine.Bus.EventBus _bus;
     private readonly ConcurrentDictionary<GuidString, JobScheduleDetails> _scheduled = new();
-    private readonly ConcurrentDictionary<GuidString, bool> _seen = new();
+    private readonly ConcurrentDictionary<GuidString, string> _seen = new();
     private readonly object _lock = new();
     private Timer _timer;
     private int _running, _executed;
@@ -81,7 +83,9 @@ public class SchedulerCarbonService : ISchedulerCarbonService
         var job = context.JobRepository.Find(jobGuid);
         if (job == null)
             return new SchedulerResult { Result = ResultCode.Failure, ResultMessage = "There is no such job." };
-        _seen[jobGuid] = true;
+        _seen[jobGuid] = State(job);
+        if (!job.EnabledFlag)
+            return new SchedulerResult { Result = ResultCode.Failure, ResultMessage = "The job is disabled." };
         if (!TryParse(job.CronExpression, out var cron))
             return new SchedulerResult { Result = ResultCode.Failure, ResultMessage = $"'{job.CronExpression}' is not a valid cron expression." };
         _scheduled[jobGuid] = Details(job, cron, null);
@@ -91,7 +95,9 @@ public class SchedulerCarbonService : ISchedulerCarbonService
 
     public bool UnScheduleJobByGuid(GuidString jobGuid)
     {
-        _seen[jobGuid] = true;
+        using (var context = _directory.GetContext())
+            if (context.JobRepository.Find(jobGuid) is { } job)
+                _seen[jobGuid] = State(job);
         var removed = _scheduled.TryRemove(jobGuid, out _);
         if (removed)
             Publish(jobGuid, "Unscheduled");
@@ -118,6 +124,9 @@ public class SchedulerCarbonService : ISchedulerCarbonService
         return CronExpression.TryParse(expression.Trim(), format, out cron);
     }
 
+    /// <summary>A job's enabled flag and cron expression: when either changes, the scheduler looks at the job again.</summary>
+    private static string State(IJob job) => $"{job.EnabledFlag} {job.CronExpression}";
+
     private static JobScheduleDetails Details(IJob job, CronExpression cron, DateTime? previous)
     {
         var next = cron.GetOccurrences(DateTime.UtcNow, DateTime.UtcNow.AddYears(1)).Take(5).ToList();
@@ -139,8 +148,12 @@ public class SchedulerCarbonService : ISchedulerCarbonService
             using (var context = _directory.GetContext())
             {
                 var jobs = context.JobRepository.GetAll().ToList();
-                foreach (var job in jobs.Where(x => _seen.TryAdd(x.Guid, true)))
+                foreach (var job in jobs.Where(x => _seen.GetValueOrDefault(x.Guid) != State(x)))
                 {
+                    _seen[job.Guid] = State(job);
+                    _scheduled.TryRemove(job.Guid, out _);
+                    if (!job.EnabledFlag)
+                        continue;
                     if (TryParse(job.CronExpression, out var cron))
                         _scheduled[job.Guid] = Details(job, cron, null);
                     else
@@ -172,8 +185,9 @@ public class SchedulerCarbonService : ISchedulerCarbonService
     private void Run(GuidString jobGuid, DateTime scheduledStart)
     {
         using var context = _directory.GetContext();
-        if (context.JobRepository.Find(jobGuid) is not Data.Directory.Model.Job job)
+        if (context.JobRepository.Find(jobGuid) is not Data.Directory.Model.Job { EnabledFlag: true } job)
             return;
+        var track = job.IsTrackHistoryFlag && job.HistoryKeepCount > 0;
         var history = new Data.Directory.Model.JobHistory
         {
             Guid = GuidString.NewGuid(),
@@ -186,10 +200,13 @@ public class SchedulerCarbonService : ISchedulerCarbonService
             JobStatus = StatusState.Running,
             UpdatedBy = Name,
             UpdatedDate = DateTime.UtcNow,
-            HistoryId = context.JobHistoryRepository.Count(x => x.JobGuid == job.Guid) + 1
+            HistoryId = context.JobHistoryRepository.Where(x => x.JobGuid == job.Guid).Max(x => (int?)x.HistoryId).GetValueOrDefault() + 1
         };
-        context.JobHistoryRepository.Add(history);
-        context.JobHistoryRepository.Save();
+        if (track)
+        {
+            context.JobHistoryRepository.Add(history);
+            context.JobHistoryRepository.Save();
+        }
         Interlocked.Increment(ref _running);
         Publish(jobGuid, "Running");
         var watch = Stopwatch.StartNew();
@@ -221,7 +238,10 @@ public class SchedulerCarbonService : ISchedulerCarbonService
         job.LastRunDuration = history.Duration;
         job.LastRunSuccessFlag = history.SuccessFlag;
         job.LastRunMessage = history.SuccessFlag ? history.Output : history.Exception;
-        job.LastRunHistoryGuid = history.Guid;
+        job.LastRunHistoryGuid = track ? history.Guid : null;
+        if (track)
+            foreach (var old in context.JobHistoryRepository.GetAll().Where(x => x.JobGuid == job.Guid).OrderByDescending(x => x.StartDate).Skip(job.HistoryKeepCount).ToList())
+                context.JobHistoryRepository.Remove(old);
         context.JobRepository.Save();
         Publish(jobGuid, "Finished");
     }

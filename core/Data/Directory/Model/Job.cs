@@ -12,9 +12,10 @@ public class Job : ComponentRecord, IJob
 
     public Histogram Histogram { get; set; }
 
-    public int HistoryKeepCount { get; set; }
+    /// <summary>A new job keeps the history of its newest 100 runs.</summary>
+    public int HistoryKeepCount { get; set; } = 100;
 
-    public bool IsTrackHistoryFlag { get; set; }
+    public bool IsTrackHistoryFlag { get; set; } = true;
 
     public string JobGroup { get; set; }
 
