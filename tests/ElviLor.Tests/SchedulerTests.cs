@@ -152,14 +152,35 @@ public class SchedulerTests(HostFixture host)
     }
 
     [Fact]
-    public async Task AJobWithAnInvalidCronExpressionIsRefused()
+    public async Task AnEmptySelectionStartsANewJobAndEachRefusalIsShown()
     {
         await using var admin = await host.Connect();
         var guid = await AddJob(admin, "Broken " + Guid.NewGuid(), "every full moon");
         var edit = await admin.Update(Editor, Values(("ScheduleJob", guid)));
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Contains("not a valid cron expression", (string)edit["NotificationMessage"]);
+        var jobs = await admin.Update(Jobs, Values(("ScheduleJob", guid)));
+        Assert.Contains("not a valid cron expression", (string)jobs["NotificationMessage"]);
         Assert.DoesNotContain((await admin.Request(Jobs))["ScheduledJobs"], j => (string)j["JobGuid"] == guid);
+
+        await admin.Update(Jobs, Values(("SelectedGuid", guid)));
+        await admin.Update(Jobs, Values(("SelectedGuid", "")));
+        Assert.Equal("New Job", (string)edit["Name"]);
+        await admin.Update(Editor, Values(("Name", "Fresh " + Guid.NewGuid()), ("CronExpression", "0 0 3 * * ?")));
+        await admin.Command(Editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        await admin.Request("SchedulerServiceVM");
+        await admin.Update("SchedulerServiceVM", Values(("StopService", true)));
+        await admin.Update(Editor, Values(("ScheduleJob", (string)edit["Guid"])));
+        await admin.Update("SchedulerServiceVM", Values(("StartService", true)));
+        Assert.Equal("The scheduler is not running.", (string)edit["NotificationMessage"]);
+        var manager = (DefaultManagerAdapter)BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager();
+        var scheduler = manager.GetFeature<Services.Scheduler.ISchedulerCarbonService>();
+        manager.AddFeature<Services.Scheduler.ISchedulerCarbonService>(null);
+        try { await admin.Update(Editor, Values(("RunJob", guid))); }
+        finally { manager.AddFeature(scheduler); }
+        Assert.Equal("Job has not been run: there is no scheduler.", (string)edit["NotificationMessage"]);
     }
 
     [Fact]

@@ -456,15 +456,14 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
             get => null;
             set
             {
-                // When no scheduler service is available, nothing runs, yet the success message
-                // below is still raised.
+                // When no scheduler service is available, nothing runs and the page is told so.
                 var service = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Services.Scheduler.ISchedulerCarbonService>();
                 service?.ExecuteJobByGuid(this.Guid);
 
                 ViewModelItemChanged.Invoke(this, new Events.VMItemChangedEventArgs
                 {
-                    Success = true,
-                    Message = $"Job has been run."
+                    Success = service != null,
+                    Message = service != null ? $"Job has been run." : "Job has not been run: there is no scheduler."
                 });
             }
         }
@@ -479,12 +478,12 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
             set
             {
                 var service = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Services.Scheduler.ISchedulerCarbonService>();
-                // A null service or null response raises no message at all.
-                var response = service?.ScheduleJobByGuid(this.Guid);
+                // A missing service answers as a scheduler that is not running.
+                var response = service?.ScheduleJobByGuid(this.Guid) ?? new ElviLor.Scheduler.SchedulerResult { Result = ElviLor.Scheduler.ResultCode.ServiceNotRunning, ResultMessage = "The scheduler is not running." };
                 if (response != null)
                 {
-                    // Only Success and Failure results produce a message; any other result code
-                    // is silent.
+                    // Success raises a success message, any other result code the scheduler's
+                    // message.
                     if (response.Result == ElviLor.Scheduler.ResultCode.Success)
                     {
                         ViewModelItemChanged.Invoke(this, new Events.VMItemChangedEventArgs
@@ -493,7 +492,7 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
                             Message = $"Job has been scheduled."
                         });
                     }
-                    else if (response.Result == ElviLor.Scheduler.ResultCode.Failure)
+                    else
                     {
                         // Shows the scheduler's own message when present, otherwise a generic
                         // failure text.

@@ -42,13 +42,13 @@ public class EngineSchedulerMasterVM : NotifiableVM<EngineSchedulerMasterVM>
 
         _engineSchedulerVm.PropertyChanged += (sender, e) =>
         {
-            // An empty selection means a new job, so the editor gets a fresh id; otherwise the
+            // An empty selection means a new job, so the editor starts a new record; otherwise the
             // selected string must parse as a GuidString.
             if (e.PropertyName is nameof(_engineSchedulerVm.SelectedGuid))
             {
                 if (string.IsNullOrEmpty(_engineSchedulerVm.SelectedGuid))
                 {
-                    _jobEditEntityVm.SelectedGuid = Abstractions.Types.GuidString.NewGuid();
+                    _jobEditEntityVm.AddEntity = null;
                 }
                 else
                 {

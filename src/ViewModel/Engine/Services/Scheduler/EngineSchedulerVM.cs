@@ -153,8 +153,8 @@ public class EngineSchedulerVM : NotifiableVM<EngineSchedulerVM>
                 
                 var result = scheduler.ScheduleJobByGuid(guid);
 
-                // Only Success and ServiceNotRunning raise a message; any other result code, or a
-                // null result, leaves the page without feedback.
+                // Success raises a success message, any other result code the scheduler's
+                // message; a null result leaves the page without feedback.
                 if (result is not null)
                 {
                     if (result.Result == ResultCode.Success)
@@ -164,7 +164,7 @@ public class EngineSchedulerVM : NotifiableVM<EngineSchedulerVM>
                             Success = true, 
                             Message = "Job has been scheduled."
                         });
-                    } else if (result.Result == ResultCode.ServiceNotRunning)
+                    } else
                     {
                         ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs()
                         {
