@@ -222,18 +222,40 @@ public class SchedulerTests(HostFixture host)
         await admin.Command(Editor, "SaveEntity");
         await admin.Update(Jobs, Values(("RunJob", guid)));
         await RunsOf(admin, guid);
+        var never = await AddJob(admin, "Never ran " + Guid.NewGuid(), "0 0 3 * * ?");
+        string file;
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+        {
+            var stored = context.FileRepository.Create();
+            stored.Name = "report.txt";
+            context.FileRepository.Add(stored);
+            var filed = (Data.Directory.Model.JobHistory)context.JobHistoryRepository.Create();
+            (filed.JobGuid, filed.JobGroup, filed.Files, filed.UpdatedDate) = (Abstractions.Types.GuidString.Parse(guid), group, [stored.Guid], DateTime.UtcNow.AddDays(-1));
+            context.JobHistoryRepository.Add(filed);
+            context.JobHistoryRepository.Save();
+            file = stored.Guid.ToString();
+        }
 
         await admin.Request("EngineJobHistoryMasterVM");
-        var list = await admin.Update(History, Values(("FilterText", group)));
-        var run = (string)((JArray)list["Items"]).Single()["Guid"];
+        var items = (JArray)(await admin.Update(History, Values(("FilterText", group))))["Items"];
+        var run = (string)items[0]["Guid"];
         var edit = await admin.Request(Run);
+        await admin.Update(History, Values(("SelectedGuid", (string)items[1]["Guid"])));
+        Assert.Equal(file, (string)edit["FileGuids"].Single());
+        Assert.Equal(file, (string)edit["Files"].Single()["FileGuid"]);
         await admin.Update(History, Values(("SelectedGuid", run)));
+        Assert.Empty(edit["Files"]);
+        Assert.Empty(edit["FileGuids"]);
+        Assert.True((bool)(await admin.Request(History))["Items"].Single(x => (string)x["Guid"] == run)["IsSelected"]);
         Assert.True((bool)edit["SuccessFlag"], (string)edit["Exception"]);
         Assert.Equal(group, (string)edit["JobGroup"]);
         Assert.StartsWith("Browsed", (string)edit["JobName"]);
 
         await admin.Update(Run, Values(("DeleteHistory", true)));
-        Assert.Empty((JArray)(await admin.Update(History, Values(("Refresh", true))))["Items"]);
+        Assert.DoesNotContain((JArray)(await admin.Update(History, Values(("Refresh", true))))["Items"], x => (string)x["Guid"] == run);
+        await admin.Update(Run, Values(("JobGuid", never)));
+        Assert.StartsWith("Never ran", (string)edit["JobName"]);
+        Assert.Equal((0, false), ((int)edit["HistoryId"], (bool)edit["SuccessFlag"]));
     }
 
     [Fact]

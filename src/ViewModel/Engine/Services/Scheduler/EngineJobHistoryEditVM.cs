@@ -329,7 +329,7 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
 
     /// <summary>
     /// Setting this stores the job key and, when that job has a last run recorded, assigns Guid,
-    /// which loads that run. A job with no recorded last run leaves the shown history as it was.
+    /// which loads that run. A job with no recorded last run clears the shown run.
     /// </summary>
     public GuidString JobGuid
     {
@@ -341,7 +341,14 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
             using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
             {
                 var job = context.JobRepository.Find(value);
-                if (job is not null) if (job.LastRunHistoryGuid.HasValue) Guid = job.LastRunHistoryGuid.Value;
+                if (job is not null && job.LastRunHistoryGuid.HasValue) Guid = job.LastRunHistoryGuid.Value;
+                else
+                {
+                    Guid = GuidString.Empty;
+                    UpdateVM(context.JobHistoryRepository.Create());
+                    JobName = job?.Name;
+                    EntityLoaded = false;
+                }
             }
         }
     }
@@ -488,8 +495,8 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
             if (history.Job is not null) JobName = history.Job.Name;
         }
 
-        // The lists are cleared in place rather than replaced, so Changed is raised by hand below.
-        // When history.Files is null they end up empty and no change is raised for them.
+        // The lists are cleared in place rather than replaced, so Changed is raised by hand below,
+        // also when history.Files is null and they end up empty.
         Files.Clear();
         FileGuids.Clear();
         if (history.Files is not null)
@@ -499,12 +506,14 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
                 // Every file key adds one model, whatever Find returns for it, so a key whose file
                 // is gone still adds an entry.
                 foreach (var fileGuid in history.Files)
+                {
                     Files.Add(new JobHistoryFileModel(context.FileRepository.Find(fileGuid)));
+                    FileGuids.Add(fileGuid);
+                }
             }
-
-            Changed(() => Files);
-            Changed(() => FileGuids);
         }
+        Changed(() => Files);
+        Changed(() => FileGuids);
 
         // Computed after the rebuild, so a record whose Files is null or empty gives false.
         HasFiles = Files.Count > 0;

@@ -350,7 +350,7 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
                     var m = new JobHistoryDTO();
                     m.ToModel(x);
                     return m;
-                });
+                }).ToList();
             }
             Count = taskList.Count();
             bool refreshPagination = false;
@@ -385,7 +385,7 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
                 var m = new JobHistoryDTO();
                 m.ToModel(x);
                 return m;
-            });
+            }).ToList();
         }
     }
 }

@@ -119,7 +119,7 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
             }
             else
             {
-                items = taskList.OrderByDescending(x => x.UpdatedDate).Select(x => new JobHistoryDTO(x));
+                items = taskList.OrderByDescending(x => x.UpdatedDate).Select(x => new JobHistoryDTO(x)).ToList();
             }
 
             Count = taskList.Count();
@@ -150,7 +150,7 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
         public virtual IEnumerable<JobHistoryDTO> Paginate(IEnumerable<IJobHistory> items)
         {
             var paginatedItems = new List<JobHistoryDTO>();
-            return items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(x => new JobHistoryDTO(x));
+            return items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(x => new JobHistoryDTO(x)).ToList();
         }
 
         public void Refresh()
