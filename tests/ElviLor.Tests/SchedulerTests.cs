@@ -262,9 +262,12 @@ public class SchedulerTests(HostFixture host)
     public async Task BrowseTheSystemLog()
     {
         var mark = Guid.NewGuid().ToString("N");
-        for (var i = 0; i < 3; i++)
-            CarbonLogger.LogInfo($"{mark} entry {i}");
         await using var admin = await host.Connect();
+        for (var i = 0; i < 3; i++)
+        {
+            CarbonLogger.LogInfo($"{mark} entry {i}");
+            CarbonLogger.LogInfo("Between the marked entries");
+        }
         const string log = "EngineSystemLogVM";
         await admin.Request(log);
         var state = await admin.Update(log, Values(("FilterText", mark), ("Filter", true)));

@@ -225,9 +225,11 @@ namespace ElviLor.Web.ViewModel.Engine.SystemLog
                 {
 
 
-                    // This steps to the entry with LogId one lower, and only if it is on the
-                    // current page; otherwise the selection stays.
-                    var item = Items.Where(x => x.LogId.Equals(this.SelectedItem.LogId - 1)).FirstOrDefault();
+                    // The page lists the newest first, so this steps to the entry below the
+                    // selected one on the current page; at the end of the page the selection stays.
+                    var items = Items.ToList();
+                    var index = items.FindIndex(x => x.Guid.Equals(SelectedGuid));
+                    var item = index >= 0 ? items.ElementAtOrDefault(index + 1) : null;
 
                     if (item != null)
                     {
@@ -248,9 +250,11 @@ namespace ElviLor.Web.ViewModel.Engine.SystemLog
                 if (!SelectedGuid.IsEmpty)
                 {
 
-                    // This steps to LogId plus one, with the same rule of looking only within the
-                    // current page.
-                    var item = Items.Where(x => x.LogId.Equals(this.SelectedItem.LogId + 1)).FirstOrDefault();
+                    // This steps to the entry above the selected one, with the same rule of looking
+                    // only within the current page.
+                    var items = Items.ToList();
+                    var index = items.FindIndex(x => x.Guid.Equals(SelectedGuid));
+                    var item = index > 0 ? items[index - 1] : null;
 
                     if (item != null)
                     {
