@@ -1,9 +1,23 @@
 using System.IO.Compression;
+using ElviLor.Abstractions.Managers;
+using ElviLor.Components.Scaffolder;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
+using ElviLor.Scaffold.Configuration;
+using ElviLor.Scaffold.Configuration.Scaffold;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static ElviLor.Tests.Screen;
 
 namespace ElviLor.Tests;
+
+/// <summary>A scaffolder that waits until the test lets it go on.</summary>
+public class WaitingScaffolder : IScaffolderComponent
+{
+    public static readonly SemaphoreSlim Go = new(0);
+
+    public void Scaffold(IScaffoldConfig config, ScaffolderConfig scaffolder, string outputPath) => Go.Wait(TimeSpan.FromSeconds(10));
+}
 
 /// <summary>Code generation from pasted source, and scaffolding a product into a zip.</summary>
 [Collection("host")]
@@ -13,6 +27,7 @@ public class ScaffoldingTests(HostFixture host)
 
     private static async Task<JObject> Generate(VmClient admin, string source, string from)
     {
+        await admin.Dispose(Screen);
         await admin.Request(Screen);
         return await admin.Update(Screen, Values(("SourceCode", source), ("GenerateCodeFrom" + from, true)));
     }
@@ -23,22 +38,27 @@ public class ScaffoldingTests(HostFixture host)
         await using var admin = await host.Connect();
         var state = await Generate(admin, """{"name": "Ann", "age": 7, "address": {"city": "Perth"}, "tags": ["a"]}""", "Json");
         Assert.Null((string)state["NotificationMessage"]);
+        Assert.True((bool)state["ChangeSuccess"]);
+        Assert.Equal("https://www.youtube.com", (string)state["Config"]["Product"]["Social"]["YouTube"]);
         var code = (string)state["TargetCode"];
         Assert.Contains("public partial class Root", code);
         Assert.Contains("public Address Address { get; set; }", code);
         Assert.Contains("public string City { get; set; }", code);
 
-        code = (string)(await Generate(admin, "<order id=\"7\"><customer>Ann</customer></order>", "XML"))["TargetCode"];
+        Assert.True((bool)(await Generate(admin, "<order id=\"7\"><customer>Ann</customer></order>", "XML"))["ChangeSuccess"]);
+        code = (string)state["TargetCode"];
         Assert.Contains("public partial class Order", code);
         Assert.Contains("public string Customer { get; set; }", code);
 
-        code = (string)(await Generate(admin, "namespace Shop; public class Pet : Animal { private int _age; public string Name => _name; public void Feed() { } }", "CSharp"))["TargetCode"];
+        Assert.True((bool)(await Generate(admin, "namespace Shop; public class Pet : Animal { private int _age; public string Name => _name; public void Feed() { } }", "CSharp"))["ChangeSuccess"]);
+        code = (string)state["TargetCode"];
         Assert.Contains("namespace Shop;", code);
         Assert.Contains("public class Pet : Animal", code);
         Assert.Contains("public string Name { get; set; }", code);
         Assert.DoesNotContain("Feed", code);
 
-        code = (string)(await Generate(admin, """{"swagger": "2.0", "info": {"title": "Shop", "version": "1"}, "paths": {}, "definitions": {"Pet": {"type": "object", "properties": {"name": {"type": "string"}}}}}""", "SwaggerJson"))["TargetCode"];
+        Assert.True((bool)(await Generate(admin, """{"swagger": "2.0", "info": {"title": "Shop", "version": "1"}, "paths": {}, "definitions": {"Pet": {"type": "object", "properties": {"name": {"type": "string"}}}}}""", "SwaggerJson"))["ChangeSuccess"]);
+        code = (string)state["TargetCode"];
         Assert.Contains("public partial class Pet", code);
         Assert.DoesNotContain("Client", code);
     }
@@ -78,6 +98,25 @@ public class ScaffoldingTests(HostFixture host)
         var settings = JObject.Parse(Read(zip, "Acme.Shop/appsettings.json"));
         Assert.Equal("Data Source=chosen.db", (string)((JProperty)settings["ConnectionStrings"].Single()).Value);
         Assert.Contains("https://api.nuget.org/v3/index.json", Read(zip, "nuget.config"));
+
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+            if (!context.ComponentRepository.Any(x => x.Name == "Waiting Scaffolder"))
+            {
+                var component = (Data.Directory.Model.Component)context.ComponentRepository.Create();
+                (component.Name, component.DisplayName, component.ComponentType, component.ClassName) =
+                    ("Waiting Scaffolder", "Waiting Scaffolder", typeof(IScaffolderComponent).FullName, typeof(WaitingScaffolder).AssemblyQualifiedName);
+                context.ComponentRepository.Add(component);
+                context.ComponentRepository.Save();
+            }
+        var waiting = (await admin.Request(Screen))["SourceScaffolderList"].Single(x => (string)x["Name"] == "Waiting Scaffolder");
+        await admin.Update(Screen, Values(("TargetScaffolderListAdd", waiting.ToString()), ("StartScaffolder", true)));
+        await admin.WaitFor(Screen, x => (bool)x["IsExecuting"]);
+        await admin.Update(Screen, Values(("StopScaffolder", true)));
+        state = await admin.WaitFor(Screen, x => !(bool)x["IsExecuting"]);
+        WaitingScaffolder.Go.Release();
+        result = JObject.Parse((string)state["ScaffoldResultString"]);
+        Assert.Equal((true, false, null), ((bool)result["IsCancelled"], (bool)result["IsError"], (string)result["OutputFileName"]));
+        Assert.Equal("Scaffold was stopped!", (string)result["Message"]);
     }
 
     private static string Read(ZipArchive zip, string name)

@@ -327,11 +327,9 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
                     try
                     {
                         TargetCode = _modelingFeature.CSharpToClassDefinition(SourceCode);
-                        // Success is false even when conversion works; a null Message is what
-                        // marks a run with no error.
                         ViewModelItemChanged(this, new VMItemChangedEventArgs
                         {
-                            Success = false,
+                            Success = true,
                             Message = null
                         });
                     }
@@ -387,7 +385,7 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
                         TargetCode = _modelingFeature.SwaggerJsonToCSharp(SourceCode);
                         ViewModelItemChanged(this, new VMItemChangedEventArgs
                         {
-                            Success = false,
+                            Success = true,
                             Message = null
                         });
                     }
@@ -433,7 +431,7 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
                         TargetCode = _modelingFeature.JsonToCSharp(SourceCode);
                         ViewModelItemChanged(this, new VMItemChangedEventArgs
                         {
-                            Success = false,
+                            Success = true,
                             Message = null
                         });
                     }
@@ -481,7 +479,7 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
                         TargetCode = _modelingFeature.XmlToCSharp(SourceCode);
                         ViewModelItemChanged(this, new VMItemChangedEventArgs
                         {
-                            Success = false,
+                            Success = true,
                             Message = null
                         });
                     }
@@ -696,45 +694,38 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
 
         try
         {
-            // The token is checked before the task starts; if it was cancelled first, task.Wait
-            // throws and the OperationCanceledException handler below records the stop. The token
-            // is not watched inside _ExecuteScaffoldTask.
+            // The token is checked before the task starts, and the wait ends when it is cancelled:
+            // task.Wait then throws OperationCanceledException itself (not wrapped), and the handler
+            // below records the stop. The token is not watched inside _ExecuteScaffoldTask, which
+            // runs on to its end unseen.
             var task = Task.Run(() => _ExecuteScaffoldTask(cancellationTokenSource.Token), cancellationTokenSource.Token);  // Task
 
             try
             {
                 // Wait for the task to complete, or be canceled by token
-                task.Wait();
+                task.Wait(cancellationTokenSource.Token);
 
                 // Copy to View Model - so it is REACTIVE for the UI Elements
+                // IsExecuting is cleared before ScaffoldResult is replaced, so the setter's
+                // ScaffoldResultString carries it.
+                task.Result.IsExecuting = false;
                 ScaffoldResult = task.Result;
-                // ScaffoldResult is replaced by the task's result. Its setter also re-serialises
-                // ScaffoldResultString, but IsExecuting is changed on the object after that, and
-                // the string is not rebuilt.
-                ScaffoldResult.IsExecuting = false;
             }
             catch (OperationCanceledException) // IO Operation or Request Cancelled
             {
-                ScaffoldResult.IsCancelled = true;
-                ScaffoldResult.IsExecuting = false;
-                ScaffoldResult.Message = "Scaffold was stopped!";
+                ScaffoldResult = new EngineScaffoldResult { IsCancelled = true, Message = "Scaffold was stopped!" };
             }
             catch (Exception ex)
             {
-                ScaffoldResult.IsError = true;
-                ScaffoldResult.IsExecuting = false;
-                ScaffoldResult.Message = ex.Message;
                 // Throwing the base exception sends the failure on to the outer handler, which
-                // writes the error details again and logs them.
+                // writes the error details into a new result and logs them.
                 throw ex.GetBaseException();
             }
         }
         catch (Exception ex)
         {
-            // Exception on the Task
-            ScaffoldResult.IsError = true;
-            ScaffoldResult.Message = ex.Message;
-            ScaffoldResult.IsExecuting = false;
+            // Exception on the Task: a new result, so the setter rebuilds ScaffoldResultString.
+            ScaffoldResult = new EngineScaffoldResult { IsError = true, Message = ex.Message };
             CarbonLogger.CreateFromException(ex).Log();
         }
         finally
@@ -832,7 +823,7 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
             Facebook = "https://www.facebook.com",
             LinkedIn = "https://www.linkedin.com",
             Twitter = "https://www.twitter.com",
-            YouTube = "https://www.twitter.com",
+            YouTube = "https://www.youtube.com",
             GitHub = "https://www.github.com",
             Tumblr = "https://www.tumblr.com",
             Instagram = "https://www.instagram.com",
