@@ -97,6 +97,7 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         var result = await Run(admin, "SELECT Region, Amount FROM Sales WHERE Amount >= 20 ORDER BY Amount");
         Assert.False((bool)result["IsError"], (string)result["ErrorMessage"]);
         Assert.Equal(new[] { "Region", "Amount" }, result["Columns"].Select(x => (string)x["title"]));
+        Assert.All(result["Columns"], x => Assert.True((bool?)x["orderable"]));
         Assert.Equal(new[] { "South", "East" }, result["Items"].Select(x => (string)x["Region"]));
 
         result = await Run(admin, "SELECT Amount FROM Nowhere");

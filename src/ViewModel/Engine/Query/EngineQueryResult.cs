@@ -150,7 +150,7 @@ namespace ElviLor.Web.ViewModel.Engine.Query
         [JsonProperty("className")]
         public string ClassName { get; set; }
 
-        [JsonProperty("Orderable")]
+        [JsonProperty("orderable")]
         public bool Orderable { get; set; }
 
         [JsonProperty("searchable")]
