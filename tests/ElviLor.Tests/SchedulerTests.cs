@@ -66,9 +66,15 @@ public class SchedulerTests(HostFixture host)
             Assert.Equal(started, (bool)state["IsStarted"]);
         }
         Assert.Equal(Configuration.StartupType.Automatic, (Configuration.StartupType)(int)(await admin.Request("SchedulerServiceVM"))["StartupType"]);
-        var messaging = await admin.Request("EngineMessagingServiceVM");
+        var settings = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().Config.Services.Messaging;
+        (settings.Port, settings.Features.MQTT.EnableNIO) = (5673, true);
+        await using var other = await host.Connect();
+        var messaging = await other.Request("EngineMessagingServiceVM");
+        (settings.Port, settings.Features.MQTT.EnableNIO) = (0, false);
         Assert.True((bool)messaging["EnableAmqp"]);
         Assert.False((bool)messaging["EnableMulticast"]);
+        Assert.Equal(("127.0.0.1", 5673), ((string)messaging["HostName"], (int)messaging["Port"]));
+        Assert.Equal((false, true), ((bool)messaging["EnableMqtt"], (bool)messaging["EnableMqttNio"]));
         Assert.True((bool)(await admin.Request("EngineSshServiceVM"))["ForwardFilterCanConnect"]);
     }
 
@@ -107,14 +113,74 @@ public class SchedulerTests(HostFixture host)
     }
 
     [Fact]
-    public async Task AJobWithAnInvalidCronExpressionIsRefused()
+    public async Task AChangedJobIsRescheduledADisabledOneNeverRunsAndHistoryFollowsItsSettings()
+    {
+        await using var admin = await host.Connect();
+        var group = "Group" + Guid.NewGuid().ToString("N");
+        var guid = await AddJob(admin, "Changed " + Guid.NewGuid(), "0 0 3 * * ?");
+        async Task<JArray> Runs(Func<JArray, bool> until)
+        {
+            var items = new JArray();
+            for (var i = 0; i < 100 && !until(items = (JArray)(await admin.Update(History, Values(("FilterText", group))))["Items"]); i++)
+                await Task.Delay(100);
+            return items;
+        }
+        await admin.Request(History);
+        async Task<JToken> Job() => (await admin.Request(Jobs))["Jobs"].Single(x => (string)x["Guid"] == guid);
+
+        await admin.Update(Editor, Values(("JobGroup", group), ("HistoryKeepCount", 1), ("CronExpression", "* * * * * *")));
+        await admin.Command(Editor, "SaveEntity");
+        var runs = await Runs(x => x.Count == 1 && (int)x[0]["HistoryId"] >= 2 && (int)x[0]["JobStatus"] > 2);
+        Assert.True(runs.Count == 1 && (int)runs[0]["HistoryId"] >= 2, runs.ToString());
+
+        await admin.Update(Editor, Values(("EnabledFlag", false)));
+        await admin.Command(Editor, "SaveEntity");
+        var before = (await Runs(x => x.All(r => (int)r["JobStatus"] > 2))).ToString();
+        await admin.Update(Jobs, Values(("RunJob", guid)));
+        await Task.Delay(1200);
+        Assert.Equal(before, (await Runs(_ => true)).ToString());
+        Assert.DoesNotContain((await admin.Request(Jobs))["ScheduledJobs"], j => (string)j["JobGuid"] == guid);
+        var lastRun = (DateTime?)(await Job())["LastRunDate"];
+
+        await admin.Update(Editor, Values(("EnabledFlag", true), ("IsTrackHistoryFlag", false)));
+        await admin.Command(Editor, "SaveEntity");
+        for (var i = 0; i < 100 && (DateTime?)(await Job())["LastRunDate"] == lastRun; i++)
+            await Task.Delay(100);
+        Assert.NotEqual(lastRun, (DateTime?)(await Job())["LastRunDate"]);
+        Assert.Equal(before, (await Runs(_ => true)).ToString());
+        await admin.Update(Jobs, Values(("DeleteJob", guid)));
+    }
+
+    [Fact]
+    public async Task AnEmptySelectionStartsANewJobAndEachRefusalIsShown()
     {
         await using var admin = await host.Connect();
         var guid = await AddJob(admin, "Broken " + Guid.NewGuid(), "every full moon");
         var edit = await admin.Update(Editor, Values(("ScheduleJob", guid)));
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Contains("not a valid cron expression", (string)edit["NotificationMessage"]);
+        var jobs = await admin.Update(Jobs, Values(("ScheduleJob", guid)));
+        Assert.Contains("not a valid cron expression", (string)jobs["NotificationMessage"]);
         Assert.DoesNotContain((await admin.Request(Jobs))["ScheduledJobs"], j => (string)j["JobGuid"] == guid);
+
+        await admin.Update(Jobs, Values(("SelectedGuid", guid)));
+        await admin.Update(Jobs, Values(("SelectedGuid", "")));
+        Assert.Equal("New Job", (string)edit["Name"]);
+        await admin.Update(Editor, Values(("Name", "Fresh " + Guid.NewGuid()), ("CronExpression", "0 0 3 * * ?")));
+        await admin.Command(Editor, "SaveEntity");
+        Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+
+        await admin.Request("SchedulerServiceVM");
+        await admin.Update("SchedulerServiceVM", Values(("StopService", true)));
+        await admin.Update(Editor, Values(("ScheduleJob", (string)edit["Guid"])));
+        await admin.Update("SchedulerServiceVM", Values(("StartService", true)));
+        Assert.Equal("The scheduler is not running.", (string)edit["NotificationMessage"]);
+        var manager = (DefaultManagerAdapter)BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager();
+        var scheduler = manager.GetFeature<Services.Scheduler.ISchedulerCarbonService>();
+        manager.AddFeature<Services.Scheduler.ISchedulerCarbonService>(null);
+        try { await admin.Update(Editor, Values(("RunJob", guid))); }
+        finally { manager.AddFeature(scheduler); }
+        Assert.Equal("Job has not been run: there is no scheduler.", (string)edit["NotificationMessage"]);
     }
 
     [Fact]
@@ -156,27 +222,52 @@ public class SchedulerTests(HostFixture host)
         await admin.Command(Editor, "SaveEntity");
         await admin.Update(Jobs, Values(("RunJob", guid)));
         await RunsOf(admin, guid);
+        var never = await AddJob(admin, "Never ran " + Guid.NewGuid(), "0 0 3 * * ?");
+        string file;
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+        {
+            var stored = context.FileRepository.Create();
+            stored.Name = "report.txt";
+            context.FileRepository.Add(stored);
+            var filed = (Data.Directory.Model.JobHistory)context.JobHistoryRepository.Create();
+            (filed.JobGuid, filed.JobGroup, filed.Files, filed.UpdatedDate) = (Abstractions.Types.GuidString.Parse(guid), group, [stored.Guid], DateTime.UtcNow.AddDays(-1));
+            context.JobHistoryRepository.Add(filed);
+            context.JobHistoryRepository.Save();
+            file = stored.Guid.ToString();
+        }
 
         await admin.Request("EngineJobHistoryMasterVM");
-        var list = await admin.Update(History, Values(("FilterText", group)));
-        var run = (string)((JArray)list["Items"]).Single()["Guid"];
+        var items = (JArray)(await admin.Update(History, Values(("FilterText", group))))["Items"];
+        var run = (string)items[0]["Guid"];
         var edit = await admin.Request(Run);
+        await admin.Update(History, Values(("SelectedGuid", (string)items[1]["Guid"])));
+        Assert.Equal(file, (string)edit["FileGuids"].Single());
+        Assert.Equal(file, (string)edit["Files"].Single()["FileGuid"]);
         await admin.Update(History, Values(("SelectedGuid", run)));
+        Assert.Empty(edit["Files"]);
+        Assert.Empty(edit["FileGuids"]);
+        Assert.True((bool)(await admin.Request(History))["Items"].Single(x => (string)x["Guid"] == run)["IsSelected"]);
         Assert.True((bool)edit["SuccessFlag"], (string)edit["Exception"]);
         Assert.Equal(group, (string)edit["JobGroup"]);
         Assert.StartsWith("Browsed", (string)edit["JobName"]);
 
         await admin.Update(Run, Values(("DeleteHistory", true)));
-        Assert.Empty((JArray)(await admin.Update(History, Values(("Refresh", true))))["Items"]);
+        Assert.DoesNotContain((JArray)(await admin.Update(History, Values(("Refresh", true))))["Items"], x => (string)x["Guid"] == run);
+        await admin.Update(Run, Values(("JobGuid", never)));
+        Assert.StartsWith("Never ran", (string)edit["JobName"]);
+        Assert.Equal((0, false), ((int)edit["HistoryId"], (bool)edit["SuccessFlag"]));
     }
 
     [Fact]
     public async Task BrowseTheSystemLog()
     {
         var mark = Guid.NewGuid().ToString("N");
-        for (var i = 0; i < 3; i++)
-            CarbonLogger.LogInfo($"{mark} entry {i}");
         await using var admin = await host.Connect();
+        for (var i = 0; i < 3; i++)
+        {
+            CarbonLogger.LogInfo($"{mark} entry {i}");
+            CarbonLogger.LogInfo("Between the marked entries");
+        }
         const string log = "EngineSystemLogVM";
         await admin.Request(log);
         var state = await admin.Update(log, Values(("FilterText", mark), ("Filter", true)));
