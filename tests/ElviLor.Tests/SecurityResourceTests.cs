@@ -50,7 +50,7 @@ public class SecurityResourceTests(HostFixture host)
         await using var admin = await host.Connect();
         var edit = await Screen.Add(admin, "EngineClientEditVM", Screen.Values(("ClientId", "web"), ("ClientName", "Web portal"),
             ("RedirectUris", new[] { "https://portal.example.org/signin" }), ("ScopeRestrictions", new[] { "openid", "orders.read" }), ("AllowedGrantTypes", new[] { "authorization_code" })));
-        Assert.Contains("Web portal", await Screen.GridValues(admin, "EngineClientGridVM"));
+        Assert.Contains("Web portal", await Screen.GridValues(admin, "EngineClientGridVM", "ClientName"));
 
         await admin.Update("EngineClientEditVM", Screen.Values(("RedirectUris", new[] { "https://portal.example.org/callback" })));
         await admin.Command("EngineClientEditVM", "SaveEntity");

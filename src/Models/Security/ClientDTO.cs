@@ -22,7 +22,7 @@ namespace ElviLor.Web.Models.Security
         [GridColumnValidation("required", true)]
         [GridSortColumn(SortDirection.asc)]
         [ListOfValuesColumn(0, Width = 150)]
-        public virtual string Name
+        public virtual string ClientName
         {
             get { return this.Get<string>(); }
             set { this.Set<string>(value); }
@@ -33,20 +33,20 @@ namespace ElviLor.Web.Models.Security
         /// </summary>
         [GridColumn(2, "Enabled", Width = 50)]
         [GridSourceColumn("string")]
-        public virtual bool EnabledFlag
+        public virtual bool Enabled
         {
             get { return this.Get<bool>(); }
             set { this.Set<bool>(value); }
         }
 
         /// <summary>
-        /// The name comes from the entity's ClientName and EnabledFlag from Enabled; the base then
-        /// maps the audit fields.
+        /// The columns carry the names of the entity's fields, which the grid sorts and filters by;
+        /// the base then maps the audit fields.
         /// </summary>
         public override void ToModel(CarbonClient entity)
         {
-            this.Name = entity.ClientName;
-            this.EnabledFlag = entity.Enabled;
+            this.ClientName = entity.ClientName;
+            this.Enabled = entity.Enabled;
             base.ToModel(entity);
         }
     }
