@@ -74,15 +74,18 @@ public class ComponentEditorTests(HostFixture host)
         await admin.Command(editor, "SaveEntity");
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Contains("Please choose the country of the calendar.", (string)edit["NotificationMessage"]);
+        async Task<JToken[]> Calendars() => (await admin.Request("EngineCalendarLookupVM"))["Items"].Where(x => (string)x["Value"] == "Team calendar").ToArray();
+        Assert.Empty(await Calendars());
 
-        // The record itself was saved before its parameters were refused, so it is reopened to finish it.
-        var calendar = (string)(await admin.Request("EngineCalendarLookupVM"))["Items"].Single(x => (string)x["Value"] == "Team calendar")["Key"];
-        await admin.Update(editor, Values(("SelectedGuid", calendar)));
+        // The refused form, finished, is saved once.
         await admin.Update(editor, Values(("ParameterGroups.0.Parameters.0.Value", japan), ("ParameterGroups.1.Parameters.0.Value", 4)));
         await admin.Command(editor, "SaveEntity");
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        var calendar = (string)(await Calendars()).Single()["Key"];
 
+        // The next new calendar starts without the values of the one just saved.
         await admin.Command(editor, "AddEntity");
+        Assert.Null((string)edit["ParameterGroups"][0]["Parameters"][0]["Value"]);
         await admin.Update(editor, Values(("SelectedGuid", calendar)));
         Assert.Equal(japan, (string)edit["ParameterGroups"][0]["Parameters"][0]["Value"]);
         Assert.Equal(4, (int)edit["ParameterGroups"][1]["Parameters"][0]["Value"]);

@@ -34,6 +34,9 @@ public class ContentTests(HostFixture host)
         const string blogs = "EngineBlogMasterVM", posts = "EnginePostMasterVM";
         await admin.Request(blogs);
         var blog = await Screen.Add(admin, blogs + ".EngineBlogEditVM", Values(("Name", "News")));
+        // A new blog has its Guid at once, so it is not offered as its own parent.
+        Assert.NotEqual(Guid.Empty.ToString(), (string)blog["Guid"]);
+        Assert.DoesNotContain((await admin.Request(blogs + ".EngineBlogEditVM.EngineParentBlogLookupVM"))["Items"], x => (string)x["Value"] == "News");
         Assert.Contains(await admin.Request(blogs + ".EngineBlogListVM").ContinueWith(x => x.Result["Items"]), x => (string)x["Value"] == "News");
 
         await admin.Request(posts);

@@ -77,6 +77,8 @@ public class SchedulerTests(HostFixture host)
     {
         await using var admin = await host.Connect();
         var guid = await AddJob(admin, "Nightly " + Guid.NewGuid(), "0 0 3 * * ?");
+        // The list shows each stored job as a record to edit, under its own Guid.
+        Assert.False((bool)(await admin.Request(Jobs))["Jobs"].Single(j => (string)j["Guid"] == guid)["IsAdd"]);
         var jobs = await admin.WaitFor(Jobs, x => x["ScheduledJobs"]?.Any(j => (string)j["JobGuid"] == guid) == true);
         var details = jobs["ScheduledJobs"].Single(j => (string)j["JobGuid"] == guid);
         Assert.Equal(3, ((DateTime)details["NextFireTime"]).Hour);

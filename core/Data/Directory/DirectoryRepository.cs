@@ -1,5 +1,4 @@
 using ElviLor.Abstractions;
-using ElviLor.Abstractions.Exceptions;
 using ElviLor.Data.Directory.Entities.Base;
 using ElviLor.Data.Directory.Services.Base;
 using ElviLor.Utils;
@@ -23,9 +22,7 @@ public class DirectoryRepository<T, TEntity> : Repository<T, TEntity>, IDirector
     /// </summary>
     public void SaveParameters(T entity, List<IObjectParameterDefinition> definitions, Dictionary<string, object> values)
     {
-        var missing = definitions.FirstOrDefault(x => x.RequiredFlag && (!values.TryGetValue(x.ParameterName, out var value) || string.IsNullOrEmpty(value?.ToString())));
-        if (missing != null)
-            throw new CarbonException(missing.RequiredMessage ?? $"{missing.DisplayName ?? missing.ParameterName} is required.");
+        definitions.CheckRequired(values);
         var parameters = Context.Set<Model.ObjectParameter>();
         foreach (var definition in definitions)
         {

@@ -102,9 +102,8 @@ namespace ElviLor.Web.ViewModel.Base
         }
 
         /// <summary>
-        /// A null entity is replaced with CreateEntity and marked as an add. A non-null entity
-        /// keeps IsAdd at the value ClearVM left, which is true, so SetupVM is not called for it
-        /// here.
+        /// A null entity is replaced with CreateEntity and marked as an add. A non-null entity is a
+        /// stored record: it is edited, not added, under its own Guid.
         /// </summary>
         public EditableEntityVM(string id, TEntity entity) : base(id)
         {
@@ -114,6 +113,13 @@ namespace ElviLor.Web.ViewModel.Base
             {
                 entity = CreateEntity();
                 IsAdd = true;
+                SetupVM();
+            }
+            else
+            {
+                Entity = entity;
+                IsAdd = false;
+                _guid = entity.Guid;
                 SetupVM();
             }
             this.Entity = entity;
@@ -321,8 +327,10 @@ namespace ElviLor.Web.ViewModel.Base
                         if (AddRecord(this as TModel))
                         {
                             // After a successful add the record counts as existing, so the next
-                            // save goes through SaveRecord.
+                            // save goes through SaveRecord; the page and the bindings on Guid
+                            // learn the Guid it was stored under.
                             IsAdd = false;
+                            Changed(() => Guid);
                             OnAddSuccess?.Invoke();
                         }
                         else
@@ -457,12 +465,14 @@ namespace ElviLor.Web.ViewModel.Base
 
         /// <summary>
         /// Only the notices are raised here and nothing is pushed; the caller must call UpdateVM,
-        /// or PushUpdates, to send them to the page.
+        /// or PushUpdates, to send them to the page. The Guid is emptied with the entity, so nothing
+        /// of the previous record is loaded for the next one.
         /// </summary>
         public virtual void ClearVM()
         {
             IsAdd = true;
             Entity = default(TEntity);
+            _guid = GuidString.Empty;
             EntityLoaded = false;
             NotificationMessage = null;
             OnClearVM?.Invoke();
@@ -470,6 +480,7 @@ namespace ElviLor.Web.ViewModel.Base
             Changed(() => IsAdd);
             Changed(() => EntityLoaded);
             Changed(() => NotificationMessage);
+            Changed(() => Guid);
         }
     }
 }

@@ -331,9 +331,14 @@ namespace ElviLor.Web.ViewModel.Base
         #endregion
 
         #region Overridden
+        /// <summary>
+        /// Every save runs this before it stores the record, so a required parameter without a
+        /// value refuses the save before anything is stored.
+        /// </summary>
         public override void UpdateEntity()
         {
             base.UpdateEntity();            
+            ParameterDefinitions?.CheckRequired(ConvertParameters());
         }
 
         public override void InitVM()

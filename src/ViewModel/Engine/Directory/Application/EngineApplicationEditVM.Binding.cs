@@ -697,8 +697,8 @@ FiltersVM.OnChange += () =>
                     repository.Update(Entity);
                 }
                 repository.Save();
-                // Parameters are saved in a separate step after the main Save. If this throws, the
-                // record stays saved but tracking is not reset and no success event is raised.
+                // Parameters are saved in a separate step after the main Save; UpdateEntity has
+                // already refused a missing required parameter.
                 repository.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());
                 // Tracking is reset only after a successful save, so a failed save keeps the edits
                 // marked as pending.

@@ -152,8 +152,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Calendar
 
 				// save entity changes to database
 				repo.Save();
-				// Parameters are written only after the entity is saved. If this call throws, the
-				// entity stays saved without them.
+				// Parameters are written only after the entity is saved; UpdateEntity has already
+				// refused a missing required parameter.
 				repo.SaveParameters(Entity, this.ParameterDefinitions, base.ConvertParameters());
 
 				// reset tracking

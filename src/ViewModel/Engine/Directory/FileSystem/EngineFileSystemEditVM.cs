@@ -214,8 +214,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.FileSystem
                 {
                     context.Update(Entity);
                 }
-                // The file system is stored before its parameters. If SaveParameters throws, the
-                // record itself has already been saved.
+                // The file system is stored before its parameters; UpdateEntity has already refused
+                // a missing required parameter.
                 context.Save();
 				
 				context.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());

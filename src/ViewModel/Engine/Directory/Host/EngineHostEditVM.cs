@@ -260,8 +260,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Host
                 {
                     context.Update(Entity);
                 }
-                // The host is stored before its parameters. If SaveParameters throws, the host
-                // itself has already been saved.
+                // The host is stored before its parameters; UpdateEntity has already refused a
+                // missing required parameter.
                 context.Save();
 				
 				context.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());

@@ -215,8 +215,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.IdentityProvider
                 {
                     context.Update(Entity);
                 }
-                // The record is stored before its parameters. If SaveParameters throws, the record
-                // itself has already been saved.
+                // The record is stored before its parameters; UpdateEntity has already refused a
+                // missing required parameter.
                 context.Save();
 				
 				context.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());
