@@ -1,3 +1,7 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Abstractions.Types;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static ElviLor.Tests.Screen;
@@ -121,5 +125,35 @@ public class ComponentEditorTests(HostFixture host)
         await admin.Update(editor, Values(("Name", "Orders to invoices")));
         await admin.Command(editor, "SaveEntity");
         Assert.True((bool)edit["ValidationVM"]["IsValid"]);
+    }
+
+    /// <summary>A component record keeps its own source, tenant and dates; a cleared form starts from fresh dates.</summary>
+    [Fact]
+    public async Task AComponentRecordKeepsItsSourceAndTenant()
+    {
+        GuidString source, tenant;
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+        {
+            var archive = new Data.Directory.Model.Source { Name = "Archive" };
+            context.SourceRepository.Add(archive);
+            var branch = new Data.Directory.Model.Tenant { Name = "Branch" };
+            context.TenantRepository.Add(branch);
+            context.SaveChanges();
+            (source, tenant) = (archive.Guid, branch.Guid);
+        }
+        await using var admin = await host.Connect();
+        const string editor = "EngineClusterEditVM";
+        var edit = await Add(admin, editor, Values(("Name", $"Cluster {Guid.NewGuid():N}"), ("SourceGuid", source.ToString()), ("TenantGuid", tenant.ToString()),
+            ("EffectiveFromDate", new DateTime(2020, 1, 1))));
+        var cluster = (string)edit["Guid"];
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", cluster)));
+        await admin.Command(editor, "SaveEntity");
+        await admin.Update(editor, Values(("SelectedGuid", cluster)));
+        Assert.Equal((source.ToString(), tenant.ToString(), "Branch"), ((string)edit["SourceGuid"], (string)edit["TenantGuid"], (string)edit["TenantName"]));
+        Assert.Equal(2020, ((DateTime)edit["EffectiveFromDate"]).Year);
+
+        await admin.Command(editor, "CancelEntity");
+        Assert.Equal(DateTime.UtcNow.Year, ((DateTime)edit["EffectiveFromDate"]).Year);
     }
 }

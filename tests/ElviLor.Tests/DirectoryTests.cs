@@ -32,6 +32,28 @@ public class DirectoryTests(HostFixture host)
         Assert.Equal("Contact removed successfully.", (string)edit["NotificationMessage"]);
     }
 
+    /// <summary>The organisational unit's grid sorts and filters on the fields its record inherits, and its form stores them.</summary>
+    [Fact]
+    public async Task ManageOrganisationalUnits()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineOrganisationalUnitEditVM";
+        var id = Guid.NewGuid().ToString("N");
+        var edit = await admin.Request(editor);
+        var local = (string)edit["Sources"].Single(x => (string)x["Value"] == "Local")["Key"];
+        foreach (var name in new[] { "Zeta", "Alpha" })
+            await Add(admin, editor, Values(("Name", $"{name} {id}"), ("Description", name + " team"), ("Source", local)));
+        var rows = await Grid(admin, "EngineOrganisationGridVM", new { start = 0, length = 10, draw = 1, columns = new[] { new { data = "Name" } },
+            order = new[] { new { column = 0, dir = "asc" } }, filter = new[] { new { field = "Name", term = id, method = "Contains" } } });
+        Assert.Equal(new[] { $"Alpha {id}", $"Zeta {id}" }, rows.Select(x => (string)x["Name"]));
+
+        var opened = await admin.Request(editor + "$opened");
+        await admin.Update(editor + "$opened", Values(("SelectedGuid", (string)rows[1]["Guid"])));
+        Assert.Equal(($"Zeta {id}", "Zeta team", local), ((string)opened["Name"], (string)opened["Description"], (string)opened["Source"]));
+        Assert.Equal(JTokenType.Null, opened["VersionEndDate"].Type);
+        Assert.Equal(JTokenType.Null, opened["EffectiveToDate"].Type);
+    }
+
     /// <summary>How many records a list or grid screen shows.</summary>
     private static async Task<int> Count(VmClient admin, string screen)
     {
@@ -92,6 +114,15 @@ public class DirectoryTests(HostFixture host)
         await admin.Update(set, Values(("SelectedTagGuid", Guid("Blue"))));
         await admin.Command(tag, "DeleteEntity");
         Assert.Equal(new[] { "Crimson" }, Tags(state["TreeVM"]["Data"]).Select(x => x.Path));
+
+        // A new tag is refused only when its name is taken.
+        foreach (var saved in new[] { true, false })
+        {
+            await admin.Command(tag, "AddEntity");
+            await admin.Update(tag, Values(("Name", "Green")));
+            await admin.Command(tag, "SaveEntity");
+            Assert.Equal(saved, (bool)admin[tag]["ChangeSuccess"]);
+        }
 
         await admin.Command(set, "AddEntity");
         await admin.Update(set, Values(("Name", "Colours")));

@@ -17,8 +17,6 @@ public class MediaCollectionItem : NamedDirectoryRecord, IMediaCollectionItem
 
     public GuidString MediaCollectionGuid { get; set; }
 
-    public string Name { get; set; }
-
     public decimal Rating { get; set; }
 
     public int Sequence { get; set; }

@@ -6,9 +6,4 @@ namespace ElviLor.Data.Directory.Model;
 
 public class TagSet : NamedDirectoryRecord, ITagSet
 {
-    public string Description { get; set; }
-
-    public string Name { get; set; }
-
-    public string Notes { get; set; }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using ElviLor.Abstractions;
 using ElviLor.Abstractions.Managers;
 using ElviLor.Abstractions.Types;
+using ElviLor.Abstractions.Utils;
 using ElviLor.Components;
 using ElviLor.Data.Directory.Entities.Base;
 using ElviLor.Extensions;
@@ -196,11 +197,13 @@ public abstract class BaseDirectoryComponentVM<TModel, TEntity, TComponent>
 		}
 		else
 		{
-			// A new record starts empty and disabled. The dates are left as they are.
+			// A new record starts empty and disabled, in effect from now on.
 			Name = string.Empty;
 			Description = string.Empty;
 			Notes = string.Empty;
 			EnabledFlag = false;
+			EffectiveFromDate = SystemClock.UtcNow;
+			EffectiveToDate = null;
 			ComponentGuid = GuidString.Empty;
 		}
 	}

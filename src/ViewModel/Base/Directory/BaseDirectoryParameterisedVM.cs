@@ -145,10 +145,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
                     }
                 }
 
-                // The name is looked up with the view model's tenant, not the fallback just
-                // written to the entity, so it is null when that tenant was empty.
                 TenantName = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
-                        .GetFeature<IDirectoryCarbonFeature>().GetContext().TenantRepository.Find(this.TenantGuid)
+                        .GetFeature<IDirectoryCarbonFeature>().GetContext().TenantRepository.Find(entity.TenantGuid)
                     ?.Name;
 
                 // An empty source takes the first source in the repository, the same default
@@ -164,8 +162,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
         }
 
         /// <summary>
-        /// Loads fields from an existing entity, or sets audit defaults for a new one, then applies
-        /// the current tenant and default source.
+        /// Loads fields from an existing entity, or sets audit defaults for a new one, then gives a
+        /// record without a tenant the current user's, and one without a source the default source.
         /// </summary>
         public override void SetupVM()
         {
@@ -199,24 +197,25 @@ namespace ElviLor.Web.ViewModel.Base.Directory
                 this.CreatedDate = SystemClock.UtcNow;
                 this.UpdatedBy = null;
                 this.UpdatedDate = SystemClock.UtcNow;
+                this.TenantGuid = GuidString.Empty;
+                this.SourceGuid = GuidString.Empty;
             }
 
-            // This runs after the entity values are copied, so a signed-in user's tenant replaces
-            // the tenant loaded from the entity.
             var account = BaseManager<IUserManagerAdapter, UserManagerAdapter>.GetManager().UserAccount;
-            if (account != null)
+            if (account != null && TenantGuid.IsEmpty)
             {
                 TenantGuid = account.TenantGuid;
             }
 
             TenantName = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
                     .GetFeature<IDirectoryCarbonFeature>().GetContext().TenantRepository.Find(this.TenantGuid)?.Name;
-            // The source is always reset to the first source in the repository, even when the
-            // entity had its own.
-            var source = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
-                    .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
-                .FirstOrDefault();
-            SourceGuid = source.Guid;
+            if (SourceGuid.IsEmpty)
+            {
+                var source = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
+                        .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
+                    .FirstOrDefault();
+                SourceGuid = source.Guid;
+            }
         }
 
         [EditCommand(

@@ -32,6 +32,10 @@ namespace ElviLor.Web.ViewModel.Base.Directory
         {
         }
 
+        protected BaseDirectoryVM(string? id, TEntity entity) : base(id, entity)
+        {
+        }
+
         /// <summary>
         /// The select is bound to Sources, showing each pair's Value as the text and its Key as the
         /// stored value.
@@ -64,9 +68,7 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         public DateTime? VersionEndDate
         {
-            // Reads a non-nullable DateTime, so an unset value comes back as DateTime.MinValue
-            // rather than null.
-            get => Get<DateTime>().ToUserDateTime();
+            get => Get<DateTime?>().ToUserDateTime();
             set => Set(value);
         }
         
@@ -192,9 +194,33 @@ namespace ElviLor.Web.ViewModel.Base.Directory
             Tenant = entity.TenantGuid.IsEmpty ? null : entity.TenantGuid.ToString();
         }
 
+        public override void SetupVM()
+        {
+            base.SetupVM();
+            if (Entity != null)
+                SetupVM(Entity);
+        }
+
+        /// <summary>
+        /// Writes the chosen source and the tenant back to the entity; an empty choice gives the
+        /// empty Guid.
+        /// </summary>
+        public override void UpdateEntity()
+        {
+            base.UpdateEntity();
+            if (Entity != null)
+            {
+                Entity.SourceGuid = new GuidString(Source);
+                Entity.TenantGuid = new GuidString(Tenant);
+            }
+        }
+
+        /// <summary>
+        /// True when another record has the name of this one's entity.
+        /// </summary>
         public virtual bool DuplicateExists<TDupEntity>(IRepository<TDupEntity> repository) where TDupEntity : class
         {
-            return repository.FirstOrDefault(x => (x as IEntity).Guid != this.Guid) != null;
+            return repository.FirstOrDefault(x => (x as IEntity).Guid != this.Guid && (x as INamed)?.Name == (Entity as INamed)?.Name) != null;
         }
     }
 }

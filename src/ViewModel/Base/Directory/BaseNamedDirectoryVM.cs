@@ -25,10 +25,7 @@ namespace ElviLor.Web.ViewModel.Base.Directory
         {
         }
 
-        /// <summary>
-        /// The id is accepted but not passed on; only the entity reaches the base.
-        /// </summary>
-        public BaseNamedDirectoryVM(string? id, TEntity entity) : base(entity)
+        public BaseNamedDirectoryVM(string? id, TEntity entity) : base(id, entity)
         {
         }
 
@@ -88,10 +85,32 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         public DateTime? EffectiveToDate
         {
-            // Reads a non-nullable DateTime, so an unset end date comes back as DateTime.MinValue,
-            // not null.
-            get => Get<DateTime>().ToUserDateTime();
+            get => Get<DateTime?>().ToUserDateTime();
             set => Set(value);
+        }
+
+        public override void SetupVM()
+        {
+            base.SetupVM();
+            if (Entity != null)
+            {
+                Name = Entity.Name;
+                EnabledFlag = Entity.EnabledFlag;
+                Description = Entity.Description;
+                Notes = Entity.Notes;
+            }
+        }
+
+        public override void UpdateEntity()
+        {
+            base.UpdateEntity();
+            if (Entity != null)
+            {
+                Entity.Name = Name;
+                Entity.EnabledFlag = EnabledFlag;
+                Entity.Description = Description;
+                Entity.Notes = Notes;
+            }
         }
     }
 }
