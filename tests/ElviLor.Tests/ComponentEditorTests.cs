@@ -100,9 +100,18 @@ public class ComponentEditorTests(HostFixture host)
     public async Task ManageComponentRegistrations()
     {
         await using var admin = await host.Connect();
-        var edit = await Add(admin, "EngineComponentEditVM", Values());
-        Assert.Contains("New Component", await GridValues(admin, "EngineComponentGridVM"));
-        await admin.Command("EngineComponentEditVM", "DeleteEntity");
+        const string editor = "EngineComponentEditVM";
+        var edit = await Add(admin, editor, Values(("Name", "Exporter"), ("DisplayName", "CSV Exporter"), ("ComponentType", "Exporters.IExporter"), ("ClassName", "Exporters.Csv, Exporters")));
+        Assert.Contains("Exporter", await GridValues(admin, "EngineComponentGridVM"));
+        var exporter = (string)edit["Guid"];
+        foreach (var (guid, name, type) in new[] { ("1c0e296d-81b7-4b1b-9b42-a0fffdbee9ef", "Calendar", "ElviLor.Components.Calendar.ICalendarComponent"), (exporter, "Exporter", "Exporters.IExporter") })
+        {
+            await admin.Command(editor, "AddEntity");
+            await admin.Update(editor, Values(("SelectedGuid", guid)));
+            Assert.Equal((name, type), ((string)edit["Name"], (string)edit["ComponentType"]));
+        }
+        Assert.Equal(("CSV Exporter", "Exporters.Csv, Exporters"), ((string)edit["DisplayName"], (string)edit["ClassName"]));
+        await admin.Command(editor, "DeleteEntity");
         Assert.Equal("Component removed successfully.", (string)edit["NotificationMessage"]);
 
         // An editor's component list offers only the components of its own kind.

@@ -8,7 +8,9 @@ public interface IComponent : INamed, IDirectoryEntity, IEnabled
 {
     new string Name { get; set; }
 
-    string ComponentType { get; }
+    string ComponentType { get; set; }
 
-    string DisplayName { get; }
+    string DisplayName { get; set; }
+
+    string ClassName { get; set; }
 }

@@ -26,13 +26,13 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
         public string Name { get { return Get<string>(); } set { Set(value); } }
 
         [EditField(5, "Display Name", FieldType.TextInput)]
-        public string DisplayName { get; set; }
+        public string DisplayName { get => Get<string>(); set => Set(value); }
 
         [EditField(6, "Component Sub Types", FieldType.TextInput)]
         public string? ComponentSubTypes { get; set; }
 
         [EditField(7, "Component Type", FieldType.TextInput)]
-        public string? ComponentType { get; set; }
+        public string? ComponentType { get => Get<string?>(); set => Set(value); }
 
         [EditField(8, "Assembly Path", FieldType.TextInput)]
         public string? AssemblyPath { get; set; }
@@ -41,7 +41,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
         public string? AssemblyName { get; set; }
 
         [EditField(10, "Class Name", FieldType.TextInput)]
-        public string? ClassName { get; set; }
+        public string? ClassName { get => Get<string?>(); set => Set(value); }
 
         [EditField(11, "Company", FieldType.TextInput)]
         public string? Company { get; set; }
@@ -97,14 +97,20 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
         {
             base.SetupVM();
 
-            var _ = Entity;
+            Name = Entity?.Name;
+            DisplayName = Entity?.DisplayName;
+            ComponentType = Entity?.ComponentType;
+            ClassName = Entity?.ClassName;
         }
 
         public override void UpdateEntity()
         {
             base.UpdateEntity();
 
-            var _ = Entity;
+            Entity.Name = Name;
+            Entity.DisplayName = DisplayName;
+            Entity.ComponentType = ComponentType;
+            Entity.ClassName = ClassName;
         }
 
         /// <summary>
