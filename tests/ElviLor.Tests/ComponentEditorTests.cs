@@ -130,10 +130,24 @@ public class ComponentEditorTests(HostFixture host)
         await admin.Command(editor, "SaveEntity");
         Assert.False((bool)edit["ValidationVM"]["IsValid"]);
         Assert.Contains("Name is required.", edit["ValidationVM"]["ValidationResult"].ToString());
+        Assert.Equal((false, "Name is required."), ((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]));
+        Assert.DoesNotContain("", await GridValues(admin, "EngineDataTransformGridVM"));
 
+        // Each side's data model is chosen in its own lookup, the second reached by its property name.
+        var models = new List<string>();
+        foreach (var name in new[] { "Orders", "Invoices" })
+            models.Add((string)(await Add(admin, "EngineDataModelEditVM", Values(("Name", $"{name} {Guid.NewGuid():N}"))))["Guid"]);
+        await admin.Request(editor + ".EngineDataModelLookupVM");
+        await admin.Update(editor + ".EngineDataModelLookupVM", Values(("SelectedKey", models[0])));
+        await admin.Request(editor + ".ToDataModelLookupVM");
+        await admin.Update(editor + ".ToDataModelLookupVM", Values(("SelectedKey", models[1])));
         await admin.Update(editor, Values(("Name", "Orders to invoices")));
         await admin.Command(editor, "SaveEntity");
         Assert.True((bool)edit["ValidationVM"]["IsValid"]);
+        var transform = (string)edit["Guid"];
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", transform)));
+        Assert.Equal(models, new[] { (string)edit["FromDataModelGuid"], (string)edit["ToDataModelGuid"] });
     }
 
     /// <summary>A component record keeps its own source, tenant and dates; a cleared form starts from fresh dates.</summary>

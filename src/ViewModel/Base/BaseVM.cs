@@ -94,13 +94,13 @@ public class BaseVM : ElviLor.ViewModel.Observable, IDisposable
         return Task.CompletedTask;
     }
 
-    /// <summary>The view model of that class name held in one of this view model's properties.</summary>
+    /// <summary>The view model held in one of this view model's properties, named by its class or by the property.</summary>
     public virtual BaseVM GetSubVM(string vmTypeName)
     {
         foreach (var property in GetType().GetProperties())
         {
             if (typeof(BaseVM).IsAssignableFrom(property.PropertyType) && property.GetIndexParameters().Length == 0
-                && property.GetValue(this) is BaseVM vm && vm.GetType().Name == vmTypeName)
+                && property.GetValue(this) is BaseVM vm && (vm.GetType().Name == vmTypeName || property.Name == vmTypeName))
                 return vm;
         }
         return null;

@@ -6,4 +6,7 @@ namespace ElviLor.Data.Directory.Entities;
 
 public interface IDataTransform : IDirectoryComponent
 {
+    GuidString FromDataModelGuid { get; set; }
+
+    GuidString ToDataModelGuid { get; set; }
 }

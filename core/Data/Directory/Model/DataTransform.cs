@@ -6,4 +6,7 @@ namespace ElviLor.Data.Directory.Model;
 
 public class DataTransform : ComponentRecord, IDataTransform
 {
+    public GuidString FromDataModelGuid { get; set; }
+
+    public GuidString ToDataModelGuid { get; set; }
 }

@@ -102,14 +102,16 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
         public override void SetupVM()
         {
             base.SetupVM();
-            var entity = Entity;
+            FromDataModelGuid = Entity?.FromDataModelGuid ?? GuidString.Empty;
+            ToDataModelGuid = Entity?.ToDataModelGuid ?? GuidString.Empty;
             ResetTracking(this);
         }
 
         public override void UpdateEntity()
         {
             base.UpdateEntity();
-            var entity = Entity;
+            Entity.FromDataModelGuid = FromDataModelGuid;
+            Entity.ToDataModelGuid = ToDataModelGuid;
         }
 
         public override IDataTransform GetEntity(GuidString guid)
@@ -150,7 +152,11 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataTransform
                 // check, so both of those see the current input.
                 UpdateEntity();
 
-                ValidationVM.Validate(this);
+                if (!ValidationVM.TryValidate(this, out var validation))
+                {
+                    ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = false, Message = validation.ToString() });
+                    return false;
+                }
 
                 // Duplicate names are checked only when adding. An edit is saved without this
                 // check.
