@@ -49,6 +49,16 @@ public class ContentTests(HostFixture host)
         await admin.Update(post + ".EngineParentPostLookupVM", Values(("Refresh", true)));
         Assert.Contains(parents["Items"], x => (string)x["Value"] == "Follow-up");
         Assert.DoesNotContain(parents["Items"], x => (string)x["Value"] == "Launch");
+
+        // The parent chosen is stored, and a post without one shows none.
+        var followUp = await KeyOf(admin, "EnginePostLookupVM", "Follow-up");
+        await admin.Update(post, Values(("ParentPostGuid", followUp)));
+        await admin.Command(post, "SaveEntity");
+        foreach (var (guid, parent) in new[] { (followUp, Guid.Empty.ToString()), (launch, followUp) })
+        {
+            await admin.Update(post, Values(("SelectedGuid", guid)));
+            Assert.Equal(parent, (string)edit["ParentPostGuid"]);
+        }
     }
 
     [Fact]

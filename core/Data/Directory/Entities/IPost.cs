@@ -29,7 +29,7 @@ public interface IPost : IDirectoryComponent
 
     string MimeType { get; set; }
 
-    GuidString? ParentPostGuid { get; }
+    GuidString? ParentPostGuid { get; set; }
 
     GuidString PostAuthorGuid { get; set; }
 

@@ -297,7 +297,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
                 CommentStatus = entity.CommentStatus;
                 CommentCount = entity.CommentCount;
 
-                if (entity.ParentPostGuid != null) ParentPostGuid = entity.ParentPostGuid.Value;
+                ParentPostGuid = entity.ParentPostGuid ?? GuidString.Empty;
 
 
                 // The parent lookup is enabled and reloaded only when editing an existing post.
@@ -351,8 +351,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
         }
 
         /// <summary>
-        /// ParentPostGuid is not written back here, so the parent selection does not reach the
-        /// entity through this method.
+        /// An empty parent selection is stored as no parent.
         /// </summary>
         public override void UpdateEntity()
         {
@@ -378,6 +377,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
                 entity.MimeType = MimeType;
                 entity.BlogGuid = BlogGuid;
                 entity.PostAuthorGuid = PostAuthorGuid;
+                entity.ParentPostGuid = ParentPostGuid.IsNullOrEmpty() ? null : ParentPostGuid;
                 entity.PostImageUrl = PostImageUrl;
                 entity.PostThumbnailImageUrl = PostThumbnailImageUrl;
                 entity.MenuSequence = MenuSequence;
