@@ -56,6 +56,13 @@ public class ApplicationTests(HostFixture host)
         var filters = await AddPart(admin, "EngineApplicationFiltersVM", "EngineApplicationFiltersEditVM", "EngineApplicationFiltersGridVM", Values(("Whitelist", "127.0.0.0/8")));
         Assert.Equal("127.0.0.0/8", (string)filters.Single()["Whitelist"]);
 
+        // Filtering passes over what a part leaves empty: the binding's IPv6 address, the filter's black list.
+        foreach (var (panel, grid, term) in new[] { ("EngineApplicationBindingVM", "EngineApplicationBindingGridVM", "http"), ("EngineApplicationFiltersVM", "EngineApplicationFiltersGridVM", "127.0.0") })
+        {
+            await admin.Update($"{Editor}.{panel}.{grid}", Values(("FilterText", term), ("Refresh", true)));
+            Assert.Single(admin[$"{Editor}.{panel}.{grid}"]["Items"]);
+        }
+
         // A binding belongs to its application: another application lists none.
         await AddApplication(admin, "Blog site");
         Assert.Empty(await Rows(admin, "EngineApplicationBindingVM", "EngineApplicationBindingGridVM"));

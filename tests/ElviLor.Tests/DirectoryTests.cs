@@ -32,6 +32,21 @@ public class DirectoryTests(HostFixture host)
         Assert.Equal("Contact removed successfully.", (string)edit["NotificationMessage"]);
     }
 
+    [Fact]
+    public async Task LookupsFilterPastEmptyFields()
+    {
+        await using var admin = await host.Connect();
+        await Add(admin, "EngineContactEditVM", Values(("CompanyName", "Nameless Ltd"), ("LastName", "Hopper")));
+        await Add(admin, "EngineVariableEditVM", Values());
+        var contacts = await admin.Request("EngineContactLookupVM");
+        await admin.Update("EngineContactLookupVM", Values(("FilterText", "hopper"), ("Filter", true)));
+        Assert.Contains(contacts["Items"], x => ((string)x["Value"]).Contains("Hopper"));
+        var variables = await admin.Request("EngineVariableLookupVM");
+        await admin.Update("EngineVariableLookupVM", Values(("FilterText", "no such variable"), ("Filter", true)));
+        Assert.Empty(variables["Items"]);
+        await admin.Command("EngineVariableEditVM", "DeleteEntity");
+    }
+
     /// <summary>The organisational unit's grid sorts and filters on the fields its record inherits, and its form stores them.</summary>
     [Fact]
     public async Task ManageOrganisationalUnits()

@@ -61,9 +61,9 @@ public class EngineApplicationBindingGridVM : BaseGridVM<GuidString, IApplicatio
         if (!string.IsNullOrEmpty(FilterText))
         {
             list = GetContext().Where(c =>
-                (c.IPV4Address.Contains(FilterText) ||
-                c.IPV6Address.Contains(FilterText) ||
-                c.Type.Contains(FilterText)) && 
+                ((c.IPV4Address ?? "").Contains(FilterText) ||
+                (c.IPV6Address ?? "").Contains(FilterText) ||
+                (c.Type ?? "").Contains(FilterText)) && 
                 c.ApplicationGuid == ApplicationGuid
             );
         }

@@ -59,7 +59,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
             // branches stay limited to ApplicationGuid.
             if (!string.IsNullOrEmpty(FilterText))
             {
-                filteredItems = GetContext().Where(_ => (_.Blacklist.Contains(FilterText) || _.Whitelist.Contains(FilterText)) && _.ApplicationGuid == ApplicationGuid);
+                filteredItems = GetContext().Where(_ => ((_.Blacklist ?? "").Contains(FilterText) || (_.Whitelist ?? "").Contains(FilterText)) && _.ApplicationGuid == ApplicationGuid);
             }
             else
             {

@@ -66,7 +66,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
             if (!String.IsNullOrEmpty(FilterText))
             {
                 // Logic for filtering the applicationProxies goes here.
-                items = GetContext().Where(c => (c.Route.Contains(FilterText) || c.ReverseRoute.Contains(FilterText)) && c.ApplicationGuid == ApplicationGuid);
+                items = GetContext().Where(c => ((c.Route ?? "").Contains(FilterText) || (c.ReverseRoute ?? "").Contains(FilterText)) && c.ApplicationGuid == ApplicationGuid);
             }
             else
             {

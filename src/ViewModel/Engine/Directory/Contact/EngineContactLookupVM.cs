@@ -44,9 +44,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Contact
                 // ignoring case under the current culture. A null or empty filter returns every
                 // contact.
                 baseItems = GetContext().Where(x =>
-                                                x.Title.IndexOf(FilterText, System.StringComparison.CurrentCultureIgnoreCase) != -1 ||
-                                                x.FirstName.IndexOf(FilterText, System.StringComparison.CurrentCultureIgnoreCase) != -1 ||
-                                                x.LastName.IndexOf(FilterText, System.StringComparison.CurrentCultureIgnoreCase) != -1);
+                                                (x.Title ?? "").IndexOf(FilterText, System.StringComparison.CurrentCultureIgnoreCase) != -1 ||
+                                                (x.FirstName ?? "").IndexOf(FilterText, System.StringComparison.CurrentCultureIgnoreCase) != -1 ||
+                                                (x.LastName ?? "").IndexOf(FilterText, System.StringComparison.CurrentCultureIgnoreCase) != -1);
             }
             else
             {

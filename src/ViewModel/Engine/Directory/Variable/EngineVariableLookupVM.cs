@@ -40,9 +40,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
             // filter "ab" matches the mask "xABy".
             if (!string.IsNullOrEmpty(FilterText))
             {
-                entities = GetContext().Where(c => c.DisplayValue.ToLower().IndexOf(FilterText.ToLower()) != -1
-                    || c.VariableMask.ToLower().IndexOf(FilterText.ToLower()) != -1
-                    || c.VariableType.ToLower().IndexOf(FilterText.ToLower()) != -1
+                entities = GetContext().Where(c => (c.DisplayValue ?? "").ToLower().IndexOf(FilterText.ToLower()) != -1
+                    || (c.VariableMask ?? "").ToLower().IndexOf(FilterText.ToLower()) != -1
+                    || (c.VariableType ?? "").ToLower().IndexOf(FilterText.ToLower()) != -1
                     );
             }
             else
