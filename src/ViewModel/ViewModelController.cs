@@ -67,11 +67,16 @@ public class ViewModelController : IDisposable
         }
     }
 
-    /// <summary>Sends the whole state of the view model, then what its PostLoad changed.</summary>
+    /// <summary>
+    /// Sets the properties the browser sent with the request (an object of them, as UpdateVM takes),
+    /// sends the whole state of the view model, then what its PostLoad changed.
+    /// </summary>
     public async Task<int> RequestVM(string vmId, object vmArg)
     {
         var start = _sent;
         var vm = Resolve(vmId);
+        if (vmArg is JObject values)
+            Apply(vm, values);
         vm.Pusher = x => Send(vmId, x);
         vm.TakeChanges();
         Enqueue(vmId, ViewModelJson.Serialize(vm));
@@ -85,7 +90,14 @@ public class ViewModelController : IDisposable
     {
         var start = _sent;
         var vm = Find(vmId);
-        foreach (var (name, value) in vmData)
+        Apply(vm, vmData);
+        vm.PushUpdates();
+        return await Flush(start);
+    }
+
+    private static void Apply(BaseVM vm, IEnumerable<KeyValuePair<string, JToken>> values)
+    {
+        foreach (var (name, value) in values)
         {
             try
             {
@@ -96,8 +108,6 @@ public class ViewModelController : IDisposable
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
         }
-        vm.PushUpdates();
-        return await Flush(start);
     }
 
     /// <summary>Raises OnCommand for the masters that relay it, then runs the command on the view model.</summary>

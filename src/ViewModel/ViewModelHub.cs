@@ -30,7 +30,7 @@ public class ViewModelHub : Hub
     public Task<int> RequestVM(string vmId, object vmArg) => Run(async () =>
     {
         await Authorize(vmId);
-        return await Controller.RequestVM(vmId, vmArg);
+        return await Controller.RequestVM(vmId, ToToken(vmArg));
     });
 
     public Task<int> UpdateVM(string vmId, Dictionary<string, object> vmData) =>

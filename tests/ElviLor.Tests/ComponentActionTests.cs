@@ -174,5 +174,10 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Equal(new[] { "South", "East" }, view["ReportResult"]["Data"]["Rows"].Select(x => (string)x["Region"]));
         await admin.Update(viewer, Values(("SelectedGuid", report)));
         Assert.Equal(3, (int)view["ReportResult"]["Pager"]["TotalRecords"]);
+
+        // A viewer opened on the report carries its filters and result in the first answer.
+        var opened = await admin.Request(viewer + "$opened", new { SelectedGuid = report });
+        Assert.Equal(3, (int)opened["ReportResult"]["Pager"]["TotalRecords"]);
+        Assert.NotEmpty(opened["Filters"]);
     }
 }

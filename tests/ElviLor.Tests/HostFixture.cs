@@ -74,7 +74,7 @@ public sealed class VmClient : IAsyncDisposable
 
     public JObject this[string vmId] => _states.GetOrAdd(vmId, _ => new JObject());
 
-    public Task<JObject> Request(string vmId) => Call(vmId, "RequestVM", null);
+    public Task<JObject> Request(string vmId, object vmArg = null) => Call(vmId, "RequestVM", vmArg);
 
     public Task<JObject> Update(string vmId, object data) => Call(vmId, "UpdateVM", data);
 
