@@ -66,7 +66,8 @@ public class ContentTests(HostFixture host)
     {
         await using var admin = await host.Connect();
         const string collection = "EngineMediaCollectionEditVM", editor = collection + ".EngineMediaCollectionEditorVM";
-        await Screen.Add(admin, collection, Values(("Name", "Holiday")));
+        await Screen.Add(admin, collection, Values(("Name", "Holiday"), ("Caption", "Summer by the sea")));
+        Assert.Contains("Summer by the sea", await GridValues(admin, "EngineMediaCollectionGridVM", "Caption"));
         await admin.Update(collection, Values(("SelectedGuid", await KeyOf(admin, "EngineMediaCollectionLookupVM", "Holiday"))));
         var items = await admin.Request(editor);
         await admin.Update(editor, Values(("FileGuids", new[] { StoreFile("beach.png"), StoreFile("hills.png") })));

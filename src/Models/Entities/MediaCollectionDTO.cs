@@ -38,5 +38,14 @@ namespace ElviLor.Web.Models.Entities
         [GridSourceColumn("double")]
         [ListOfValuesColumn(8, "Rating", Width = 120)]
         public decimal Rating { get; set; }
+
+        public override void ToModel(IMediaCollection entity)
+        {
+            Caption = entity.Caption;
+            ViewCount = entity.ViewCount;
+            LastViewedDate = entity.LastViewedDate;
+            Rating = entity.Rating;
+            base.ToModel(entity);
+        }
     }
 }

@@ -7,4 +7,10 @@ namespace ElviLor.Data.Directory.Entities;
 public interface IMediaCollection : IDirectoryComponent
 {
     string Caption { get; set; }
+
+    int ViewCount { get; set; }
+
+    DateTime? LastViewedDate { get; set; }
+
+    decimal Rating { get; set; }
 }
