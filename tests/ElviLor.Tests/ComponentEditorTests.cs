@@ -1,3 +1,7 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Abstractions.Types;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static ElviLor.Tests.Screen;
@@ -75,15 +79,18 @@ public class ComponentEditorTests(HostFixture host)
         await admin.Command(editor, "SaveEntity");
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Contains("Please choose the country of the calendar.", (string)edit["NotificationMessage"]);
+        async Task<JToken[]> Calendars() => (await admin.Request("EngineCalendarLookupVM"))["Items"].Where(x => (string)x["Value"] == "Team calendar").ToArray();
+        Assert.Empty(await Calendars());
 
-        // The record itself was saved before its parameters were refused, so it is reopened to finish it.
-        var calendar = (string)(await admin.Request("EngineCalendarLookupVM"))["Items"].Single(x => (string)x["Value"] == "Team calendar")["Key"];
-        await admin.Update(editor, Values(("SelectedGuid", calendar)));
+        // The refused form, finished, is saved once.
         await admin.Update(editor, Values(("ParameterGroups.0.Parameters.0.Value", japan), ("ParameterGroups.1.Parameters.0.Value", 4)));
         await admin.Command(editor, "SaveEntity");
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        var calendar = (string)(await Calendars()).Single()["Key"];
 
+        // The next new calendar starts without the values of the one just saved.
         await admin.Command(editor, "AddEntity");
+        Assert.Null((string)edit["ParameterGroups"][0]["Parameters"][0]["Value"]);
         await admin.Update(editor, Values(("SelectedGuid", calendar)));
         Assert.Equal(japan, (string)edit["ParameterGroups"][0]["Parameters"][0]["Value"]);
         Assert.Equal(4, (int)edit["ParameterGroups"][1]["Parameters"][0]["Value"]);
@@ -94,9 +101,18 @@ public class ComponentEditorTests(HostFixture host)
     public async Task ManageComponentRegistrations()
     {
         await using var admin = await host.Connect();
-        var edit = await Add(admin, "EngineComponentEditVM", Values());
-        Assert.Contains("New Component", await GridValues(admin, "EngineComponentGridVM"));
-        await admin.Command("EngineComponentEditVM", "DeleteEntity");
+        const string editor = "EngineComponentEditVM";
+        var edit = await Add(admin, editor, Values(("Name", "Exporter"), ("DisplayName", "CSV Exporter"), ("ComponentType", "Exporters.IExporter"), ("ClassName", "Exporters.Csv, Exporters")));
+        Assert.Contains("Exporter", await GridValues(admin, "EngineComponentGridVM"));
+        var exporter = (string)edit["Guid"];
+        foreach (var (guid, name, type) in new[] { ("1c0e296d-81b7-4b1b-9b42-a0fffdbee9ef", "Calendar", "ElviLor.Components.Calendar.ICalendarComponent"), (exporter, "Exporter", "Exporters.IExporter") })
+        {
+            await admin.Command(editor, "AddEntity");
+            await admin.Update(editor, Values(("SelectedGuid", guid)));
+            Assert.Equal((name, type), ((string)edit["Name"], (string)edit["ComponentType"]));
+        }
+        Assert.Equal(("CSV Exporter", "Exporters.Csv, Exporters"), ((string)edit["DisplayName"], (string)edit["ClassName"]));
+        await admin.Command(editor, "DeleteEntity");
         Assert.Equal("Component removed successfully.", (string)edit["NotificationMessage"]);
 
         // An editor's component list offers only the components of its own kind.
@@ -115,9 +131,53 @@ public class ComponentEditorTests(HostFixture host)
         await admin.Command(editor, "SaveEntity");
         Assert.False((bool)edit["ValidationVM"]["IsValid"]);
         Assert.Contains("Name is required.", edit["ValidationVM"]["ValidationResult"].ToString());
+        Assert.Equal((false, "Name is required."), ((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]));
+        Assert.DoesNotContain("", await GridValues(admin, "EngineDataTransformGridVM"));
 
+        // Each side's data model is chosen in its own lookup, the second reached by its property name.
+        var models = new List<string>();
+        foreach (var name in new[] { "Orders", "Invoices" })
+            models.Add((string)(await Add(admin, "EngineDataModelEditVM", Values(("Name", $"{name} {Guid.NewGuid():N}"))))["Guid"]);
+        await admin.Request(editor + ".EngineDataModelLookupVM");
+        await admin.Update(editor + ".EngineDataModelLookupVM", Values(("SelectedKey", models[0])));
+        await admin.Request(editor + ".ToDataModelLookupVM");
+        await admin.Update(editor + ".ToDataModelLookupVM", Values(("SelectedKey", models[1])));
         await admin.Update(editor, Values(("Name", "Orders to invoices")));
         await admin.Command(editor, "SaveEntity");
         Assert.True((bool)edit["ValidationVM"]["IsValid"]);
+        var transform = (string)edit["Guid"];
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", transform)));
+        Assert.Equal(models, new[] { (string)edit["FromDataModelGuid"], (string)edit["ToDataModelGuid"] });
+    }
+
+    /// <summary>A component record keeps its own source, tenant and dates; a cleared form starts from fresh dates.</summary>
+    [Fact]
+    public async Task AComponentRecordKeepsItsSourceAndTenant()
+    {
+        GuidString source, tenant;
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+        {
+            var archive = new Data.Directory.Model.Source { Name = "Archive" };
+            context.SourceRepository.Add(archive);
+            var branch = new Data.Directory.Model.Tenant { Name = "Branch" };
+            context.TenantRepository.Add(branch);
+            context.SaveChanges();
+            (source, tenant) = (archive.Guid, branch.Guid);
+        }
+        await using var admin = await host.Connect();
+        const string editor = "EngineClusterEditVM";
+        var edit = await Add(admin, editor, Values(("Name", $"Cluster {Guid.NewGuid():N}"), ("SourceGuid", source.ToString()), ("TenantGuid", tenant.ToString()),
+            ("EffectiveFromDate", new DateTime(2020, 1, 1))));
+        var cluster = (string)edit["Guid"];
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", cluster)));
+        await admin.Command(editor, "SaveEntity");
+        await admin.Update(editor, Values(("SelectedGuid", cluster)));
+        Assert.Equal((source.ToString(), tenant.ToString(), "Branch"), ((string)edit["SourceGuid"], (string)edit["TenantGuid"], (string)edit["TenantName"]));
+        Assert.Equal(2020, ((DateTime)edit["EffectiveFromDate"]).Year);
+
+        await admin.Command(editor, "CancelEntity");
+        Assert.Equal(DateTime.UtcNow.Year, ((DateTime)edit["EffectiveFromDate"]).Year);
     }
 }

@@ -34,6 +34,9 @@ public class ContentTests(HostFixture host)
         const string blogs = "EngineBlogMasterVM", posts = "EnginePostMasterVM";
         await admin.Request(blogs);
         var blog = await Screen.Add(admin, blogs + ".EngineBlogEditVM", Values(("Name", "News")));
+        // A new blog has its Guid at once, so it is not offered as its own parent.
+        Assert.NotEqual(Guid.Empty.ToString(), (string)blog["Guid"]);
+        Assert.DoesNotContain((await admin.Request(blogs + ".EngineBlogEditVM.EngineParentBlogLookupVM"))["Items"], x => (string)x["Value"] == "News");
         Assert.Contains(await admin.Request(blogs + ".EngineBlogListVM").ContinueWith(x => x.Result["Items"]), x => (string)x["Value"] == "News");
 
         await admin.Request(posts);
@@ -46,6 +49,16 @@ public class ContentTests(HostFixture host)
         await admin.Update(post + ".EngineParentPostLookupVM", Values(("Refresh", true)));
         Assert.Contains(parents["Items"], x => (string)x["Value"] == "Follow-up");
         Assert.DoesNotContain(parents["Items"], x => (string)x["Value"] == "Launch");
+
+        // The parent chosen is stored, and a post without one shows none.
+        var followUp = await KeyOf(admin, "EnginePostLookupVM", "Follow-up");
+        await admin.Update(post, Values(("ParentPostGuid", followUp)));
+        await admin.Command(post, "SaveEntity");
+        foreach (var (guid, parent) in new[] { (followUp, Guid.Empty.ToString()), (launch, followUp) })
+        {
+            await admin.Update(post, Values(("SelectedGuid", guid)));
+            Assert.Equal(parent, (string)edit["ParentPostGuid"]);
+        }
     }
 
     [Fact]
@@ -53,7 +66,8 @@ public class ContentTests(HostFixture host)
     {
         await using var admin = await host.Connect();
         const string collection = "EngineMediaCollectionEditVM", editor = collection + ".EngineMediaCollectionEditorVM";
-        await Screen.Add(admin, collection, Values(("Name", "Holiday")));
+        await Screen.Add(admin, collection, Values(("Name", "Holiday"), ("Caption", "Summer by the sea")));
+        Assert.Contains("Summer by the sea", await GridValues(admin, "EngineMediaCollectionGridVM", "Caption"));
         var holiday = await KeyOf(admin, "EngineMediaCollectionLookupVM", "Holiday");
         await admin.Update(collection, Values(("SelectedGuid", holiday)));
         var items = await admin.Request(editor);
