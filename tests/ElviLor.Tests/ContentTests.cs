@@ -12,7 +12,7 @@ namespace ElviLor.Tests;
 public class ContentTests(HostFixture host)
 {
     /// <summary>A stored file, as an upload leaves it.</summary>
-    private static string StoreFile(string name)
+    internal static string StoreFile(string name)
     {
         using var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
         var file = context.FileRepository.Create();

@@ -16,6 +16,10 @@ public class UserTests(HostFixture host)
         return await host.Connect(userName, "User-Pass-1");
     }
 
+    /// <summary>Waits for the screen's notification, then checks it.</summary>
+    private static async Task Said(VmClient user, string vmId, string message) =>
+        Assert.Equal(message, (string)(await user.WaitFor(vmId, x => (string)x["NotificationMessage"] == message))["NotificationMessage"]);
+
     private const string Calendar = "EngineCalendarMasterVM.EngineCalendarVM";
     private const string Event = "EngineCalendarMasterVM.EngineCalendarEventVM";
 
@@ -132,14 +136,19 @@ public class UserTests(HostFixture host)
     public async Task MyAccount()
     {
         await using var user = await SignIn("account-user");
+        ContentTests.StoreFile("someone-else.png");
         await user.Request("UserAccountVM");
-        var account = await user.Update("UserAccountVM", Screen.Values(("FirstName", "Ada"), ("GenderType", "Female"), ("SaveInfoButton", true)));
-        Assert.Equal("Ada", (string)(await user.Request("UserAccountVM"))["FirstName"]);
+        // The screen's lookups fill in the background, so the answers are waited for.
+        await user.Update("UserAccountVM", Screen.Values(("FirstName", "Ada"), ("SaveInfoButton", true)));
+        await Said(user, "UserAccountVM", "User profile updated successfully.");
+        await user.Update("UserAccountVM", Screen.Values(("SaveProfileImage", "data:image/png;base64,iVBORw0KGgo=")));
+        await Said(user, "UserAccountVM", "User profile image successfully updated.");
 
         await Assert.ThrowsAsync<HubException>(() => user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "wrong"), ("NewPassword", "User-Pass-2"), ("ReTypePassword", "User-Pass-2"), ("ChangePasswordButton", true))));
-        account = await user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "User-Pass-1"), ("ChangePasswordButton", true)));
-        Assert.Equal("User password updated successfully.", (string)account["NotificationMessage"]);
+        await user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "User-Pass-1"), ("ChangePasswordButton", true)));
+        await Said(user, "UserAccountVM", "User password updated successfully.");
         await using var again = await host.Connect("account-user", "User-Pass-2");
+        Assert.Equal("Ada", (string)(await again.Request("UserAccountVM"))["FirstName"]);
     }
 
     private const string Body = "EngineMessagesMasterVM.EngineMessagesBodyVM";

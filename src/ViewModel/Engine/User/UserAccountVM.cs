@@ -362,9 +362,10 @@ namespace ElviLor.Web.ViewModel.Engine.User
                     userInfo.PhoneNumber = PhoneNumber;
                     userInfo.Fax = FaxNumber;
 
-                    // A null GenderType leaves the stored gender as it was; any other text must
-                    // match a GenderType member name exactly, or Enum.Parse throws.
-                    if (GenderType is not null)
+                    // A missing GenderType (null, or the empty text of an account without one) leaves
+                    // the stored gender as it was; any other text must match a GenderType member
+                    // name exactly, or Enum.Parse throws.
+                    if (!string.IsNullOrEmpty(GenderType))
                     {
                         userInfo.Gender = (GenderType)Enum.Parse(typeof(GenderType), GenderType);
                     }
@@ -428,9 +429,12 @@ namespace ElviLor.Web.ViewModel.Engine.User
                     {
                         //Load object to change
                         using var dbContext = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
-                        // Finds the file currently linked to the account; with no match a new file
-                        // record is created below.
-                        var fileInfo = dbContext.FileRepository.FirstOrDefault(o => o.Guid.Equals(GuidString.Parse(_clientAccount.ProfileImageFileGUID)));
+                        // The account as stored now, so profile changes saved since the page opened
+                        // are kept.
+                        var account = _clientAccountFeature.GetClientAccountByGuid(_clientAccount.Guid);
+                        // Finds the file currently linked to the account; with none linked, or no
+                        // match, a new file record is created below.
+                        var fileInfo = account.ProfileImageFileGUID == null ? null : dbContext.FileRepository.FirstOrDefault(o => o.Guid.Equals(GuidString.Parse(account.ProfileImageFileGUID)));
 
                         //Decode image string
                         var imageDataBytes = Convert.FromBase64String(Regex.Match(value, @"data:image/(?<type>.+?),(?<data>.+)").Groups["data"].Value);
@@ -465,8 +469,8 @@ namespace ElviLor.Web.ViewModel.Engine.User
                         dbContext.FileRepository.Save();
 
                         // The account is linked to the file by its Guid in string form.
-                        _clientAccount.ProfileImageFileGUID = fileInfo.Guid.ToString();
-                        dbContext.ClientAccountRepository.Update(_clientAccount);
+                        account.ProfileImageFileGUID = fileInfo.Guid.ToString();
+                        dbContext.ClientAccountRepository.Update(account);
 
                         dbContext.SaveChanges();
 
