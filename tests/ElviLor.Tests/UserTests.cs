@@ -16,6 +16,16 @@ public class UserTests(HostFixture host)
         return await host.Connect(userName, "User-Pass-1");
     }
 
+    /// <summary>Puts the user's client account in Tokyo (UTC+9, no daylight saving) through the account screen.</summary>
+    private async Task InTokyo(string userName)
+    {
+        await using var user = await host.Connect(userName, "User-Pass-1");
+        var tokyo = (string)(await user.Request("EngineTimeZoneLookupVM"))["Items"].Single(x => ((string)x["Value"]).EndsWith("Tokyo"))["Key"];
+        await user.Request("UserAccountVM");
+        await user.WaitFor("UserAccountVM", x => x["TimezoneListVM"] != null);
+        await user.Update("UserAccountVM", Screen.Values(("TimezoneGuid", tokyo), ("SaveInfoButton", true)));
+    }
+
     /// <summary>Waits for the screen's notification, then checks it.</summary>
     private static async Task Said(VmClient user, string vmId, string message) =>
         Assert.Equal(message, (string)(await user.WaitFor(vmId, x => (string)x["NotificationMessage"] == message))["NotificationMessage"]);
@@ -24,23 +34,41 @@ public class UserTests(HostFixture host)
     private const string Event = "EngineCalendarMasterVM.EngineCalendarEventVM";
 
     [Fact]
-    public async Task MyCalendar()
+    public async Task MyCalendarInMyTimeZone()
     {
         await using var user = await SignIn("calendar-user");
+        await InTokyo("calendar-user");
         await user.Request("EngineCalendarMasterVM");
         await user.Request(Calendar);
-        await user.Request(Event);
-        await user.Update(Event, Screen.Values(("AddEvent", true)));
-        await user.Update(Event, Screen.Values(("Name", "Dentist"), ("SaveEvent", true)));
-        var events = (JArray)(await user.Request(Calendar))["CalendarEvents"];
-        var id = (string)Assert.Single(events)["id"];
+        Assert.Equal(JTokenType.Null, (await user.Request(Event))["StartDate"].Type);
 
-        // Moved by dragging: the calendar sends the event back as JSON.
-        await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Dentist\",\"start\":\"2030-01-02T10:00:00Z\",\"end\":\"2030-01-02T11:00:00Z\"}}")));
-        await user.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
-        Assert.Equal(new DateTime(2030, 1, 2, 10, 0, 0), ((DateTime)user[Event]["StartDate"]).ToUniversalTime());
-        var refused = await Assert.ThrowsAsync<HubException>(() => user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Dentist\",\"start\":\"2030-01-02T10:00:00Z\",\"end\":\"2030-01-02T09:00:00Z\"}}"))));
+        // AddEvent ends the event an hour from now; a start after that is refused, and nothing is stored.
+        await user.Update(Event, Screen.Values(("AddEvent", true)));
+        var refused = await Assert.ThrowsAsync<HubException>(() => user.Update(Event, Screen.Values(("Name", "Refused"), ("StartDate", "2031-01-01T00:00:00Z"), ("SaveEvent", true))));
         Assert.Contains("cannot end before it starts", refused.Message);
+        Assert.Empty((JArray)(await user.Request(Calendar))["CalendarEvents"]);
+
+        // The form takes UTC and shows the user's time; the calendar shows the user's time.
+        await user.Update(Event, Screen.Values(("AddEvent", true)));
+        await user.Update(Event, Screen.Values(("Name", "Flight"), ("StartDate", "2030-03-01T01:00:00Z"), ("EndDate", "2030-03-01T02:00:00Z"), ("EventRepeatValue", "Week"), ("SaveEvent", true)));
+        var flight = Assert.Single((JArray)(await user.Request(Calendar))["CalendarEvents"]);
+        Assert.Equal(new DateTime(2030, 3, 1, 10, 0, 0), (DateTime)flight["start"]);
+        Assert.Equal(new DateTime(2030, 3, 1, 11, 0, 0), (DateTime)flight["end"]);
+        await user.Update(Event, Screen.Values(("Notes", "aisle"), ("SaveEvent", true)));
+
+        // Moved by dragging: the calendar sends the event back in the user's time.
+        var id = (string)flight["id"];
+        await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Flight\",\"start\":\"2030-03-02T10:00:00\",\"end\":\"2030-03-02T12:00:00\"}}")));
+        await using (var again = await host.Connect("calendar-user", "User-Pass-1"))
+        {
+            await again.Request("EngineCalendarMasterVM");
+            await again.Request(Calendar);
+            await again.Request(Event);
+            await again.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
+            var stored = await again.Request(Event);
+            Assert.Equal((new DateTime(2030, 3, 2, 10, 0, 0), new DateTime(2030, 3, 2, 12, 0, 0)), ((DateTime)stored["StartDate"], (DateTime)stored["EndDate"]));
+            Assert.Equal(("aisle", "Week"), ((string)stored["Notes"], (string)stored["EventRepeatValue"]));
+        }
 
         await user.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
         var calendar = await user.Update(Calendar, Screen.Values(("DeleteEvent", id)));

@@ -22,7 +22,7 @@ public interface ICalendarEvent : IEntity
 
     string Name { get; set; }
 
-    string Notes { get; }
+    string Notes { get; set; }
 
     DateTime? StartDate { get; set; }
 }

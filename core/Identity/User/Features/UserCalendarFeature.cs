@@ -25,11 +25,10 @@ public class UserCalendarFeature : UserFeature, IUserCalendarFeature, IUserCalen
 
     public ICalendarEvent GetCalendarEventByGuid(GuidString guid) => GetCalendarEvents().FirstOrDefault(x => x.Guid == guid);
 
+    /// <summary>A new event of the signed-in user; the UpdateCalendarEvent that fills it in stores it, once it passes the checks.</summary>
     public bool AddCalendarEvent(GuidString calendarGuid, string name, DateTime startDate, out ICalendarEvent calendarEvent)
     {
-        var added = new CalendarEvent { CalendarGuid = calendarGuid, Name = name, StartDate = startDate, UserAccountGuid = Me };
-        Write(db => db.Add(added));
-        calendarEvent = added;
+        calendarEvent = new CalendarEvent { CalendarGuid = calendarGuid, Name = name, StartDate = startDate, UserAccountGuid = Me };
         return true;
     }
 
@@ -37,9 +36,10 @@ public class UserCalendarFeature : UserFeature, IUserCalendarFeature, IUserCalen
     {
         if (calendarEvent.EndDate < calendarEvent.StartDate)
             throw new CarbonException("An event cannot end before it starts.");
-        if (GetCalendarEventByGuid(calendarEvent.Guid) == null)
+        var isNew = calendarEvent is CalendarEvent { } added && added.UserAccountGuid == Me && Read<CalendarEvent>(x => x.Guid == calendarEvent.Guid).Count == 0;
+        if (!isNew && GetCalendarEventByGuid(calendarEvent.Guid) == null)
             throw new CarbonException("The event is not one of yours.");
-        Write(db => db.Update(calendarEvent));
+        Write(db => { if (isNew) db.Add(calendarEvent); else db.Update(calendarEvent); });
     }
 
     public void DeleteCalendarEvent(GuidString guid)

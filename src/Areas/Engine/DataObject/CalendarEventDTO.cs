@@ -32,7 +32,8 @@ namespace ElviLor.Web.Areas.Engine.DataObject
 
             AllDay = calendarEvent.AllDayFlag;
             // StartDate.Value throws for an event without a start date.
-            Start = calendarEvent.StartDate.Value;
+            // Stored times are UTC; the widget gets them in the user's time.
+            Start = calendarEvent.StartDate.Value.ToUserDateTime();
 
             // With no end date, End stays null and the widget falls back to its own default
             // length.
@@ -42,11 +43,11 @@ namespace ElviLor.Web.Areas.Engine.DataObject
                 {
                     // All-day events end at midnight on their end date, with the time of day
                     // dropped. For example, an end of 5 June 14:30 becomes 5 June 00:00.
-                    End = new DateTime(calendarEvent.EndDate.Value.Year, calendarEvent.EndDate.Value.Month, calendarEvent.EndDate.Value.Day, 0, 0, 0);
+                    End = new DateTime(calendarEvent.EndDate.Value.Year, calendarEvent.EndDate.Value.Month, calendarEvent.EndDate.Value.Day, 0, 0, 0).ToUserDateTime();
                 }
                 else
                 {
-                    End = calendarEvent.EndDate.Value;
+                    End = calendarEvent.EndDate.Value.ToUserDateTime();
                 }
             }
 
@@ -78,16 +79,16 @@ namespace ElviLor.Web.Areas.Engine.DataObject
         [JsonProperty("start")]
         public DateTime Start 
         {
-            // Start and End are converted to the user's time each time they are read, so
-            // serialised values are in user time.
-            get { return Get<DateTime>().ToUserDateTime(); }
+            // Start and End hold the user's time: as built from a stored event, and as the widget
+            // sends them back.
+            get { return Get<DateTime>(); }
             set { Set<DateTime>(value); }
         }
 
         [JsonProperty("end")]
         public DateTime? End 
         {
-            get { return Get<DateTime?>().ToUserDateTime(); }
+            get { return Get<DateTime?>(); }
             set { Set<DateTime?>(value); }
         }
 

@@ -121,17 +121,18 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                     if (cal != null)
                     {
                         // StartDate.Value throws if the form has no start date.
-                        if (ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().AddCalendarEvent(cal.Guid, Name, StartDate.Value, out ICalendarEvent calendarEvent))
+                        if (ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().AddCalendarEvent(cal.Guid, Name, StartDate.Value.FromUserDateTime(), out ICalendarEvent calendarEvent))
                         {
                             // The add call takes only the name and start, so the other fields are
-                            // written and saved in a second step. EventRepeat is not copied on
-                            // this path.
+                            // written and saved in a second step.
                             calendarEvent.Name = Name;
                             calendarEvent.Description = Description;
-                            calendarEvent.StartDate = StartDate;
-                            calendarEvent.EndDate = EndDate;
+                            calendarEvent.Notes = Notes;
+                            calendarEvent.StartDate = StartDate.FromUserDateTime();
+                            calendarEvent.EndDate = EndDate.FromUserDateTime();
                             calendarEvent.AllDayFlag = AllDayFlag;
                             calendarEvent.IsPublicFlag = IsPublicFlag;
+                            calendarEvent.EventRepeat = EventRepeat;
 
                             ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<Identity.User.Features.IUserCalendarEventFeature>().UpdateCalendarEvent(calendarEvent);
 
@@ -158,8 +159,9 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
         {
             calendarEvent.Name = Name;
             calendarEvent.Description = Description;
-            calendarEvent.StartDate = StartDate;
-            calendarEvent.EndDate = EndDate;
+            calendarEvent.Notes = Notes;
+            calendarEvent.StartDate = StartDate.FromUserDateTime();
+            calendarEvent.EndDate = EndDate.FromUserDateTime();
             calendarEvent.AllDayFlag = AllDayFlag;
             calendarEvent.IsPublicFlag = IsPublicFlag;
             calendarEvent.EventRepeat = EventRepeat;
@@ -333,9 +335,8 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
         {
             get
             {
-                // Reads the value as a non-nullable DateTime, although the setter stores a
-                // DateTime?, and then converts it to the user's time.
-                return Get<DateTime>().ToUserDateTime();
+                // Stored in UTC, shown in the user's time; null while unset.
+                return Get<DateTime?>().ToUserDateTime();
             }
             set
             {
@@ -509,7 +510,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
         {
             get
             {
-                return Get<DateTime>().ToUserDateTime();
+                return Get<DateTime?>().ToUserDateTime();
             }
             set
             {
@@ -521,13 +522,14 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
         {
             get
             {
-                return Get<DateTime>().ToUserDateTime();
+                return Get<DateTime?>().ToUserDateTime();
             }
             set
             {
                 // An end at or before the start, or a null end, is ignored silently and the
-                // previous end is kept. StartDate must therefore be set first.
-                if (value > StartDate) 
+                // previous end is kept. StartDate must therefore be set first. Both are held in
+                // UTC, so the end is compared with the start as held, not as shown.
+                if (value > Get<DateTime?>(nameof(StartDate))) 
                 {
                     Set<DateTime?>(value);
                 }

@@ -8,6 +8,7 @@ using ElviLor.Abstractions.Types;
 using ElviLor.Data.Directory.Entities;
 using ElviLor.Extensions;
 using ElviLor.Features.Directory;
+using ElviLor.Identity.Extensions;
 using ElviLor.Identity.User.Features;
 using ElviLor.Logging;
 using ElviLor.Managers.Engine;
@@ -104,7 +105,8 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
             if (calendarEvent != null)
             {
                 calendarEvent.Name = calendarEventDTO.Title;
-                calendarEvent.StartDate = calendarEventDTO.Start;
+                // The widget's times are the user's; the event keeps UTC.
+                calendarEvent.StartDate = calendarEventDTO.Start.FromUserDateTime();
                 
                 // When End is absent the stored EndDate is left as it was rather than cleared.
                 if (calendarEventDTO.End.HasValue)
@@ -120,7 +122,7 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                     }
                     else
                     {
-                        calendarEvent.EndDate = calendarEventDTO.End;
+                        calendarEvent.EndDate = calendarEventDTO.End.FromUserDateTime();
                     }
                     
                 }
