@@ -109,38 +109,62 @@ public class UserTests(HostFixture host)
     private const string TaskList = "EngineUserTasksMasterVM.EngineTaskListEntityVM";
     private const string Tasks = "EngineUserTasksMasterVM.EngineTaskListMasterVM";
 
-    [Fact]
-    public async Task MyTaskListsAndTasks()
+    private static async Task AddTaskList(VmClient user, string name)
     {
-        await using var user = await SignIn("tasks-user");
         await user.Request("EngineUserTasksMasterVM");
         await user.Request(TaskLists);
         await user.Request(TaskList);
         await user.Request(Tasks);
         await user.Command(TaskLists, "AddTaskList");
-        await user.Update(TaskList, Screen.Values(("Name", "Chores")));
+        await user.Update(TaskList, Screen.Values(("Name", name)));
         await user.Command(TaskList, "SaveEntity");
+    }
+
+    [Fact]
+    public async Task MyTaskListsAndTasks()
+    {
+        await using var other = await SignIn("tasks-other");
+        await AddTaskList(other, "Chores");
+        await using var user = await SignIn("tasks-user");
+        await InTokyo("tasks-user");
+        await AddTaskList(user, "Chores");
         var lists = await user.Update(TaskLists, Screen.Values(("Refresh", true)));
         var listGuid = (string)Assert.Single(lists["Items"])["Key"];
+        await user.Command(TaskLists, "AddTaskList");
+        await user.Update(TaskList, Screen.Values(("Name", "Chores")));
+        await user.Command(TaskList, "SaveEntity");
+        Assert.Equal("Task List 'Chores' already exists.", (string)user[TaskList]["NotificationMessage"]);
 
+        // Dates are given in UTC and shown in the user's time: 10:00 UTC is 19:00 the same day in Tokyo.
         await user.Update(TaskLists, Screen.Values(("Key", listGuid)));
         await user.Update(Tasks, Screen.Values(("NewTask", true)));
-        var tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Sweep"), ("SelectedTask.UpdateTask", true)));
+        var tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Sweep"), ("SelectedTask.DueDate", "2030-05-01T10:00:00Z"),
+            ("SelectedTask.CompletedFlag", true), ("SelectedTask.CompletedDate", "2030-05-01T10:00:00Z"), ("SelectedTask.UpdateTask", true)));
         var task = Assert.Single(tasks["Items"]);
-        Assert.Equal("Sweep", (string)task["Name"]);
+        Assert.Equal(("Sweep", "01/05/30", "01/05/30"), ((string)task["Name"], (string)task["DueDateString"], (string)task["CompletedDateString"]));
 
         await user.Update(Tasks, Screen.Values(("SelectedTaskGuid", (string)task["Guid"])));
-        await user.Update(Tasks, Screen.Values(("SelectedTask.CompleteTask", true)));
-        Assert.True((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
         await user.Update(Tasks, Screen.Values(("SelectedTask.OpenTask", true)));
         Assert.False((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
+        await user.Update(Tasks, Screen.Values(("SelectedTask.CompleteTask", true)));
+        Assert.True((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
 
-        await using var other = await SignIn("tasks-other");
-        await other.Request("EngineUserTasksMasterVM");
+        // The task panel loads one task after another; one without dates has none.
+        await user.Update(Tasks, Screen.Values(("NewTask", true)));
+        tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Mop"), ("SelectedTask.UpdateTask", true)));
+        var mop = (string)tasks["Items"].Single(x => (string)x["Name"] == "Mop")["Guid"];
+        const string item = "EngineUserTasksMasterVM.EngineTaskListItemEntityVM";
+        await user.Request(item);
+        await user.Update(item, Screen.Values(("Guid", (string)task["Guid"])));
+        await user.Update(item, Screen.Values(("Guid", mop), ("UpdateTask", true)));
+        Assert.Null((string)(await user.Request(Tasks))["Items"].Single(x => (string)x["Name"] == "Mop")["DueDateString"]);
+
+        await other.Command(TaskList, "DeleteEntity");
+        Assert.Equal("Task List deleted successfully.", (string)other[TaskList]["NotificationMessage"]);
         Assert.Empty((await other.Request(TaskLists))["Items"]);
 
         tasks = await user.Update(Tasks, Screen.Values(("DeleteTask", (string)task["Guid"])));
-        Assert.Empty(tasks["Items"]);
+        Assert.Single(tasks["Items"]);
     }
 
     private const string Links = "UserProfileMasterVM.UserProfileLinksVM";

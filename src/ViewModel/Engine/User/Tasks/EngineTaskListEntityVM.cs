@@ -4,6 +4,7 @@ using ElviLor.Data.Directory.Entities;
 using ElviLor.Data.Directory.Services;
 using ElviLor.Features.Directory;
 using ElviLor.Identity.Feature;
+using ElviLor.Identity.User.Features;
 using ElviLor.Abstractions.Managers;
 using ElviLor.Web.ViewModel.Base.Directory;
 using ElviLor.Web.Events;
@@ -149,7 +150,7 @@ public class EngineTaskListEntityVM : BaseDirectoryComponentVM<EngineTaskListEnt
             ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs()
             {
                 Success = true,
-                Message = "Task List saved successfully."
+                Message = "Task List deleted successfully."
             });
         }
         finally
@@ -183,13 +184,14 @@ public class EngineTaskListEntityVM : BaseDirectoryComponentVM<EngineTaskListEnt
                     .GetContext()
                     .TaskListRepository;
 
-            // The view's values are copied onto the entity first, so the duplicate check and the
-            // save both see the edited name and owner.
+            // The view's values are copied onto the entity first, so the save sees the edited name
+            // and owner.
             UpdateEntity();
 
             if (IsAdd)
             {
-                if (DuplicateExists(repo))
+                // Only the signed-in user's own lists count as duplicates.
+                if (BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IUserTaskListFeature>().GetTaskLists().Any(x => x.Name == Name))
                 {
                     ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs()
                     {

@@ -111,9 +111,8 @@ public class EngineTaskListItemEntityVM : EditableVM<EngineTaskListItemEntityVM>
         {
             DateTime? d = CompletedDate;
             if (d == null) return null;
-            // CompletedDate is already run through ToUserDateTime by its getter, and is converted
-            // again here.
-            return d.Value.ToUserDateTime().ToString("dd/MM/yy");
+            // CompletedDate is already in the user's time, as its getter gives it.
+            return d.Value.ToString("dd/MM/yy");
         }
     }
     
@@ -177,12 +176,13 @@ public class EngineTaskListItemEntityVM : EditableVM<EngineTaskListItemEntityVM>
                 // parse as a guid or the save throws.
                 taskListItem.AssignedToUserAccountGuid = string.IsNullOrEmpty(AssignedToUserAccountGuid) ? BaseManager<IUserManagerAdapter, UserManagerAdapter>.GetManager().Identity.UserAccountGuid : GuidString.Parse(AssignedToUserAccountGuid);
                 
-                taskListItem.DueDate = DueDate;
+                // The dates are shown in the user's time and stored in UTC.
+                taskListItem.DueDate = DueDate.FromUserDateTime();
 
                 if (CompletedFlag)
                 {
                     taskListItem.CompletedFlag = true;
-                    taskListItem.CompletedDate = CompletedDate;
+                    taskListItem.CompletedDate = CompletedDate.FromUserDateTime();
                 }
                 else
                 {
@@ -238,18 +238,11 @@ public class EngineTaskListItemEntityVM : EditableVM<EngineTaskListItemEntityVM>
                 Name = taskListItem.Name;
                 Description = taskListItem.Description;
 
-                // A missing due or completion date leaves the old view value in place rather than
-                // clearing it.
-                if (taskListItem.DueDate.HasValue)
-                {
-                    DueDate = taskListItem.DueDate.Value;
-                }
+                // A missing due or completion date clears the view's.
+                DueDate = taskListItem.DueDate;
 
                 CompletedFlag = taskListItem.CompletedFlag;
-                if (taskListItem.CompletedDate.HasValue)
-                {
-                    CompletedDate = taskListItem.CompletedDate.Value;
-                }
+                CompletedDate = taskListItem.CompletedDate;
 
                 AssignedToUserAccountGuid = taskListItem.AssignedToUserAccountGuid.ToString();
 
@@ -258,9 +251,12 @@ public class EngineTaskListItemEntityVM : EditableVM<EngineTaskListItemEntityVM>
         }
         else
         {
-            // With no stored task only the name and completion flag are reset; the other fields
-            // keep their values.
+            // With no stored task the name, description, dates and completion flag are reset; the
+            // other fields keep their values.
             Name = "New Task";            
+            Description = null;
+            DueDate = null;
+            CompletedDate = null;
             CompletedFlag = false;
         }
 
