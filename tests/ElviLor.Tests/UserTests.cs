@@ -176,8 +176,8 @@ public class UserTests(HostFixture host)
         await user.Request("UserProfileMasterVM");
         await user.Request(Links);
         await user.Update(Links, Screen.Values(("LinkText", "https://example.org/a"), ("AddItem", "add")));
-        var links = await user.Update(Links, Screen.Values(("LinkText", "https://example.org/b"), ("AddItem", "add")));
-        Assert.Equal(2, links["Items"].Count());
+        var links = await user.Update(Links, Screen.Values(("LinkText", "https://example.org/b"), ("CaptionText", "Bee"), ("AddItem", "add")));
+        Assert.Equal(new[] { "Bee", "https://example.org/a" }, links["Items"].Select(x => (string)x["Title"]).OrderBy(x => x));
         links = await user.Update(Links, Screen.Values(("SearchText", "/b")));
         var link = Assert.Single(links["Items"]);
         links = await user.Update(Links, Screen.Values(("SearchText", ""), ("DeleteItem", (string)link["Guid"])));

@@ -77,9 +77,8 @@ public class UserProfileLinksVM : NotifiableVM<UserProfileLinksVM>
                 var userLink = context.UserLinkRepository.Create();
                 userLink.UserAccountGuid = _userManager.UserAccount.Guid;
                 userLink.Location = LinkText;
-                // The name is set from the link text as well, so a new link shows its address as
-                // its title.
-                userLink.Name = LinkText;
+                // The caption typed is the link's title; without one, the link shows its address.
+                userLink.Name = string.IsNullOrEmpty(CaptionText) ? LinkText : CaptionText;
                 userLink.LinkType = UserLinkType.Web;
                 context.UserLinkRepository.Add(userLink);
                 context.SaveChanges();
