@@ -182,9 +182,14 @@ using Newtonsoft.Json;
                                 NoteAttachmentGuids))
                         {
                             IsAdd = false;
-                            // Setting Guid reloads the view from the new note. If AddNote returns
-                            // false, Guid stays as it was and the later reload uses it.
+                            // Setting Guid reloads the view from the new note.
                             Guid = note.Guid;
+                        }
+                        else
+                        {
+                            ViewModelItemChanged(this,
+                                new VMItemChangedEventArgs() { Success = false, Message = "Note has not been saved." });
+                            return;
                         }
                     }
                     else
