@@ -103,13 +103,14 @@ namespace ElviLor.Web.Models
             }
 
             // A null Attachments collection means no attachments. Models and Guids are added in
-            // the same pass, so the two lists stay index-aligned.
+            // the same pass, so the two lists stay index-aligned. The Guids are those of the
+            // attached files, which is what sending a message takes.
             if (message.Attachments != null)
             {
                 foreach (var attachment in message.Attachments)
                 {
                     MessageAttachments.Add(new UserMessageAttachmentModel(attachment));
-                    MessageAttachmentGuids.Add(attachment.Guid);
+                    MessageAttachmentGuids.Add(attachment.FileGuid);
                 }
             }
 

@@ -206,6 +206,8 @@ public class UserTests(HostFixture host)
     private const string Body = "EngineMessagesMasterVM.EngineMessagesBodyVM";
     private const string Sidebar = "EngineMessagesMasterVM.EngineMessagesSidebarVM";
 
+    private static string UserKey(JObject body, string userName) => (string)body["MessagableUsers"].First(x => (string)x["Value"] == userName)["Key"];
+
     [Fact]
     public async Task MyMessages()
     {
@@ -213,18 +215,39 @@ public class UserTests(HostFixture host)
         await using var user = await SignIn("messages-user");
         await user.Request("EngineMessagesMasterVM");
         await user.Request(Sidebar);
-        var body = await user.Request(Body);
-        var to = (string)body["MessagableUsers"].First(x => (string)x["Value"] == "messages-other")["Key"];
-        await user.Update(Sidebar, Screen.Values(("Compose", true)));
-        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", "Hello"), ("SelectedMessage.Body", "Hi there"), ("SelectedMessage.ToUserGuids", new[] { to }), ("SendMessage", true)));
+        var to = UserKey(await user.Request(Body), "messages-other");
+        var file = ContentTests.StoreFile("memo.png");
+        foreach (var subject in new[] { "Hello", "Again" })
+        {
+            await user.Update(Sidebar, Screen.Values(("Compose", true)));
+            await user.Update(Body, Screen.Values(("SelectedMessage.Subject", subject), ("SelectedMessage.Body", "Hi there"), ("SelectedMessage.ToUserGuids", new[] { to }),
+                ("SelectedMessage.MessageAttachmentGuids", new[] { file }), ("SendMessage", true)));
+        }
 
         await other.Request("EngineMessagesMasterVM");
         var sidebar = await other.Request(Sidebar);
-        await other.Request(Body);
+        var body = await other.Request(Body);
         await other.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
-        var message = Assert.Single((await other.Request(Body))["Messages"]);
-        Assert.Equal("Hello", (string)message["Subject"]);
+        Assert.Equal(2, (int)sidebar["Menu"][0]["UnreadCount"]);
+        foreach (var (command, unread) in new[] { ("MarkAsRead", 0), ("MarkAsUnRead", 2), ("MarkAsRead", 0) })
+        {
+            await other.Update(Body, Screen.Values((command, true)));
+            Assert.Equal(unread, (int)sidebar["Menu"][0]["UnreadCount"]);
+        }
+
+        // Forwarded with its attachment.
+        await other.Update(Body, Screen.Values(("SelectedMessageGuid", (string)body["Messages"].Single(x => (string)x["Subject"] == "Hello")["Guid"])));
+        await other.Update(Body, Screen.Values(("Forward", true)));
+        await other.Update(Body, Screen.Values(("SelectedMessage.ToUserGuids", new[] { UserKey(body, "messages-user") }), ("SendMessage", true)));
         await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
-        Assert.Empty((await user.Request(Body))["Messages"]);
+        var forwarded = (await user.Request(Body))["Messages"].Single(x => (string)x["Subject"] == "Fwd: Hello");
+        await user.Update(Body, Screen.Values(("SelectedMessageGuid", (string)forwarded["Guid"])));
+        Assert.Equal("memo.png", (string)Assert.Single(user[Body]["SelectedMessage"]["MessageAttachments"])["Name"]);
+
+        // Another folder opens on its first page.
+        await other.Update(Body, Screen.Values(("PageLength", 1), ("NextPage", true)));
+        Assert.Equal(1, (int)body["Page"]);
+        await other.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][1]["Guid"])));
+        Assert.Equal("Fwd: Hello", (string)Assert.Single((await other.Request(Body))["Messages"])["Subject"]);
     }
 }

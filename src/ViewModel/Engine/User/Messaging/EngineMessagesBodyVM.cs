@@ -343,11 +343,12 @@ public class EngineMessagesBodyVM : NotifiableVM<EngineMessagesBodyVM>
         {
             return Get<GuidString>();
         }
-        // Switching folders clears any search text, notice and selection, then reloads the list.
-        // The page number is kept as it was.
+        // Switching folders clears any search text, notice and selection, goes back to the first
+        // page, then reloads the list.
         set
         {
             Set(value);
+            Set(0, nameof(Page));
             SearchText = null;
             NotificationMessage = null;
             SelectedMessageGuids.Clear();
@@ -574,6 +575,8 @@ public class EngineMessagesBodyVM : NotifiableVM<EngineMessagesBodyVM>
         set
         {
             Set(value);
+            // A new search starts on the first page.
+            Set(0, nameof(Page));
             UpdateView();
             UpdatePaging();
             UpdateButtons();

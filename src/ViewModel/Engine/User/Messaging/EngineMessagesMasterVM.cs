@@ -77,6 +77,12 @@ public class EngineMessagesMasterVM : NotifiableVM<EngineMessagesMasterVM>
                 _bodyVM.HeaderText = _sidebarVM.Menu.FirstOrDefault(x => x.Guid == _bodyVM.SelectedBoxGuid)?.Text;
                 _sidebarVM.UpdateView();
             }
+            // The list is reloaded after each of those actions, also when one is repeated with
+            // the same value (which raises no change of its own), so the counts follow it.
+            else if (e.PropertyName == nameof(EngineMessagesBodyVM.Messages))
+            {
+                _sidebarVM.UpdateView();
+            }
         };
     }
     public override BaseVM GetSubVM(string vmTypeName)

@@ -35,8 +35,8 @@ public class EngineMessagesSidebarVM : NotifiableVM<EngineMessagesSidebarVM>
 
     public string SelectedBoxGuid { get => Get<string>(); set => Set(value); }
 
-    /// <summary>Setting it opens a blank message.</summary>
-    public bool Compose { get => Get<bool>(); set => Set(value); }
+    /// <summary>Setting it opens a blank message, each time it is set: a repeated value raises the change too.</summary>
+    public bool Compose { get => Get<bool>(); set { if (value == Compose) Changed(() => Compose); else Set(value); } }
 
     /// <summary>Moves the message (Key) to the folder of the box (Value).</summary>
     public KeyValuePair<GuidString, GuidString> MoveMessage
@@ -54,7 +54,7 @@ public class EngineMessagesSidebarVM : NotifiableVM<EngineMessagesSidebarVM>
         }
     }
 
-    /// <summary>Counts the unread messages of each folder again.</summary>
+    /// <summary>Counts the unread messages of each folder again and sends the counts.</summary>
     public void UpdateView()
     {
         var feature = BaseManager<IUserManagerAdapter, UserManagerAdapter>.GetManager().GetFeature<IUserMessageFeature>();
@@ -63,5 +63,6 @@ public class EngineMessagesSidebarVM : NotifiableVM<EngineMessagesSidebarVM>
             Guid = x.Guid, Text = x.Text, Folder = x.Folder, CanMoveMessages = x.CanMoveMessages,
             UnreadCount = feature.GetByQuery(m => m.UserMessageFolder == x.Folder && m.LastRead == null).Count()
         }).ToList();
+        PushUpdates();
     }
 }
