@@ -45,6 +45,8 @@ var calendar = new UserCalendarFeature(directory);
 manager.AddFeature<IUserCalendarFeature>(calendar);
 manager.AddFeature<IUserCalendarEventFeature>(calendar);
 manager.AddFeature<IUserMessageFeature>(new UserMessageFeature(directory));
+// A delivered message's notification (published on the event bus) goes to its user on /notifications.
+manager.EventBus.Add(new ElviLor.Engine.Bus.DelegateEventHandler<ElviLor.Notification.UserNotificationModel>(app.Services.GetRequiredService<ElviLor.Web.Hubs.IUserNotificationHub>().Notify));
 manager.AddFeature<IUserNotesFeature>(new UserNotesFeature(directory));
 var tasks = new UserTaskFeature(directory);
 manager.AddFeature<IUserTaskListFeature>(tasks);

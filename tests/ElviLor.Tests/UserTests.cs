@@ -1,4 +1,7 @@
+using ElviLor.Notification;
+using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR;
+using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -206,12 +209,29 @@ public class UserTests(HostFixture host)
     private const string Body = "EngineMessagesMasterVM.EngineMessagesBodyVM";
     private const string Sidebar = "EngineMessagesMasterVM.EngineMessagesSidebarVM";
 
+    /// <summary>The user's connection to /notifications, not started yet.</summary>
+    private HubConnection Notifications(string userName) => new HubConnectionBuilder().WithUrl(new Uri(host.Server.BaseAddress, "notifications"), o =>
+    {
+        o.Transports = HttpTransportType.WebSockets;
+        o.SkipNegotiation = true;
+        o.WebSocketFactory = (context, cancel) =>
+        {
+            var client = host.Server.CreateWebSocketClient();
+            client.ConfigureRequest = r => r.Headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(userName + ":User-Pass-1"));
+            return new ValueTask<System.Net.WebSockets.WebSocket>(client.ConnectAsync(context.Uri, cancel));
+        };
+    }).Build();
+
     private static string UserKey(JObject body, string userName) => (string)body["MessagableUsers"].First(x => (string)x["Value"] == userName)["Key"];
 
     [Fact]
     public async Task MyMessages()
     {
         await using var other = await SignIn("messages-other");
+        await using var notifications = Notifications("messages-other");
+        var notified = new TaskCompletionSource<UserNotificationModel>();
+        notifications.On<UserNotificationModel>("Notify", n => notified.TrySetResult(n));
+        await notifications.StartAsync();
         await using var user = await SignIn("messages-user");
         await user.Request("EngineMessagesMasterVM");
         await user.Request(Sidebar);
@@ -223,6 +243,8 @@ public class UserTests(HostFixture host)
             await user.Update(Body, Screen.Values(("SelectedMessage.Subject", subject), ("SelectedMessage.Body", "Hi there"), ("SelectedMessage.ToUserGuids", new[] { to }),
                 ("SelectedMessage.MessageAttachmentGuids", new[] { file }), ("SendMessage", true)));
         }
+        var notification = await notified.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal(("Hello", "From messages-user"), (notification.Title, notification.Message));
 
         await other.Request("EngineMessagesMasterVM");
         var sidebar = await other.Request(Sidebar);

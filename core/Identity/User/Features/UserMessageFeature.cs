@@ -6,7 +6,10 @@ using ElviLor.Data.Directory.Entities;
 using ElviLor.Data.Directory.Model;
 using ElviLor.Enums;
 using ElviLor.Features.Directory;
+using ElviLor.Identity.Feature;
+using ElviLor.Managers.Engine;
 using ElviLor.Managers.User;
+using ElviLor.Notification;
 
 namespace ElviLor.Identity.User.Features;
 
@@ -46,6 +49,10 @@ public class UserMessageFeature : UserFeature, IUserMessageFeature
                 }
             }
         });
+        // Each recipient is told on the engine's event bus, which the host hands on to the user's notifications.
+        var manager = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager();
+        foreach (var to in toUserAccountGuids)
+            manager.EventBus.Publish(new UserNotificationModel { UserName = manager.GetFeature<IIdentityCarbonFeature>()?.GetUserAccountByGuid(to)?.UserName, Title = subject, Message = $"From {sender}" });
         return true;
     }
 
