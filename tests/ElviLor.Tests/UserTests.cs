@@ -1,4 +1,7 @@
+using ElviLor.Notification;
+using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR;
+using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -16,27 +19,59 @@ public class UserTests(HostFixture host)
         return await host.Connect(userName, "User-Pass-1");
     }
 
+    /// <summary>Puts the user's client account in Tokyo (UTC+9, no daylight saving) through the account screen.</summary>
+    private async Task InTokyo(string userName)
+    {
+        await using var user = await host.Connect(userName, "User-Pass-1");
+        var tokyo = (string)(await user.Request("EngineTimeZoneLookupVM"))["Items"].Single(x => ((string)x["Value"]).EndsWith("Tokyo"))["Key"];
+        await user.Request("UserAccountVM");
+        await user.WaitFor("UserAccountVM", x => x["TimezoneListVM"] != null);
+        await user.Update("UserAccountVM", Screen.Values(("TimezoneGuid", tokyo), ("SaveInfoButton", true)));
+    }
+
+    /// <summary>Waits for the screen's notification, then checks it.</summary>
+    private static async Task Said(VmClient user, string vmId, string message) =>
+        Assert.Equal(message, (string)(await user.WaitFor(vmId, x => (string)x["NotificationMessage"] == message))["NotificationMessage"]);
+
     private const string Calendar = "EngineCalendarMasterVM.EngineCalendarVM";
     private const string Event = "EngineCalendarMasterVM.EngineCalendarEventVM";
 
     [Fact]
-    public async Task MyCalendar()
+    public async Task MyCalendarInMyTimeZone()
     {
         await using var user = await SignIn("calendar-user");
+        await InTokyo("calendar-user");
         await user.Request("EngineCalendarMasterVM");
         await user.Request(Calendar);
-        await user.Request(Event);
-        await user.Update(Event, Screen.Values(("AddEvent", true)));
-        await user.Update(Event, Screen.Values(("Name", "Dentist"), ("SaveEvent", true)));
-        var events = (JArray)(await user.Request(Calendar))["CalendarEvents"];
-        var id = (string)Assert.Single(events)["id"];
+        Assert.Equal(JTokenType.Null, (await user.Request(Event))["StartDate"].Type);
 
-        // Moved by dragging: the calendar sends the event back as JSON.
-        await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Dentist\",\"start\":\"2030-01-02T10:00:00Z\",\"end\":\"2030-01-02T11:00:00Z\"}}")));
-        await user.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
-        Assert.Equal(new DateTime(2030, 1, 2, 10, 0, 0), ((DateTime)user[Event]["StartDate"]).ToUniversalTime());
-        var refused = await Assert.ThrowsAsync<HubException>(() => user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Dentist\",\"start\":\"2030-01-02T10:00:00Z\",\"end\":\"2030-01-02T09:00:00Z\"}}"))));
+        // AddEvent ends the event an hour from now; a start after that is refused, and nothing is stored.
+        await user.Update(Event, Screen.Values(("AddEvent", true)));
+        var refused = await Assert.ThrowsAsync<HubException>(() => user.Update(Event, Screen.Values(("Name", "Refused"), ("StartDate", "2031-01-01T00:00:00Z"), ("SaveEvent", true))));
         Assert.Contains("cannot end before it starts", refused.Message);
+        Assert.Empty((JArray)(await user.Request(Calendar))["CalendarEvents"]);
+
+        // The form takes UTC and shows the user's time; the calendar shows the user's time.
+        await user.Update(Event, Screen.Values(("AddEvent", true)));
+        await user.Update(Event, Screen.Values(("Name", "Flight"), ("StartDate", "2030-03-01T01:00:00Z"), ("EndDate", "2030-03-01T02:00:00Z"), ("EventRepeatValue", "Week"), ("SaveEvent", true)));
+        var flight = Assert.Single((JArray)(await user.Request(Calendar))["CalendarEvents"]);
+        Assert.Equal(new DateTime(2030, 3, 1, 10, 0, 0), (DateTime)flight["start"]);
+        Assert.Equal(new DateTime(2030, 3, 1, 11, 0, 0), (DateTime)flight["end"]);
+        await user.Update(Event, Screen.Values(("Notes", "aisle"), ("SaveEvent", true)));
+
+        // Moved by dragging: the calendar sends the event back in the user's time.
+        var id = (string)flight["id"];
+        await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Flight\",\"start\":\"2030-03-02T10:00:00\",\"end\":\"2030-03-02T12:00:00\"}}")));
+        await using (var again = await host.Connect("calendar-user", "User-Pass-1"))
+        {
+            await again.Request("EngineCalendarMasterVM");
+            await again.Request(Calendar);
+            await again.Request(Event);
+            await again.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
+            var stored = await again.Request(Event);
+            Assert.Equal((new DateTime(2030, 3, 2, 10, 0, 0), new DateTime(2030, 3, 2, 12, 0, 0)), ((DateTime)stored["StartDate"], (DateTime)stored["EndDate"]));
+            Assert.Equal(("aisle", "Week"), ((string)stored["Notes"], (string)stored["EventRepeatValue"]));
+        }
 
         await user.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
         var calendar = await user.Update(Calendar, Screen.Values(("DeleteEvent", id)));
@@ -77,38 +112,62 @@ public class UserTests(HostFixture host)
     private const string TaskList = "EngineUserTasksMasterVM.EngineTaskListEntityVM";
     private const string Tasks = "EngineUserTasksMasterVM.EngineTaskListMasterVM";
 
-    [Fact]
-    public async Task MyTaskListsAndTasks()
+    private static async Task AddTaskList(VmClient user, string name)
     {
-        await using var user = await SignIn("tasks-user");
         await user.Request("EngineUserTasksMasterVM");
         await user.Request(TaskLists);
         await user.Request(TaskList);
         await user.Request(Tasks);
         await user.Command(TaskLists, "AddTaskList");
-        await user.Update(TaskList, Screen.Values(("Name", "Chores")));
+        await user.Update(TaskList, Screen.Values(("Name", name)));
         await user.Command(TaskList, "SaveEntity");
+    }
+
+    [Fact]
+    public async Task MyTaskListsAndTasks()
+    {
+        await using var other = await SignIn("tasks-other");
+        await AddTaskList(other, "Chores");
+        await using var user = await SignIn("tasks-user");
+        await InTokyo("tasks-user");
+        await AddTaskList(user, "Chores");
         var lists = await user.Update(TaskLists, Screen.Values(("Refresh", true)));
         var listGuid = (string)Assert.Single(lists["Items"])["Key"];
+        await user.Command(TaskLists, "AddTaskList");
+        await user.Update(TaskList, Screen.Values(("Name", "Chores")));
+        await user.Command(TaskList, "SaveEntity");
+        Assert.Equal("Task List 'Chores' already exists.", (string)user[TaskList]["NotificationMessage"]);
 
+        // Dates are given in UTC and shown in the user's time: 10:00 UTC is 19:00 the same day in Tokyo.
         await user.Update(TaskLists, Screen.Values(("Key", listGuid)));
         await user.Update(Tasks, Screen.Values(("NewTask", true)));
-        var tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Sweep"), ("SelectedTask.UpdateTask", true)));
+        var tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Sweep"), ("SelectedTask.DueDate", "2030-05-01T10:00:00Z"),
+            ("SelectedTask.CompletedFlag", true), ("SelectedTask.CompletedDate", "2030-05-01T10:00:00Z"), ("SelectedTask.UpdateTask", true)));
         var task = Assert.Single(tasks["Items"]);
-        Assert.Equal("Sweep", (string)task["Name"]);
+        Assert.Equal(("Sweep", "01/05/30", "01/05/30"), ((string)task["Name"], (string)task["DueDateString"], (string)task["CompletedDateString"]));
 
         await user.Update(Tasks, Screen.Values(("SelectedTaskGuid", (string)task["Guid"])));
-        await user.Update(Tasks, Screen.Values(("SelectedTask.CompleteTask", true)));
-        Assert.True((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
         await user.Update(Tasks, Screen.Values(("SelectedTask.OpenTask", true)));
         Assert.False((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
+        await user.Update(Tasks, Screen.Values(("SelectedTask.CompleteTask", true)));
+        Assert.True((bool)(await user.Request(Tasks))["Items"][0]["CompletedFlag"]);
 
-        await using var other = await SignIn("tasks-other");
-        await other.Request("EngineUserTasksMasterVM");
+        // The task panel loads one task after another; one without dates has none.
+        await user.Update(Tasks, Screen.Values(("NewTask", true)));
+        tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Mop"), ("SelectedTask.UpdateTask", true)));
+        var mop = (string)tasks["Items"].Single(x => (string)x["Name"] == "Mop")["Guid"];
+        const string item = "EngineUserTasksMasterVM.EngineTaskListItemEntityVM";
+        await user.Request(item);
+        await user.Update(item, Screen.Values(("Guid", (string)task["Guid"])));
+        await user.Update(item, Screen.Values(("Guid", mop), ("UpdateTask", true)));
+        Assert.Null((string)(await user.Request(Tasks))["Items"].Single(x => (string)x["Name"] == "Mop")["DueDateString"]);
+
+        await other.Command(TaskList, "DeleteEntity");
+        Assert.Equal("Task List deleted successfully.", (string)other[TaskList]["NotificationMessage"]);
         Assert.Empty((await other.Request(TaskLists))["Items"]);
 
         tasks = await user.Update(Tasks, Screen.Values(("DeleteTask", (string)task["Guid"])));
-        Assert.Empty(tasks["Items"]);
+        Assert.Single(tasks["Items"]);
     }
 
     private const string Links = "UserProfileMasterVM.UserProfileLinksVM";
@@ -120,8 +179,8 @@ public class UserTests(HostFixture host)
         await user.Request("UserProfileMasterVM");
         await user.Request(Links);
         await user.Update(Links, Screen.Values(("LinkText", "https://example.org/a"), ("AddItem", "add")));
-        var links = await user.Update(Links, Screen.Values(("LinkText", "https://example.org/b"), ("AddItem", "add")));
-        Assert.Equal(2, links["Items"].Count());
+        var links = await user.Update(Links, Screen.Values(("LinkText", "https://example.org/b"), ("CaptionText", "Bee"), ("AddItem", "add")));
+        Assert.Equal(new[] { "Bee", "https://example.org/a" }, links["Items"].Select(x => (string)x["Title"]).OrderBy(x => x));
         links = await user.Update(Links, Screen.Values(("SearchText", "/b")));
         var link = Assert.Single(links["Items"]);
         links = await user.Update(Links, Screen.Values(("SearchText", ""), ("DeleteItem", (string)link["Guid"])));
@@ -132,38 +191,85 @@ public class UserTests(HostFixture host)
     public async Task MyAccount()
     {
         await using var user = await SignIn("account-user");
+        ContentTests.StoreFile("someone-else.png");
         await user.Request("UserAccountVM");
-        var account = await user.Update("UserAccountVM", Screen.Values(("FirstName", "Ada"), ("GenderType", "Female"), ("SaveInfoButton", true)));
-        Assert.Equal("Ada", (string)(await user.Request("UserAccountVM"))["FirstName"]);
+        // The screen's lookups fill in the background, so the answers are waited for.
+        await user.Update("UserAccountVM", Screen.Values(("FirstName", "Ada"), ("SaveInfoButton", true)));
+        await Said(user, "UserAccountVM", "User profile updated successfully.");
+        await user.Update("UserAccountVM", Screen.Values(("SaveProfileImage", "data:image/png;base64,iVBORw0KGgo=")));
+        await Said(user, "UserAccountVM", "User profile image successfully updated.");
 
         await Assert.ThrowsAsync<HubException>(() => user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "wrong"), ("NewPassword", "User-Pass-2"), ("ReTypePassword", "User-Pass-2"), ("ChangePasswordButton", true))));
-        account = await user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "User-Pass-1"), ("ChangePasswordButton", true)));
-        Assert.Equal("User password updated successfully.", (string)account["NotificationMessage"]);
+        await user.Update("UserAccountVM", Screen.Values(("CurrentPassword", "User-Pass-1"), ("ChangePasswordButton", true)));
+        await Said(user, "UserAccountVM", "User password updated successfully.");
         await using var again = await host.Connect("account-user", "User-Pass-2");
+        Assert.Equal("Ada", (string)(await again.Request("UserAccountVM"))["FirstName"]);
     }
 
     private const string Body = "EngineMessagesMasterVM.EngineMessagesBodyVM";
     private const string Sidebar = "EngineMessagesMasterVM.EngineMessagesSidebarVM";
 
+    /// <summary>The user's connection to /notifications, not started yet.</summary>
+    private HubConnection Notifications(string userName) => new HubConnectionBuilder().WithUrl(new Uri(host.Server.BaseAddress, "notifications"), o =>
+    {
+        o.Transports = HttpTransportType.WebSockets;
+        o.SkipNegotiation = true;
+        o.WebSocketFactory = (context, cancel) =>
+        {
+            var client = host.Server.CreateWebSocketClient();
+            client.ConfigureRequest = r => r.Headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(userName + ":User-Pass-1"));
+            return new ValueTask<System.Net.WebSockets.WebSocket>(client.ConnectAsync(context.Uri, cancel));
+        };
+    }).Build();
+
+    private static string UserKey(JObject body, string userName) => (string)body["MessagableUsers"].First(x => (string)x["Value"] == userName)["Key"];
+
     [Fact]
     public async Task MyMessages()
     {
         await using var other = await SignIn("messages-other");
+        await using var notifications = Notifications("messages-other");
+        var notified = new TaskCompletionSource<UserNotificationModel>();
+        notifications.On<UserNotificationModel>("Notify", n => notified.TrySetResult(n));
+        await notifications.StartAsync();
         await using var user = await SignIn("messages-user");
         await user.Request("EngineMessagesMasterVM");
         await user.Request(Sidebar);
-        var body = await user.Request(Body);
-        var to = (string)body["MessagableUsers"].First(x => (string)x["Value"] == "messages-other")["Key"];
-        await user.Update(Sidebar, Screen.Values(("Compose", true)));
-        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", "Hello"), ("SelectedMessage.Body", "Hi there"), ("SelectedMessage.ToUserGuids", new[] { to }), ("SendMessage", true)));
+        var to = UserKey(await user.Request(Body), "messages-other");
+        var file = ContentTests.StoreFile("memo.png");
+        foreach (var subject in new[] { "Hello", "Again" })
+        {
+            await user.Update(Sidebar, Screen.Values(("Compose", true)));
+            await user.Update(Body, Screen.Values(("SelectedMessage.Subject", subject), ("SelectedMessage.Body", "Hi there"), ("SelectedMessage.ToUserGuids", new[] { to }),
+                ("SelectedMessage.MessageAttachmentGuids", new[] { file }), ("SendMessage", true)));
+        }
+        var notification = await notified.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal(("Hello", "From messages-user"), (notification.Title, notification.Message));
 
         await other.Request("EngineMessagesMasterVM");
         var sidebar = await other.Request(Sidebar);
-        await other.Request(Body);
+        var body = await other.Request(Body);
         await other.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
-        var message = Assert.Single((await other.Request(Body))["Messages"]);
-        Assert.Equal("Hello", (string)message["Subject"]);
+        Assert.Equal(2, (int)sidebar["Menu"][0]["UnreadCount"]);
+        foreach (var (command, unread) in new[] { ("MarkAsRead", 0), ("MarkAsUnRead", 2), ("MarkAsRead", 0) })
+        {
+            await other.Update(Body, Screen.Values((command, true)));
+            Assert.Equal(unread, (int)sidebar["Menu"][0]["UnreadCount"]);
+        }
+
+        // Forwarded with its attachment.
+        await other.Update(Body, Screen.Values(("SelectedMessageGuid", (string)body["Messages"].Single(x => (string)x["Subject"] == "Hello")["Guid"])));
+        await other.Update(Body, Screen.Values(("Forward", true)));
+        await other.Update(Body, Screen.Values(("SelectedMessage.ToUserGuids", new[] { UserKey(body, "messages-user") }), ("SendMessage", true)));
         await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
-        Assert.Empty((await user.Request(Body))["Messages"]);
+        var forwarded = (await user.Request(Body))["Messages"].Single(x => (string)x["Subject"] == "Fwd: Hello");
+        await user.Update(Body, Screen.Values(("SelectedMessageGuid", (string)forwarded["Guid"])));
+        Assert.Equal("memo.png", (string)Assert.Single(user[Body]["SelectedMessage"]["MessageAttachments"])["Name"]);
+
+        // Another folder opens on its first page.
+        await other.Update(Body, Screen.Values(("PageLength", 1), ("NextPage", true)));
+        Assert.Equal(1, (int)body["Page"]);
+        await other.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][1]["Guid"])));
+        Assert.Equal("Fwd: Hello", (string)Assert.Single((await other.Request(Body))["Messages"])["Subject"]);
     }
 }
