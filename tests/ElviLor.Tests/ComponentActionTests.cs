@@ -1,9 +1,29 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Components.Report;
+using ElviLor.Data;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static ElviLor.Tests.Screen;
 
 namespace ElviLor.Tests;
+
+/// <summary>A second report component: one row that names the report it ran for.</summary>
+public class NamingReport : IReportComponent
+{
+    private IReport _report;
+
+    public IDictionary<string, object> Arguments { private get; set; }
+
+    public IReport Entity { set => _report = value; }
+
+    public ReportSchemaModel GetSchema(ReportDataContext context) => new() { Tables = { new ReportSchemaTable { Name = "Names", Columns = { new ReportSchemaColumn { Name = "Report" } } } } };
+
+    public void Execute(ReportDataContext context) => context.Result.Data.Rows.Add(new DynamicRecord { ["Report"] = _report.Name });
+}
 
 /// <summary>What components do: test a data source and a connection, run queries, work on documents.</summary>
 [Collection("host")]
@@ -174,5 +194,49 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Equal(new[] { "South", "East" }, view["ReportResult"]["Data"]["Rows"].Select(x => (string)x["Region"]));
         await admin.Update(viewer, Values(("SelectedGuid", report)));
         Assert.Equal(3, (int)view["ReportResult"]["Pager"]["TotalRecords"]);
+    }
+
+    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
+        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
+
+    [Fact]
+    public async Task EachReportKeepsItsOptionsAndRunsThroughItsOwnComponent()
+    {
+        await using var admin = await host.Connect();
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+            if (!context.ComponentRepository.Any(x => x.Name == "Naming Report"))
+            {
+                var component = (ElviLor.Data.Directory.Model.Component)context.ComponentRepository.Create();
+                (component.Name, component.DisplayName, component.ComponentType, component.ClassName) =
+                    ("Naming Report", "Naming Report", typeof(IReportComponent).FullName, typeof(NamingReport).AssemblyQualifiedName);
+                context.ComponentRepository.Add(component);
+                context.ComponentRepository.Save();
+            }
+        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", "Sales by area"), ("ConnectionString", SalesDatabase())));
+        const string editor = "EngineReportEditVM";
+        var edit = await AddWithComponent(admin, editor, "Tabular Report", Values(("Name", "Sales by area"),
+            ("ParameterGroups.0.Parameters.0.Value", await KeyOf(admin, "EngineDatabaseConnectionLookupVM", "Sales by area")), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
+        await admin.Update(editor, Values(("GetSchema", true)));
+        var area = edit["ReportEditorVM"]["ChooseFields"][0].DeepClone();
+        area["fieldName"] = "Area";
+        await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = new JArray(area) }.ToString()), ("ReportEditorVM.IncludeSubTotal", true)));
+        await admin.Command(editor, "SaveEntity");
+        var sales = await KeyOf(admin, "EngineReportLookupVM", "Sales by area");
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", sales), ("GetSchema", true)));
+        Assert.True((bool)edit["ReportEditorVM"]["IncludeSubTotal"]);
+        Assert.Equal("Region", (string)edit["ReportEditorVM"]["SelectedFields"][0]["fieldDbName"]);
+
+        await AddWithComponent(admin, editor, "Naming Report", Values(("Name", "Report names")));
+        await admin.Update(editor, Values(("GetSchema", true)));
+        await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = edit["ReportEditorVM"]["ChooseFields"] }.ToString())));
+        await admin.Command(editor, "SaveEntity");
+
+        const string viewer = "EngineReportViewerVM";
+        var view = await admin.Request(viewer);
+        await admin.Update(viewer, Values(("SelectedGuid", sales)));
+        Assert.Equal("North", (string)view["ReportResult"]["Data"]["Rows"][0]["Region"]);
+        await admin.Update(viewer, Values(("SelectedGuid", await KeyOf(admin, "EngineReportLookupVM", "Report names"))));
+        Assert.Equal("Report names", (string)view["ReportResult"]["Data"]["Rows"].Single()["Report"]);
     }
 }

@@ -52,10 +52,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
 
                 try
                 {
-                    // The component is activated once and cached, so a later change of the
-                    // entity's component is not picked up by this instance.
-                    if (_reportComponent == null)
-                        _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Components.IComponentsCarbonFeature>().ActivateDirectoryComponent(Entity) as IReportComponent;
+                    // The entity's component is activated on each fetch, so a changed component
+                    // is the one asked.
+                    _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Components.IComponentsCarbonFeature>().ActivateDirectoryComponent(Entity) as IReportComponent;
 
                     if (_reportComponent != null)
                     {

@@ -68,14 +68,14 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                 foreach (ReportDataColumnModel m in model.DataModel.Columns)
                 {
                     // Every loaded column gets the fixed table name "Report", so SelectedFieldName
-                    // reads "Report > <column>" whatever table it came from. FieldDbName is set to
-                    // the column name because the stored column has no separate database name.
+                    // reads "Report > <column>" whatever table it came from. FieldDbName is the
+                    // stored SqlField, so a re-save keeps it.
                     SelectedFields.Add(new ReportFieldVM
                     {
                         TableName      = "Report",
                         FieldName      = m.ColumnName,
                         FieldTitle     = m.ColumnTitle,
-                        FieldDbName    = m.ColumnName,
+                        FieldDbName    = m.SqlField,
                         FieldOrder     = m.FieldOrder,
                         IsFilterable   = m.IsFilterable,
                         FieldType      = m.DataType,
@@ -100,9 +100,6 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
             m.IncludeSubTotals = IncludeSubTotal;
             m.IsChart = IsChart;
             m.ShowUniqueRecords = ShowUniqueRecords;
-            // IncludeSubTotals is assigned twice, and this second assignment wins. A saved report
-            // therefore stores AggregateReport, and the IncludeSubTotal value is dropped.
-            m.IncludeSubTotals = AggregateReport;
 
             // Add the fields
             foreach (ReportFieldVM field in SelectedFields)

@@ -233,10 +233,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                             ReportType = _reportEntity.Model.ReportType;
                         }
 
-                        // The component is cached from the first report run, so picking another
-                        // report keeps using the component activated for the first one.
-                        if (_reportComponent == null)
-                            _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Components.IComponentsCarbonFeature>().ActivateDirectoryComponent(_reportEntity) as IReportComponent;
+                        // Each run activates the component of the report being run.
+                        _reportComponent = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Features.Components.IComponentsCarbonFeature>().ActivateDirectoryComponent(_reportEntity) as IReportComponent;
 
                         if (_reportComponent != null)
                         {
