@@ -34,12 +34,12 @@ public class ComponentActionTests(HostFixture host) : IDisposable
     public void Dispose() => File.Delete(_database);
 
     /// <summary>A small database for the components to work on.</summary>
-    private string SalesDatabase()
+    private string SalesDatabase(string moreSql = "")
     {
         using var connection = new SqliteConnection($"Data Source={_database}");
         connection.Open();
         using var command = connection.CreateCommand();
-        command.CommandText = "CREATE TABLE Sales (Region TEXT, Amount INTEGER); INSERT INTO Sales VALUES ('North', 10), ('South', 20), ('East', 30);";
+        command.CommandText = "CREATE TABLE Sales (Region TEXT, Amount INTEGER); INSERT INTO Sales VALUES ('North', 10), ('South', 20), ('East', 30);" + moreSql;
         command.ExecuteNonQuery();
         SqliteConnection.ClearAllPools();
         return $"Data Source={_database}";
@@ -57,6 +57,19 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
         return edit;
     }
+
+    /// <summary>A database connection to the sales database and a tabular report of its Sales table, with the schema fetched: the editor.</summary>
+    private async Task<JObject> AddSalesReport(VmClient admin, string name, string moreSql = "")
+    {
+        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", name), ("ConnectionString", SalesDatabase(moreSql))));
+        var edit = await AddWithComponent(admin, "EngineReportEditVM", "Tabular Report", Values(("Name", name),
+            ("ParameterGroups.0.Parameters.0.Value", await KeyOf(admin, "EngineDatabaseConnectionLookupVM", name)), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
+        await admin.Update("EngineReportEditVM", Values(("GetSchema", true)));
+        return edit;
+    }
+
+    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
+        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
 
     [Fact]
     public async Task TestADatabaseConnection()
@@ -165,13 +178,8 @@ public class ComponentActionTests(HostFixture host) : IDisposable
     public async Task DesignAndRunAReport()
     {
         await using var admin = await host.Connect();
-        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", "Sales for reports"), ("ConnectionString", SalesDatabase())));
-        var connection = (string)(await admin.Request("EngineDatabaseConnectionLookupVM"))["Items"].Single(x => (string)x["Value"] == "Sales for reports")["Key"];
         const string editor = "EngineReportEditVM";
-        var edit = await AddWithComponent(admin, editor, "Tabular Report", Values(("Name", "Sales by region"),
-            ("ParameterGroups.0.Parameters.0.Value", connection), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
-
-        await admin.Update(editor, Values(("GetSchema", true)));
+        var edit = await AddSalesReport(admin, "Sales by region");
         var fields = (JArray)edit["ReportEditorVM"]["ChooseFields"];
         Assert.Equal(new[] { "Region", "Amount" }, fields.Select(x => (string)x["fieldName"]));
         fields[1]["isFilterable"] = true;
@@ -196,9 +204,6 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Equal(3, (int)view["ReportResult"]["Pager"]["TotalRecords"]);
     }
 
-    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
-        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
-
     [Fact]
     public async Task EachReportKeepsItsOptionsAndRunsThroughItsOwnComponent()
     {
@@ -212,11 +217,8 @@ public class ComponentActionTests(HostFixture host) : IDisposable
                 context.ComponentRepository.Add(component);
                 context.ComponentRepository.Save();
             }
-        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", "Sales by area"), ("ConnectionString", SalesDatabase())));
         const string editor = "EngineReportEditVM";
-        var edit = await AddWithComponent(admin, editor, "Tabular Report", Values(("Name", "Sales by area"),
-            ("ParameterGroups.0.Parameters.0.Value", await KeyOf(admin, "EngineDatabaseConnectionLookupVM", "Sales by area")), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
-        await admin.Update(editor, Values(("GetSchema", true)));
+        var edit = await AddSalesReport(admin, "Sales by area");
         var area = edit["ReportEditorVM"]["ChooseFields"][0].DeepClone();
         area["fieldName"] = "Area";
         await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = new JArray(area) }.ToString()), ("ReportEditorVM.IncludeSubTotal", true)));
@@ -238,5 +240,32 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Equal("North", (string)view["ReportResult"]["Data"]["Rows"][0]["Region"]);
         await admin.Update(viewer, Values(("SelectedGuid", await KeyOf(admin, "EngineReportLookupVM", "Report names"))));
         Assert.Equal("Report names", (string)view["ReportResult"]["Data"]["Rows"].Single()["Report"]);
+    }
+
+    [Fact]
+    public async Task TheReportViewerRunsOrAndEveryOperatorTheDesignerOffers()
+    {
+        await using var admin = await host.Connect();
+        var edit = await AddSalesReport(admin, "Sales filtered", "INSERT INTO Sales VALUES (NULL, 40);");
+        var fields = (JArray)edit["ReportEditorVM"]["ChooseFields"];
+        foreach (var field in fields)
+            field["isFilterable"] = true;
+        await admin.Update("EngineReportEditVM", Values(("UpdateReportVM", new JObject { ["SelectedFields"] = fields }.ToString())));
+        await admin.Command("EngineReportEditVM", "SaveEntity");
+
+        const string viewer = "EngineReportViewerVM";
+        var view = await admin.Request(viewer);
+        await admin.Update(viewer, Values(("SelectedGuid", await KeyOf(admin, "EngineReportLookupVM", "Sales filtered"))));
+        string Regions() => string.Join(",", view["ReportResult"]["Data"]["Rows"].Select(x => (string)x["Region"] ?? "blank"));
+        await admin.Update(viewer, Values(("Filters.0.Value", "North"), ("Filters.1.AndOr", " OR "), ("Filters.1.FieldOperator", ">="), ("Filters.1.Value", "30"), ("RunReport", true)));
+        Assert.Equal("North,East,blank", Regions());
+
+        await admin.Update(viewer, Values(("Filters.1.Value", "")));
+        foreach (var (op, value, regions) in new[] { ("not equal", "North", "South,East"), ("not like", "S%", "North,East"), ("in", "North, East", "North,East"),
+            ("is blank", "", "blank"), ("is not blank", "", "North,South,East") })
+        {
+            await admin.Update(viewer, Values(("Filters.0.FieldOperator", op), ("Filters.0.Value", value), ("RunReport", true)));
+            Assert.Equal(regions, Regions());
+        }
     }
 }

@@ -14,13 +14,20 @@ namespace ElviLor.Components.Report;
 /// A report of the rows of one table of a SQLite database: the report's arguments name the
 /// database connection (DatabaseConnection, its Guid) and the table (TableName). Names of tables
 /// and columns are checked against the database; values go in as parameters, and a filter rule
-/// with no value filters nothing.
+/// with no value filters nothing, unless its operator takes none (is blank, is not blank). "in"
+/// takes a comma-separated list, "between" and "range" take Value and Value2.
 /// </summary>
 public class TabularReportComponent : IReportComponent
 {
     private static readonly Dictionary<string, string> s_operators = new(StringComparer.OrdinalIgnoreCase)
     {
-        ["="] = "=", ["<>"] = "<>", ["!="] = "<>", ["<"] = "<", ["<="] = "<=", [">"] = ">", [">="] = ">=", ["like"] = "LIKE"
+        ["="] = "=", ["<>"] = "<>", ["!="] = "<>", ["not equal"] = "<>", ["<"] = "<", ["<="] = "<=", [">"] = ">", [">="] = ">=",
+        ["like"] = "LIKE", ["not like"] = "NOT LIKE"
+    };
+
+    private static readonly Dictionary<string, string> s_blankTests = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["is blank"] = "({0} IS NULL OR {0} = '')", ["is not blank"] = "({0} IS NOT NULL AND {0} <> '')"
     };
 
     public IDictionary<string, object> Arguments { private get; set; } = new Dictionary<string, object>();
@@ -43,13 +50,16 @@ public class TabularReportComponent : IReportComponent
 
         using var command = connection.CreateCommand();
         var where = new List<string>();
-        foreach (var rule in (context.DataFilter?.Rules ?? new List<DataFilterRule>()).Where(x => !string.IsNullOrEmpty(x.Value)))
+        foreach (var rule in (context.DataFilter?.Rules ?? new List<DataFilterRule>()).Where(x => !string.IsNullOrEmpty(x.Value) || s_blankTests.ContainsKey(x.Operator ?? "")))
         {
             var field = Column(rule.FieldDbName ?? rule.FieldName);
-            var test = "between".Equals(rule.Operator, StringComparison.OrdinalIgnoreCase)
+            var test = s_blankTests.TryGetValue(rule.Operator ?? "", out var blank) ? string.Format(blank, field)
+                : "between".Equals(rule.Operator, StringComparison.OrdinalIgnoreCase) || "range".Equals(rule.Operator, StringComparison.OrdinalIgnoreCase)
                 ? $"{field} BETWEEN {Parameter(command, rule.Value)} AND {Parameter(command, rule.Value2)}"
+                : "in".Equals(rule.Operator, StringComparison.OrdinalIgnoreCase)
+                ? $"{field} IN ({string.Join(", ", rule.Value.Split(',').Select(x => Parameter(command, x.Trim())))})"
                 : $"{field} {(s_operators.TryGetValue(rule.Operator ?? "=", out var op) ? op : throw new ArgumentException($"Unknown operator {rule.Operator}."))} {Parameter(command, rule.Value)}";
-            where.Add(where.Count == 0 ? test : $"{("or".Equals(rule.Condition, StringComparison.OrdinalIgnoreCase) ? "OR" : "AND")} {test}");
+            where.Add(where.Count == 0 ? test : $"{("or".Equals(rule.Condition?.Trim(), StringComparison.OrdinalIgnoreCase) ? "OR" : "AND")} {test}");
         }
         var filter = where.Count == 0 ? "" : " WHERE " + string.Join(" ", where);
         var selected = context.Result.Data.Columns.OrderBy(x => x.FieldOrder).Select(x => Column(x.SqlField ?? x.ColumnName)).ToList();
