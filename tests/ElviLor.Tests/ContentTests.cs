@@ -1,4 +1,6 @@
 using ElviLor.Abstractions.Managers;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory;
 using ElviLor.Features.Directory;
 using ElviLor.Managers.Engine;
 using Newtonsoft.Json.Linq;
@@ -46,6 +48,48 @@ public class ContentTests(HostFixture host)
         await admin.Update(post + ".EngineParentPostLookupVM", Values(("Refresh", true)));
         Assert.Contains(parents["Items"], x => (string)x["Value"] == "Follow-up");
         Assert.DoesNotContain(parents["Items"], x => (string)x["Value"] == "Launch");
+    }
+
+    private static IDirectoryDbContext Directory() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
+
+    /// <summary>As a user in Tokyo: a blog stored without a parent, a post without a blog, a post's publish date across saves.</summary>
+    [Fact]
+    public async Task BlogsAndPostsShowTheirOwnParentBlogAndPublishDate()
+    {
+        await using (var admin = await host.Connect())
+            await SecurityTests.AddUser(admin, "tokyo-editor", "User-Pass-1", "User");
+        await using var user = await host.Connect("tokyo-editor", "User-Pass-1");
+        await user.Request("UserAccountVM");
+        await user.Update("UserAccountVM", Values(("TimezoneGuid", await KeyOf(user, "EngineTimeZoneLookupVM", "(UTC+09:00) Osaka, Sapporo, Tokyo")), ("GenderType", "Female"), ("SaveInfoButton", true)));
+
+        const string blog = "EngineBlogMasterVM.EngineBlogEditVM", post = "EnginePostMasterVM.EnginePostEditVM";
+        await user.Request("EngineBlogMasterVM");
+        string news;
+        using (var context = Directory())
+        {
+            var created = context.BlogRepository.Create();
+            created.Name = "Tokyo news";
+            context.BlogRepository.Add(created);
+            context.BlogRepository.Save();
+            news = created.Guid.ToString();
+        }
+        var blogEdit = await Screen.Add(user, blog, Values(("Name", "Tokyo sports"), ("ParentBlogGuid", news)));
+        await user.Update(blog, Values(("SelectedGuid", news)));
+        Assert.Equal(GuidString.Empty.ToString(), (string)blogEdit["ParentBlogGuid"]);
+
+        await user.Request("EnginePostMasterVM");
+        var edit = await Screen.Add(user, post, Values(("Name", "Tokyo launch"), ("BlogGuid", news)));
+        var published = (DateTime)edit["PubishedDate"];
+        await Screen.Add(user, post, Values(("Name", "Tokyo aside"), ("BlogGuid", null)));
+        var aside = await KeyOf(user, "EnginePostLookupVM", "Tokyo aside");
+        await user.Update(post, Values(("SelectedGuid", await KeyOf(user, "EnginePostLookupVM", "Tokyo launch"))));
+        Assert.Equal(published, (DateTime)edit["PubishedDate"]);
+        await user.Update(post, Values(("SelectedGuid", aside)));
+        await user.Command(post, "SaveEntity");
+        using (var context = Directory())
+            Assert.Null(context.PostRepository.Find(new GuidString(aside)).BlogGuid);
+        await user.Command(post, "DeleteEntity");
+        Assert.Equal("Post removed successfully.", (string)edit["NotificationMessage"]);
     }
 
     [Fact]

@@ -128,11 +128,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Blog
                 IsPublic = entity.IsPublic;
                 IsSecure = entity.IsSecure;
 
-                // A blog with no parent leaves ParentBlogGuid as it was.
-                if (entity.ParentBlogGuid.HasValue)
-                {
-                    ParentBlogGuid = entity.ParentBlogGuid.Value;
-                }
+                ParentBlogGuid = entity.ParentBlogGuid ?? GuidString.Empty;
 
                 // Parent selection is only enabled for existing blogs; a new blog has no Guid of
                 // its own to exclude yet.

@@ -287,12 +287,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
                 MenuSequence = entity.MenuSequence;
                 PostAuthorGuid = entity.PostAuthorGuid;
 
-                // A null BlogGuid on the entity leaves the current BlogGuid as it was, rather than
-                // clearing it.
-                if (entity.BlogGuid != null)
-                {
-                    BlogGuid = entity.BlogGuid;
-                }
+                BlogGuid = entity.BlogGuid;
 
                 CommentStatus = entity.CommentStatus;
                 CommentCount = entity.CommentCount;
@@ -371,7 +366,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
                 entity.EnabledFlag = EnabledFlag;
                 entity.PostStatus = PostStatus;
                 entity.PostType = PostType;
-                entity.PubishedDate = PubishedDate;
+                entity.PubishedDate = PubishedDate.FromUserDateTime();
                 entity.Slug = Slug;
                 entity.Excerpt = Excerpt;
                 entity.ExcerptMaxLength = ExcerptMaxLength;
@@ -420,8 +415,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
                 repo.Remove(Entity);
                 repo.Save();
 
-                // The message reported after removal is the same text as for a save.
-                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs { Success = true, Message = "Post saved successfully." });
+                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs { Success = true, Message = "Post removed successfully." });
             }
             finally
             {
