@@ -32,6 +32,22 @@ public class DirectoryTests(HostFixture host)
         Assert.Equal("Contact removed successfully.", (string)edit["NotificationMessage"]);
     }
 
+    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
+        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
+
+    [Fact]
+    public async Task AnIdentityWithoutAProviderHasNone()
+    {
+        await using var admin = await host.Connect();
+        await Add(admin, "EngineIdentityProviderEditVM", Values(("Name", "Staff directory")));
+        const string editor = "EngineIdentityEditVM";
+        var edit = await Add(admin, editor, Values(("Name", "Staff login"), ("IdentityProviderGuid", await KeyOf(admin, "EngineIdentityProviderLookupVM", "Staff directory"))));
+        await Add(admin, editor, Values(("Name", "Local login")));
+        await admin.Update(editor, Values(("SelectedGuid", await KeyOf(admin, "EngineIdentityLookupVM", "Staff login"))));
+        await admin.Update(editor, Values(("SelectedGuid", await KeyOf(admin, "EngineIdentityLookupVM", "Local login"))));
+        Assert.Equal(Guid.Empty.ToString(), (string)edit["IdentityProviderGuid"]);
+    }
+
     /// <summary>How many records a list or grid screen shows.</summary>
     private static async Task<int> Count(VmClient admin, string screen)
     {

@@ -109,12 +109,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Identity
             {
                 UserName = entity.UserName;
                 Password = entity.Password;
-                // A missing provider on the entity leaves the current guid as it is, so it isn't
-                // cleared here.
-                if (entity.IdentityProviderGuid.HasValue)
-                {
-                    IdentityProviderGuid = entity.IdentityProviderGuid.Value;
-                }
+                IdentityProviderGuid = entity.IdentityProviderGuid ?? GuidString.Empty;
             }
             else
             {
