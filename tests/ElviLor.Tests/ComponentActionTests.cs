@@ -1,4 +1,6 @@
 using ElviLor.Abstractions.Managers;
+using ElviLor.Components.DataSource;
+using ElviLor.Components.DatabaseConnection;
 using ElviLor.Components.Report;
 using ElviLor.Data;
 using ElviLor.Data.Directory.Entities;
@@ -71,10 +73,23 @@ public class ComponentActionTests(HostFixture host) : IDisposable
     private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
         (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
 
+    /// <summary>Registers a component of that type and class, once.</summary>
+    private static void Register(string name, Type type, string className)
+    {
+        using var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
+        if (context.ComponentRepository.Any(x => x.Name == name))
+            return;
+        var component = (ElviLor.Data.Directory.Model.Component)context.ComponentRepository.Create();
+        (component.Name, component.DisplayName, component.ComponentType, component.ClassName) = (name, name, type.FullName, className);
+        context.ComponentRepository.Add(component);
+        context.ComponentRepository.Save();
+    }
+
     [Fact]
     public async Task TestADatabaseConnection()
     {
         await using var admin = await host.Connect();
+        Register("Missing Database", typeof(IDatabaseConnectionComponent), "ElviLor.Components.MissingDatabase, ElviLor.Core");
         const string editor = "EngineDatabaseConnectionEditVM";
         var edit = await AddWithComponent(admin, editor, "SQLite Database", Values(("Name", "Sales"), ("ConnectionString", SalesDatabase())));
         await admin.Update(editor, Values(("TestConnection", true)));
@@ -83,12 +98,20 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         await admin.Update(editor, Values(("ConnectionString", "Data Source=/no/such/folder/sales.db"), ("TestConnection", true)));
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.StartsWith("Errors: ", (string)edit["NotificationMessage"]);
+
+        await AddWithComponent(admin, editor, "Missing Database", Values(("Name", "Sales elsewhere")));
+        await admin.Update(editor, Values(("TestConnection", true)));
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Contains("cannot be loaded", (string)edit["NotificationMessage"]);
+        await admin.Command(editor, "DeleteEntity");
+        Assert.Equal("Database Connection removed successfully.", (string)edit["NotificationMessage"]);
     }
 
     [Fact]
     public async Task TestADataSource()
     {
         await using var admin = await host.Connect();
+        Register("Not A Data Source", typeof(IDataSourceComponent), typeof(DatabaseConnectionComponent).AssemblyQualifiedName);
         const string editor = "EngineDataSourceEditVM";
         var edit = await admin.Request(editor);
         await AddWithComponent(admin, editor, "SQLite Data Source", Values(("Name", "Sales feed"), ("ParameterGroups.0.Parameters.0.Value", SalesDatabase())));
@@ -99,6 +122,13 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         await admin.Command(editor, "SaveEntity");
         await admin.Update(editor, Values(("TestDataSource", true)));
         Assert.StartsWith("Errors: ", (string)edit["NotificationMessage"]);
+
+        await AddWithComponent(admin, editor, "Not A Data Source", Values(("Name", "Sales by mistake")));
+        await admin.Update(editor, Values(("TestDataSource", true)));
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Equal("Unable to active Component for 'Sales by mistake'", (string)edit["NotificationMessage"]);
+        await admin.Command(editor, "DeleteEntity");
+        Assert.Equal("Data Source removed successfully.", (string)edit["NotificationMessage"]);
     }
 
     /// <summary>Runs the SQL of the query editor on the database connection and waits for the run to end.</summary>
@@ -208,15 +238,7 @@ public class ComponentActionTests(HostFixture host) : IDisposable
     public async Task EachReportKeepsItsOptionsAndRunsThroughItsOwnComponent()
     {
         await using var admin = await host.Connect();
-        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
-            if (!context.ComponentRepository.Any(x => x.Name == "Naming Report"))
-            {
-                var component = (ElviLor.Data.Directory.Model.Component)context.ComponentRepository.Create();
-                (component.Name, component.DisplayName, component.ComponentType, component.ClassName) =
-                    ("Naming Report", "Naming Report", typeof(IReportComponent).FullName, typeof(NamingReport).AssemblyQualifiedName);
-                context.ComponentRepository.Add(component);
-                context.ComponentRepository.Save();
-            }
+        Register("Naming Report", typeof(IReportComponent), typeof(NamingReport).AssemblyQualifiedName);
         const string editor = "EngineReportEditVM";
         var edit = await AddSalesReport(admin, "Sales by area");
         var area = edit["ReportEditorVM"]["ChooseFields"][0].DeepClone();

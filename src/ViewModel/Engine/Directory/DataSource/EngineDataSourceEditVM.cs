@@ -80,12 +80,12 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
                         }
                         else
                         {
-                            ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"Unable to active Component for '{Entity.Name}'" });
+                            ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = false, Message = $"Unable to active Component for '{Entity.Name}'" });
                         }
                     }
                     catch (Exception ex)
                     {
-                        ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"{ex.Message}" });
+                        ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = false, Message = $"{ex.Message}" });
                     }
                 }
 
@@ -159,7 +159,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DataSource
                 var repository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().DataSourceRepository;
                 repository.Remove(Entity);
                 repository.Save();
-                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"Data Source saved successfully." });
+                ViewModelItemChanged(this, new Events.VMItemChangedEventArgs() { Success = true, Message = $"Data Source removed successfully." });
 
             }
             finally { IsSaving = false; PushUpdates(); }

@@ -97,7 +97,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DatabaseConnection
 						{
 							ViewModelItemChanged(this, new VMItemChangedEventArgs
 							{
-								Success = true,
+								Success = false,
 								Message = $"Unable to active Component for '{Entity.Name}'"
 							});
 						}
@@ -106,7 +106,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DatabaseConnection
 					{
 						ViewModelItemChanged(this, new VMItemChangedEventArgs
 						{
-							Success = true,
+							Success = false,
 							Message = ex.Message
 						});
 					}
@@ -238,7 +238,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DatabaseConnection
 				ViewModelItemChanged(this, new VMItemChangedEventArgs
 				{
 					Success = true,
-					Message = $"Database Connection saved successfully."
+					Message = $"Database Connection removed successfully."
 				});
 			}
 			finally
