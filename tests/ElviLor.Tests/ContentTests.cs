@@ -101,8 +101,11 @@ public class ContentTests(HostFixture host)
         await admin.Update(collection, Values(("SelectedGuid", await KeyOf(admin, "EngineMediaCollectionLookupVM", "Holiday"))));
         var items = await admin.Request(editor);
         await admin.Update(editor, Values(("FileGuids", new[] { StoreFile("beach.png"), StoreFile("hills.png") })));
-        await admin.Update(collection, Values(("SaveItems", true), ("Refresh", true)));
+        await admin.Update(collection, Values(("SaveItems", true)));
+        await admin.Update(collection, Values(("SaveItems", true)));
         await admin.Request(editor);
+        Assert.True((bool)items["HasItems"]);
+        Assert.Empty(items["FileGuids"]);
         Assert.Equal(new[] { "beach.png", "hills.png" }, items["Items"].Select(x => (string)x["Name"]).OrderBy(x => x));
 
         var beach = (string)items["Items"].Single(x => (string)x["Name"] == "beach.png")["Guid"];

@@ -401,8 +401,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
                 CarbonLogger.LogException(ex);
             }
 
-            // Items is not reloaded here, so HasItems and the Items notification reflect the list
-            // as it was before the new items were added.
+            // The saved files are done with: the list is reloaded with the new items.
+            FileGuids = new();
+            Items = GetItems();
             HasItems = Items.Any();
             Changed(() => HasItems);
 
