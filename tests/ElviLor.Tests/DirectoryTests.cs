@@ -109,6 +109,14 @@ public class DirectoryTests(HostFixture host)
         await admin.Command(tag, "DeleteEntity");
         Assert.Equal(new[] { "Crimson" }, Tags(state["TreeVM"]["Data"]).Select(x => x.Path));
 
+        // Dropped before or after a sibling, a tag goes between it and the next, and the others make room.
+        foreach (var name in new[] { "Blue", "Green" })
+            await admin.Update(set, Values(("AddTagName", name), ("AddTag", true)));
+        await admin.Update(set, Values(("DragDropTag", new { SourceTagGuid = Guid("Green"), DestinationTagGuid = Guid("Crimson"), DropPosition = "after" })));
+        Assert.Equal(new[] { "Crimson", "Green", "Blue" }, Tags((await admin.Request(set + ".EngineTagTreeVM"))["Data"]).Select(x => x.Path));
+        await admin.Update(set, Values(("DragDropTag", new { SourceTagGuid = Guid("Crimson"), DestinationTagGuid = Guid("Blue"), DropPosition = "before" })));
+        Assert.Equal(new[] { "Green", "Crimson", "Blue" }, Tags((await admin.Request(set + ".EngineTagTreeVM"))["Data"]).Select(x => x.Path));
+
         await admin.Command(set, "AddEntity");
         await admin.Update(set, Values(("Name", "Colours")));
         await admin.Command(set, "SaveEntity");

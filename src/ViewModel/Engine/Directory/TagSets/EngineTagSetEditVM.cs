@@ -155,8 +155,26 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.TagSets
       }
     }
 
+    /// <summary>
+    /// Moves the source's siblings at or past its new place one step further away (down for a drop
+    /// before, up for a drop after), so no sibling shares the source's sequence.
+    /// </summary>
     private void ReSequence(ITag source, ITag destination, string dropPosition)
     {
+      var step = "before".Equals(dropPosition, StringComparison.InvariantCultureIgnoreCase) ? -1
+        : "after".Equals(dropPosition, StringComparison.InvariantCultureIgnoreCase) ? 1 : 0;
+      if (step == 0)
+        return;
+
+      using var repo = GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TagRepository;
+      foreach (var sibling in repo.Where(x => x.TagSetGuid == source.TagSetGuid && x.Guid != source.Guid
+        && (x.ParentGuid ?? GuidString.Empty) == (source.ParentGuid ?? GuidString.Empty)
+        && (step < 0 ? x.Sequence <= source.Sequence : x.Sequence >= source.Sequence)).ToList())
+      {
+        sibling.Sequence += step;
+        repo.Update(sibling);
+      }
+      repo.Save();
     }
 
     public override void InitVM()
