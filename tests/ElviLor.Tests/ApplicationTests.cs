@@ -66,4 +66,29 @@ public class ApplicationTests(HostFixture host)
         Assert.Equal("Shop site", (string)edit["SiteName"]);
         Assert.Single(await Rows(admin, "EngineApplicationBindingVM", "EngineApplicationBindingGridVM"));
     }
+
+    [Fact]
+    public async Task PickAnApplicationsLookupsAndRemoveIt()
+    {
+        await using var admin = await host.Connect();
+        await AddApplication(admin, "Intranet base");
+        var edit = await AddApplication(admin, "Intranet");
+        var chosen = new List<(string Property, string Key)>();
+        foreach (var (lookup, property) in new[] { ("EngineCultureLookupVM", "CultureGuid"), ("EngineTimeZoneLookupVM", "TimezoneGuid"),
+            ("EngineCurrencyLookupVM", "CurrencyGuid"), ("EngineCountryLookupVM", "CountryGuid"), ("EngineApplicationLookupVM", "DependantApplicationGuid") })
+        {
+            var items = (await admin.Request($"{Editor}.{lookup}"))["Items"];
+            var key = (string)(items.SingleOrDefault(x => (string)x["Value"] == "Intranet base") ?? items.Last())["Key"];
+            await admin.Update($"{Editor}.{lookup}", Values(("SelectedKey", key)));
+            chosen.Add((property, key));
+        }
+        await admin.Command(Editor, "SaveEntity");
+        var intranet = (string)(await admin.Request("EngineApplicationLookupVM"))["Items"].Single(x => (string)x["Value"] == "Intranet")["Key"];
+        await admin.Command(Editor, "AddEntity");
+        await admin.Update(Editor, Values(("SelectedGuid", intranet)));
+        Assert.All(chosen, x => Assert.Equal(x.Key, (string)edit[x.Property]));
+
+        await admin.Command(Editor, "DeleteEntity");
+        Assert.Equal("Application removed successfully.", (string)edit["NotificationMessage"]);
+    }
 }

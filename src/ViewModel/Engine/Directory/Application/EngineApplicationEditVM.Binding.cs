@@ -288,6 +288,26 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
             IdentityProviderListVM = new EngineIdentityProviderLookupVM();
             IdentityProviderListVM.Refresh = true;
             IdentityProviderListVM.IsPaged = false;
+
+            CultureListVM = new EngineCultureLookupVM();
+            CultureListVM.Refresh = true;
+            CultureListVM.IsPaged = false;
+
+            TimeZoneListVM = new EngineTimeZoneLookupVM();
+            TimeZoneListVM.Refresh = true;
+            TimeZoneListVM.IsPaged = false;
+
+            CurrencyListVM = new EngineCurrencyLookupVM();
+            CurrencyListVM.Refresh = true;
+            CurrencyListVM.IsPaged = false;
+
+            CountryListVM = new EngineCountryLookupVM();
+            CountryListVM.Refresh = true;
+            CountryListVM.IsPaged = false;
+
+            DependantApplicationListVM = new EngineApplicationLookupVM();
+            DependantApplicationListVM.Refresh = true;
+            DependantApplicationListVM.IsPaged = false;
                         
 BindingVM = new EngineApplicationBindingVM(this);
 // A change inside a sub-settings model is reported as a change of this property and pushed to the
@@ -339,6 +359,12 @@ FiltersVM.OnChange += () =>
                 == 
                 RunAsUserListVM
                 .Key);
+
+                Binding.Create<bool>(() => CultureGuid == CultureListVM.Key);
+                Binding.Create<bool>(() => TimezoneGuid == TimeZoneListVM.Key);
+                Binding.Create<bool>(() => CurrencyGuid == CurrencyListVM.Key);
+                Binding.Create<bool>(() => CountryGuid == CountryListVM.Key);
+                Binding.Create<bool>(() => DependantApplicationGuid == DependantApplicationListVM.Key);
                 
                 
                 
@@ -644,10 +670,9 @@ FiltersVM.OnChange += () =>
                 repository.Remove(Entity);
                 repository.Save();
 
-                // Reports success with the same message used for saves.
                 ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs{
                     Success = true,
-                    Message = $"Application saved successfully."
+                    Message = $"Application removed successfully."
                 });
 
             }
