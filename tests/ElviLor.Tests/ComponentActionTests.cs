@@ -202,6 +202,8 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Contains("Unexpected character", (string)Editor()["StatusText"]);
         await admin.Update(editor, Values(("ExecuteCommand", "NoSuchCommand")));
         Assert.Equal("Unable to find method NoSuchCommand on component.", (string)Editor()["StatusText"]);
+        await admin.Update(editor, Values(("ExecuteCommand", "Compile")));
+        Assert.Contains("Unexpected character", (string)Editor()["StatusText"]);
     }
 
     [Fact]

@@ -494,25 +494,22 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
 
                     if (method != null && IsDocumentCommand(method))
                     {
-                        // The out result is read only when the method returns true; otherwise the
-                        // status reports that the method could not be found.
+                        // The out result is read whatever the method returns; its output is shown
+                        // only when the method returns true, its message either way.
                         var success = (bool)method.Invoke(Component, args);
+
+                        result = args[1] as IDocumentResult;
 
                         if (success)
                         {
-                            result = args[1] as IDocumentResult;
-
                             EditorVM.Output = result?.Output != null ? result.Output.ToString() : null;
                         }
-                    }
 
-                    if (result == null)
-                    {
-                        EditorVM.StatusText = $"Unable to find method {value} on component.";
+                        EditorVM.StatusText = result?.Message;
                     }
                     else
                     {
-                        EditorVM.StatusText = result.Message;
+                        EditorVM.StatusText = $"Unable to find method {value} on component.";
                     }
 
                     Changed(() => EditorVM);
