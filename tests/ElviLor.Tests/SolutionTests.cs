@@ -48,15 +48,23 @@ public class SolutionTests(HostFixture host)
     {
         await using var admin = await host.Connect();
         var (state, item, blog) = await LinkNewBlog(admin, "Release notes", "Website");
+        var saved = await admin.Update("EngineSolutionEditVM", Values(("Description", "The public site")));
+        Assert.Contains("Description", saved["ChangeTrackerVM"]["DirtyProperties"].Values<string>());
+        Assert.DoesNotContain("Name", saved["ChangeTrackerVM"]["DirtyProperties"].Values<string>());
 
+        await admin.Update(Workspace, Values(("SelectedSolutionItemGuid", item)));
         await admin.Update(Workspace, Values(("SelectedSolutionItemGuid", item)));
         var opened = JObject.Parse((string)state["SelectedSolutionItem"]);
         Assert.Equal("Release notes", (string)JObject.Parse((string)opened["data"])["Name"]);
         Assert.Contains(item, state["OpenSolutionItems"].Values<string>());
+        await admin.Update(Workspace, Values(("CloseSolutionItem", item)));
+        Assert.DoesNotContain(item, state["OpenSolutionItems"].Values<string>());
 
         await admin.Update(Workspace, Values(("UnlinkSolutionItem", item)));
         Assert.Null(Node(state, "Release notes"));
         Assert.Contains(await Blogs(admin, state), x => (string)x["Key"] == blog);
+        await admin.Command(Workspace, "DeleteEntity");
+        Assert.Equal("Solution removed successfully.", (string)state["NotificationMessage"]);
     }
 
     [Fact]

@@ -145,6 +145,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Solution
 				// Parameters are saved after the entity so a newly added solution is stored before
 				// its parameters are written.
 				repo.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());
+				ResetTracking(this);
 
 				// The stored guid is taken from the saved entity so later loads find the record
 				// after an add.

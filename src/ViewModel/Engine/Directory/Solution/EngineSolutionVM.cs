@@ -133,10 +133,10 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
             }
 
             SelectedSolutionItem = JsonConvert.SerializeObject(solutionDetail);
-            // Every selection appends to the open list without checking for an existing entry, so
-            // reopening an item adds a duplicate. CloseSolutionItem removes only the first match.
+            // An item already open is not added again, so one close removes it.
             OpenSolutionItems ??= new List<GuidString>();
-            OpenSolutionItems.Add(value);
+            if (!OpenSolutionItems.Contains(value))
+                OpenSolutionItems.Add(value);
             Changed(() => OpenSolutionItems);
             Changed(() => SelectedSolutionItem);
             PushUpdates();
@@ -386,7 +386,7 @@ public class EngineSolutionVM : BaseDirectoryComponentVM<EngineSolutionVM, ISolu
             ViewModelItemChanged(this, new VMItemChangedEventArgs
             {
                 Success = true,
-                Message = $"Solution saved successfully.",
+                Message = $"Solution removed successfully.",
             });
         }
         finally
