@@ -162,6 +162,11 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Equal(new[] { "Region", "Amount" }, result["Columns"].Select(x => (string)x["title"]));
         Assert.Equal(new[] { "South", "East" }, result["Items"].Select(x => (string)x["Region"]));
 
+        await admin.Update(editor, Values(("EditorVM.Content", ""), ("ExecuteQuery", true)));
+        result = (JObject)(await admin.WaitFor(editor, x => x["QueryResult"]["Log"].Any(l => (string)l["Message"] == "No Query provided!")))["QueryResult"];
+        Assert.Single(result["Log"]);
+        Assert.Empty(result["Items"]);
+
         result = await Run(admin, "SELECT Amount FROM Nowhere");
         Assert.True((bool)result["IsError"]);
         Assert.Contains("no such table: Nowhere", (string)result["ErrorMessage"]);

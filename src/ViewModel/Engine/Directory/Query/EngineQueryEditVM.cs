@@ -328,8 +328,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Query
 
             try
             {
-                // Each of these checks reaches the outer catch. QueryResult keeps the previous
-                // run's object, so these errors are added to the old log.
+                // Each run starts from a fresh result, so an error of these checks, which reach
+                // the outer catch, is not added to the previous run's result and rows.
+                QueryResult = new EngineQueryResult();
+
                 if (string.IsNullOrWhiteSpace(EditorVM.Content))
                 {
                     throw new CarbonException("No Query provided!");
