@@ -151,8 +151,14 @@ public class ContentTests(HostFixture host)
         await admin.Update(editor, Values(("FirstName", "Ada"), ("SaveEntity", null)));
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
 
+        async Task<JArray> Pictures() => await Grid(admin, "EngineFileGridVM", new { start = 0, length = 50, draw = 1, filter = new[] { new { field = "Name", term = "Profile Picture", method = "Equals" } } });
+        var before = (await Pictures()).Count;
         await admin.Update(editor, Values(("SaveProfileImage", "data:image/png;base64,iVBORw0KGgo=")));
         Assert.Equal("User profile image successfully updated.", (string)edit["NotificationMessage"]);
+        await admin.Update(editor, Values(("SaveProfileImage", "data:image/jpeg;base64,/9j/4AA=")));
+        var pictures = await Pictures();
+        Assert.InRange(pictures.Count - before, 0, 1);
+        Assert.Equal("image/jpeg", (string)pictures.Single(x => (string)x["Guid"] == (string)edit["UserProfileImageFileGuid"])["MimeType"]);
         await admin.Update(editor, Values(("SaveCoverImage", "a picture, but not a data URL")));
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Equal("Cover image has not been set!", (string)edit["NotificationMessage"]);

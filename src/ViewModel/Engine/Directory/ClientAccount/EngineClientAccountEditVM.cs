@@ -572,6 +572,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                         var content = Convert
                             .FromBase64String(System.Text.RegularExpressions.Regex.Match(value, @"data:image/(?<type>.+?),(?<data>.+)").Groups["data"]
                             .Value);
+                        var mimeType = "image/" + System.Text.RegularExpressions.Regex.Match(value, @"data:image/(?<type>[^;,]+)").Groups["type"].Value;
 
                         //Check if file exists
                         if (file == null)
@@ -581,10 +582,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
 
                             //Set properties
                             file.ComponentGuid = Components.Constants.CarbonComponents.DefaultFileComponentGuid;
-                            // The MIME type is always recorded as image/png, whatever image type
-                            // the data URL declared; the captured type group is never read.
                             file.Name = "Profile Picture";
-                            file.MimeType = "image/png";
+                            file.MimeType = mimeType;
                             file.Content = content;
                             file.ContentSize = content.Length;
 
@@ -594,6 +593,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                         else
                         {
                             //Update entry
+                            file.MimeType = mimeType;
                             file.Content = content;
                             file.ContentSize = content.Length;
 
@@ -606,6 +606,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
 
                         //Update profile entry
                         Entity.ProfileImageFileGUID = file.Guid.ToString();
+                        UserProfileImageFileGuid = file.Guid;
 
                         //Get repo
                         var clientAccountRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
@@ -676,6 +677,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                         var content = Convert
                             .FromBase64String(System.Text.RegularExpressions.Regex.Match(value, @"data:image/(?<type>.+?),(?<data>.+)").Groups["data"]
                             .Value);
+                        var mimeType = "image/" + System.Text.RegularExpressions.Regex.Match(value, @"data:image/(?<type>[^;,]+)").Groups["type"].Value;
 
                         //Check if file exists
                         if (file == null)
@@ -685,10 +687,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
 
                             //Set properties
                             file.ComponentGuid = Components.Constants.CarbonComponents.DefaultFileComponentGuid;
-                            // The MIME type is always recorded as image/png, whatever image type
-                            // the data URL declared.
                             file.Name = "Cover Picture";
-                            file.MimeType = "image/png";
+                            file.MimeType = mimeType;
                             file.Content = content;
                             file.ContentSize = content.Length;
 
@@ -698,6 +698,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
                         else
                         {
                             //Update entry
+                            file.MimeType = mimeType;
                             file.Content = content;
                             file.ContentSize = content.Length;
 
@@ -710,6 +711,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
 
                         //Update profile entry
                         Entity.ProfileCoverImageFileGUID = file.Guid.ToString();
+                        UserCoverImageFileGuid = file.Guid;
 
                         //Get repo
                         var clientAccountRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
