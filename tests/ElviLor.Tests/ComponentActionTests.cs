@@ -1,9 +1,31 @@
+using ElviLor.Abstractions.Managers;
+using ElviLor.Components.DataSource;
+using ElviLor.Components.DatabaseConnection;
+using ElviLor.Components.Report;
+using ElviLor.Data;
+using ElviLor.Data.Directory.Entities;
+using ElviLor.Features.Directory;
+using ElviLor.Managers.Engine;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static ElviLor.Tests.Screen;
 
 namespace ElviLor.Tests;
+
+/// <summary>A second report component: one row that names the report it ran for.</summary>
+public class NamingReport : IReportComponent
+{
+    private IReport _report;
+
+    public IDictionary<string, object> Arguments { private get; set; }
+
+    public IReport Entity { set => _report = value; }
+
+    public ReportSchemaModel GetSchema(ReportDataContext context) => new() { Tables = { new ReportSchemaTable { Name = "Names", Columns = { new ReportSchemaColumn { Name = "Report" } } } } };
+
+    public void Execute(ReportDataContext context) => context.Result.Data.Rows.Add(new DynamicRecord { ["Report"] = _report.Name });
+}
 
 /// <summary>What components do: test a data source and a connection, run queries, work on documents.</summary>
 [Collection("host")]
@@ -14,12 +36,12 @@ public class ComponentActionTests(HostFixture host) : IDisposable
     public void Dispose() => File.Delete(_database);
 
     /// <summary>A small database for the components to work on.</summary>
-    private string SalesDatabase()
+    private string SalesDatabase(string moreSql = "")
     {
         using var connection = new SqliteConnection($"Data Source={_database}");
         connection.Open();
         using var command = connection.CreateCommand();
-        command.CommandText = "CREATE TABLE Sales (Region TEXT, Amount INTEGER); INSERT INTO Sales VALUES ('North', 10), ('South', 20), ('East', 30);";
+        command.CommandText = "CREATE TABLE Sales (Region TEXT, Amount INTEGER); INSERT INTO Sales VALUES ('North', 10), ('South', 20), ('East', 30);" + moreSql;
         command.ExecuteNonQuery();
         SqliteConnection.ClearAllPools();
         return $"Data Source={_database}";
@@ -38,10 +60,36 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         return edit;
     }
 
+    /// <summary>A database connection to the sales database and a tabular report of its Sales table, with the schema fetched: the editor.</summary>
+    private async Task<JObject> AddSalesReport(VmClient admin, string name, string moreSql = "")
+    {
+        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", name), ("ConnectionString", SalesDatabase(moreSql))));
+        var edit = await AddWithComponent(admin, "EngineReportEditVM", "Tabular Report", Values(("Name", name),
+            ("ParameterGroups.0.Parameters.0.Value", await KeyOf(admin, "EngineDatabaseConnectionLookupVM", name)), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
+        await admin.Update("EngineReportEditVM", Values(("GetSchema", true)));
+        return edit;
+    }
+
+    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
+        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
+
+    /// <summary>Registers a component of that type and class, once.</summary>
+    private static void Register(string name, Type type, string className)
+    {
+        using var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
+        if (context.ComponentRepository.Any(x => x.Name == name))
+            return;
+        var component = (ElviLor.Data.Directory.Model.Component)context.ComponentRepository.Create();
+        (component.Name, component.DisplayName, component.ComponentType, component.ClassName) = (name, name, type.FullName, className);
+        context.ComponentRepository.Add(component);
+        context.ComponentRepository.Save();
+    }
+
     [Fact]
     public async Task TestADatabaseConnection()
     {
         await using var admin = await host.Connect();
+        Register("Missing Database", typeof(IDatabaseConnectionComponent), "ElviLor.Components.MissingDatabase, ElviLor.Core");
         const string editor = "EngineDatabaseConnectionEditVM";
         var edit = await AddWithComponent(admin, editor, "SQLite Database", Values(("Name", "Sales"), ("ConnectionString", SalesDatabase())));
         await admin.Update(editor, Values(("TestConnection", true)));
@@ -50,12 +98,20 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         await admin.Update(editor, Values(("ConnectionString", "Data Source=/no/such/folder/sales.db"), ("TestConnection", true)));
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.StartsWith("Errors: ", (string)edit["NotificationMessage"]);
+
+        await AddWithComponent(admin, editor, "Missing Database", Values(("Name", "Sales elsewhere")));
+        await admin.Update(editor, Values(("TestConnection", true)));
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Contains("cannot be loaded", (string)edit["NotificationMessage"]);
+        await admin.Command(editor, "DeleteEntity");
+        Assert.Equal("Database Connection removed successfully.", (string)edit["NotificationMessage"]);
     }
 
     [Fact]
     public async Task TestADataSource()
     {
         await using var admin = await host.Connect();
+        Register("Not A Data Source", typeof(IDataSourceComponent), typeof(DatabaseConnectionComponent).AssemblyQualifiedName);
         const string editor = "EngineDataSourceEditVM";
         var edit = await admin.Request(editor);
         await AddWithComponent(admin, editor, "SQLite Data Source", Values(("Name", "Sales feed"), ("ParameterGroups.0.Parameters.0.Value", SalesDatabase())));
@@ -66,6 +122,13 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         await admin.Command(editor, "SaveEntity");
         await admin.Update(editor, Values(("TestDataSource", true)));
         Assert.StartsWith("Errors: ", (string)edit["NotificationMessage"]);
+
+        await AddWithComponent(admin, editor, "Not A Data Source", Values(("Name", "Sales by mistake")));
+        await admin.Update(editor, Values(("TestDataSource", true)));
+        Assert.False((bool)edit["ChangeSuccess"]);
+        Assert.Equal("Unable to active Component for 'Sales by mistake'", (string)edit["NotificationMessage"]);
+        await admin.Command(editor, "DeleteEntity");
+        Assert.Equal("Data Source removed successfully.", (string)edit["NotificationMessage"]);
     }
 
     /// <summary>Runs the SQL of the query editor on the database connection and waits for the run to end.</summary>
@@ -99,6 +162,11 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Equal(new[] { "Region", "Amount" }, result["Columns"].Select(x => (string)x["title"]));
         Assert.All(result["Columns"], x => Assert.True((bool?)x["orderable"]));
         Assert.Equal(new[] { "South", "East" }, result["Items"].Select(x => (string)x["Region"]));
+
+        await admin.Update(editor, Values(("EditorVM.Content", ""), ("ExecuteQuery", true)));
+        result = (JObject)(await admin.WaitFor(editor, x => x["QueryResult"]["Log"].Any(l => (string)l["Message"] == "No Query provided!")))["QueryResult"];
+        Assert.Single(result["Log"]);
+        Assert.Empty(result["Items"]);
 
         result = await Run(admin, "SELECT Amount FROM Nowhere");
         Assert.True((bool)result["IsError"]);
@@ -141,19 +209,16 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Contains("Unexpected character", (string)Editor()["StatusText"]);
         await admin.Update(editor, Values(("ExecuteCommand", "NoSuchCommand")));
         Assert.Equal("Unable to find method NoSuchCommand on component.", (string)Editor()["StatusText"]);
+        await admin.Update(editor, Values(("ExecuteCommand", "Compile")));
+        Assert.Contains("Unexpected character", (string)Editor()["StatusText"]);
     }
 
     [Fact]
     public async Task DesignAndRunAReport()
     {
         await using var admin = await host.Connect();
-        await AddWithComponent(admin, "EngineDatabaseConnectionEditVM", "SQLite Database", Values(("Name", "Sales for reports"), ("ConnectionString", SalesDatabase())));
-        var connection = (string)(await admin.Request("EngineDatabaseConnectionLookupVM"))["Items"].Single(x => (string)x["Value"] == "Sales for reports")["Key"];
         const string editor = "EngineReportEditVM";
-        var edit = await AddWithComponent(admin, editor, "Tabular Report", Values(("Name", "Sales by region"),
-            ("ParameterGroups.0.Parameters.0.Value", connection), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
-
-        await admin.Update(editor, Values(("GetSchema", true)));
+        var edit = await AddSalesReport(admin, "Sales by region");
         var fields = (JArray)edit["ReportEditorVM"]["ChooseFields"];
         Assert.Equal(new[] { "Region", "Amount" }, fields.Select(x => (string)x["fieldName"]));
         fields[1]["isFilterable"] = true;
@@ -181,5 +246,62 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         var opened = await admin.Request(viewer + "$opened", new { SelectedGuid = report });
         Assert.Equal(3, (int)opened["ReportResult"]["Pager"]["TotalRecords"]);
         Assert.NotEmpty(opened["Filters"]);
+    }
+
+    [Fact]
+    public async Task EachReportKeepsItsOptionsAndRunsThroughItsOwnComponent()
+    {
+        await using var admin = await host.Connect();
+        Register("Naming Report", typeof(IReportComponent), typeof(NamingReport).AssemblyQualifiedName);
+        const string editor = "EngineReportEditVM";
+        var edit = await AddSalesReport(admin, "Sales by area");
+        var area = edit["ReportEditorVM"]["ChooseFields"][0].DeepClone();
+        area["fieldName"] = "Area";
+        await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = new JArray(area) }.ToString()), ("ReportEditorVM.IncludeSubTotal", true)));
+        await admin.Command(editor, "SaveEntity");
+        var sales = await KeyOf(admin, "EngineReportLookupVM", "Sales by area");
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", sales), ("GetSchema", true)));
+        Assert.True((bool)edit["ReportEditorVM"]["IncludeSubTotal"]);
+        Assert.Equal("Region", (string)edit["ReportEditorVM"]["SelectedFields"][0]["fieldDbName"]);
+
+        await AddWithComponent(admin, editor, "Naming Report", Values(("Name", "Report names")));
+        await admin.Update(editor, Values(("GetSchema", true)));
+        await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = edit["ReportEditorVM"]["ChooseFields"] }.ToString())));
+        await admin.Command(editor, "SaveEntity");
+
+        const string viewer = "EngineReportViewerVM";
+        var view = await admin.Request(viewer);
+        await admin.Update(viewer, Values(("SelectedGuid", sales)));
+        Assert.Equal("North", (string)view["ReportResult"]["Data"]["Rows"][0]["Region"]);
+        await admin.Update(viewer, Values(("SelectedGuid", await KeyOf(admin, "EngineReportLookupVM", "Report names"))));
+        Assert.Equal("Report names", (string)view["ReportResult"]["Data"]["Rows"].Single()["Report"]);
+    }
+
+    [Fact]
+    public async Task TheReportViewerRunsOrAndEveryOperatorTheDesignerOffers()
+    {
+        await using var admin = await host.Connect();
+        var edit = await AddSalesReport(admin, "Sales filtered", "INSERT INTO Sales VALUES (NULL, 40);");
+        var fields = (JArray)edit["ReportEditorVM"]["ChooseFields"];
+        foreach (var field in fields)
+            field["isFilterable"] = true;
+        await admin.Update("EngineReportEditVM", Values(("UpdateReportVM", new JObject { ["SelectedFields"] = fields }.ToString())));
+        await admin.Command("EngineReportEditVM", "SaveEntity");
+
+        const string viewer = "EngineReportViewerVM";
+        var view = await admin.Request(viewer);
+        await admin.Update(viewer, Values(("SelectedGuid", await KeyOf(admin, "EngineReportLookupVM", "Sales filtered"))));
+        string Regions() => string.Join(",", view["ReportResult"]["Data"]["Rows"].Select(x => (string)x["Region"] ?? "blank"));
+        await admin.Update(viewer, Values(("Filters.0.Value", "North"), ("Filters.1.AndOr", " OR "), ("Filters.1.FieldOperator", ">="), ("Filters.1.Value", "30"), ("RunReport", true)));
+        Assert.Equal("North,East,blank", Regions());
+
+        await admin.Update(viewer, Values(("Filters.1.Value", "")));
+        foreach (var (op, value, regions) in new[] { ("not equal", "North", "South,East"), ("not like", "S%", "North,East"), ("in", "North, East", "North,East"),
+            ("is blank", "", "blank"), ("is not blank", "", "North,South,East") })
+        {
+            await admin.Update(viewer, Values(("Filters.0.FieldOperator", op), ("Filters.0.Value", value), ("RunReport", true)));
+            Assert.Equal(regions, Regions());
+        }
     }
 }

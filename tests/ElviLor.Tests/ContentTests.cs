@@ -1,4 +1,6 @@
 using ElviLor.Abstractions.Managers;
+using ElviLor.Abstractions.Types;
+using ElviLor.Data.Directory;
 using ElviLor.Features.Directory;
 using ElviLor.Managers.Engine;
 using Newtonsoft.Json.Linq;
@@ -61,6 +63,48 @@ public class ContentTests(HostFixture host)
         }
     }
 
+    private static IDirectoryDbContext Directory() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
+
+    /// <summary>As a user in Tokyo: a blog stored without a parent, a post without a blog, a post's publish date across saves.</summary>
+    [Fact]
+    public async Task BlogsAndPostsShowTheirOwnParentBlogAndPublishDate()
+    {
+        await using (var admin = await host.Connect())
+            await SecurityTests.AddUser(admin, "tokyo-editor", "User-Pass-1", "User");
+        await using var user = await host.Connect("tokyo-editor", "User-Pass-1");
+        await user.Request("UserAccountVM");
+        await user.Update("UserAccountVM", Values(("TimezoneGuid", await KeyOf(user, "EngineTimeZoneLookupVM", "(UTC+09:00) Osaka, Sapporo, Tokyo")), ("GenderType", "Female"), ("SaveInfoButton", true)));
+
+        const string blog = "EngineBlogMasterVM.EngineBlogEditVM", post = "EnginePostMasterVM.EnginePostEditVM";
+        await user.Request("EngineBlogMasterVM");
+        string news;
+        using (var context = Directory())
+        {
+            var created = context.BlogRepository.Create();
+            created.Name = "Tokyo news";
+            context.BlogRepository.Add(created);
+            context.BlogRepository.Save();
+            news = created.Guid.ToString();
+        }
+        var blogEdit = await Screen.Add(user, blog, Values(("Name", "Tokyo sports"), ("ParentBlogGuid", news)));
+        await user.Update(blog, Values(("SelectedGuid", news)));
+        Assert.Equal(GuidString.Empty.ToString(), (string)blogEdit["ParentBlogGuid"]);
+
+        await user.Request("EnginePostMasterVM");
+        var edit = await Screen.Add(user, post, Values(("Name", "Tokyo launch"), ("BlogGuid", news)));
+        var published = (DateTime)edit["PubishedDate"];
+        await Screen.Add(user, post, Values(("Name", "Tokyo aside"), ("BlogGuid", null)));
+        var aside = await KeyOf(user, "EnginePostLookupVM", "Tokyo aside");
+        await user.Update(post, Values(("SelectedGuid", await KeyOf(user, "EnginePostLookupVM", "Tokyo launch"))));
+        Assert.Equal(published, (DateTime)edit["PubishedDate"]);
+        await user.Update(post, Values(("SelectedGuid", aside)));
+        await user.Command(post, "SaveEntity");
+        using (var context = Directory())
+            Assert.Null(context.PostRepository.Find(new GuidString(aside)).BlogGuid);
+        await user.Command(post, "DeleteEntity");
+        Assert.Equal("Post removed successfully.", (string)edit["NotificationMessage"]);
+    }
+
     [Fact]
     public async Task CurateAMediaCollection()
     {
@@ -72,8 +116,11 @@ public class ContentTests(HostFixture host)
         await admin.Update(collection, Values(("SelectedGuid", holiday)));
         var items = await admin.Request(editor);
         await admin.Update(editor, Values(("FileGuids", new[] { StoreFile("beach.png"), StoreFile("hills.png") })));
-        await admin.Update(collection, Values(("SaveItems", true), ("Refresh", true)));
+        await admin.Update(collection, Values(("SaveItems", true)));
+        await admin.Update(collection, Values(("SaveItems", true)));
         await admin.Request(editor);
+        Assert.True((bool)items["HasItems"]);
+        Assert.Empty(items["FileGuids"]);
         Assert.Equal(new[] { "beach.png", "hills.png" }, items["Items"].Select(x => (string)x["Name"]).OrderBy(x => x));
         Assert.All(items["Items"], x => Assert.Equal(holiday, (string)x["MediaCollectionGUID"]));
 
@@ -120,8 +167,14 @@ public class ContentTests(HostFixture host)
         await admin.Update(editor, Values(("FirstName", "Ada"), ("SaveEntity", null)));
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
 
+        async Task<JArray> Pictures() => await Grid(admin, "EngineFileGridVM", new { start = 0, length = 50, draw = 1, filter = new[] { new { field = "Name", term = "Profile Picture", method = "Equals" } } });
+        var before = (await Pictures()).Count;
         await admin.Update(editor, Values(("SaveProfileImage", "data:image/png;base64,iVBORw0KGgo=")));
         Assert.Equal("User profile image successfully updated.", (string)edit["NotificationMessage"]);
+        await admin.Update(editor, Values(("SaveProfileImage", "data:image/jpeg;base64,/9j/4AA=")));
+        var pictures = await Pictures();
+        Assert.InRange(pictures.Count - before, 0, 1);
+        Assert.Equal("image/jpeg", (string)pictures.Single(x => (string)x["Guid"] == (string)edit["UserProfileImageFileGuid"])["MimeType"]);
         await admin.Update(editor, Values(("SaveCoverImage", "a picture, but not a data URL")));
         Assert.False((bool)edit["ChangeSuccess"]);
         Assert.Equal("Cover image has not been set!", (string)edit["NotificationMessage"]);

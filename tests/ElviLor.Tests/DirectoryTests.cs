@@ -69,6 +69,22 @@ public class DirectoryTests(HostFixture host)
         Assert.Equal(JTokenType.Null, opened["EffectiveToDate"].Type);
     }
 
+    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
+        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
+
+    [Fact]
+    public async Task AnIdentityWithoutAProviderHasNone()
+    {
+        await using var admin = await host.Connect();
+        await Add(admin, "EngineIdentityProviderEditVM", Values(("Name", "Staff directory")));
+        const string editor = "EngineIdentityEditVM";
+        var edit = await Add(admin, editor, Values(("Name", "Staff login"), ("IdentityProviderGuid", await KeyOf(admin, "EngineIdentityProviderLookupVM", "Staff directory"))));
+        await Add(admin, editor, Values(("Name", "Local login")));
+        await admin.Update(editor, Values(("SelectedGuid", await KeyOf(admin, "EngineIdentityLookupVM", "Staff login"))));
+        await admin.Update(editor, Values(("SelectedGuid", await KeyOf(admin, "EngineIdentityLookupVM", "Local login"))));
+        Assert.Equal(Guid.Empty.ToString(), (string)edit["IdentityProviderGuid"]);
+    }
+
     /// <summary>How many records a list or grid screen shows.</summary>
     private static async Task<int> Count(VmClient admin, string screen)
     {
@@ -130,11 +146,19 @@ public class DirectoryTests(HostFixture host)
         await admin.Command(tag, "DeleteEntity");
         Assert.Equal(new[] { "Crimson" }, Tags(state["TreeVM"]["Data"]).Select(x => x.Path));
 
+        // Dropped before or after a sibling, a tag goes between it and the next, and the others make room.
+        foreach (var name in new[] { "Blue", "Green" })
+            await admin.Update(set, Values(("AddTagName", name), ("AddTag", true)));
+        await admin.Update(set, Values(("DragDropTag", new { SourceTagGuid = Guid("Green"), DestinationTagGuid = Guid("Crimson"), DropPosition = "after" })));
+        Assert.Equal(new[] { "Crimson", "Green", "Blue" }, Tags((await admin.Request(set + ".EngineTagTreeVM"))["Data"]).Select(x => x.Path));
+        await admin.Update(set, Values(("DragDropTag", new { SourceTagGuid = Guid("Crimson"), DestinationTagGuid = Guid("Blue"), DropPosition = "before" })));
+        Assert.Equal(new[] { "Green", "Crimson", "Blue" }, Tags((await admin.Request(set + ".EngineTagTreeVM"))["Data"]).Select(x => x.Path));
+
         // A new tag is refused only when its name is taken.
         foreach (var saved in new[] { true, false })
         {
             await admin.Command(tag, "AddEntity");
-            await admin.Update(tag, Values(("Name", "Green")));
+            await admin.Update(tag, Values(("Name", "Yellow")));
             await admin.Command(tag, "SaveEntity");
             Assert.Equal(saved, (bool)admin[tag]["ChangeSuccess"]);
         }
