@@ -70,9 +70,6 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         return edit;
     }
 
-    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
-        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
-
     /// <summary>Registers a component of that type and class, once.</summary>
     private static void Register(string name, Type type, string className)
     {

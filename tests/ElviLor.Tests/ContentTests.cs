@@ -26,9 +26,6 @@ public class ContentTests(HostFixture host)
         return file.Guid.ToString();
     }
 
-    private static async Task<string> KeyOf(VmClient client, string lookup, string value) =>
-        (string)(await client.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
-
     [Fact]
     public async Task ManageBlogsAndPosts()
     {

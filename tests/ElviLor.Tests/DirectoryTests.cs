@@ -69,9 +69,6 @@ public class DirectoryTests(HostFixture host)
         Assert.Equal(JTokenType.Null, opened["EffectiveToDate"].Type);
     }
 
-    private static async Task<string> KeyOf(VmClient admin, string lookup, string value) =>
-        (string)(await admin.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
-
     [Fact]
     public async Task AnIdentityWithoutAProviderHasNone()
     {

@@ -108,6 +108,10 @@ public static class Screen
 {
     public static Dictionary<string, object> Values(params (string, object)[] values) => values.ToDictionary(x => x.Item1, x => x.Item2);
 
+    /// <summary>The key of the item a lookup shows with this value.</summary>
+    public static async Task<string> KeyOf(VmClient client, string lookup, string value) =>
+        (string)(await client.Request(lookup))["Items"].Single(x => (string)x["Value"] == value)["Key"];
+
     /// <summary>A page of a DataTables grid: its rows after the page request.</summary>
     public static async Task<JArray> Grid(VmClient client, string grid, object pageInfo)
     {
