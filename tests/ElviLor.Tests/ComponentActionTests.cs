@@ -253,7 +253,7 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         const string editor = "EngineReportEditVM";
         var edit = await AddSalesReport(admin, "Sales by area");
         var area = edit["ReportEditorVM"]["ChooseFields"][0].DeepClone();
-        area["fieldName"] = "Area";
+        (area["fieldName"], area["isFilterable"]) = ("Area", true);
         await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = new JArray(area) }.ToString()), ("ReportEditorVM.IncludeSubTotal", true)));
         await admin.Command(editor, "SaveEntity");
         var sales = await KeyOf(admin, "EngineReportLookupVM", "Sales by area");
@@ -270,7 +270,9 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         const string viewer = "EngineReportViewerVM";
         var view = await admin.Request(viewer);
         await admin.Update(viewer, Values(("SelectedGuid", sales)));
-        Assert.Equal("North", (string)view["ReportResult"]["Data"]["Rows"][0]["Region"]);
+        Assert.Equal("North", (string)view["ReportResult"]["Data"]["Rows"][0]["Area"]);
+        await admin.Update(viewer, Values(("Filters.0.Value", "South"), ("RunReport", true)));
+        Assert.Equal("South", (string)view["ReportResult"]["Data"]["Rows"].Single()["Area"]);
         await admin.Update(viewer, Values(("SelectedGuid", await KeyOf(admin, "EngineReportLookupVM", "Report names"))));
         Assert.Equal("Report names", (string)view["ReportResult"]["Data"]["Rows"].Single()["Report"]);
     }

@@ -62,7 +62,8 @@ public class TabularReportComponent : IReportComponent
             where.Add(where.Count == 0 ? test : $"{("or".Equals(rule.Condition?.Trim(), StringComparison.OrdinalIgnoreCase) ? "OR" : "AND")} {test}");
         }
         var filter = where.Count == 0 ? "" : " WHERE " + string.Join(" ", where);
-        var selected = context.Result.Data.Columns.OrderBy(x => x.FieldOrder).Select(x => Column(x.SqlField ?? x.ColumnName)).ToList();
+        var ordered = context.Result.Data.Columns.OrderBy(x => x.FieldOrder).ToList();
+        var selected = ordered.Select(x => Column(x.SqlField ?? x.ColumnName)).ToList();
 
         command.CommandText = $"SELECT count(*) FROM \"{table}\"{filter}";
         var pager = context.Result.Pager;
@@ -76,7 +77,7 @@ public class TabularReportComponent : IReportComponent
         {
             var row = new DynamicRecord();
             for (var i = 0; i < reader.FieldCount; i++)
-                row[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                row[selected.Count == 0 ? reader.GetName(i) : ordered[i].ColumnName] = reader.IsDBNull(i) ? null : reader.GetValue(i);
             context.Result.Data.Rows.Add(row);
         }
     }

@@ -160,7 +160,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                                     TableName = "Report",
                                     FieldName = report.ColumnName,
                                     FieldTitle = report.ColumnTitle,
-                                    FieldDbName = report.ColumnName,
+                                    FieldDbName = report.SqlField,
                                     FieldOrder = report.FieldOrder,
                                     IsFilterable = report.IsFilterable,
                                     FieldType = report.DataType,
