@@ -261,6 +261,26 @@ public class SchedulerTests(HostFixture host)
     }
 
     [Fact]
+    public async Task ARunWhoseFileWasRemovedOpens()
+    {
+        await using var admin = await host.Connect();
+        var job = await AddJob(admin, "Filed " + Guid.NewGuid(), "0 0 3 * * ?");
+        string run;
+        using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
+        {
+            var filed = (Data.Directory.Model.JobHistory)context.JobHistoryRepository.Create();
+            (filed.JobGuid, filed.Files) = (Abstractions.Types.GuidString.Parse(job), [Abstractions.Types.GuidString.Parse(ContentTests.StoreFile("kept.png")), Abstractions.Types.GuidString.NewGuid()]);
+            context.JobHistoryRepository.Add(filed);
+            context.JobHistoryRepository.Save();
+            run = filed.Guid.ToString();
+        }
+        await admin.Request("EngineJobHistoryMasterVM");
+        var edit = await admin.Request(Run, new { Guid = run });
+        Assert.StartsWith("Filed", (string)edit["JobName"]);
+        Assert.Equal("kept.png", (string)edit["Files"].Single()["Name"]);
+    }
+
+    [Fact]
     public async Task BrowseTheSystemLog()
     {
         var mark = Guid.NewGuid().ToString("N");

@@ -78,6 +78,21 @@ public class UserTests(HostFixture host)
         Assert.Empty((JArray)calendar["CalendarEvents"]);
     }
 
+    [Fact]
+    public async Task AChannelMessageWhoseFileWasRemoved()
+    {
+        await using var admin = await host.Connect();
+        const string channel = "EngineMessageChannelEditVM", editor = channel + ".EngineMessageChannelEditorVM";
+        await Screen.Add(admin, channel, Screen.Values(("Name", "Shared files")));
+        await admin.Update(channel, Screen.Values(("SelectedGuid", await Screen.KeyOf(admin, "EngineMessageChannelLookupVM", "Shared files"))));
+        var messages = await admin.Request(editor);
+        var file = ContentTests.StoreFile("shared.png");
+        foreach (var text in new[] { "First", "Again" })
+            await admin.Update(editor, Screen.Values(("Message", text), ("AttachmentFileGuids", new[] { file }), ("SendMessage", true)));
+        await admin.Update(editor, Screen.Values(("DeleteMessage", (string)messages["Items"][0]["Guid"]), ("Refresh", true)));
+        Assert.Empty(Assert.Single(messages["Items"])["Files"]);
+    }
+
     private const string NoteList = "EngineUserNoteMasterVM.EngineUserNoteListVM";
     private const string Note = "EngineUserNoteMasterVM.EngineUserNoteEditVM";
 

@@ -153,9 +153,9 @@ public class MessageChannelItemDTO : AuditableModel<IMessageChannelItem>
                 using var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
                 foreach (var file in FileGuids)
                 {
-                    // The found file, possibly null, goes straight to the file model constructor,
-                    // which dereferences it.
-                    Files.Add(new MessageChannelItemFileModel(context.FileRepository.Find(file)));
+                    // A file that is no longer there is left out.
+                    if (context.FileRepository.Find(file) is { } found)
+                        Files.Add(new MessageChannelItemFileModel(found));
                 }
             }
             

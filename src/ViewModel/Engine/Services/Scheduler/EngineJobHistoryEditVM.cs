@@ -503,11 +503,11 @@ public class EngineJobHistoryEditVM : EditableEntityVM<EngineJobHistoryEditVM, I
         {
             using (var context = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())
             {
-                // Every file key adds one model, whatever Find returns for it, so a key whose file
-                // is gone still adds an entry.
+                // A key whose file is gone adds no model; the key itself is kept.
                 foreach (var fileGuid in history.Files)
                 {
-                    Files.Add(new JobHistoryFileModel(context.FileRepository.Find(fileGuid)));
+                    if (context.FileRepository.Find(fileGuid) is { } file)
+                        Files.Add(new JobHistoryFileModel(file));
                     FileGuids.Add(fileGuid);
                 }
             }
