@@ -37,9 +37,9 @@ public class EngineUserGridVM : DataTablesGridVM<UserDTO, IUserAccount>
             string guidString = guid.ToString();
             var rec = ctx.FirstOrDefault(o => o.Id == guidString);
             if (rec != null) {
-                ctx.Remove(rec);
-                // Changes persist only after Save, so a removal is not kept without it.
-                ctx.Save();
+                // The identity feature deletes the account with its role links and its client
+                // account, as the user editor does.
+                ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Identity.Feature.IIdentityCarbonFeature>().DeleteUser(guid);
             }
         } catch (Exception) {
         }
