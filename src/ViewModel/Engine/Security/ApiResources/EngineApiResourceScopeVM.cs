@@ -55,6 +55,7 @@ public class EngineApiResourceScopeVM : BaseVM
             {
                 ctx.Remove(scope);
                 ctx.Save();
+                Stored();
                 _parentVM.ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() {Success = true, Message = "Scope deleted."});
             }
             
@@ -70,6 +71,8 @@ public class EngineApiResourceScopeVM : BaseVM
             IsEdit = false;
             UpdateVM();
         };
+        EditVM.OnAddSuccess += Stored;
+        EditVM.OnSaveSuccess += Stored;
         IsEdit = false;
         IsLoaded = true;
 
@@ -88,6 +91,12 @@ public class EngineApiResourceScopeVM : BaseVM
             UpdateVM();
         }
     }
+
+    /// <summary>
+    /// The editor's copy of the resource holds its scopes as they were read. It is read again, so
+    /// saving the resource does not write back scopes changed or deleted here since.
+    /// </summary>
+    private void Stored() => _parentVM.Entity = _parentVM.GetEntity(SelectedGuid) ?? _parentVM.Entity;
 
     public void UpdateVM()
     {
