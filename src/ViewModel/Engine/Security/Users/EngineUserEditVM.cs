@@ -262,6 +262,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                     cIdentity.RemoveRoleFromAccountByGuid(entity.Guid, roleId);
                 }
 
+                // The next save compares the form with the stored account, so it is read again.
+                Entity = GetEntity(entity.Guid);
                 ResetTracking(this);
 
                 Guid = this.Entity.Guid;
