@@ -95,6 +95,16 @@ public class SecurityResourceTests(HostFixture host)
     }
 
     [Fact]
+    public async Task AResourceSavedAfterItsScopesChangedKeepsThem()
+    {
+        await using var admin = await host.Connect();
+        await Screen.Add(admin, "EngineApiResourceEditVM", Screen.Values(("Name", "invoices"), ("DisplayName", "Invoices API")));
+        var scope = (await UsePanel(admin, "EngineApiResourceEditVM", "EngineApiResourceScopeVM", Screen.Values(("Name", "invoices.read"), ("Description", "Read invoices")),
+            Screen.Values(("Name", "invoices.write"), ("Description", "Write invoices")), Screen.Values(("Description", "Read all invoices")))).Single();
+        Assert.Equal(("invoices.read", "Read all invoices"), ((string)scope["Name"], (string)scope["Description"]));
+    }
+
+    [Fact]
     public async Task ManageClients()
     {
         await using var admin = await host.Connect();

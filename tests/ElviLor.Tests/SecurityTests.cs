@@ -85,6 +85,30 @@ public class SecurityTests(HostFixture host)
     }
 
     [Fact]
+    public async Task RemovingAUserFromTheGridRemovesItsRolesAndClientAccount()
+    {
+        await using var admin = await host.Connect();
+        var guid = (string)(await AddUser(admin, "heidi", "Heidi-Pass-1", "User"))["Guid"];
+        await admin.Request("EngineUserGridVM");
+        await admin.Update("EngineUserGridVM", Screen.Values(("Remove", guid)));
+        Assert.DoesNotContain("heidi", await Screen.GridValues(admin, "EngineClientAccountGridVM", "DisplayName"));
+        Assert.Empty(BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetUserRolesByAccountGuid(GuidString.Parse(guid)));
+    }
+
+    [Fact]
+    public async Task TheUserEditorSavesAgainInOneSession()
+    {
+        await using var admin = await host.Connect();
+        await AddUser(admin, "grace", "Grace-Pass-1", "User");
+        foreach (var value in new (string, object)[] { ("UserName", "gracie"), ("UserName", "grace"), ("AllowLogin", false), ("AllowLogin", true) })
+        {
+            await admin.Update(Users, Screen.Values(value));
+            await admin.Command(Users, "SaveEntity");
+        }
+        await (await host.Connect("grace", "Grace-Pass-1")).DisposeAsync();
+    }
+
+    [Fact]
     public async Task ADuplicateUserNameIsRefused()
     {
         await using var admin = await host.Connect();
