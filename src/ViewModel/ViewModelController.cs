@@ -85,13 +85,18 @@ public class ViewModelController : IDisposable
         return await Flush(start);
     }
 
-    /// <summary>Runs the setters of the properties the browser sent, then sends what they changed.</summary>
+    /// <summary>
+    /// Runs the setters of the properties the browser sent, then sends what they changed, also in its
+    /// masters (a lookup's choice reaches its editor's field through a binding).
+    /// </summary>
     public async Task<int> UpdateVM(string vmId, IDictionary<string, JToken> vmData)
     {
         var start = _sent;
         var vm = Find(vmId);
         Apply(vm, vmData);
         vm.PushUpdates();
+        for (var i = vmId.LastIndexOf('.'); i > 0; i = vmId.LastIndexOf('.', i - 1))
+            Resolve(vmId[..i]).PushUpdates();
         return await Flush(start);
     }
 

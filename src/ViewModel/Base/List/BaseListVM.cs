@@ -81,7 +81,24 @@ public abstract class BaseListVM<TKey, TItemType> : NotifiableVM<BaseListVM<TKey
     #endregion
 
     #region Properties
-    public TKey Key { get => Get<TKey>(); set => Set(value); }
+    /// <summary>
+    /// Setting the key (as an editor's binding does when it opens a record) rebuilds Items, so the
+    /// mark follows it, and shows its item as the selection.
+    /// </summary>
+    public TKey Key
+    {
+        get => Get<TKey>();
+        set
+        {
+            Set(value);
+
+            Items = GetItems();
+            Set(value, nameof(SelectedKey));
+            Value = GetItem(value)?.Value;
+
+            PushUpdates();
+        }
+    }
 
     /// <summary>
     /// A key not found in Items is still stored, but Key and Value keep their old values and

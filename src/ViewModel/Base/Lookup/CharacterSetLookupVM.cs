@@ -14,8 +14,8 @@ namespace ElviLor.Web.ViewModel.Base.Lookup
             IsPaged = false;
             IsLoaded = true;
             IsEnabled = true;
-            // The items are built once here, and IsLoaded is already true. PostLoad only sets
-            // Refresh and does not rebuild them.
+            // The items are built here, when Key is still null; setting Key or Refresh rebuilds
+            // them, which marks the entry of the current Key.
             Items = GetItems();
         }
 

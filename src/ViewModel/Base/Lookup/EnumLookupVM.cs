@@ -20,8 +20,8 @@ public class EnumLookupVM<TEnum> :
         IsLoaded = true;
         IsEnabled = true;
 
-        // Items are built once here, when Key is still null, so no entry is marked selected until
-        // a refresh rebuilds them.
+        // Items are built here, when Key is still null, so no entry is marked selected until
+        // setting Key or a refresh rebuilds them.
         Items = GetItems();
     }
 
