@@ -149,6 +149,14 @@ public class ComponentEditorTests(HostFixture host)
         await admin.Command(editor, "AddEntity");
         await admin.Update(editor, Values(("SelectedGuid", transform)));
         Assert.Equal(models, new[] { (string)edit["FromDataModelGuid"], (string)edit["ToDataModelGuid"] });
+
+        // Reopened later, its lookups show the stored choices, and a new choice reaches the editor at once.
+        await using var again = await host.Connect();
+        var reopened = await again.Request(editor, Values(("SelectedGuid", transform)));
+        var to = await again.Request(editor + ".ToDataModelLookupVM");
+        Assert.Equal((models[1], true), ((string)to["SelectedKey"], ((string)to["Value"]).StartsWith("Invoices")));
+        await again.Update(editor + ".ToDataModelLookupVM", Values(("SelectedKey", models[0])));
+        Assert.Equal(models[0], (string)reopened["ToDataModelGuid"]);
     }
 
     /// <summary>A component record keeps its own source, tenant and dates; a cleared form starts from fresh dates.</summary>

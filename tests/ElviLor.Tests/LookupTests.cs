@@ -58,6 +58,21 @@ public class LookupTests(HostFixture host)
         Assert.Equal(new[] { "utf-8" }, state["Items"].Where(x => (bool)x["IsSelected"]).Select(x => (string)x["Key"]));
     }
 
+    /// <summary>The mark follows the record the editor opens and the pick made in the shown lookup.</summary>
+    [Fact]
+    public async Task TheCharacterSetMarkFollowsTheRecordAndThePick()
+    {
+        await using var client = await host.Connect();
+        const string editor = "EngineDataModelEditVM", lookup = editor + ".CharacterSetLookupVM";
+        var ascii = (string)(await Screen.Add(client, editor, Screen.Values(("Name", $"Ascii {Guid.NewGuid():N}"), ("CharacterSet", "us-ascii"))))["Guid"];
+        var state = await client.Request(lookup);
+        await client.Update(lookup, Screen.Values(("SelectedKey", "utf-16")));
+        Assert.Equal(new[] { "utf-16" }, state["Items"].Where(x => (bool)x["IsSelected"]).Select(x => (string)x["Key"]));
+        Assert.Equal("utf-16", (string)client[editor]["CharacterSet"]);
+        await client.Update(editor, Screen.Values(("SelectedGuid", ascii)));
+        Assert.Equal(new[] { "us-ascii" }, state["Items"].Where(x => (bool)x["IsSelected"]).Select(x => (string)x["Key"]));
+    }
+
     [Fact]
     public async Task PickATimeZone()
     {
