@@ -12,7 +12,7 @@ public interface ISchedulerCarbonService : ICarbonService
 
     IDictionary<GuidString, JobScheduleDetails> ListScheduledJobs();
 
-    void ExecuteJobByGuid(GuidString jobGuid);
+    SchedulerResult ExecuteJobByGuid(GuidString jobGuid);
 
     SchedulerResult ScheduleJobByGuid(GuidString jobGuid);
 

@@ -18,8 +18,9 @@ namespace ElviLor.Services.Scheduler;
 /// The engine's job scheduler. While started, it checks every second: a job of the directory that
 /// is new, or whose cron expression or enabled flag changed, is scheduled on its cron expression
 /// (Cronos) while enabled and unscheduled while disabled, and a scheduled job whose time has come
-/// runs. A disabled job never runs. A run of a job that tracks history writes a row of job history,
-/// and only the job's newest HistoryKeepCount rows are kept.
+/// runs; a renamed job keeps its schedule under its new name. A disabled job never runs. A run of
+/// a job that tracks history writes a row of job history, and only the job's newest
+/// HistoryKeepCount rows are kept.
 /// </summary>
 public class SchedulerCarbonService : ISchedulerCarbonService
 {
@@ -73,7 +74,15 @@ public class SchedulerCarbonService : ISchedulerCarbonService
 
     public IDictionary<GuidString, JobScheduleDetails> ListScheduledJobs() => new Dictionary<GuidString, JobScheduleDetails>(_scheduled);
 
-    public void ExecuteJobByGuid(GuidString jobGuid) => Task.Run(() => Run(jobGuid, DateTime.UtcNow));
+    /// <summary>Runs an enabled job once, now; a missing or disabled job is refused, as the schedule never runs it.</summary>
+    public SchedulerResult ExecuteJobByGuid(GuidString jobGuid)
+    {
+        using (var context = _directory.GetContext())
+            if (context.JobRepository.Find(jobGuid) is var job && job?.EnabledFlag != true)
+                return new SchedulerResult { Result = ResultCode.Failure, ResultMessage = job == null ? "There is no such job." : "The job is disabled." };
+        Task.Run(() => Run(jobGuid, DateTime.UtcNow));
+        return new SchedulerResult { Result = ResultCode.Success };
+    }
 
     public SchedulerResult ScheduleJobByGuid(GuidString jobGuid)
     {
@@ -159,6 +168,9 @@ public class SchedulerCarbonService : ISchedulerCarbonService
                     else
                         CarbonLogger.LogError($"Job '{job.Name}' is not scheduled: '{job.CronExpression}' is not a valid cron expression.");
                 }
+                foreach (var job in jobs)
+                    if (_scheduled.TryGetValue(job.Guid, out var details))
+                        details.JobName = job.Name;
                 foreach (var gone in _scheduled.Keys.Where(x => jobs.All(j => j.Guid != x)))
                     _scheduled.TryRemove(gone, out _);
             }

@@ -456,14 +456,15 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
             get => null;
             set
             {
-                // When no scheduler service is available, nothing runs and the page is told so.
+                // When no scheduler service is available, or it refuses the job (a disabled one),
+                // nothing runs and the page is told so.
                 var service = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Services.Scheduler.ISchedulerCarbonService>();
-                service?.ExecuteJobByGuid(this.Guid);
+                var result = service?.ExecuteJobByGuid(this.Guid);
 
                 ViewModelItemChanged.Invoke(this, new Events.VMItemChangedEventArgs
                 {
-                    Success = service != null,
-                    Message = service != null ? $"Job has been run." : "Job has not been run: there is no scheduler."
+                    Success = result?.Result == ElviLor.Scheduler.ResultCode.Success,
+                    Message = service == null ? "Job has not been run: there is no scheduler." : result.Result == ElviLor.Scheduler.ResultCode.Success ? $"Job has been run." : result.ResultMessage
                 });
             }
         }

@@ -214,6 +214,7 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
                             SelectedItem.IsSelected = true;
                         }
                     }
+                    Changed(() => Items);
                     OnChanged();
 
                 }
@@ -373,6 +374,9 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
                 Changed(() => PushChanges);
             }
 
+            // A rebuilt page marks the selected run again.
+            foreach (var item in items)
+                item.IsSelected = item.Guid.Equals(SelectedGuid);
 
             return items;
         }

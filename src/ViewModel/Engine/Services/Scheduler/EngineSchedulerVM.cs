@@ -63,10 +63,20 @@ public class EngineSchedulerVM : NotifiableVM<EngineSchedulerVM>
         set => Set(value);
     }
     
+    /// <summary>
+    /// The master starts a new job on an empty selection; the same selection again, which Set
+    /// would pass over, still tells it, so a second new job in a row does not edit the saved one.
+    /// </summary>
     public string SelectedGuid
     {
         get => Get<string>();
-        set => Set(value);
+        set
+        {
+            if (value == SelectedGuid)
+                Changed(() => SelectedGuid);
+            else
+                Set(value);
+        }
     }
     
     /// <summary>
