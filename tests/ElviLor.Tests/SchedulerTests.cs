@@ -89,6 +89,9 @@ public class SchedulerTests(HostFixture host)
         var details = jobs["ScheduledJobs"].Single(j => (string)j["JobGuid"] == guid);
         Assert.Equal(3, ((DateTime)details["NextFireTime"]).Hour);
         Assert.Equal(5, details["NextFireTimes"].Count());
+        await admin.Update(Editor, Values(("Name", "Renamed " + guid)));
+        await admin.Command(Editor, "SaveEntity");
+        Assert.Contains((await admin.WaitFor(Jobs, x => x["ScheduledJobs"].Any(j => (string)j["JobName"] == "Renamed " + guid)))["ScheduledJobs"], j => (string)j["JobName"] == "Renamed " + guid);
 
         await admin.Update(Jobs, Values(("RunJob", guid)));
         var run = (await RunsOf(admin, guid)).First(x => (string)x["JobGuid"] == guid);
@@ -138,6 +141,7 @@ public class SchedulerTests(HostFixture host)
         await admin.Update(Editor, Values(("EnabledFlag", false)));
         await admin.Command(Editor, "SaveEntity");
         var before = (await Runs(x => x.All(r => (int)r["JobStatus"] > 2))).ToString();
+        Assert.Equal("The job is disabled.", (string)(await admin.Update(Editor, Values(("RunJob", guid))))["NotificationMessage"]);
         await admin.Update(Jobs, Values(("RunJob", guid)));
         await Task.Delay(1200);
         Assert.Equal(before, (await Runs(_ => true)).ToString());
@@ -171,6 +175,8 @@ public class SchedulerTests(HostFixture host)
         await admin.Update(Editor, Values(("Name", "Fresh " + Guid.NewGuid()), ("CronExpression", "0 0 3 * * ?")));
         await admin.Command(Editor, "SaveEntity");
         Assert.True((bool)edit["ChangeSuccess"], (string)edit["NotificationMessage"]);
+        await admin.Update(Jobs, Values(("SelectedGuid", "")));
+        Assert.Equal("New Job", (string)edit["Name"]);
 
         await admin.Request("SchedulerServiceVM");
         await admin.Update("SchedulerServiceVM", Values(("StopService", true)));
@@ -248,7 +254,8 @@ public class SchedulerTests(HostFixture host)
         await admin.Update(History, Values(("SelectedGuid", run)));
         Assert.Empty(edit["Files"]);
         Assert.Empty(edit["FileGuids"]);
-        Assert.True((bool)(await admin.Request(History))["Items"].Single(x => (string)x["Guid"] == run)["IsSelected"]);
+        Assert.True((bool)admin[History]["Items"].Single(x => (string)x["Guid"] == run)["IsSelected"]);
+        Assert.True((bool)(await admin.Update(History, Values(("Refresh", true))))["Items"].Single(x => (string)x["Guid"] == run)["IsSelected"]);
         Assert.True((bool)edit["SuccessFlag"], (string)edit["Exception"]);
         Assert.Equal(group, (string)edit["JobGroup"]);
         Assert.StartsWith("Browsed", (string)edit["JobName"]);
