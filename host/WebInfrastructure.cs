@@ -95,7 +95,8 @@ public static class WebInfrastructure
             o.SignInScheme = engine.AuthenticationType;
             o.Events = engine.AuthenticationNotifications;
             // Sign-out goes through its own event, where the first commit's handler adds the id_token_hint;
-            // the provider then sends the user back to the site's root (the default SignedOutRedirectUri).
+            // the provider then sends the user back to /account, which asks a signed-out browser to sign in again.
+            o.SignedOutRedirectUri = "/account";
             o.Events.OnRedirectToIdentityProviderForSignOut = context =>
             {
                 context.ProtocolMessage.RequestType = OpenIdConnectRequestType.Logout;

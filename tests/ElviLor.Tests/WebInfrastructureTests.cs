@@ -55,8 +55,7 @@ public class WebInfrastructureTests(HostFixture host)
         var logout = await browser.GetAsync("/account/logout");
         Assert.Contains("id_token_hint=", logout.Headers.Location.Query);
         var back = await browser.GetAsync((await provider.GetAsync(logout.Headers.Location)).Headers.Location);
-        Assert.Equal(host.Server.BaseAddress, back.Headers.Location);
-        Assert.Equal(HttpStatusCode.Redirect, (await browser.GetAsync("/account")).StatusCode);
+        Assert.Contains("/connect/authorize", (await browser.GetAsync(back.Headers.Location)).Headers.Location.AbsoluteUri);
     }
 
     [Fact]
