@@ -11,6 +11,8 @@ using ElviLor.Terminal.Protocols;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 
@@ -26,6 +28,10 @@ public sealed class TerminalServerStandIn : IAsyncDisposable
         var builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseUrls(url);
+        // It lives inside another program: that program keeps its Ctrl+C and SIGTERM, and a stop
+        // closes the open sessions at once instead of waiting for them to end.
+        builder.Services.AddSingleton<IHostLifetime, NoConsoleLifetime>();
+        builder.WebHost.UseShutdownTimeout(TimeSpan.Zero);
         _app = builder.Build();
         _app.UseWebSockets();
         _app.Map("/terminal", async context =>
@@ -102,5 +108,12 @@ public sealed class TerminalServerStandIn : IAsyncDisposable
     {
         await _app.StopAsync();
         await _app.DisposeAsync();
+    }
+
+    private sealed class NoConsoleLifetime : IHostLifetime
+    {
+        public Task WaitForStartAsync(CancellationToken cancellationToken) => Task.CompletedTask;
+
+        public Task StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
     }
 }

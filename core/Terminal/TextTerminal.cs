@@ -2,12 +2,14 @@ namespace ElviLor.Terminal;
 
 /// <summary>
 /// A terminal over a text reader and writer: each character read is a key ('\n' is Enter, '\b'
-/// Backspace, '\u0003' Ctrl+C); when no input is waiting ReadTerminalKey returns null after a short pause.
+/// Backspace, '\u0003' Ctrl+C). At the end of the input it types "exit" on a line of its own, as a shell ends
+/// at the end of its input; after that ReadTerminalKey returns null after a short pause.
 /// </summary>
 public class TextTerminal : ITerminal
 {
     private readonly TextReader _input;
     private readonly TextWriter _output;
+    private readonly TextReader _end = new StringReader("\nexit\n");
 
     public TextTerminal(TextReader input, TextWriter output)
     {
@@ -18,6 +20,7 @@ public class TextTerminal : ITerminal
     public TerminalKeyInfo ReadTerminalKey()
     {
         var read = _input.Read();
+        if (read < 0) read = _end.Read();
         if (read < 0)
         {
             Thread.Sleep(20);

@@ -1,5 +1,6 @@
 // The remote shell: starts the terminal stand-in and connects a WebSocketShell to it with the console
-// as its terminal. Each command typed runs on the stand-in with /bin/sh; "exit" or Ctrl+C ends it.
+// as its terminal. Each command typed runs on the stand-in with /bin/sh; "exit", Ctrl+C or the end of
+// the input ends it.
 using ElviLor.Shell;
 using ElviLor.Stubs;
 using ElviLor.Terminal;

@@ -166,7 +166,7 @@ namespace ElviLor.Web.WebSocket
             Task.Run((() => _ReceiveAsync(_cancellationTokenSource, _context)));
             while (!_cancellationTokenSource.Token.IsCancellationRequested)
             {
-                Thread.Sleep(2000);
+                _cancellationTokenSource.Token.WaitHandle.WaitOne(2000);
             }
         }
 
