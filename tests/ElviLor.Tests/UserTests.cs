@@ -240,11 +240,14 @@ public class UserTests(HostFixture host)
         foreach (var subject in new[] { "Hello", "Again" })
         {
             await user.Update(Sidebar, Screen.Values(("Compose", true)));
+            Assert.Equal("Compose", (string)user[Body]["HeaderText"]);
             await user.Update(Body, Screen.Values(("SelectedMessage.Subject", subject), ("SelectedMessage.Body", "Hi there"), ("SelectedMessage.ToUserGuids", new[] { to }),
                 ("SelectedMessage.MessageAttachmentGuids", new[] { file }), ("SendMessage", true)));
         }
         var notification = await notified.Task.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal(("Hello", "From messages-user"), (notification.Title, notification.Message));
+        // The sender's own copies are read.
+        Assert.Equal(0, (int)user[Sidebar]["Menu"].Single(x => (string)x["Text"] == "Sent")["UnreadCount"]);
 
         await other.Request("EngineMessagesMasterVM");
         var sidebar = await other.Request(Sidebar);
@@ -270,6 +273,7 @@ public class UserTests(HostFixture host)
         await other.Update(Body, Screen.Values(("PageLength", 1), ("NextPage", true)));
         Assert.Equal(1, (int)body["Page"]);
         await other.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][1]["Guid"])));
+        Assert.Equal("Sent", (string)body["HeaderText"]);
         Assert.Equal("Fwd: Hello", (string)Assert.Single((await other.Request(Body))["Messages"])["Subject"]);
     }
 }

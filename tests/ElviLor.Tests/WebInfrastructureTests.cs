@@ -150,6 +150,7 @@ public class WebInfrastructureTests(HostFixture host)
         var png = await Browser().GetAsync((string)items["Items"].Single(x => (string)x["Name"] == "upload-a.png")["Url"]);
         Assert.Equal("image/png", png.Content.Headers.ContentType.MediaType);
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, await png.Content.ReadAsByteArrayAsync());
+        Assert.Equal("4 B", (string)items["Items"].Single(x => (string)x["Name"] == "upload-a.png")["ContentSizeString"]);
         Assert.Contains(items["Items"], x => (string)x["Name"] == "upload-b.txt");
     }
 

@@ -12,7 +12,10 @@ public class File : ComponentRecord, IFile
 
     public byte[] Content { get; set; }
 
-    public long? ContentSize { get; set; }
+    private long? _contentSize;
+
+    /// <summary>The stored size; a file stored uncompressed is its original size too.</summary>
+    public long? ContentSize { get => _contentSize; set { _contentSize = value; if (CompressionType == CompressionType.None) OriginalContentSize = value; } }
 
     public string MimeType { get; set; }
 

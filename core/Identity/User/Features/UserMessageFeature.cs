@@ -42,7 +42,9 @@ public class UserMessageFeature : UserFeature, IUserMessageFeature
                     var message = new UserMessage
                     {
                         Subject = subject, Body = body, CreatedBy = sender, CreatedDate = SystemClock.UtcNow, FromUserAccountGuid = me, ToUserAccountGuid = to,
-                        MessageType = messageType, UserMessagePriority = priority, UserMessageFolder = folder, UserAccountGuid = owner
+                        MessageType = messageType, UserMessagePriority = priority, UserMessageFolder = folder, UserAccountGuid = owner,
+                        // The sender's own copy is read already.
+                        LastRead = folder == UserMessageFolder.Sent ? SystemClock.UtcNow : null
                     };
                     db.Add(message);
                     db.AddRange(files.Select(file => new UserMessageAttachment { UserMessageGuid = message.Guid, FileGuid = file.Guid, Name = file.Name }));

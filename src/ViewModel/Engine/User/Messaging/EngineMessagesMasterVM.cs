@@ -34,7 +34,7 @@ public class EngineMessagesMasterVM : NotifiableVM<EngineMessagesMasterVM>
                 // The message is cleared after the box is switched, so the list is shown instead
                 // of any message that was open.
                 _bodyVM.SelectedMessage = null;
-                PushUpdates();
+                _bodyVM.PushUpdates();
             }
             else if (e.PropertyName == nameof(EngineMessagesSidebarVM.MoveMessage))
             {
@@ -51,7 +51,7 @@ public class EngineMessagesMasterVM : NotifiableVM<EngineMessagesMasterVM>
                 _bodyVM.SelectedMessage = new UserMessageModel();
                 _bodyVM.NotificationMessage = null;
                 _bodyVM.HeaderText = "Compose";
-                PushUpdates();
+                _bodyVM.PushUpdates();
             }
         };
         _sidebarVM.ViewModelItemChanged += (sender, args) =>
