@@ -92,10 +92,11 @@ public sealed class VmClient : IAsyncDisposable
         return this[vmId];
     }
 
-    /// <summary>Waits until the view model's state, which work in the background pushes, meets the condition.</summary>
+    /// <summary>Waits until the view model's state, which work in the background pushes, meets the condition (read while no answer is merged into it).</summary>
     public async Task<JObject> WaitFor(string vmId, Func<JObject, bool> condition)
     {
-        for (var i = 0; i < 1000 && !condition(this[vmId]); i++)
+        bool Met() { var state = this[vmId]; lock (state) return condition(state); }
+        for (var i = 0; i < 1000 && !Met(); i++)
             await Task.Delay(10);
         return this[vmId];
     }
