@@ -20,6 +20,8 @@ public abstract class EntityDbContext : DbContext
     protected override void ConfigureConventions(ModelConfigurationBuilder builder)
     {
         builder.Properties<GuidString>().HaveConversion<GuidStringConverter>();
+        builder.Properties<DateTime>().HaveConversion<UtcDateTimeConverter>();
+        builder.Properties<DateTime?>().HaveConversion<UtcDateTimeConverter>();
         builder.Properties<Models.ReportModel.Report>().HaveConversion<JsonTextConverter<Models.ReportModel.Report>>();
         builder.Properties<IEnumerable<GuidString>>().HaveConversion<JsonTextConverter<IEnumerable<GuidString>>>();
         builder.Properties<IEnumerable<string>>().HaveConversion<JsonTextConverter<IEnumerable<string>>>();

@@ -239,8 +239,8 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
 	}
 	public DateTime? BirthDate
 	{
-		// Each read passes the stored value through ToUserDateTime. The setter stores the value as
-		// given.
+		// Shown in the user's time; a time the page sends without a zone is the user's, and
+		// UpdateEntity stores it back in UTC.
 		get => Get<DateTime?>(nameof(BirthDate)).ToUserDateTime();
 		set
 		{
@@ -480,7 +480,7 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
 			entity.FirstName = FirstName;
 			entity.MiddleName = MiddleName;
 			entity.LastName = LastName;
-			entity.BirthDate = BirthDate;
+			entity.BirthDate = BirthDate.FromUserDateTime();
 			entity.EmailAddress = EmailAddress;
 			entity.IsHTMLEMailFlag = IsHTMLEMailFlag;
 			entity.HasOptedOutOfEmailFlag = HasOptedOutOfEmailFlag;

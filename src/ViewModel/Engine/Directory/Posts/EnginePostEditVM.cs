@@ -62,8 +62,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
 
         public DateTime PubishedDate
         {
-            // Stored value is returned through ToUserDateTime on every read, so what callers see
-            // is the converted time, not the raw stored one.
+            // Shown in the user's time: a stored (UTC) value is converted, a time the page sent
+            // without a zone is the user's already; UpdateEntity stores it back in UTC.
             get => Get<DateTime>().ToUserDateTime();
             set => Set(value);
         }
@@ -247,6 +247,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
             entity.PostAuthorGuid = UserListVM.GetItems().FirstOrDefault().Key;
             entity.ExcerptMaxLength = 140;
             entity.MimeType = "text/html";
+            entity.PubishedDate = SystemClock.UtcNow;
 
             // A post that is not yet saved gets no parent choice, so the parent lookup is turned
             // off and the change is announced.

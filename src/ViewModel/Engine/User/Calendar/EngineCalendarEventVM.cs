@@ -527,9 +527,9 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
             set
             {
                 // An end at or before the start, or a null end, is ignored silently and the
-                // previous end is kept. StartDate must therefore be set first. Both are held in
-                // UTC, so the end is compared with the start as held, not as shown.
-                if (value > Get<DateTime?>(nameof(StartDate))) 
+                // previous end is kept. StartDate must therefore be set first. Both are compared
+                // as instants, whether given in the user's time or with a zone.
+                if (value.FromUserDateTime() > StartDate.FromUserDateTime()) 
                 {
                     Set<DateTime?>(value);
                 }
