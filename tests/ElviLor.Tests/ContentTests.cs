@@ -62,7 +62,8 @@ public class ContentTests(HostFixture host)
 
     private static IDirectoryDbContext Directory() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
 
-    /// <summary>As a user in Tokyo: a blog stored without a parent, a post without a blog, a post's publish date across saves.</summary>
+    /// <summary>As a user in Tokyo: a blog stored without a parent, a post without a blog, a post's publish date across saves
+    /// (a time without a zone is the user's, stored in UTC).</summary>
     [Fact]
     public async Task BlogsAndPostsShowTheirOwnParentBlogAndPublishDate()
     {
@@ -83,21 +84,28 @@ public class ContentTests(HostFixture host)
             context.BlogRepository.Save();
             news = created.Guid.ToString();
         }
-        var blogEdit = await Screen.Add(user, blog, Values(("Name", "Tokyo sports"), ("ParentBlogGuid", news)));
+        var blogEdit = await Screen.Add(user, blog, Values(("Name", "Tokyo sports"), ("ParentBlogGuid", news), ("EffectiveFromDate", "2026-06-01T10:00:00")));
+        using (var context = Directory())
+            Assert.Equal(new DateTime(2026, 6, 1, 1, 0, 0), context.BlogRepository.Find(new GuidString((string)blogEdit["Guid"])).EffectiveFromDate);
         await user.Update(blog, Values(("SelectedGuid", news)));
         Assert.Equal(GuidString.Empty.ToString(), (string)blogEdit["ParentBlogGuid"]);
 
         await user.Request("EnginePostMasterVM");
         var edit = await Screen.Add(user, post, Values(("Name", "Tokyo launch"), ("BlogGuid", news)));
         var published = (DateTime)edit["PubishedDate"];
-        await Screen.Add(user, post, Values(("Name", "Tokyo aside"), ("BlogGuid", null)));
+        Assert.InRange(DateTime.UtcNow.AddHours(9) - published, TimeSpan.Zero, TimeSpan.FromMinutes(1));
+        await Screen.Add(user, post, Values(("Name", "Tokyo aside"), ("BlogGuid", null), ("PubishedDate", "2026-06-01T10:00:00")));
         var aside = await KeyOf(user, "EnginePostLookupVM", "Tokyo aside");
         await user.Update(post, Values(("SelectedGuid", await KeyOf(user, "EnginePostLookupVM", "Tokyo launch"))));
         Assert.Equal(published, (DateTime)edit["PubishedDate"]);
-        await user.Update(post, Values(("SelectedGuid", aside)));
+        await user.Update(post, Values(("SelectedGuid", aside), ("PubishedDate", "2026-06-01T10:00:00")));
         await user.Command(post, "SaveEntity");
+        Assert.Equal(new DateTime(2026, 6, 1, 10, 0, 0), (DateTime)edit["PubishedDate"]);
         using (var context = Directory())
+        {
             Assert.Null(context.PostRepository.Find(new GuidString(aside)).BlogGuid);
+            Assert.Equal(new DateTime(2026, 6, 1, 1, 0, 0), context.PostRepository.Find(new GuidString(aside)).PubishedDate);
+        }
         await user.Command(post, "DeleteEntity");
         Assert.Equal("Post removed successfully.", (string)edit["NotificationMessage"]);
     }

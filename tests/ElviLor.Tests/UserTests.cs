@@ -57,11 +57,13 @@ public class UserTests(HostFixture host)
         var flight = Assert.Single((JArray)(await user.Request(Calendar))["CalendarEvents"]);
         Assert.Equal(new DateTime(2030, 3, 1, 10, 0, 0), (DateTime)flight["start"]);
         Assert.Equal(new DateTime(2030, 3, 1, 11, 0, 0), (DateTime)flight["end"]);
-        await user.Update(Event, Screen.Values(("Notes", "aisle"), ("SaveEvent", true)));
+        // Sent back as shown, without a zone: the user's time, kept.
+        await user.Update(Event, Screen.Values(("Notes", "aisle"), ("StartDate", "2030-03-01T10:00:00"), ("EndDate", "2030-03-01T11:00:00"), ("SaveEvent", true)));
+        Assert.Equal(new DateTime(2030, 3, 1, 10, 0, 0), (DateTime)Assert.Single((JArray)(await user.Request(Calendar))["CalendarEvents"])["start"]);
 
-        // Moved by dragging: the calendar sends the event back in the user's time.
+        // Moved by dragging: the calendar sends the event back in the user's time, or with a zone.
         var id = (string)flight["id"];
-        await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Flight\",\"start\":\"2030-03-02T10:00:00\",\"end\":\"2030-03-02T12:00:00\"}}")));
+        await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Flight\",\"start\":\"2030-03-02T01:00:00Z\",\"end\":\"2030-03-02T12:00:00\"}}")));
         await using (var again = await host.Connect("calendar-user", "User-Pass-1"))
         {
             await again.Request("EngineCalendarMasterVM");
@@ -138,10 +140,10 @@ public class UserTests(HostFixture host)
         await user.Command(TaskList, "SaveEntity");
         Assert.Equal("Task List 'Chores' already exists.", (string)user[TaskList]["NotificationMessage"]);
 
-        // Dates are given in UTC and shown in the user's time: 10:00 UTC is 19:00 the same day in Tokyo.
+        // Dates are given in the user's time or with a zone, and shown in the user's time: 20:00 in Tokyo and 10:00 UTC are both 1 May.
         await user.Update(TaskLists, Screen.Values(("Key", listGuid)));
         await user.Update(Tasks, Screen.Values(("NewTask", true)));
-        var tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Sweep"), ("SelectedTask.DueDate", "2030-05-01T10:00:00Z"),
+        var tasks = await user.Update(Tasks, Screen.Values(("SelectedTask.Name", "Sweep"), ("SelectedTask.DueDate", "2030-05-01T20:00:00"),
             ("SelectedTask.CompletedFlag", true), ("SelectedTask.CompletedDate", "2030-05-01T10:00:00Z"), ("SelectedTask.UpdateTask", true)));
         var task = Assert.Single(tasks["Items"]);
         Assert.Equal(("Sweep", "01/05/30", "01/05/30"), ((string)task["Name"], (string)task["DueDateString"], (string)task["CompletedDateString"]));
