@@ -40,8 +40,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         public DateTime VersionStartDate
         {
-            // Stored values are converted to the user's time only on read, so Set keeps whatever
-            // value the caller passes.
+            // Stored (UTC) values are shown in the user's time; a time set without a zone is the
+            // user's already and is shown as given.
             get => Get<DateTime>().ToUserDateTime();
             set => Set(value);
         }

@@ -46,8 +46,8 @@ public class EngineDeviceEditVM : BaseDirectoryComponentVM<EngineDeviceEditVM, I
 
 		public DateTime? StartedDate
 		{
-		    // Stored times are turned into the user's time zone when read; the setter stores the
-		    // value unchanged.
+		    // Stored (UTC) times are shown in the user's time zone; a time set without a zone is
+		    // the user's already and is shown as given.
 		    get => Get<DateTime?>( nameof( StartedDate ) ).ToUserDateTime();
 		    set => Set( value, nameof( StartedDate ) );
 		}
