@@ -78,8 +78,11 @@ public class SchedulerCarbonService : ISchedulerCarbonService
     public SchedulerResult ExecuteJobByGuid(GuidString jobGuid)
     {
         using (var context = _directory.GetContext())
-            if (context.JobRepository.Find(jobGuid) is var job && job?.EnabledFlag != true)
+        {
+            var job = context.JobRepository.Find(jobGuid);
+            if (job?.EnabledFlag != true)
                 return new SchedulerResult { Result = ResultCode.Failure, ResultMessage = job == null ? "There is no such job." : "The job is disabled." };
+        }
         Task.Run(() => Run(jobGuid, DateTime.UtcNow));
         return new SchedulerResult { Result = ResultCode.Success };
     }
