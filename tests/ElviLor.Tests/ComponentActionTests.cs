@@ -278,6 +278,33 @@ public class ComponentActionTests(HostFixture host) : IDisposable
     }
 
     [Fact]
+    public async Task PickingAnotherReportInAnOpenViewerAndEditorShowsItsOwnDesign()
+    {
+        await using var admin = await host.Connect();
+        const string editor = "EngineReportEditVM", viewer = "EngineReportViewerVM";
+        var edit = await AddSalesReport(admin, "Regions picked");
+        var fields = (JArray)edit["ReportEditorVM"]["ChooseFields"].DeepClone();
+        fields[0]["isFilterable"] = fields[1]["isFilterable"] = true;
+        await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = new JArray(fields[0]) }.ToString()), ("ReportEditorVM.IncludeSubTotal", true)));
+        await admin.Command(editor, "SaveEntity");
+        await AddWithComponent(admin, editor, "Tabular Report", Values(("Name", "Amounts picked"),
+            ("ParameterGroups.0.Parameters.0.Value", await KeyOf(admin, "EngineDatabaseConnectionLookupVM", "Regions picked")), ("ParameterGroups.0.Parameters.1.Value", "Sales")));
+        await admin.Update(editor, Values(("UpdateReportVM", new JObject { ["SelectedFields"] = new JArray(fields[1]) }.ToString())));
+        await admin.Command(editor, "SaveEntity");
+
+        var view = await admin.Request(viewer);
+        foreach (var (name, field, subTotal) in new[] { ("Regions picked", "Region", true), ("Amounts picked", "Amount", false) })
+        {
+            var report = await KeyOf(admin, "EngineReportLookupVM", name);
+            await admin.Update(viewer, Values(("SelectedGuid", report)));
+            await admin.Update(editor, Values(("SelectedGuid", report)));
+            Assert.Equal(field, (string)view["Filters"].Single()["Field"]["fieldName"]);
+            Assert.Equal(field, (string)edit["ReportEditorVM"]["SelectedFields"].Single()["fieldName"]);
+            Assert.Equal(subTotal, (bool)edit["ReportEditorVM"]["IncludeSubTotal"]);
+        }
+    }
+
+    [Fact]
     public async Task TheReportViewerRunsOrAndEveryOperatorTheDesignerOffers()
     {
         await using var admin = await host.Connect();

@@ -163,6 +163,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                 ReportEditorVM = new EngineReportVM(null);
             }
 
+            Changed(() => ReportEditorVM);
+
             if (ComponentGuid.IsEmpty)
             {
                 ComponentGuid = CarbonComponents.TabularReportComponentGuid;

@@ -143,7 +143,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                 if (!SelectedGuid.IsEmpty && _directoryDbContext != null)
                 {
                     _reportEntity = _directoryDbContext.ReportRepository.Find(_selectedGuid);
-                    Filters.Clear();
+                    Filters = new List<ReportFilterFieldVM>();
 
                     // Find may return null; reading Model then throws and the error is shown
                     // through ReportResult.
