@@ -293,4 +293,19 @@ public class UserTests(HostFixture host)
         Assert.Equal("Sent", (string)body["HeaderText"]);
         Assert.Equal("Fwd: Hello", (string)Assert.Single((await other.Request(Body))["Messages"])["Subject"]);
     }
+
+    [Fact]
+    public async Task OpeningAMessageReadsIt()
+    {
+        await using var user = await SignIn("reader-user");
+        await user.Request("EngineMessagesMasterVM");
+        var sidebar = await user.Request(Sidebar);
+        var body = await user.Request(Body);
+        await user.Update(Sidebar, Screen.Values(("Compose", true)));
+        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", "To me"), ("SelectedMessage.ToUserGuids", new[] { UserKey(body, "Me") }), ("SendMessage", true)));
+        await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
+        Assert.Equal(1, (int)sidebar["Menu"][0]["UnreadCount"]);
+        await user.Update(Body, Screen.Values(("SelectedMessageGuid", (string)Assert.Single(body["Messages"])["Guid"])));
+        Assert.Equal(0, (int)sidebar["Menu"][0]["UnreadCount"]);
+    }
 }

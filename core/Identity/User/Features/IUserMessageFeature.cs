@@ -11,7 +11,7 @@ public interface IUserMessageFeature
     /// <summary>Puts the message in each recipient's inbox, and in the sender's sent folder when keepSentCopy.</summary>
     bool SendMessage(string subject, string body, GuidString[] toUserAccountGuids, UserMessageType messageType, UserMessagePriority priority, IEnumerable<GuidString> attachmentFileGuids, bool keepSentCopy);
 
-    IUserMessage GetMessageByGuid(GuidString guid, bool withAttachments);
+    IUserMessage GetMessageByGuid(GuidString guid, bool markAsRead);
 
     IQueryable<IUserMessage> GetByQuery(Expression<Func<IUserMessage, bool>> query);
 

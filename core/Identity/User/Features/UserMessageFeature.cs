@@ -58,10 +58,15 @@ public class UserMessageFeature : UserFeature, IUserMessageFeature
         return true;
     }
 
-    public IUserMessage GetMessageByGuid(GuidString guid, bool withAttachments)
+    public IUserMessage GetMessageByGuid(GuidString guid, bool markAsRead)
     {
         var message = Mine().FirstOrDefault(x => x.Guid == guid);
-        if (message != null && withAttachments)
+        if (message != null && markAsRead)
+        {
+            message.LastRead = SystemClock.UtcNow;
+            Write(db => db.Update(message));
+        }
+        if (message != null)
         {
             var attachments = Read<UserMessageAttachment>(x => x.UserMessageGuid == guid);
             var files = ReadFiles(attachments.Select(x => x.FileGuid));
