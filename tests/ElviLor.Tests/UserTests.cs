@@ -93,6 +93,7 @@ public class UserTests(HostFixture host)
             await admin.Update(editor, Screen.Values(("Message", text), ("AttachmentFileGuids", new[] { file }), ("SendMessage", true)));
         await admin.Update(editor, Screen.Values(("DeleteMessage", (string)messages["Items"][0]["Guid"]), ("Refresh", true)));
         Assert.Empty(Assert.Single(messages["Items"])["Files"]);
+        Assert.False((bool)messages["Items"][0]["HasFiles"]);
     }
 
     private const string NoteList = "EngineUserNoteMasterVM.EngineUserNoteListVM";

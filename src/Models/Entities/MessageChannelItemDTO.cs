@@ -159,7 +159,7 @@ public class MessageChannelItemDTO : AuditableModel<IMessageChannelItem>
                 }
             }
             
-            HasFiles = FileGuids != null && FileGuids.Any();
+            HasFiles = Files.Any();
         }
         base.ToModel(entity);
 
