@@ -60,7 +60,7 @@ public class ContentTests(HostFixture host)
         }
     }
 
-    private static IDirectoryDbContext Directory() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
+    internal static IDirectoryDbContext Directory() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
 
     /// <summary>As a user in Tokyo: a blog stored without a parent, a post without a blog, a post's publish date across saves
     /// (a time without a zone is the user's, stored in UTC).</summary>

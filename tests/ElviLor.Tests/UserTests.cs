@@ -19,11 +19,11 @@ public class UserTests(HostFixture host)
         return await host.Connect(userName, "User-Pass-1");
     }
 
-    /// <summary>Puts the user's client account in Tokyo (UTC+9, no daylight saving) through the account screen.</summary>
-    private async Task InTokyo(string userName)
+    /// <summary>Puts the user's client account in Tokyo (UTC+9, no daylight saving), or the zone named, through the account screen.</summary>
+    private async Task InTokyo(string userName, string zone = "Tokyo")
     {
         await using var user = await host.Connect(userName, "User-Pass-1");
-        var tokyo = (string)(await user.Request("EngineTimeZoneLookupVM"))["Items"].Single(x => ((string)x["Value"]).EndsWith("Tokyo"))["Key"];
+        var tokyo = (string)(await user.Request("EngineTimeZoneLookupVM"))["Items"].Single(x => ((string)x["Value"]).Contains(zone))["Key"];
         await user.Request("UserAccountVM");
         await user.WaitFor("UserAccountVM", x => x["TimezoneListVM"] != null);
         await user.Update("UserAccountVM", Screen.Values(("TimezoneGuid", tokyo), ("SaveInfoButton", true)));
@@ -78,6 +78,38 @@ public class UserTests(HostFixture host)
         await user.Update(Calendar, Screen.Values(("SelectedEventGuid", id)));
         var calendar = await user.Update(Calendar, Screen.Values(("DeleteEvent", id)));
         Assert.Empty((JArray)calendar["CalendarEvents"]);
+    }
+
+    /// <summary>All-day events made by the form and by dragging, in Tokyo and in US Pacific time: listed and shown on their own dates, kept when saved unchanged.</summary>
+    [Fact]
+    public async Task AllDayEventsOnTheirOwnDates()
+    {
+        foreach (var zone in new[] { "Tokyo", "Pacific" })
+        {
+            await using var user = await SignIn("allday-" + zone);
+            await InTokyo("allday-" + zone, zone);
+            await user.Request("EngineCalendarMasterVM");
+            await user.Request(Calendar);
+            await user.Request(Event);
+            foreach (var (name, allDay) in new[] { ("Form", true), ("Drag", false) })
+            {
+                await user.Update(Event, Screen.Values(("AddEvent", true)));
+                await user.Update(Event, Screen.Values(("Name", name), ("StartDate", "2030-08-10T00:00:00"), ("EndDate", "2030-08-12T00:00:00"), ("AllDayFlag", allDay), ("SaveEvent", true)));
+            }
+            var id = (string)(await user.Request(Calendar))["CalendarEvents"].Single(x => (string)x["title"] == "Drag")["id"];
+            await user.Update(Calendar, Screen.Values(("UpdateEventAsString", $"{{\"id\":\"{id}\",\"title\":\"Drag\",\"start\":\"2030-08-10\",\"end\":\"2030-08-12\",\"allDay\":true}}")));
+            var days = (new DateTime(2030, 8, 10), new DateTime(2030, 8, 12));
+            foreach (var listed in (await user.Request(Calendar))["CalendarEvents"].ToArray())
+            {
+                Assert.Equal(days, ((DateTime)listed["start"], (DateTime)listed["end"]));
+                await user.Update(Calendar, Screen.Values(("SelectedEventGuid", (string)listed["id"])));
+                var form = await user.Request(Event);
+                Assert.Equal(days, ((DateTime)form["StartDate"], (DateTime)form["EndDate"]));
+                // Saved as shown, without a zone.
+                await user.Update(Event, Screen.Values(("StartDate", "2030-08-10T00:00:00"), ("EndDate", "2030-08-12T00:00:00"), ("SaveEvent", true)));
+            }
+            Assert.All((JArray)(await user.Request(Calendar))["CalendarEvents"], x => Assert.Equal(days, ((DateTime)x["start"], (DateTime)x["end"])));
+        }
     }
 
     [Fact]
@@ -292,5 +324,25 @@ public class UserTests(HostFixture host)
         await other.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][1]["Guid"])));
         Assert.Equal("Sent", (string)body["HeaderText"]);
         Assert.Equal("Fwd: Hello", (string)Assert.Single((await other.Request(Body))["Messages"])["Subject"]);
+    }
+
+    /// <summary>A message sent a minute ago shows its time for a user whose today is not the server's (UTC) today.</summary>
+    [Fact]
+    public async Task AMessageOfTodayShowsItsTime()
+    {
+        await using var user = await SignIn("today-user");
+        // UTC-12 before noon UTC, UTC+14 after it: the user's date is never the server's.
+        var (name, shown, hours) = DateTime.UtcNow.Hour < 12 ? ("Dateline Standard Time", "(UTC-12:00) Date line", -12) : ("Line Islands Standard Time", "(UTC+14:00) Kiritimati", 14);
+        var zone = new ElviLor.Data.Directory.Model.TimeZone { Name = name, DisplayName = shown, UtcOffset = TimeSpan.FromHours(hours) };
+        using (var context = ContentTests.Directory()) { context.TimeZoneRepository.Add(zone); context.TimeZoneRepository.Save(); }
+        await InTokyo("today-user", shown);
+        await user.Request("EngineMessagesMasterVM");
+        var sidebar = await user.Request(Sidebar);
+        await user.Update(Sidebar, Screen.Values(("Compose", true)));
+        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", "Now"), ("SelectedMessage.ToUserGuids", new[] { UserKey(await user.Request(Body), "Me") }), ("SendMessage", true)));
+        await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
+        var message = (await user.Request(Body))["Messages"].First(x => (string)x["Subject"] == "Now");
+        using (var context = ContentTests.Directory()) { context.TimeZoneRepository.Remove(zone.Guid); context.TimeZoneRepository.Save(); }
+        Assert.EndsWith((string)message["MessageDate"], (string)message["FullMessageDate"]);
     }
 }

@@ -41,9 +41,9 @@ namespace ElviLor.Web.Areas.Engine.DataObject
             {
                 if (AllDay)
                 {
-                    // All-day events end at midnight on their end date, with the time of day
-                    // dropped. For example, an end of 5 June 14:30 becomes 5 June 00:00.
-                    End = new DateTime(calendarEvent.EndDate.Value.Year, calendarEvent.EndDate.Value.Month, calendarEvent.EndDate.Value.Day, 0, 0, 0).ToUserDateTime();
+                    // All-day events end at midnight on their end date in the user's time, with the
+                    // time of day dropped. For example, an end of 5 June 14:30 becomes 5 June 00:00.
+                    End = calendarEvent.EndDate.Value.ToUserDateTime().Date;
                 }
                 else
                 {

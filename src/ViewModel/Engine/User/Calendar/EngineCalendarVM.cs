@@ -111,14 +111,11 @@ namespace ElviLor.Web.ViewModel.Engine.User.Calendar
                 // When End is absent the stored EndDate is left as it was rather than cleared.
                 if (calendarEventDTO.End.HasValue)
                 {
-                    // For all-day events only the date part of End is kept, so 2024-03-05T23:00 is
-                    // stored as 2024-03-05 00:00.
+                    // For all-day events only the date part of End in the user's time is kept, so
+                    // 2024-03-05T23:00 is stored as 2024-03-05 00:00 in the user's time.
                     if(calendarEventDTO.AllDay)
                     {
-                        // By default, must account for UTC conversation from fullcalendar.
-                        calendarEvent.EndDate = new DateTime(calendarEventDTO.End.Value.Year,
-                            calendarEventDTO.End.Value.Month,
-                            calendarEventDTO.End.Value.Day, 0, 0, 0);
+                        calendarEvent.EndDate = calendarEventDTO.End.Value.ToUserDateTime().Date.FromUserDateTime();
                     }
                     else
                     {
