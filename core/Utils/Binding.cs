@@ -48,7 +48,10 @@ public static class Binding
                 if (e.PropertyName != other._property.Name)
                     return;
                 var value = Convert(other._property.GetValue(other._owner), _property.PropertyType);
-                if (!Equals(value, _property.GetValue(_owner)) && (value != null || !_property.PropertyType.IsValueType || Nullable.GetUnderlyingType(_property.PropertyType) != null))
+                var current = _property.GetValue(_owner);
+                // A null comes over as the type's default (an empty key); sides that already agree, such as
+                // that default against the null it came from, are left as they are.
+                if (!Equals(value, current) && !Equals(Convert(current, other._property.PropertyType), other._property.GetValue(other._owner)))
                     _property.SetValue(_owner, value);
             };
         }
@@ -56,7 +59,9 @@ public static class Binding
         private static object Convert(object value, Type type)
         {
             var target = Nullable.GetUnderlyingType(type) ?? type;
-            if (value == null || target.IsInstanceOfType(value))
+            if (value == null)
+                return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (target.IsInstanceOfType(value))
                 return value;
             return target.IsEnum ? Enum.ToObject(target, value) : System.Convert.ChangeType(value, target);
         }

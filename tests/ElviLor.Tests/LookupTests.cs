@@ -73,6 +73,23 @@ public class LookupTests(HostFixture host)
         Assert.Equal(new[] { "us-ascii" }, state["Items"].Where(x => (bool)x["IsSelected"]).Select(x => (string)x["Key"]));
     }
 
+    /// <summary>A record with no country clears the country the record before it showed.</summary>
+    [Fact]
+    public async Task ARecordWithoutACountryClearsTheLookup()
+    {
+        await using var client = await host.Connect();
+        const string editor = "EngineClientAccountEditVM";
+        var us = await Screen.KeyOf(client, "EngineCountryLookupVM", "United States (US)");
+        var with = (string)(await Screen.Add(client, editor, Screen.Values(("DisplayName", "Ulla"), ("CountryGuid", us))))["Guid"];
+        var without = (string)(await Screen.Add(client, editor, Screen.Values(("DisplayName", "Clara"))))["Guid"];
+        var state = await client.Request(editor + ".CountryListVM");
+        await client.Update(editor, Screen.Values(("SelectedGuid", with)));
+        Assert.Equal(us, (string)state["Key"]);
+        await client.Update(editor, Screen.Values(("SelectedGuid", without)));
+        Assert.Equal((Guid.Empty.ToString(), Guid.Empty.ToString()), ((string)state["Key"], (string)state["SelectedKey"]));
+        Assert.DoesNotContain(state["Items"], x => (bool)x["IsSelected"]);
+    }
+
     [Fact]
     public async Task PickATimeZone()
     {
