@@ -166,6 +166,21 @@ public class DirectoryTests(HostFixture host)
         Assert.Equal("Tag Set 'Colours' already exists.", (string)state["NotificationMessage"]);
     }
 
+    /// <summary>A tag added in the tag editor belongs to the set it is edited in, and goes with it.</summary>
+    [Fact]
+    public async Task ATagAddedInTheTagEditorBelongsToItsSet()
+    {
+        await using var admin = await host.Connect();
+        const string set = "EngineTagSetEditVM";
+        await Add(admin, set, Values(("Name", "Fruit")));
+        await Add(admin, set + ".EngineTagEditVM", Values(("Name", "Apple")));
+        var apple = Tags((await admin.Request(set + ".EngineTagTreeVM"))["Data"]).Single(x => x.Path == "Apple").Guid;
+        await admin.Command(set, "DeleteEntity");
+        var edit = await admin.Request("EngineTagEditVM");
+        await admin.Update("EngineTagEditVM", Values(("SelectedGuid", apple)));
+        Assert.False((bool)edit["EntityLoaded"]);
+    }
+
     [Fact]
     public async Task BrowseAndPickStoredFilesAndSources()
     {

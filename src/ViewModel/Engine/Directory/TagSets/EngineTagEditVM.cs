@@ -82,7 +82,9 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
 
         if (Entity is ITag entity)
         {
-            TagSetGuid = entity.TagSetGuid;
+            // A new tag keeps the set the editor is tied to.
+            if (!IsAdd)
+                TagSetGuid = entity.TagSetGuid;
             Name = entity.Name;
             Description = entity.Description;
             Notes = entity.Notes;
@@ -121,6 +123,7 @@ public class EngineTagEditVM : BaseDirectoryVM<EngineTagEditVM, ITag>
 
         if (Entity is ITag entity)
         {
+            entity.TagSetGuid = TagSetGuid;
             entity.Name = Name;
             entity.Description = Description;
             entity.Notes = Notes;
