@@ -20,13 +20,13 @@ public class UserTests(HostFixture host)
     }
 
     /// <summary>Puts the user's client account in Tokyo (UTC+9, no daylight saving), or the zone named, through the account screen.</summary>
-    private async Task InTokyo(string userName, string zone = "Tokyo")
+    private async Task InTimeZone(string userName, string zone = "Tokyo")
     {
         await using var user = await host.Connect(userName, "User-Pass-1");
-        var tokyo = (string)(await user.Request("EngineTimeZoneLookupVM"))["Items"].Single(x => ((string)x["Value"]).Contains(zone))["Key"];
+        var key = (string)(await user.Request("EngineTimeZoneLookupVM"))["Items"].Single(x => ((string)x["Value"]).Contains(zone))["Key"];
         await user.Request("UserAccountVM");
         await user.WaitFor("UserAccountVM", x => x["TimezoneListVM"] != null);
-        await user.Update("UserAccountVM", Screen.Values(("TimezoneGuid", tokyo), ("SaveInfoButton", true)));
+        await user.Update("UserAccountVM", Screen.Values(("TimezoneGuid", key), ("SaveInfoButton", true)));
     }
 
     /// <summary>Waits for the screen's notification, then checks it.</summary>
@@ -40,7 +40,7 @@ public class UserTests(HostFixture host)
     public async Task MyCalendarInMyTimeZone()
     {
         await using var user = await SignIn("calendar-user");
-        await InTokyo("calendar-user");
+        await InTimeZone("calendar-user");
         await user.Request("EngineCalendarMasterVM");
         await user.Request(Calendar);
         Assert.Equal(JTokenType.Null, (await user.Request(Event))["StartDate"].Type);
@@ -87,7 +87,7 @@ public class UserTests(HostFixture host)
         foreach (var zone in new[] { "Tokyo", "Pacific" })
         {
             await using var user = await SignIn("allday-" + zone);
-            await InTokyo("allday-" + zone, zone);
+            await InTimeZone("allday-" + zone, zone);
             await user.Request("EngineCalendarMasterVM");
             await user.Request(Calendar);
             await user.Request(Event);
@@ -179,7 +179,7 @@ public class UserTests(HostFixture host)
         await using var other = await SignIn("tasks-other");
         await AddTaskList(other, "Chores");
         await using var user = await SignIn("tasks-user");
-        await InTokyo("tasks-user");
+        await InTimeZone("tasks-user");
         await AddTaskList(user, "Chores");
         var lists = await user.Update(TaskLists, Screen.Values(("Refresh", true)));
         var listGuid = (string)Assert.Single(lists["Items"])["Key"];
@@ -327,16 +327,23 @@ public class UserTests(HostFixture host)
         Assert.Equal("Fwd: Hello", (string)Assert.Single((await other.Request(Body))["Messages"])["Subject"]);
     }
 
+    /// <summary>Sends a message to the user themself and shows the Inbox; returns the sidebar.</summary>
+    private static async Task<JObject> SendToMyself(VmClient user, string subject)
+    {
+        await user.Request("EngineMessagesMasterVM");
+        var sidebar = await user.Request(Sidebar);
+        await user.Update(Sidebar, Screen.Values(("Compose", true)));
+        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", subject), ("SelectedMessage.ToUserGuids", new[] { UserKey(await user.Request(Body), "Me") }), ("SendMessage", true)));
+        await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
+        return sidebar;
+    }
+
     [Fact]
     public async Task OpeningAMessageReadsIt()
     {
         await using var user = await SignIn("reader-user");
-        await user.Request("EngineMessagesMasterVM");
-        var sidebar = await user.Request(Sidebar);
-        var body = await user.Request(Body);
-        await user.Update(Sidebar, Screen.Values(("Compose", true)));
-        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", "To me"), ("SelectedMessage.ToUserGuids", new[] { UserKey(body, "Me") }), ("SendMessage", true)));
-        await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
+        var sidebar = await SendToMyself(user, "To me");
+        var body = user[Body];
         Assert.Equal(1, (int)sidebar["Menu"][0]["UnreadCount"]);
         await user.Update(Body, Screen.Values(("SelectedMessageGuid", (string)Assert.Single(body["Messages"])["Guid"])));
         Assert.Equal(0, (int)sidebar["Menu"][0]["UnreadCount"]);
@@ -351,12 +358,8 @@ public class UserTests(HostFixture host)
         var (name, shown, hours) = DateTime.UtcNow.Hour < 12 ? ("Dateline Standard Time", "(UTC-12:00) Date line", -12) : ("Line Islands Standard Time", "(UTC+14:00) Kiritimati", 14);
         var zone = new ElviLor.Data.Directory.Model.TimeZone { Name = name, DisplayName = shown, UtcOffset = TimeSpan.FromHours(hours) };
         using (var context = ContentTests.Directory()) { context.TimeZoneRepository.Add(zone); context.TimeZoneRepository.Save(); }
-        await InTokyo("today-user", shown);
-        await user.Request("EngineMessagesMasterVM");
-        var sidebar = await user.Request(Sidebar);
-        await user.Update(Sidebar, Screen.Values(("Compose", true)));
-        await user.Update(Body, Screen.Values(("SelectedMessage.Subject", "Now"), ("SelectedMessage.ToUserGuids", new[] { UserKey(await user.Request(Body), "Me") }), ("SendMessage", true)));
-        await user.Update(Sidebar, Screen.Values(("SelectedBoxGuid", (string)sidebar["Menu"][0]["Guid"])));
+        await InTimeZone("today-user", shown);
+        await SendToMyself(user, "Now");
         var message = (await user.Request(Body))["Messages"].First(x => (string)x["Subject"] == "Now");
         using (var context = ContentTests.Directory()) { context.TimeZoneRepository.Remove(zone.Guid); context.TimeZoneRepository.Save(); }
         Assert.EndsWith((string)message["MessageDate"], (string)message["FullMessageDate"]);

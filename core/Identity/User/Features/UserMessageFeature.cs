@@ -61,19 +61,18 @@ public class UserMessageFeature : UserFeature, IUserMessageFeature
     public IUserMessage GetMessageByGuid(GuidString guid, bool markAsRead)
     {
         var message = Mine().FirstOrDefault(x => x.Guid == guid);
-        if (message != null && markAsRead)
+        if (message == null)
+            return null;
+        if (markAsRead)
         {
             message.LastRead = SystemClock.UtcNow;
             Write(db => db.Update(message));
         }
-        if (message != null)
-        {
-            var attachments = Read<UserMessageAttachment>(x => x.UserMessageGuid == guid);
-            var files = ReadFiles(attachments.Select(x => x.FileGuid));
-            foreach (var attachment in attachments)
-                attachment.File = files.FirstOrDefault(x => x.Guid == attachment.FileGuid);
-            message.Attachments = attachments;
-        }
+        var attachments = Read<UserMessageAttachment>(x => x.UserMessageGuid == guid);
+        var files = ReadFiles(attachments.Select(x => x.FileGuid));
+        foreach (var attachment in attachments)
+            attachment.File = files.FirstOrDefault(x => x.Guid == attachment.FileGuid);
+        message.Attachments = attachments;
         return message;
     }
 
