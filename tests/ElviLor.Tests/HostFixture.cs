@@ -66,8 +66,17 @@ public sealed class VmClient : IAsyncDisposable
         _connection.On<string, string>("ResponseVM", (vmId, json) =>
         {
             var state = _states.GetOrAdd(vmId, _ => new JObject());
+            var update = JObject.Parse(json);
             lock (state)
-                state.Merge(JObject.Parse(json), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+            {
+                // A list comes in as a new array, so a test still reading the one it holds does not see it change under it.
+                foreach (var list in update.Properties().Where(x => x.Value is JArray).ToList())
+                {
+                    list.Remove();
+                    state[list.Name] = list.Value;
+                }
+                state.Merge(update, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+            }
             Interlocked.Increment(ref _received);
         });
     }
