@@ -182,6 +182,20 @@ public class DirectoryTests(HostFixture host)
     }
 
     [Fact]
+    public async Task TagsAddedInTheSetsTagEditorShowInItsOpenTree()
+    {
+        await using var admin = await host.Connect();
+        var set = await Add(admin, "EngineTagSetEditVM", Values(("Name", "Trees")));
+        var shown = new List<string>();
+        foreach (var tag in new[] { "Oak", "Elm" })
+        {
+            await Add(admin, "EngineTagSetEditVM.EngineTagEditVM", Values(("Name", tag)));
+            shown.Add(tag);
+            Assert.Equal(shown, Tags(set["TreeVM"]["Data"]).Select(x => x.Path));
+        }
+    }
+
+    [Fact]
     public async Task BrowseAndPickStoredFilesAndSources()
     {
         using (var context = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext())

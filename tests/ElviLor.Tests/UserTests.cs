@@ -256,6 +256,29 @@ public class UserTests(HostFixture host)
         Assert.Equal("Ada", (string)(await again.Request("UserAccountVM"))["FirstName"]);
     }
 
+    [Fact]
+    public async Task MyAccountMarksMyStoredChoices()
+    {
+        var lists = new[] { ("CountryGuid", "CountryListVM"), ("CurrencyGuid", "CurrencyListVM"), ("CultureGuid", "CultureListVM"), ("TimezoneGuid", "TimezoneListVM"), ("GenderType", "GenderListVM") };
+        await using (var user = await SignIn("choices-user"))
+        {
+            var picks = Screen.Values(("CountryGuid", await Screen.KeyOf(user, "EngineCountryLookupVM", "Japan (JP)")),
+                ("CurrencyGuid", await Screen.KeyOf(user, "EngineCurrencyLookupVM", "Brazilian Real (BRL)")),
+                ("CultureGuid", await Screen.KeyOf(user, "EngineCultureLookupVM", "English (Australia)")),
+                ("TimezoneGuid", await Screen.KeyOf(user, "EngineTimeZoneLookupVM", "(UTC+09:00) Osaka, Sapporo, Tokyo")),
+                ("GenderType", "Male"), ("SaveInfoButton", true));
+            await user.Request("UserAccountVM");
+            await user.WaitFor("UserAccountVM", x => lists.All(l => x[l.Item2] != null));
+            await user.Update("UserAccountVM", picks);
+            await Said(user, "UserAccountVM", "User profile updated successfully.");
+        }
+        await using var again = await host.Connect("choices-user", "User-Pass-1");
+        await again.Request("UserAccountVM");
+        var state = await again.WaitFor("UserAccountVM", x => lists.All(l => x[l.Item2]?["Items"]?.Any(i => (bool)i["IsSelected"]) == true));
+        foreach (var (field, list) in lists)
+            Assert.Equal((string)state[field], (string)state[list]["Items"].Single(i => (bool)i["IsSelected"])["Key"]);
+    }
+
     private const string Body = "EngineMessagesMasterVM.EngineMessagesBodyVM";
     private const string Sidebar = "EngineMessagesMasterVM.EngineMessagesSidebarVM";
 

@@ -82,8 +82,10 @@ namespace ElviLor.Web.ViewModel.Engine.User
                 GenderListVM.Refresh = true;
                 GenderListVM.IsEnabled = true;
 
-                // The binding keeps GenderType equal to the key picked in the list, so
-                // SaveInfoButton reads the choice from GenderType rather than from the list.
+                // The list starts on the stored choice, as each list below does, and the binding copies
+                // each later pick to GenderType, so SaveInfoButton reads the choice from GenderType
+                // rather than from the list.
+                GenderListVM.Key = GenderType;
                 Binding.Create(() => GenderType == GenderListVM.Key);
                 Changed(() => GenderListVM);
 
@@ -98,6 +100,7 @@ namespace ElviLor.Web.ViewModel.Engine.User
                 CountryListVM.IsPaged = false;
                 CountryListVM.IsEnabled = true;
 
+                CountryListVM.Key = CountryGuid.GetValueOrDefault();
                 Binding.Create(() => CountryGuid == CountryListVM.Key);
                 Changed(() => CountryListVM);
 
@@ -111,6 +114,7 @@ namespace ElviLor.Web.ViewModel.Engine.User
                 CurrencyListVM.IsPaged = false;
                 CurrencyListVM.IsEnabled = true;
 
+                CurrencyListVM.Key = CurrencyGuid.GetValueOrDefault();
                 Binding.Create(() => CurrencyGuid == CurrencyListVM.Key);
                 Changed(() => CurrencyListVM);
 
@@ -124,6 +128,7 @@ namespace ElviLor.Web.ViewModel.Engine.User
                 CultureListVM.IsPaged = false;
                 CultureListVM.IsEnabled = true;
 
+                CultureListVM.Key = CultureGuid.GetValueOrDefault();
                 Binding.Create(() => CultureGuid == CultureListVM.Key);
                 Changed(() => CultureListVM);
 
@@ -137,6 +142,7 @@ namespace ElviLor.Web.ViewModel.Engine.User
                 TimezoneListVM.IsPaged = false;
                 TimezoneListVM.IsEnabled = true;
 
+                TimezoneListVM.Key = TimezoneGuid.GetValueOrDefault();
                 Binding.Create(() => TimezoneGuid == TimezoneListVM.Key);
                 Changed(() => TimezoneListVM);
 

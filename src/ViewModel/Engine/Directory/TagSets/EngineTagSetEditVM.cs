@@ -207,6 +207,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.TagSets
         PushUpdates();
       };
       
+      EditVM.OnAddSuccess += () => { Changed(() => TreeVM); PushUpdates(); };
       EditVM.OnSaveSuccess += () =>
       {
         Changed(() => TreeVM);
@@ -275,6 +276,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.TagSets
           PushUpdates();
         };
       
+        EditVM.OnAddSuccess += () => { Changed(() => TreeVM); PushUpdates(); };
         EditVM.OnSaveSuccess += () =>
         {
           Changed(() => TreeVM);
