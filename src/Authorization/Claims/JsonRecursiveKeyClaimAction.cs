@@ -37,7 +37,7 @@ namespace ElviLor.Web.Authorization.Claims
         /// </summary>
         private string GetValue(JsonElement userData, string propertyName, JsonRecursiveKeyClaimAction subKeyAction)
         {
-            if (userData.TryGetProperty(propertyName, out JsonElement value))
+            if (userData.ValueKind == JsonValueKind.Object && userData.TryGetProperty(propertyName, out JsonElement value))
             {
                 if (subKeyAction != null)
                     return subKeyAction.GetValue(value, subKeyAction.JsonKey, subKeyAction.SubKeyAction);
