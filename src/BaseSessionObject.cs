@@ -55,7 +55,7 @@ namespace ElviLor.Web
 
        public IIdentity Identity => CarbonThread.CurrentPrincipal?.Identity;
 
-       public bool IsAuthenticated => Identity.IsAuthenticated;
+       public bool IsAuthenticated => Identity?.IsAuthenticated ?? false;
 
        public virtual void Update(HttpRequestMessage request = null)
        {
