@@ -14,10 +14,11 @@ public class BaseEntityDirectoryDTO<TEntity> : BaseDirectoryDTO<TEntity>
     where TEntity : INamed, IDirectoryEntity, IEnabled
 {
     /// <summary>
-    /// Static per entity type, so sources stay cached for the process lifetime with no expiry or
-    /// locking.
+    /// Static per entity type, so sources stay cached for the process lifetime with no expiry;
+    /// mapping accesses it under a lock.
     /// </summary>
     private static Dictionary<GuidString, ISource>? s_sourceCache;
+    private static readonly object s_sourceCacheLock = new object();
     public static Dictionary<GuidString, ISource> SourceCache => s_sourceCache ??= new Dictionary<GuidString, ISource>();
 
     [GridColumn(2, "Enabled", Width = 50)]
@@ -36,19 +37,22 @@ public class BaseEntityDirectoryDTO<TEntity> : BaseDirectoryDTO<TEntity>
         EnabledFlag = entity.EnabledFlag;
 
         ISource? source;
-        if (SourceCache.ContainsKey(entity.SourceGuid))
+        lock (s_sourceCacheLock)
         {
-            source = SourceCache[entity.SourceGuid];
-        }
-        else
-        {
-            // Only found sources are cached, so a missing source Guid is queried again on every
-            // mapping.
-            source = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
-                .Find(entity.SourceGuid);
-            if (source != null)
+            if (SourceCache.ContainsKey(entity.SourceGuid))
             {
-                SourceCache.Add(source.Guid, source);
+                source = SourceCache[entity.SourceGuid];
+            }
+            else
+            {
+                // Only found sources are cached, so a missing source Guid is queried again on every
+                // mapping.
+                source = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
+                    .Find(entity.SourceGuid);
+                if (source != null)
+                {
+                    SourceCache.Add(source.Guid, source);
+                }
             }
         }
 
