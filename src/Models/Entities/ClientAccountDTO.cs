@@ -88,13 +88,16 @@ namespace ElviLor.Web.Models.Entities
             ISource source;
             // A cached source avoids a repository lookup per row. Sources not found are never
             // cached, so they are looked up again on every row.
-            if (SourceCache.ContainsKey(entity.SourceGuid)) source = SourceCache[entity.SourceGuid];
-            else
+            lock (SourceCache)
             {
-                source = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository.Find(entity.SourceGuid);
-                // Cached under the returned source's own Guid, which must equal the requested guid
-                // for later hits.
-                if (source != null) SourceCache.Add(source.Guid, source);
+                if (SourceCache.ContainsKey(entity.SourceGuid)) source = SourceCache[entity.SourceGuid];
+                else
+                {
+                    source = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository.Find(entity.SourceGuid);
+                    // Cached under the returned source's own Guid, which must equal the requested guid
+                    // for later hits.
+                    if (source != null) SourceCache[source.Guid] = source;
+                }
             }
             // Null when no source was found.
             this.SourceName = source?.Name;
