@@ -30,16 +30,21 @@ namespace ElviLor.Web.Models.Entities
         /// </summary>
         private static Dictionary<GuidString, IIdentityProvider> s_providerCache;
 
+        private static readonly object s_providerCacheLock = new object();
+
         public static Dictionary<GuidString,IIdentityProvider> ProviderCache
         {
             get
             {
-                // The cache is created lazily and without locking. The dictionary itself is not
-                // synchronised either.
-                if (s_providerCache == null)
-                    s_providerCache = new Dictionary<GuidString, IIdentityProvider>();
+                // The cache is created lazily under a lock. Access within this class is
+                // synchronised on the same lock.
+                lock (s_providerCacheLock)
+                {
+                    if (s_providerCache == null)
+                        s_providerCache = new Dictionary<GuidString, IIdentityProvider>();
 
-                return s_providerCache;
+                    return s_providerCache;
+                }
             }
         }
 
@@ -72,11 +77,13 @@ namespace ElviLor.Web.Models.Entities
 
             if (entity.IdentityProviderGuid.HasValue)
             {
-                if (ProviderCache.ContainsKey(entity.IdentityProviderGuid.Value))
+                bool cached;
+                lock (s_providerCacheLock)
                 {
-                    provider = ProviderCache[entity.IdentityProviderGuid.Value];
+                    cached = ProviderCache.TryGetValue(entity.IdentityProviderGuid.Value, out provider);
                 }
-                else
+
+                if (!cached)
                 {
                     // A lookup that finds nothing is not cached, so it is repeated for every row
                     // that carries that Guid.
@@ -85,8 +92,11 @@ namespace ElviLor.Web.Models.Entities
                     if (provider != null)
                     {
                         // The entry is keyed by provider.Guid, not by the Guid that was looked up.
-                        // Add throws if that key is already present.
-                        ProviderCache.Add(provider.Guid, provider);
+                        // An entry already present under that key is replaced.
+                        lock (s_providerCacheLock)
+                        {
+                            ProviderCache[provider.Guid] = provider;
+                        }
                     }
 
                 }
