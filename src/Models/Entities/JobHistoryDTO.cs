@@ -229,9 +229,9 @@ namespace ElviLor.Web.Models.Entities
                         {
                             var file = context.FileRepository.Find(fileGuid);
 
-                            // If a Guid matches no file, Find's result goes to the file
-                            // constructor, which reads its members.
-                            Files.Add(new JobHistoryFileModel(file));
+                            // A Guid that matches no file is skipped.
+                            if (file != null)
+                                Files.Add(new JobHistoryFileModel(file));
                         }
                     }
                 }
