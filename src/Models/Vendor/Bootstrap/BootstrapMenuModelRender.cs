@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 
 namespace ElviLor.Web.Models.Vendor.Bootstrap
@@ -106,7 +107,7 @@ namespace ElviLor.Web.Models.Vendor.Bootstrap
             {
                 // The data-toggle attribute is added only to items with children. The Selected
                 // flag appears both on the <li> and on the link.
-                ret += $@"<a href='{menuItem.URL}' alt='{menuItem.URL}' title='{menuItem.Text}' class='{(subMenu ? "dropdown-item" : "nav-link")} {(menuItem.Selected ? "active" : "")}' {(menuItem.Items.Count > 0 ? " data-toggle='dropdown'" : "")}>";
+                ret += $@"<a href='{WebUtility.HtmlEncode(menuItem.URL)}' alt='{WebUtility.HtmlEncode(menuItem.URL)}' title='{WebUtility.HtmlEncode(menuItem.Text)}' class='{(subMenu ? "dropdown-item" : "nav-link")} {(menuItem.Selected ? "active" : "")} {(subMenu && !menuItem.Enabled ? "disable-link disable-target" : "")}' {(menuItem.Items.Count > 0 ? " data-toggle='dropdown'" : "")}>";
 
                 if (!string.IsNullOrEmpty(menuItem.SpriteCssClass))
                 {
