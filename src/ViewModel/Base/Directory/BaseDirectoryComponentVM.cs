@@ -35,6 +35,7 @@ public abstract class BaseDirectoryComponentVM<TModel, TEntity, TComponent>
 	where TComponent : ICarbonComponent
 {
 	private TComponent _component;
+	private GuidString _componentGuid = GuidString.Empty;
 
 	protected BaseDirectoryComponentVM(string id)
 		: this(id, default(TEntity))
@@ -110,8 +111,13 @@ public abstract class BaseDirectoryComponentVM<TModel, TEntity, TComponent>
 	{
 		get
 		{
-			// The component is activated lazily from its guid and cached. Nothing is activated
-			// while the guid is empty.
+			// The component is activated lazily from its guid and cached until the guid changes.
+			// Nothing is activated while the guid is empty.
+			if (_componentGuid != ComponentGuid)
+			{
+				_component = default(TComponent);
+				_componentGuid = ComponentGuid;
+			}
 			if (_component == null && ComponentGuid != GuidString.Empty)
 			{
 				var featureComponents = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
@@ -127,6 +133,7 @@ public abstract class BaseDirectoryComponentVM<TModel, TEntity, TComponent>
 		{
 			// A value set here is not written back to ComponentGuid.
 			_component = value;
+			_componentGuid = ComponentGuid;
 			Changed(() => Component);
 		}
 	}
