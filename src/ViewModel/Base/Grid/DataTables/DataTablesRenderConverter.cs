@@ -18,9 +18,9 @@ public class DataTablesRenderConverter : JsonConverter
 		string fn = "function(data, type, full, meta) { return '" + render + "'; }";
 		JRaw v = new JRaw(fn);
 
-		// The function text is passed to Serialize, so it is written as a JSON string rather than
-		// raw script.
-		serializer.Serialize(writer, fn);
+		// The function is passed to Serialize as raw JSON, so it is written as script rather than
+		// a JSON string.
+		serializer.Serialize(writer, v);
 	}
 
 	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
