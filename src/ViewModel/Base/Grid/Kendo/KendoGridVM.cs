@@ -190,7 +190,7 @@ public abstract class KendoGridVM<TModel,TEntity> : GridVM<TModel,TEntity,KendoP
 			{
 				// Only the first aggregate attribute on a property goes into the source, while
 				// Columns lists every one of them.
-				GridAggregateColumnAttribute Aggregate = (GridAggregateColumnAttribute)Attribute.GetCustomAttribute(Prop, typeof(GridAggregateColumnAttribute));
+				GridAggregateColumnAttribute Aggregate = (GridAggregateColumnAttribute)Attribute.GetCustomAttributes(Prop, typeof(GridAggregateColumnAttribute))[0];
 				Aggregates.Add(new AggregateDef()
 				{
 					Field = Prop.Name, Aggregate = Aggregate.Aggregate
