@@ -17,13 +17,14 @@ namespace ElviLor.Web.ViewModel.Base
     public class ListVM<T> : NotifiableVM<ListVM<T>>, IObservableList<T>
     {
         /// <summary>
-        /// Only the ObservableList constructor assigns this; the id constructor leaves it unset,
-        /// and every list member then fails until it is set.
+        /// The ObservableList constructor assigns the given list; the id constructor assigns an
+        /// empty one.
         /// </summary>
         private ObservableList<T> _internal;
 
         public ListVM(string id) : base(id)
         {
+            _internal = new ObservableList<T>();
         }
 
         /// <summary>
