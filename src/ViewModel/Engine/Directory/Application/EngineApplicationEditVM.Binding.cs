@@ -528,8 +528,7 @@ FiltersVM.OnChange += () =>
                 // user for a record with no entity.
                 RunAsUserGuid = GuidString.Empty;
                 // With no entity, the sub-settings are rebuilt without a SelectedGuid, so they
-                // start unbound. FiltersVM is not rebuilt in this branch and keeps the instance
-                // made in InitVM.
+                // start unbound.
                 BindingVM = new EngineApplicationBindingVM(this);
                 BindingVM.OnChange += () =>
                 {
@@ -546,6 +545,12 @@ FiltersVM.OnChange += () =>
                 RewriteVM.OnChange += () =>
                 {
                     Changed(() => RewriteVM);
+                    PushUpdates();
+                };
+                FiltersVM = new EngineApplicationFiltersVM(this);
+                FiltersVM.OnChange += () =>
+                {
+                    Changed(() => FiltersVM);
                     PushUpdates();
                 };
             }
