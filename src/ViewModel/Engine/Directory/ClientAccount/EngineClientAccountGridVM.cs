@@ -60,6 +60,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.ClientAccount
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
