@@ -223,7 +223,7 @@ public class EngineContactEditVM : BaseDirectoryVM<EngineContactEditVM, IContact
 	}
 	public DateTime? EmailBounceDate
 	{
-		get => Get<DateTime>(nameof(EmailBounceDate)).ToUserDateTime();
+		get => Get<DateTime?>(nameof(EmailBounceDate)).ToUserDateTime();
 		set
 		{
 			Set(value, nameof(EmailBounceDate));
