@@ -551,6 +551,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Document
                 EditorVM.Content = context.Content;
             }
 
+            if (context is DocumentDataContext data)
+                EditorVM.Cooked = data.CookedContent;
+
             Changed(() => EditorVM);
             PushUpdates();
         }
