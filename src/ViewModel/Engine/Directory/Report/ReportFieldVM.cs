@@ -138,6 +138,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
                 // and gets "Group, Count, % over Count, Outer Group".
                 return _filterDomains[typeof(string)].Aggregate;
             }
+            private set { }
         }
 
         /// <summary>
@@ -164,6 +165,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Report
 
                 return _filterDomains[typeof(string)].Filter;
             }
+            private set { }
         }
 
         /// <summary>
