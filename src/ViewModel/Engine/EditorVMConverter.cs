@@ -16,6 +16,8 @@ namespace ElviLor.Web.ViewModel.Engine
             return typeof(EngineEditorVM).IsAssignableFrom(objectType);
         }
 
+        public override bool CanRead => false;
+
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             return serializer.Deserialize<EngineEditorVM>(reader);
