@@ -203,7 +203,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.ApiResources
                 DisplayName = entity.DisplayName;
                 Description = entity.Description;
                 EnabledFlag = entity.Enabled;
-                UserClaims = entity.UserClaims?.Select(x => x.Type).ToList();
+                UserClaims = entity.UserClaims?.Select(x => x.Type).ToList() ?? new List<string>();
 
                 // SetupVM builds new child editors with their own handlers, replacing the ones
                 // InitVM created.
