@@ -85,7 +85,7 @@ public class EngineApiResourceScopeVM : BaseVM
         {
             Set(value);
             IsEdit = true;
-            EditVM.ApiResourceGuid = SelectedGuid;
+            EditVM.ApiResourceGuid = GridVM.ApiResourceGuid;
             // AddEntity is cleared so the new-scope input starts empty.
             EditVM.AddEntity = String.Empty;
             UpdateVM();
