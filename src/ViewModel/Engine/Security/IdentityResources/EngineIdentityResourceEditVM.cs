@@ -69,8 +69,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security.IdentityResources
         {
             base.SetupVM();
             var entity = Entity;
-            // Starts as an empty list; for an existing entity with no claim collection, the ?.
-            // below sets it back to null.
+            // Starts as an empty list; an existing entity with no claim collection also gets an
+            // empty list below.
             UserClaims = new List<string>();
             if (entity != null)
             {
@@ -83,7 +83,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.IdentityResources
                 ShowInDiscoveryDocumentFlag = entity.ShowInDiscoveryDocument;
                 // Only the claim Type strings are shown for editing; the claim entities are
                 // matched again by Type on save.
-                UserClaims = entity.UserClaims?.Select(x => x.Type).ToList();
+                UserClaims = entity.UserClaims?.Select(x => x.Type).ToList() ?? new List<string>();
             }
             else
             {
