@@ -266,7 +266,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                 Entity = GetEntity(entity.Guid);
                 ResetTracking(this);
 
-                Guid = this.Entity.Guid;
+                Guid = entity.Guid;
                 ViewModelItemChanged.Invoke(this, new VMItemChangedEventArgs() { Success = true, Message = "User saved successfully." });
             } finally {
                 IsSaving = false;
