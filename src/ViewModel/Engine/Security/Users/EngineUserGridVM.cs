@@ -42,6 +42,7 @@ public class EngineUserGridVM : DataTablesGridVM<UserDTO, IUserAccount>
                 ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<ElviLor.Identity.Feature.IIdentityCarbonFeature>().DeleteUser(guid);
             }
         } catch (Exception) {
+            throw;
         }
     }
 }
