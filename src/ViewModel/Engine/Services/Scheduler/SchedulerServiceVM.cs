@@ -67,9 +67,9 @@ public class SchedulerServiceVM: BaseServiceVM<SchedulerServiceVM>
     }
     
     /// <summary>
-    /// ChannelType is a string but is shown as a checkbox field.
+    /// ChannelType is a string and is shown as a text input field.
     /// </summary>
-    [EditField(7, "Channel Type", FieldType.Checkbox, Required = true)]
+    [EditField(7, "Channel Type", FieldType.TextInput, Required = true)]
     public string ChannelType
     {
         get => Get<string>();
