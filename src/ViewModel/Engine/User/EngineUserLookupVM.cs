@@ -34,10 +34,10 @@ namespace ElviLor.Web.ViewModel.Engine.User
             IEnumerable<IUserAccount> accounts = new List<IUserAccount>();
 
             // Filtering is a case-insensitive substring match on user name; a null user name
-            // throws here.
+            // never matches.
             if (!string.IsNullOrEmpty(FilterText))
             {
-                accounts = BaseManager<IUserManagerAdapter, UserManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetAllUsers().Where(c => c.UserName.ToLower().IndexOf(this.FilterText.ToLower()) != -1);
+                accounts = BaseManager<IUserManagerAdapter, UserManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>().GetAllUsers().Where(c => (c.UserName ?? "").ToLower().IndexOf(this.FilterText.ToLower()) != -1);
             }
             else
             {
