@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.WebSockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -46,8 +47,14 @@ namespace ElviLor.Web.WebSocket
 
                  try
                  {
-                     WebSocketReceiveResult result = await _client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-                     var decompressJson = new UTF8Encoding().GetString(buffer, 0, result.Count); 
+                     WebSocketReceiveResult result;
+                     var message = new MemoryStream();
+                     do
+                     {
+                         result = await _client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                         message.Write(buffer, 0, result.Count);
+                     } while (!result.EndOfMessage);
+                     var decompressJson = new UTF8Encoding().GetString(message.ToArray()); 
                      if (!string.IsNullOrEmpty(decompressJson))
                      {
                          var packet = JsonConvert.DeserializeObject<TerminalPacket>(decompressJson.DecompressString());
@@ -150,14 +157,14 @@ namespace ElviLor.Web.WebSocket
 
         public void Connect()
         {
-            _client.ConnectAsync(_uri, CancellationToken.None);
+            _client.ConnectAsync(_uri, CancellationToken.None).GetAwaiter().GetResult();
 
             OnKeyAvailable += (sender, args) =>
                               {
                                   var json = JsonConvert
                                             .SerializeObject(new TerminalPacket { KeyInfo = _keyAvailable}, _serializerSettings).CompressString();
                                   var bytes = new ArraySegment<byte>(Encoding.UTF8.GetBytes(json));
-                                   _client.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None);
+                                   _client.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None).GetAwaiter().GetResult();
                               };
 
                               
