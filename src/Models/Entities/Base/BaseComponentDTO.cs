@@ -15,9 +15,10 @@ public class BaseComponentDTO<TEntity> : BaseEntityDirectoryDTO<TEntity>
 {
     /// <summary>
     /// Static, so cached components are shared by all models of the same entity type for the
-    /// process lifetime, with no expiry or locking.
+    /// process lifetime, with no expiry; mapping accesses it under a lock.
     /// </summary>
     private static Dictionary<GuidString, IComponent>? s_componentCache;
+    private static readonly object s_componentCacheLock = new object();
     public static Dictionary<GuidString, IComponent> ComponentCache => s_componentCache ??= new Dictionary<GuidString, IComponent>();
     public string? Component { get { return base.Get<string?>("Component"); } set { base.Set(value, "Component"); } }
     [GridColumn(3, "Component", Width = 150)]
@@ -28,19 +29,22 @@ public class BaseComponentDTO<TEntity> : BaseEntityDirectoryDTO<TEntity>
     public override void ToModel(TEntity entity)
     {
         IComponent? component;
-        if (ComponentCache.ContainsKey(entity.ComponentGuid))
+        lock (s_componentCacheLock)
         {
-            component = ComponentCache[entity.ComponentGuid];
-        }
-        else
-        {
-            // Only found components are cached, so a missing Guid is queried again on every
-            // mapping.
-            component = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository
-                .Find(entity.ComponentGuid);
-            if (component != null)
+            if (ComponentCache.ContainsKey(entity.ComponentGuid))
             {
-                ComponentCache.Add(component.Guid, component);
+                component = ComponentCache[entity.ComponentGuid];
+            }
+            else
+            {
+                // Only found components are cached, so a missing Guid is queried again on every
+                // mapping.
+                component = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository
+                    .Find(entity.ComponentGuid);
+                if (component != null)
+                {
+                    ComponentCache.Add(component.Guid, component);
+                }
             }
         }
 

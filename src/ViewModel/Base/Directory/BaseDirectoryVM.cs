@@ -138,9 +138,10 @@ namespace ElviLor.Web.ViewModel.Base.Directory
 
         /// <summary>
         /// Static, so one cache per closed generic type is shared by all requests. Entries are
-        /// never evicted, and the dictionary is not synchronised.
+        /// never evicted; SetupVM reads and fills both caches under a lock.
         /// </summary>
         private static Dictionary<GuidString, ITenant>? s_tenantCache;
+        private static readonly object s_cacheLock = new object();
 
         public static Dictionary<GuidString, ITenant> TenantCache
         {
@@ -169,12 +170,16 @@ namespace ElviLor.Web.ViewModel.Base.Directory
         /// </summary>
         public void SetupVM(IDirectoryEntity entity)
         {
-            var source = SourceCache.ContainsKey(entity.SourceGuid) ? SourceCache[entity.SourceGuid]! : BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
-                .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository.Find(entity.SourceGuid)!;
-            // Only found records are cached, so a missing Guid hits the repository on every call.
-            if (source != null && SourceCache.ContainsKey(source.Guid) == false)
+            ISource? source;
+            lock (s_cacheLock)
             {
-                SourceCache.Add(source.Guid, source);
+                source = SourceCache.ContainsKey(entity.SourceGuid) ? SourceCache[entity.SourceGuid]! : BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
+                    .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository.Find(entity.SourceGuid)!;
+                // Only found records are cached, so a missing Guid hits the repository on every call.
+                if (source != null && SourceCache.ContainsKey(source.Guid) == false)
+                {
+                    SourceCache.Add(source.Guid, source);
+                }
             }
 
             SourceName = source?.Name;
@@ -182,11 +187,15 @@ namespace ElviLor.Web.ViewModel.Base.Directory
             // An empty Guid gives null so the required Source select starts with nothing chosen.
             Source = entity.SourceGuid.IsEmpty ? null : entity.SourceGuid.ToString();
             
-            var tenant = TenantCache.ContainsKey(entity.TenantGuid) ? TenantCache[entity.TenantGuid]! : BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
-                .GetFeature<IDirectoryCarbonFeature>().GetContext().TenantRepository.Find(entity.TenantGuid)!;
-            if (tenant != null && TenantCache.ContainsKey(tenant.Guid) == false)
+            ITenant? tenant;
+            lock (s_cacheLock)
             {
-                TenantCache.Add(tenant.Guid, tenant);
+                tenant = TenantCache.ContainsKey(entity.TenantGuid) ? TenantCache[entity.TenantGuid]! : BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
+                    .GetFeature<IDirectoryCarbonFeature>().GetContext().TenantRepository.Find(entity.TenantGuid)!;
+                if (tenant != null && TenantCache.ContainsKey(tenant.Guid) == false)
+                {
+                    TenantCache.Add(tenant.Guid, tenant);
+                }
             }
 
             TenantName = tenant?.Name;
