@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 
 namespace ElviLor.Web.Models.Vendor.SmartAdmin
@@ -105,10 +106,11 @@ namespace ElviLor.Web.Models.Vendor.SmartAdmin
         {
             string ret = string.Empty;
             // Only URL and Heading types produce markup; any other type gives an empty string.
-            // Text, URL and Tags are written unencoded.
+            // The URL and text are encoded in the link's attributes; Tags and the text inside the
+            // link are written unencoded.
             if (menuItem.ItemType == MenuItemType.URL)
             {
-                ret += $"<a href='{menuItem.URL}' alt='{menuItem.URL}' title='{menuItem.Text}' data-filter-tags='{menuItem.Tags}' >";
+                ret += $"<a href='{WebUtility.HtmlEncode(menuItem.URL)}' alt='{WebUtility.HtmlEncode(menuItem.URL)}' title='{WebUtility.HtmlEncode(menuItem.Text)}' data-filter-tags='{menuItem.Tags}' >";
 
                 // Icons are shown only on top-level links.
                 if (!string.IsNullOrEmpty(menuItem.SpriteCssClass) && !subMenu)
