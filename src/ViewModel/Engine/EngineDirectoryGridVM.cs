@@ -23,8 +23,8 @@ public abstract class EngineDirectoryGridVM<TModel, TEntity> : DataTablesGridVM<
     public override IQueryable<TEntity> Entities => GetContext().GetAll();
 
     /// <summary>
-    /// Deletes the record with the given guid and saves; an unknown guid changes nothing, and any
-    /// exception is swallowed so the grid call itself never fails.
+    /// Deletes the record with the given guid and saves; an unknown guid changes nothing, and an
+    /// exception reaches the caller.
     /// </summary>
     public override void RemoveRecord(GuidString guid)
     {
@@ -41,6 +41,7 @@ public abstract class EngineDirectoryGridVM<TModel, TEntity> : DataTablesGridVM<
         }
         catch (Exception)
         {
+            throw;
         }
     }
 }

@@ -26,8 +26,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Contact
         public override IQueryable<IContact> Entities => GetContext().GetAll();
 
         /// <summary>
-        /// Deletes by guid and saves. An unknown guid does nothing, and any exception from lookup,
-        /// remove or save is swallowed, so this call never throws.
+        /// Deletes by guid and saves. An unknown guid does nothing, and an exception from lookup,
+        /// remove or save reaches the caller.
         /// </summary>
         public override void RemoveRecord(GuidString guid)
         {
@@ -44,7 +44,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Contact
             }
             catch (Exception)
             {
-                // Ignore
+                throw;
             }
         }
     }

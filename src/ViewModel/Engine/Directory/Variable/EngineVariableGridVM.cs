@@ -48,6 +48,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }

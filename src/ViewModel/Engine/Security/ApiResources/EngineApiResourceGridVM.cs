@@ -48,6 +48,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.ApiResources
             }
             catch (System.Exception)
             {
+                throw;
             }
         }
     }

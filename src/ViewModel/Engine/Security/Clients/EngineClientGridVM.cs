@@ -77,6 +77,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Clients
             }
             catch
             {
+                throw;
             }
         }
     }

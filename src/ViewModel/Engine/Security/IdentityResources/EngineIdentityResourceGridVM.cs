@@ -45,7 +45,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security.IdentityResources
                     ctx.Save();
                 }
             }
-            catch (System.Exception) { 
+            catch (System.Exception) {
+                throw;
             }
         }
     }

@@ -35,8 +35,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Roles
 
         public override void RemoveRecord(GuidString guid)
         {
-            // An unknown guid does nothing, and any exception from the lookup, Remove or Save ends
-            // the call with no error reported.
+            // An unknown guid does nothing, and an exception from the lookup, Remove or Save
+            // reaches the caller.
             try
             {
                 var repository = GetContext();
@@ -49,6 +49,7 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Roles
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
