@@ -246,12 +246,12 @@ public class EngineClientEditVM : EditableEntityVM<EngineClientEditVM, CarbonCli
             AbsoluteRefreshTokenLifetime = client.AbsoluteRefreshTokenLifetime;
             SlidingRefreshTokenLifetime = client.SlidingRefreshTokenLifetime;
 
-            // A null navigation collection replaces the empty list set above with null, not an
-            // empty list. The same applies to the next three lines.
-            RedirectUris = client.RedirectUris?.Select(x => x.Uri).ToList();
-            PostLogoutRedirectUris = client.PostLogoutRedirectUris?.Select(x => x.Uri).ToList();
-            ScopeRestrictions = client.AllowedScopes?.Select(x => x.Scope).ToList();
-            AllowedGrantTypes = client.AllowedGrantTypes?.Select(x => x.GrantType).ToList();
+            // A null navigation collection gives an empty list, as set above. The same applies to
+            // the next three lines.
+            RedirectUris = client.RedirectUris?.Select(x => x.Uri).ToList() ?? new List<string>();
+            PostLogoutRedirectUris = client.PostLogoutRedirectUris?.Select(x => x.Uri).ToList() ?? new List<string>();
+            ScopeRestrictions = client.AllowedScopes?.Select(x => x.Scope).ToList() ?? new List<string>();
+            AllowedGrantTypes = client.AllowedGrantTypes?.Select(x => x.GrantType).ToList() ?? new List<string>();
 
             SecretVM = new EngineClientSecretVM(this);
             SecretVM.OnChange += () =>
