@@ -95,7 +95,7 @@ public class EngineApplicationBindingVM : BaseVM
             Set(value);
 
             IsEdit = true;
-            EditVM.ApplicationGuid = SelectedGuid;
+            EditVM.ApplicationGuid = GridVM.ApplicationGuid;
             EditVM.AddEntity = string.Empty;
                 
             UpdateVM();

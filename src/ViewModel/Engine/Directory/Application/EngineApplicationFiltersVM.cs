@@ -115,7 +115,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
 
                 IsEdit = true;
 
-                EditVM.ApplicationGuid = SelectedGuid;
+                EditVM.ApplicationGuid = GridVM.ApplicationGuid;
                 EditVM.AddEntity = string.Empty;
 
                 UpdateVM();

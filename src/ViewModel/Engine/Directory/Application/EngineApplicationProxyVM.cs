@@ -90,7 +90,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
                 Set(value);
                 IsEdit = true;
                 // A new proxy is attached to the currently selected application.
-                EditVM.ApplicationGuid = SelectedGuid;
+                EditVM.ApplicationGuid = GridVM.ApplicationGuid;
                 EditVM.AddEntity = string.Empty;
                 UpdateVM();
             }

@@ -86,7 +86,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Application
             get { return Get<bool>(); }
             set { Set(value);
                 this.IsEdit = true;
-                this.EditVM.ApplicationGuid = this.SelectedGuid;
+                this.EditVM.ApplicationGuid = this.GridVM.ApplicationGuid;
                 this.EditVM.AddEntity = String.Empty;
                 UpdateVM();
             }
