@@ -46,7 +46,7 @@ public class EngineUserListVM : BaseListVM
         if (!string.IsNullOrEmpty(FilterText)) {
             // Case-insensitive substring match on the user name; an empty filter returns every
             // account.
-            entities = GetContext().Where(c => c.UserName.ToLower().IndexOf(FilterText.ToLower()) != -1);
+            entities = GetContext().Where(c => (c.UserName ?? "").ToLower().IndexOf(FilterText.ToLower()) != -1);
         }
 
         else {
