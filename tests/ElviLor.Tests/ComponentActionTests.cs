@@ -196,6 +196,12 @@ public class ComponentActionTests(HostFixture host) : IDisposable
         Assert.Contains("fruit[1].price", (string)Editor()["Output"]);
         await admin.Update(editor, Values(("Compile", true)));
         Assert.Equal("{\"fruit\":[{\"name\":\"apple\",\"price\":3},{\"name\":\"pear\",\"price\":5}]}", (string)Editor()["Output"]);
+        // The compiled content is saved with the document and comes back when it is opened again.
+        var compiled = (string)Editor()["Output"];
+        await admin.Command(editor, "SaveEntity");
+        await admin.Command(editor, "AddEntity");
+        await admin.Update(editor, Values(("SelectedGuid", await KeyOf(admin, "EngineDocumentLookupVM", "Prices"))));
+        Assert.Equal(compiled, (string)Editor()["Cooked"]);
         await admin.Update(editor, Values(("Format", true)));
         Assert.True((bool)Editor()["IncludeContent"]);
         Assert.StartsWith("{\r\n  \"fruit\"".Replace("\r\n", Environment.NewLine), (string)Editor()["Content"]);

@@ -47,7 +47,8 @@ public class DashboardTests(HostFixture host)
             Items = new object[]
             {
                 new { Text = "Home", URL = "/" },
-                new { Text = "Reports", Items = new[] { new { Text = "Sales", URL = "/sales", Enabled = false } } }
+                new { Text = "Reports", Items = new[] { new { Text = "Sales", URL = "/sales", Enabled = false } } },
+                new { Text = "Children's books", URL = "/books" }
             }
         };
         await admin.Request(screen);
@@ -56,11 +57,14 @@ public class DashboardTests(HostFixture host)
         var html = (string)state["MenuAsHtml"];
         Assert.StartsWith("<ul id='main' class='nav-menu'>", html);
         Assert.Contains("<li class=' disabled ' ><a href='/sales' alt='/sales' title='Sales' data-filter-tags='' ><span class='nav-link-text' >Sales</span></a></li>", html);
+        Assert.Contains("title='Children&#39;s books'", html);
 
         await admin.Request(screen + ".MMenuVM");
         await admin.Update(screen + ".MMenuVM", Values(("Theme", "Bootstrap")));
         html = (string)(await admin.Update(screen, Values(("Menu", menu))))["MenuAsHtml"];
         Assert.StartsWith("<ul id='main' class='nav nav-tabs border-0 flex-column flex-lg-row'>", html);
         Assert.Contains("<div class='dropdown-menu dropdown-menu-arrow'><a href='/sales'", html);
+        Assert.Contains("title='Sales' class='dropdown-item  disable-link disable-target'", html);
+        Assert.Contains("title='Children&#39;s books'", html);
     }
 }
