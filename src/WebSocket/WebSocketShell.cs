@@ -54,10 +54,10 @@ namespace ElviLor.Web.WebSocket
                          result = await _client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
                          message.Write(buffer, 0, result.Count);
                      } while (!result.EndOfMessage);
-                     var decompressJson = new UTF8Encoding().GetString(message.ToArray()); 
-                     if (!string.IsNullOrEmpty(decompressJson))
+                     var compressedJson = new UTF8Encoding().GetString(message.ToArray()); 
+                     if (!string.IsNullOrEmpty(compressedJson))
                      {
-                         var packet = JsonConvert.DeserializeObject<TerminalPacket>(decompressJson.DecompressString());
+                         var packet = JsonConvert.DeserializeObject<TerminalPacket>(compressedJson.DecompressString());
                          RenderPacket(packet, context);
                      }
                  }

@@ -31,14 +31,14 @@ namespace ElviLor.Web.Middleware.Buffering
 
             if (httpContext.Request.Headers.ContainsKey("User-Agent"))
             {
-                var keyOut = httpContext.Request.Headers["User-Agent"];
+                var userAgents = httpContext.Request.Headers["User-Agent"];
 
                 //HACK: There is a problem with image streaming with the x-carbon headers.
-                foreach (var key in keyOut)
+                foreach (var userAgent in userAgents)
                 {
                     // Lower-casing makes the match case-insensitive, and any one User-Agent value
                     // matching skips buffering.
-                    if (key.ToLower().Contains("facebookexternalhit/1.1"))
+                    if (userAgent.ToLower().Contains("facebookexternalhit/1.1"))
                     {
                         await _next(httpContext);
                         return;

@@ -117,7 +117,7 @@ public abstract class ParameterisedVM<TModel> : EditableVM<TModel> where TModel 
 
                 foreach (var group in sorted) {
                     // Definitions with a null group key fall into a group named "Common".
-                    var groupD = new ParameterGroupDef {GroupName = group.Key ?? "Common"};
+                    var groupDef = new ParameterGroupDef {GroupName = group.Key ?? "Common"};
 
                     var list = new List<ParameterDef>();
 
@@ -127,13 +127,13 @@ public abstract class ParameterisedVM<TModel> : EditableVM<TModel> where TModel 
 
                         // ParameterClassName must be a type name Type.GetType can resolve, or the
                         // exception aborts the whole load and leaves groups partly built.
-                        var parametr =
+                        var parameter =
                             (ParameterDef)Activator.CreateInstance(template.MakeGenericType(Type.GetType(parameterDef.ParameterClassName)),
                                 parameterDef, op);
 
-                        list.Add(parametr);
+                        list.Add(parameter);
 
-                        if (parametr.Helper is LookupDropDownParameterHelper d) {
+                        if (parameter.Helper is LookupDropDownParameterHelper d) {
                             // Lookup data arriving later must re-notify ParameterGroups so the
                             // view redraws.
                             d.LookupDataChanged += (a, b) => {
@@ -143,8 +143,8 @@ public abstract class ParameterisedVM<TModel> : EditableVM<TModel> where TModel 
                         }
                     }
 
-                    groupD.Parameters = list.OrderBy(x => x.ParameterSequence).ToList();
-                    ParameterGroups.Add(groupD);
+                    groupDef.Parameters = list.OrderBy(x => x.ParameterSequence).ToList();
+                    ParameterGroups.Add(groupDef);
                 }
 
                 // Assigning a new sorted list replaces the list that Clear emptied above.

@@ -131,9 +131,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Component
 
             try
             {
-                var ccomponentRepository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
-                ccomponentRepository.Remove(Entity);
-                ccomponentRepository.Save();
+                var componentRepository = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().ComponentRepository;
+                componentRepository.Remove(Entity);
+                componentRepository.Save();
 
                 // The success event is raised only after Save returns; an exception skips it and
                 // propagates to the caller.

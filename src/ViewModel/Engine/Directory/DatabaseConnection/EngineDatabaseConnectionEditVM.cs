@@ -69,10 +69,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DatabaseConnection
 						if (component is not null)
 						{
 							var timespan = new TimeSpan();
-							var values = new List<string>();
+							var messages = new List<string>();
 							component.ConnectionString = ConnectionString;
 
-							if (component.Ping(ref timespan, ref values))
+							if (component.Ping(ref timespan, ref messages))
 							{
 								ViewModelItemChanged(this, new VMItemChangedEventArgs
 								{
@@ -82,9 +82,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.DatabaseConnection
 							}
 							else
 							{
-								// The values filled in by Ping are joined with ", ". For example,
+								// The messages filled in by Ping are joined with ", ". For example,
 								// two entries "a" and "b" give "Errors: a, b".
-								var message = $"Errors: {string.Join(", ", values.ToArray())}";
+								var message = $"Errors: {string.Join(", ", messages.ToArray())}";
 
 								ViewModelItemChanged(this, new VMItemChangedEventArgs
 								{

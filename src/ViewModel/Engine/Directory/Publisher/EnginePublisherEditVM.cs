@@ -63,29 +63,29 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Publisher
 			PushUpdates();
 			try
 			{
-				var preop = CurrentContext.PublisherRepository;
+				var publisherRepository = CurrentContext.PublisherRepository;
 
 				UpdateEntity();
 				if (IsAdd)
 				{
 					// The duplicate check runs only when adding. On a duplicate the handler is
 					// told of the failure and nothing is stored.
-					if (DuplicateExists(preop))
+					if (DuplicateExists(publisherRepository))
 					{
 						ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = false, Message = $"Publisher '{Name}' already exists." });
 						return false;
 					}
 					else
 					{
-						preop.Add(Entity);
+						publisherRepository.Add(Entity);
 					}
 				}
-				else preop.Update(Entity);
+				else publisherRepository.Update(Entity);
 
 				// The entity is saved before its parameters, so SaveParameters works against a
 				// stored record.
-				preop.Save();
-				preop.SaveParameters(this.Entity, this.ParameterDefinitions, this.ConvertParameters());
+				publisherRepository.Save();
+				publisherRepository.SaveParameters(this.Entity, this.ParameterDefinitions, this.ConvertParameters());
 
 				this.ResetTracking(this);
 
@@ -110,10 +110,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Publisher
 			PushUpdates();
 			try
 			{
-				var preop = CurrentContext.PublisherRepository;
+				var publisherRepository = CurrentContext.PublisherRepository;
 
-				preop.Remove(Entity);
-				preop.Save();
+				publisherRepository.Remove(Entity);
+				publisherRepository.Save();
 
 				ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = $"Publisher removed successfully." });
 			}

@@ -85,10 +85,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Topic
 
             try
             {
-                var tre = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TopicRepository;
+                var topicRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TopicRepository;
 
-                tre.Remove(Entity);
-                tre.Save();
+                topicRepository.Remove(Entity);
+                topicRepository.Save();
 
                 ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Topic removed successfully." });
             }
@@ -108,7 +108,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Topic
 
             try
             {
-                var tre = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TopicRepository;
+                var topicRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TopicRepository;
 
                 // Edits are copied into Entity before the add/update branch.
                 UpdateEntity();
@@ -116,22 +116,22 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Topic
                 {
                     // Duplicates are checked only when adding. On a match the method returns false
                     // without Add or Save, and finally still clears IsSaving.
-                    if (this.DuplicateExists<ITopic>(tre))
+                    if (this.DuplicateExists<ITopic>(topicRepository))
                     {
                         ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = false, Message = $"Topic '{Name}' already exists." });
                         return false;
                     }
-                    tre.Add(Entity);
+                    topicRepository.Add(Entity);
                 }
                 else
                 {
-                    tre.Update(Entity);
+                    topicRepository.Update(Entity);
                 }
                 // The topic is saved before SaveParameters runs, so its parameters are written
                 // only once the topic itself is stored.
-                tre.Save();
+                topicRepository.Save();
 
-                tre.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());
+                topicRepository.SaveParameters(Entity, ParameterDefinitions, ConvertParameters());
 
                 // Reached only after both saves return, so a failure in either keeps the edits
                 // marked as changed.

@@ -77,10 +77,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
 
             try
             {
-                var vre = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().VariableRepository;
+                var variableRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().VariableRepository;
 
-                vre.Remove(Entity);
-                vre.Save();
+                variableRepository.Remove(Entity);
+                variableRepository.Save();
 
                 ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = true, Message = "Variable removed successfully." });
             }
@@ -101,7 +101,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
 
             try
             {
-                var vre = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().VariableRepository;
+                var variableRepository = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().VariableRepository;
 
                 // Edits are copied into Entity before Add or Update, so the stored record carries
                 // them.
@@ -109,14 +109,14 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
 
                 if (IsAdd)
                 {
-                    vre.Add(Entity);
+                    variableRepository.Add(Entity);
                 }
                 else
                 {
-                    vre.Update(Entity);
+                    variableRepository.Update(Entity);
                 }
 
-                vre.Save();
+                variableRepository.Save();
 
                 // Reached only after Save returns, so a failed save keeps the edits marked as
                 // changed.

@@ -36,14 +36,14 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
         {
             try
             {
-                var vre = GetContext();
+                var variableRepository = GetContext();
 
-                var entity = vre.FirstOrDefault(x => x.Guid == guid);
+                var entity = variableRepository.FirstOrDefault(x => x.Guid == guid);
 
                 if (entity != null)
                 {
-                    vre.Remove(entity);
-                    vre.Save();
+                    variableRepository.Remove(entity);
+                    variableRepository.Save();
                 }
             }
             catch (Exception)

@@ -372,22 +372,22 @@ public class EngineClientEditVM : EditableEntityVM<EngineClientEditVM, CarbonCli
             Dictionary<CarbonClientScope, bool> seenScopesAdds = new Dictionary<CarbonClientScope, bool>();
             var seenScopes = new List<string>();
             foreach (var scope in ScopeRestrictions) {
-                var cRedUri = client.AllowedScopes.FirstOrDefault(x => x.Scope == scope);
+                var clientScope = client.AllowedScopes.FirstOrDefault(x => x.Scope == scope);
                 bool isAdd = false;
-                if (cRedUri is null) {
+                if (clientScope is null) {
                     isAdd = true;
-                    cRedUri = new CarbonClientScope();
+                    clientScope = new CarbonClientScope();
                 }
                 // ClientGuid is set on every pass, so new rows link to the client being saved. For
                 // a new client that is its own Guid.
-                cRedUri.ClientGuid = client.Guid;
-                cRedUri.Scope = scope;
-                context.ClientScopeRepository.Attach(cRedUri);
+                clientScope.ClientGuid = client.Guid;
+                clientScope.Scope = scope;
+                context.ClientScopeRepository.Attach(clientScope);
                 // Dictionary.Add throws if the same key is added twice. If a scope appears twice
                 // in ScopeRestrictions and already exists on the client, both passes find the same
                 // row object, and the save fails with an ArgumentException. The same holds for the
                 // other three child loops below.
-                seenScopesAdds.Add(cRedUri, isAdd);
+                seenScopesAdds.Add(clientScope, isAdd);
                 seenScopes.Add(scope);
             }
 
@@ -448,16 +448,16 @@ public class EngineClientEditVM : EditableEntityVM<EngineClientEditVM, CarbonCli
             var seenGrantTypes = new List<string>();
             Dictionary<CarbonClientCustomGrantType, bool> seenGrantTypesAdds = new Dictionary<CarbonClientCustomGrantType, bool>();
             foreach (var allowedGrantType in AllowedGrantTypes) {
-                var cRedUri = client.AllowedGrantTypes.FirstOrDefault(x => x.GrantType == allowedGrantType);
+                var clientGrantType = client.AllowedGrantTypes.FirstOrDefault(x => x.GrantType == allowedGrantType);
                 bool isAdd = false;
-                if (cRedUri is null) {
+                if (clientGrantType is null) {
                     isAdd = true;
-                    cRedUri = new CarbonClientCustomGrantType();
+                    clientGrantType = new CarbonClientCustomGrantType();
                 }
-                cRedUri.GrantType = allowedGrantType;
-                cRedUri.ClientGuid = client.Guid;
-                context.ClientGrantTypeRepository.Attach(cRedUri);
-                seenGrantTypesAdds.Add(cRedUri, isAdd);
+                clientGrantType.GrantType = allowedGrantType;
+                clientGrantType.ClientGuid = client.Guid;
+                context.ClientGrantTypeRepository.Attach(clientGrantType);
+                seenGrantTypesAdds.Add(clientGrantType, isAdd);
                 seenGrantTypes.Add(allowedGrantType);
             }
 

@@ -60,14 +60,14 @@ namespace ElviLor.Web.ViewModel.Engine.Security.Users {
                     return;
                 }
 
-                var fea = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>();
+                var identityFeature = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IIdentityCarbonFeature>();
 
                 // When no reset token is found for this account, only a generic error is shown and
                 // the password stays unchanged.
-                var xyz = fea.GetResetPasswordTokenByGuid(Entity.Guid);
+                var resetToken = identityFeature.GetResetPasswordTokenByGuid(Entity.Guid);
 
-                if (xyz != null) {
-                    var result = fea.TryChangePasswordWithToken(Entity.Guid, xyz, Password);
+                if (resetToken != null) {
+                    var result = identityFeature.TryChangePasswordWithToken(Entity.Guid, resetToken, Password);
 
                     if (!result.Succeeded) {
                         var sb = new StringBuilder();

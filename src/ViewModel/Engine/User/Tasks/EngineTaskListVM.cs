@@ -88,11 +88,11 @@ namespace ElviLor.Web.ViewModel.Engine.User.Tasks
                        .GetContext())
             {
                 //Getting badge of tasks
-                var badge = context.TaskListItemRepository.Where(c => c.TaskListGuid == value.Guid);
-                // Empty lists get no badge rather than showing "0".
-                if (badge?.Any() == true)
+                var listItems = context.TaskListItemRepository.Where(c => c.TaskListGuid == value.Guid);
+                // Empty lists get no listItems rather than showing "0".
+                if (listItems?.Any() == true)
                 {
-                    item.Badge = System.Convert.ToString(badge?.Count());
+                    item.Badge = System.Convert.ToString(listItems?.Count());
                 }
             }
             return item;
