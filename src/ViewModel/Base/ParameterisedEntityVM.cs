@@ -260,7 +260,7 @@ namespace ElviLor.Web.ViewModel.Base
                         {
                             // A definition with no stored value yields null here, and the
                             // ParameterDef is still created with that null.
-                            var param = ObjectParameters?.FirstOrDefault(y => y.ParameterDefinitionGuid == (GuidString)parameterDef.Guid);
+                            var param = ObjectParameters?.FirstOrDefault(y => y.ParameterDefinitionGuid == parameterDef.Guid);
 
                             // ParameterClassName must be resolvable by Type.GetType, for example
                             // an assembly-qualified name for types outside this assembly;

@@ -123,7 +123,7 @@ public abstract class ParameterisedVM<TModel> : EditableVM<TModel> where TModel 
 
                     foreach (var parameterDef in group) {
                         // A definition with no stored value gets a null op; it is still rendered.
-                        var op = ObjectParameters?.FirstOrDefault(y => y.ParameterDefinitionGuid == ((IEntity)parameterDef).Guid);
+                        var op = ObjectParameters?.FirstOrDefault(y => y.ParameterDefinitionGuid == parameterDef.Guid);
 
                         // ParameterClassName must be a type name Type.GetType can resolve, or the
                         // exception aborts the whole load and leaves groups partly built.

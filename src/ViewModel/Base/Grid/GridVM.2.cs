@@ -86,7 +86,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 if (config == null) { return false; }
                 return config.Groupable;
             }
@@ -96,7 +96,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 if (config == null) { return false; }
                 return config.Sortable;
             }
@@ -106,7 +106,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 if (config == null) { return false; }
                 return config.Resizable;
             }
@@ -116,7 +116,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 if (config == null) { return false; }
                 return config.Filterable;
             }
@@ -126,7 +126,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 if (config == null) { return false; }
                 return config.Orderable;
             }
@@ -136,7 +136,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 if (config == null) { return null; }
                 return config.DetailTemplate;
             }
@@ -146,7 +146,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 if (config == null) { return false; }
                 return config.IncludeActions;
             }
@@ -156,7 +156,7 @@ namespace ElviLor.Web.ViewModel.Base.Grid
         {
             get
             {
-                var config = DataSourceAttribute as GridSourceAttribute;
+                var config = DataSourceAttribute;
                 // Falls back to 100 when the model has no grid source attribute.
                 if (config == null) { return 100; }
                 return config.TableHeight;
@@ -173,9 +173,9 @@ namespace ElviLor.Web.ViewModel.Base.Grid
             {
                 var def = new TColumnDef
                 {
-                    Field = (DataSourceAttribute as GridSourceAttribute)?.ActionsHeaderText,
-                    Title = (DataSourceAttribute as GridSourceAttribute)?.ActionsHeaderText,
-                    Template = (DataSourceAttribute as GridSourceAttribute)?.ActionsHtml,
+                    Field = DataSourceAttribute?.ActionsHeaderText,
+                    Title = DataSourceAttribute?.ActionsHeaderText,
+                    Template = DataSourceAttribute?.ActionsHtml,
                     Orderable = false,
                     Filterable = false,
                     ClassName = "text-center"

@@ -105,7 +105,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Package
             IEnumerable<DirectoryListItemModel<string>> result = new List<DirectoryListItemModel<string>>();
 
             // Page numbers start at 1; for example page 2 with PageSize 25 skips 25 items.
-            result = items.Skip(PageSize * (Convert.ToInt32(Pagination.currentPage) - 1)).Take(PageSize).Select(ToListItemModel);
+            result = items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
 
             return result;
         }       

@@ -104,7 +104,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Person
             
             IEnumerable<DirectoryListItemModel<string>> result = new List<DirectoryListItemModel<string>>();
 
-            result = items.Skip(PageSize * (Convert.ToInt32(Pagination.currentPage) - 1)).Take(PageSize).Select(ToListItemModel);
+            result = items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
 
             return result;
         }       

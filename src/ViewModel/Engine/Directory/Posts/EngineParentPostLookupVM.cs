@@ -24,7 +24,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
 
 		public override IDirectoryRepository<IPost> GetContext()
 		{
-			return (IDirectoryRepository<IPost>)CurrentContext.PostRepository;
+			return CurrentContext.PostRepository;
 		}
 
 		public override IEnumerable<ListItemModel<GuidString, string>> GetItems()

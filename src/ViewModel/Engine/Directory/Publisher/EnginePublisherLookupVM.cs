@@ -14,7 +14,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Publisher
 
 		public override IDirectoryRepository<IPublisher> GetContext()
 		{
-			return (IDirectoryRepository<IPublisher>)CurrentContext.PublisherRepository;
+			return CurrentContext.PublisherRepository;
 		}
 	}
 }

@@ -41,7 +41,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Topic
 
         public override ITopic CreateEntity()
         {
-            var entity = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TopicRepository.Create() as ITopic;
+            var entity = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().TopicRepository.Create();
 
             // New topics get a default name and, when the component list has entries, the first
             // component's key.

@@ -36,12 +36,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
             IsLoaded = true;
         }
 
-        /// <summary>
-        /// The as cast returns null if Create yields something that is not an IVariable.
-        /// </summary>
         public override IVariable CreateEntity()
         {
-            return BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().VariableRepository.Create() as IVariable;
+            return BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().VariableRepository.Create();
         }
 
         public override void SetupVM()

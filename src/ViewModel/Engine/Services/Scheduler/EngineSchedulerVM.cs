@@ -92,7 +92,7 @@ public class EngineSchedulerVM : NotifiableVM<EngineSchedulerVM>
                 return context.JobRepository.ToList().Select(
                     (item) =>
                     {
-                        var vm = new EngineJobEditVM((IJob)item);
+                        var vm = new EngineJobEditVM(item);
                         
                         vm.SetupVM();
                         
