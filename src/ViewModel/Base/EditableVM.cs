@@ -384,8 +384,7 @@ namespace ElviLor.Web.ViewModel.Base
                 {
                     NullValueHandling = NullValueHandling.Ignore
                 };
-                var o = JsonConvert.SerializeObject(fieldDef, option);                
-                return o;
+                return JsonConvert.SerializeObject(fieldDef, option);
             }
         }
 

@@ -101,13 +101,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Package
 
         public virtual IEnumerable<DirectoryListItemModel<string>> Paginate(IEnumerable<IPackage> items)
         {
-            
-            IEnumerable<DirectoryListItemModel<string>> result = new List<DirectoryListItemModel<string>>();
-
             // Page numbers start at 1; for example page 2 with PageSize 25 skips 25 items.
-            result = items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
-
-            return result;
+            return items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
         }       
     }
 }

@@ -101,12 +101,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Person
         /// </summary>
         public virtual IEnumerable<DirectoryListItemModel<string>> Paginate(IEnumerable<IPerson> items)
         {
-            
-            IEnumerable<DirectoryListItemModel<string>> result = new List<DirectoryListItemModel<string>>();
-
-            result = items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
-
-            return result;
+            return items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
         }       
     }
 }

@@ -110,15 +110,11 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Timezone
 
         public virtual IEnumerable<DirectoryListItemModel<string>> Paginate(IEnumerable<ITimeZone> items)
         {
-            IEnumerable<DirectoryListItemModel<string>> records = new List<DirectoryListItemModel<string>>();
-
             // currentPage is 1-based. For example, PageSize 20 and page 3 skip 40 items and take
             // the next 20.
-            records = items.Skip(PageSize * (Pagination.currentPage - 1))
+            return items.Skip(PageSize * (Pagination.currentPage - 1))
                 .Take(PageSize)
                 .Select(ToListItemModel);
-
-            return records;
         }
 
         #endregion Methods

@@ -93,13 +93,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Variable
 
         public virtual IEnumerable<DirectoryListItemModel<string>> Paginate(IEnumerable<IVariable> items)
         {
-            IEnumerable<DirectoryListItemModel<string>> dtos = new List<DirectoryListItemModel<string>>();
-
             // currentPage is 1-based: with PageSize 20, page 3 skips 40 entries and takes the next
             // 20.
-            dtos = items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
-
-            return dtos;
+            return items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(ToListItemModel);
         }
     }
 }

@@ -26,9 +26,8 @@ namespace ElviLor.Web.ViewModel.Engine.Security.IdentityResources
         {
             get
             {
-                var rep = GetContext();
                 // Every stored identity resource is returned, with no filtering applied here.
-                return rep.GetAll();
+                return GetContext().GetAll();
             }
         }
 

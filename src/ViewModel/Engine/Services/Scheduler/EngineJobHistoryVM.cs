@@ -149,7 +149,6 @@ namespace ElviLor.Web.ViewModel.Engine.Services.Scheduler
 
         public virtual IEnumerable<JobHistoryDTO> Paginate(IEnumerable<IJobHistory> items)
         {
-            var paginatedItems = new List<JobHistoryDTO>();
             return items.Skip(PageSize * (Pagination.currentPage - 1)).Take(PageSize).Select(x => new JobHistoryDTO(x)).ToList();
         }
 
