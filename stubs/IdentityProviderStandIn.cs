@@ -106,7 +106,7 @@ public sealed class IdentityProviderStandIn : IAsyncDisposable
     {
         var form = await request.ReadFormAsync();
         var user = _checkCredentials(form["username"], form["password"]);
-        if (user == null) return Results.Content("<html><body>The user name or password is wrong.</body></html>", "text/html", statusCode: 401);
+        if (user == null) return Results.Content("<html><body>The user name or password is wrong.</body></html>", "text/html", statusCode: StatusCodes.Status401Unauthorized);
 
         string clientId = form["client_id"], nonce = form["nonce"], responseType = form["response_type"];
         var code = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
@@ -132,7 +132,7 @@ public sealed class IdentityProviderStandIn : IAsyncDisposable
     {
         var form = await request.ReadFormAsync();
         if (form["grant_type"] != "authorization_code" || !_codes.TryRemove(form["code"].ToString(), out var grant) || grant.ClientId != form["client_id"])
-            return Results.Json(new { error = "invalid_grant" }, statusCode: 400);
+            return Results.Json(new { error = "invalid_grant" }, statusCode: StatusCodes.Status400BadRequest);
         var accessToken = AccessToken(grant.User, "api");
         return Results.Json(new
         {

@@ -9,6 +9,7 @@ using ElviLor.Logging;
 using IdentityModel;
 using IdentityModel.Client;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
+using Microsoft.AspNetCore.Http;
 using Microsoft.IdentityModel.Protocols.OpenIdConnect;
 
 namespace ElviLor.Web.Authentication
@@ -48,11 +49,11 @@ namespace ElviLor.Web.Authentication
                     }
                 }
                 else if (context.Request.Path.StartsWithSegments("/api") 
-                    && context.Response.StatusCode == 200)
+                    && context.Response.StatusCode == StatusCodes.Status200OK)
                 {
                     // Under /api, a still-200 response gets 401 instead of a redirect, so API
                     // callers get a status code rather than a sign-in page.
-                    context.Response.StatusCode = 401;
+                    context.Response.StatusCode = StatusCodes.Status401Unauthorized;
                     // HandleResponse stops the handler from writing its own redirect.
                     context.HandleResponse();
                 }
