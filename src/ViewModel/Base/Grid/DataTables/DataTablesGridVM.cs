@@ -1,270 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ElviLor.Abstractions;
+using ElviLor.Data.Entities.Base;
+using ElviLor.Extensions;
+using ElviLor.Models;
+using ElviLor.Utils;
 using ElviLor.Web.ViewModel.Attributes.Grid;
 using ElviLor.Web.ViewModel.Attributes.Grid.DataTables;
+using ElviLor.Web.ViewModel.Base.Commands;
+using ElviLor.Web.ViewModel.Base.Route;
+using ElviLor.Web.ViewModel.Commands;
+using ElviLor.Web.ViewModel.Engine.Directory.Component;
+using ElviLor.Web.ViewModel.Enums;
+using ElviLor.Web.ViewModel.Response;
+using Newtonsoft.Json.Linq;
 
 namespace ElviLor.Web.ViewModel.Base.Grid.DataTables;
 
-/// <summary>
-/// DataTables initialization options; the constructor creates empty lists so columns, sort entries
-/// and buttons can be added without null checks.
-/// </summary>
-public class DataTablesSourceDef : Observable
+public abstract class DataTablesGridVM<TModel, TEntity> : GridVM<TModel, TEntity, DatatablesPageInfo, DataTablesSourceDef, DataTablesColumnDef>, IDataTablesGridVM
+	where TModel : EntityModel<TEntity>, new()
+	where TEntity : IEntity
 {
-	public DataTablesSourceDef()
+	protected DataTablesGridVM() : base() { }
+
+	/// <summary>
+	/// Reads the grid settings from the first DataTablesGridSourceAttribute on TModel; there is
+	/// none when the model carries no such attribute.
+	/// </summary>
+	internal DataTablesGridSourceAttribute DataSourceAttribute
 	{
-		Columns = new List<DataTablesColumnDef>();
-		Order = new List<DatatablesSort>();
-		Buttons = new List<DataTablesButtonDef>();
+		get
+		{
+			return Attribute.GetCustomAttributes(typeof(TModel), typeof(DataTablesGridSourceAttribute)).FirstOrDefault() as DataTablesGridSourceAttribute;
+		}
 	}
-	
-	/// <summary>
-	/// Plain bool and int members default to false and 0 and are always serialized, so an unset
-	/// PageLength sends 0.
-	/// </summary>
-	[JsonProperty("lengthChange")]
-	public bool AllowPageLengthChange { get; set; }
-	
-	
-	
-	[JsonProperty("ordering")]
-	public bool AllowOrdering { get; set; }
-	
-	
-	
-	[JsonProperty("paging")]
-	public bool AllowPaging { get; set; }
-	
-	
-	
-	[JsonProperty("searching")]
-	public bool AllowSearching { get; set; }
-	
-	
-	
-	[JsonProperty("dom")]
-	public string TableDom { get; set; }
-	
-	
-	
-	[JsonProperty("buttons")]
-	public List<DataTablesButtonDef> Buttons { get; set; }
-	
-	
-	
-	[JsonProperty("language")]
-	public DataTablesLanguageDef Language { get; set; }
-	
-	
-	
-	[JsonProperty("rowId")]
-	public string RowId { get; set; }
-	
-	
-	
-	[JsonProperty("pageLength")]
-	public int PageLength { get; set; }
-	
-	
-	
-	[JsonProperty("columns")]
-	public List<DataTablesColumnDef> Columns { get; set; }
-	
-	
-	
-	/// <summary>
-	/// Each inner list is one option set for the page-length menu, kept as strings.
-	/// </summary>
-	[JsonProperty("lengthMenu")]
-	public List<List<string>> LengthMenu { get; set; }
-	
-	
-	
-	[JsonProperty("pagingType")]
-	public string PagingType { get; set; }
-	
-	
-	
-	/// <summary>
-	/// The order list is written through DataTablesSortConverter rather than the default
-	/// serialization of DatatablesSort.
-	/// </summary>
-	[JsonProperty("order")]
-	[JsonConverter(typeof(DataTablesSortConverter))]
-	public List<DatatablesSort> Order { get; set; }
-}
 
-public class DataTablesLanguageDef : Observable
-{
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("emptyTable")]
-	public string EmptyTable { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("info")]
-	public string Info { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("infoEmpty")]
-	public string InfoEmpty { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("lengthMenu")]
-	public string LengthMenu { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("paginate")]
-	public DataTablesLanguagePaginate Paginate { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("zeroRecords")]
-	public string ZeroRecords { get; set; }
-}
-	
-
-[Serializable]
-[DataContract(IsReference = true)]
-[JsonObject(MemberSerialization.OptOut)]
-public class DataTablesLanguagePaginate : Observable
-{
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("first")]
-	public string First { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("last")]
-	public string Last { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("next")]
-	public string Next { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("page")]
-	public string Page { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("pageOf")]
-	public string PageOf { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("previous")]
-	public string Previous { get; set; }
-}
-	
-
-[Serializable]
-[DataContract(IsReference = true)]
-[JsonObject(MemberSerialization.OptOut)]
-public class DataTablesButtonExportModifier
-{
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("page")]
-	public string Page { get; set; }
-}
-
-[Serializable]
-[DataContract(IsReference = true)]
-[JsonObject(MemberSerialization.OptOut)]
-public class DataTablesButtonExportOptions
-{
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("modifier")]
-	public DataTablesButtonExportModifier Modifier { get; set; }
-}
-	
-
-/// <summary>
-/// Without DataContract on this class, the DataMember marks do not affect Newtonsoft; JsonProperty
-/// sets the names.
-/// </summary>
-public class DataTablesButtonDef
-{
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("download")]
-	public string Download { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("exportOptions")]
-	public DataTablesButtonExportOptions ExportOptions { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("extend")]
-	public string Extend { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("messageTop")]
-	public string MessageTop { get; set; }
-	
-	[DataMember]
-	[XmlAttribute]
-	[JsonProperty("text")]
-	public string Text { get; set; }
-}
-	
-
-public class DataTablesColumnDef : ColumnDef
-{
-	[JsonProperty("data")]
-	public string DataField { get; set; }
-	
-	/// <summary>
-	/// Hides the base Field to serialize it under "name"; the value is stored in the base, so
-	/// base-typed code sees the same field.
-	/// </summary>
-	[JsonProperty("name")]
-	public new string Field
+	public override DataTablesSourceDef DataSource
 	{
-		get => base.Field;
-		set => base.Field = value;
-	}
-	
-	/// <summary>
-	/// Computed from Hidden and read-only, so it is written but ignored when reading JSON.
-	/// </summary>
-	[JsonProperty("visible")]
-	public bool Visible => !Hidden;
-	
-	[JsonProperty("type")]
-	public string Type { get; set; }
-	
-	/// <summary>
-	/// The base Template is sent as the column's "render" option.
-	/// </summary>
-	[JsonProperty("render")]
-	public new string Template
-	{
-		get => base.Template;
-		set => base.Template = value;
-	}
-}
-	
+		get
+		{
+			var cfg = this.DataSourceAttribute;
+			if (cfg == null)
+				return null;
 
-/// <summary>
-/// Sort entry with "field" and "dir" keys, a different shape from the one the converter writes for
-/// Order.
-/// </summary>
-public class DataTablesOrderDef : Observable
-{
-	[JsonProperty("field")]
-	public string Field { get; set; }
-	
-	[JsonProperty("dir")]
-	public string Direction { get; set; }
+			// Each access builds a new definition from the attribute, so changes to a returned
+			// instance are not kept.
+			var result = new DataTablesSourceDef()
+			{
+				AllowPageLengthChange = cfg.PageChange,
+				AllowOrdering = cfg.Orderable,
+				AllowPaging = cfg.Pagable,
+				AllowSearching = cfg.Filterable,
+				PageLength = cfg.PageSize,
+				RowId = cfg.IdField,
+				TableDom = cfg.TableDom,
+				LengthMenu = cfg.LengthMenu,
+				PagingType = cfg.PagingType,
+				Language = cfg.Language
+			};
+
+			result.Buttons = new List<DataTablesButtonDef>()
+			{
+				new DataTablesButtonDef()
+				{
+					// Copy takes only the rows on the current page; the other export buttons use
+					// their defaults.
+					Extend = "copy",
+					Text = "Copy",
+					ExportOptions = new DataTablesButtonExportOptions()
+					{
+						Modifier = new DataTablesButtonExportModifier()
+						{
+							Page = "current"
+						}
+					}
+				},
+				new DataTablesButtonDef()
+				{
+					Extend = "csv",
+					Text = "CSV"
+				},
+				new DataTablesButtonDef()
+				{
+					Extend = "excel",
+					Text = "Excel"
+				},
+				new DataTablesButtonDef()
+				{
+					Extend = "pdf",
+					Download = "open",
+					Text = "PDF"
+				},
+				new DataTablesButtonDef()
+				{
+					Extend = "print",
+					Text = "Print"
+				}
+			};
+
+			var sourceFields = typeof(TModel).GetProperties()
+				.Where(x => Attribute.IsDefined(x,typeof(GridSourceColumnAttribute)));
+
+			int col = 0;
+
+			foreach(var sourceField in sourceFields)
+			{
+				var cols = (GridSourceColumnAttribute)Attribute.GetCustomAttribute(sourceField, typeof(GridSourceColumnAttribute));
+				// A column already configured with the same field name is reused, so its title and
+				// order are kept; otherwise a new column is made from the property.
+				DataTablesColumnDef colCfg = Columns
+					.FirstOrDefault(x => x.Field == sourceField.Name)
+					??
+					new DataTablesColumnDef
+					{
+						Field = sourceField.Name,
+					};
+
+				colCfg.DataField = sourceField.Name;
+				colCfg.Type = cols.Type;
+				colCfg.Title = colCfg.Title ?? sourceField.Name;
+				// Columns without a set order take their position among the attributed properties,
+				// counting from zero.
+				colCfg.Order = colCfg.Order ?? col;
+
+				result.Columns.Add(colCfg);
+				col++;
+			}
+
+			if (IncludeActions)
+			{
+				var actionCol = this.ActionColumnDef;
+				// The action column goes after the highest order. Max throws on an empty sequence,
+				// so this step needs at least one source column.
+				actionCol.Order = result.Columns.Max(x => x.Order) + 1;
+
+				result.Columns.Add(actionCol);
+			}
+
+			// Columns with an order come first, in ascending order; those without one go last.
+			result.Columns = result
+				.Columns
+				.OrderByDescending(x => x.Order.HasValue)
+				.ThenBy(x => x.Order)
+				.ToList();
+
+			#region Sort Cols
+			var sortFields = typeof(TModel).GetProperties()
+				.Where(x => Attribute.IsDefined(x, typeof(GridSortColumnAttribute)));
+
+			List<DatatablesSort> sortCols = new List<DatatablesSort>();
+
+			foreach(var sortField in sortFields)
+			{
+				var cols = (GridSortColumnAttribute)Attribute.GetCustomAttribute(sortField, typeof(GridSortColumnAttribute));
+				// Sort indexes are looked up after the columns are reordered, so they match the
+				// final column positions.
+				int colIndex = result.Columns.IndexOf(x => x.Field == sortField.Name);
+
+				sortCols.Add(new DatatablesSort
+				{
+					Column = colIndex,
+					Direction = cols.Direction.ToString()
+				});
+			}
+
+			// The default order is set only when at least one property is marked for sorting.
+			if (sortCols.Count > 0)
+				result.Order = sortCols;
+			#endregion
+
+			return result;
+		}
+	}
 }
