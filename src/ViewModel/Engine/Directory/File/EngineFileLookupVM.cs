@@ -6,7 +6,7 @@ using ElviLor.Abstractions;
 using ElviLor.Abstractions.Managers;
 using ElviLor.Web.ViewModel.Base.Directory;
 
-namespace ElviLor.Web.ViewModel.Engine.Directory.FIle
+namespace ElviLor.Web.ViewModel.Engine.Directory.File
 {
     /// <summary>
     /// File Lookup Model.

@@ -9,7 +9,7 @@ using ElviLor.Managers.Engine;
 using ElviLor.Web.Models.Entities;
 using ElviLor.Web.ViewModel.Base.Directory;
 
-namespace ElviLor.Web.ViewModel.Engine.Directory.FIle
+namespace ElviLor.Web.ViewModel.Engine.Directory.File
 {
     /// <summary>
     /// File Grid Model.
