@@ -36,9 +36,9 @@ namespace ElviLor.Web.ViewModel.Base
             _internal = @internal;
         }
 
-        public T this[int index] { get => ((IList<T>)_internal)[index]; set => ((IList<T>)_internal)[index] = value; }
+        public T this[int index] { get => _internal[index]; set => _internal[index] = value; }
 
-        public int Count => ((ICollection<T>)_internal).Count;
+        public int Count => _internal.Count;
 
         public bool IsReadOnly => ((ICollection<T>)_internal).IsReadOnly;
 
@@ -46,7 +46,7 @@ namespace ElviLor.Web.ViewModel.Base
         /// Handlers attach to the inner list, so they stay with that list rather than with this
         /// wrapper.
         /// </summary>
-        public event NotifyCollectionChangedEventHandler CollectionChanged { add => ((INotifyCollectionChanged)_internal).CollectionChanged += value; remove => ((INotifyCollectionChanged)_internal).CollectionChanged -= value; }
+        public event NotifyCollectionChangedEventHandler CollectionChanged { add => _internal.CollectionChanged += value; remove => _internal.CollectionChanged -= value; }
      
         /// <summary>
         /// The browser writes a JSON item here to add it; the setter stores nothing, so the getter
@@ -117,57 +117,57 @@ namespace ElviLor.Web.ViewModel.Base
         /// <param name="item">The item.</param>
         public void Add(T item)
         {
-            ((ICollection<T>)_internal).Add(item);
+            _internal.Add(item);
         }
 
         public void AddRange(IEnumerable<T> items)
         {
-            ((IObservableList<T>)_internal).AddRange(items);
+            _internal.AddRange(items);
         }
 
         public void Clear()
         {
-            ((ICollection<T>)_internal).Clear();
+            _internal.Clear();
         }
 
         public bool Contains(T item)
         {
-            return ((ICollection<T>)_internal).Contains(item);
+            return _internal.Contains(item);
         }
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            ((ICollection<T>)_internal).CopyTo(array, arrayIndex);
+            _internal.CopyTo(array, arrayIndex);
         }
 
         public IEnumerator<T> GetEnumerator()
         {
-            return ((IEnumerable<T>)_internal).GetEnumerator();
+            return _internal.GetEnumerator();
         }
 
         public int IndexOf(T item)
         {
-            return ((IList<T>)_internal).IndexOf(item);
+            return _internal.IndexOf(item);
         }
 
         public void Insert(int index, T item)
         {
-            ((IList<T>)_internal).Insert(index, item);
+            _internal.Insert(index, item);
         }
 
         public bool Remove(T item)
         {
-            return ((ICollection<T>)_internal).Remove(item);
+            return _internal.Remove(item);
         }
 
         public void RemoveAt(int index)
         {
-            ((IList<T>)_internal).RemoveAt(index);
+            _internal.RemoveAt(index);
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return ((IEnumerable<T>)_internal).GetEnumerator();
+            return _internal.GetEnumerator();
         }
     }
 }
