@@ -172,11 +172,18 @@ public class ViewModelController : IDisposable
         return vm;
     }
 
+    /// <summary>
+    /// Takes the marked changes and queues their state in one step, so that a state taken earlier
+    /// on another thread never goes out after a later one.
+    /// </summary>
     private void Send(string vmId, BaseVM vm)
     {
-        var changes = vm.TakeChanges();
-        if (changes is null || changes.Count > 0)
-            Enqueue(vmId, ViewModelJson.Serialize(vm, changes));
+        lock (_sendLock)
+        {
+            var changes = vm.TakeChanges();
+            if (changes is null || changes.Count > 0)
+                Enqueue(vmId, ViewModelJson.Serialize(vm, changes));
+        }
     }
 
     private void Enqueue(string vmId, string json)

@@ -25,7 +25,7 @@ public class UserTests(HostFixture host)
         await using var user = await host.Connect(userName, "User-Pass-1");
         var key = (string)(await user.Request("EngineTimeZoneLookupVM"))["Items"].Single(x => ((string)x["Value"]).Contains(zone))["Key"];
         await user.Request("UserAccountVM");
-        await user.WaitFor("UserAccountVM", x => x["TimezoneListVM"] != null);
+        await user.WaitFor("UserAccountVM", x => x["TimezoneListVM"] is JObject);
         await user.Update("UserAccountVM", Screen.Values(("TimezoneGuid", key), ("SaveInfoButton", true)));
     }
 
@@ -268,13 +268,13 @@ public class UserTests(HostFixture host)
                 ("TimezoneGuid", await Screen.KeyOf(user, "EngineTimeZoneLookupVM", "(UTC+09:00) Osaka, Sapporo, Tokyo")),
                 ("GenderType", "Male"), ("SaveInfoButton", true));
             await user.Request("UserAccountVM");
-            await user.WaitFor("UserAccountVM", x => lists.All(l => x[l.Item2] != null));
+            await user.WaitFor("UserAccountVM", x => lists.All(l => x[l.Item2] is JObject));
             await user.Update("UserAccountVM", picks);
             await Said(user, "UserAccountVM", "User profile updated successfully.");
         }
         await using var again = await host.Connect("choices-user", "User-Pass-1");
         await again.Request("UserAccountVM");
-        var state = await again.WaitFor("UserAccountVM", x => lists.All(l => x[l.Item2]?["Items"]?.Any(i => (bool)i["IsSelected"]) == true));
+        var state = await again.WaitFor("UserAccountVM", x => lists.All(l => x[l.Item2] is JObject list && list["Items"].Any(i => (bool)i["IsSelected"])));
         foreach (var (field, list) in lists)
             Assert.Equal((string)state[field], (string)state[list]["Items"].Single(i => (bool)i["IsSelected"])["Key"]);
     }
