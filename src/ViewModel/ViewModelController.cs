@@ -73,7 +73,6 @@ public class ViewModelController : IDisposable
     /// </summary>
     public async Task<int> RequestVM(string vmId, object vmArg)
     {
-        var start = _sent;
         var vm = Resolve(vmId);
         if (vmArg is JObject values)
             Apply(vm, values);
@@ -82,7 +81,7 @@ public class ViewModelController : IDisposable
         Enqueue(vmId, ViewModelJson.Serialize(vm));
         await vm.PostLoad();
         vm.PushUpdates();
-        return await Flush(start);
+        return await Flush();
     }
 
     /// <summary>
@@ -91,13 +90,12 @@ public class ViewModelController : IDisposable
     /// </summary>
     public async Task<int> UpdateVM(string vmId, IDictionary<string, JToken> vmData)
     {
-        var start = _sent;
         var vm = Find(vmId);
         Apply(vm, vmData);
         vm.PushUpdates();
         for (var i = vmId.LastIndexOf('.'); i > 0; i = vmId.LastIndexOf('.', i - 1))
             Resolve(vmId[..i]).PushUpdates();
-        return await Flush(start);
+        return await Flush();
     }
 
     private static void Apply(BaseVM vm, IEnumerable<KeyValuePair<string, JToken>> values)
@@ -118,13 +116,12 @@ public class ViewModelController : IDisposable
     /// <summary>Raises OnCommand for the masters that relay it, then runs the command on the view model.</summary>
     public async Task<int> CommandVM(string vmId, string command)
     {
-        var start = _sent;
         var vm = Find(vmId);
         var args = new ViewModelCommandEventArgs { Command = command };
         vm.RaiseCommand(args);
         vm.ExecuteVMCommand(args);
         vm.PushUpdates();
-        return await Flush(start);
+        return await Flush();
     }
 
     public void DisposeVM(string vmId)
@@ -195,13 +192,15 @@ public class ViewModelController : IDisposable
         }
     }
 
-    /// <summary>Waits until everything queued is sent; answers how many answers went out since <paramref name="start"/>.</summary>
-    private async Task<int> Flush(int start)
+    /// <summary>Waits until everything queued is sent; answers how many answers the connection has been sent, so a
+    /// client that has that many has them all, also those that background work sent during the call.</summary>
+    private async Task<int> Flush()
     {
         Task sending;
+        int sent;
         lock (_sendLock)
-            sending = _sending;
+            (sending, sent) = (_sending, _sent);
         await sending;
-        return _sent - start;
+        return sent;
     }
 }

@@ -26,7 +26,7 @@ public class ViewModelHub : Hub
 
     private ViewModelController Controller => _factory.GetInstance(Context.ConnectionId, this);
 
-    /// <summary>Each call answers how many ResponseVM messages it sent.</summary>
+    /// <summary>Each call answers how many ResponseVM messages the connection has been sent, up to the call's last one.</summary>
     public Task<int> RequestVM(string vmId, object vmArg) => Run(async () =>
     {
         await Authorize(vmId);

@@ -91,12 +91,11 @@ public sealed class VmClient : IAsyncDisposable
 
     public Task Dispose(string vmId) => _connection.InvokeAsync("DisposeVM", vmId);
 
-    /// <summary>Calls the hub, then waits until the answers it says it sent have arrived.</summary>
+    /// <summary>Calls the hub, then waits until the answers it says the connection has been sent have arrived.</summary>
     private async Task<JObject> Call(string vmId, string method, object argument)
     {
-        var start = Volatile.Read(ref _received);
         var sent = await _connection.InvokeAsync<int>(method, vmId, argument);
-        for (var i = 0; i < 500 && Volatile.Read(ref _received) < start + sent; i++)
+        for (var i = 0; i < 500 && Volatile.Read(ref _received) < sent; i++)
             await Task.Delay(10);
         return this[vmId];
     }
