@@ -131,12 +131,24 @@ public class ContentTests(HostFixture host)
 
         var beach = (string)items["Items"].Single(x => (string)x["Name"] == "beach.png")["Guid"];
         await admin.Update(editor, Values(("SelectedGuid", beach), ("SelectedItem.Caption", "On the beach"), ("SelectedItem.Sequence", 2)));
+        Assert.Equal(new[] { beach }, admin[collection]["Editor"]["Items"].Where(x => (bool)x["IsSelected"]).Select(x => (string)x["Guid"]));
         await admin.Update(collection, Values(("SaveItem", true)));
         Assert.Equal("On the beach", (string)items["Items"].Single(x => (string)x["Guid"] == beach)["Caption"]);
 
         await admin.Update(collection, Values(("DeleteItem", true), ("Refresh", true)));
         await admin.Request(editor);
         Assert.Equal(new[] { "hills.png" }, items["Items"].Select(x => (string)x["Name"]));
+        // An item without a file, such as a link, is listed too.
+        using (var context = Directory())
+        {
+            var link = context.MediaCollectionItemRepository.Create();
+            (link.Name, link.ItemType, link.MediaCollectionGuid, link.Url) = ("Sea webcam", Data.Directory.Enums.MediaCollectionItemType.Link, new GuidString(holiday), "https://example.org/sea");
+            context.MediaCollectionItemRepository.Add(link);
+            context.MediaCollectionItemRepository.Save();
+        }
+        await admin.Update(collection, Values(("Refresh", true)));
+        await admin.Request(editor);
+        Assert.Equal(new[] { "hills.png", "Sea webcam" }, items["Items"].Select(x => (string)x["Name"]).OrderBy(x => x));
         await admin.Update(collection, Values(("Purge", true), ("Refresh", true)));
         await admin.Request(editor);
         Assert.Empty(items["Items"]);

@@ -312,10 +312,10 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
             else
             {
                 // Without paging every item in the filtered collection becomes a DTO; like the
-                // paged branch, this reads FileGuid.Value for each item.
+                // paged branch, an item without a file gets none.
                 items = from x in _items
                         orderby x.Name descending
-                        select new MediaCollectionItemDTO(x, GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().FileRepository.Find(x.FileGuid.Value));
+                        select new MediaCollectionItemDTO(x, GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().FileRepository.Find(x.FileGuid ?? GuidString.Empty));
             }
             // Count is the filtered total before paging, and Pagination uses it to work out the
             // number of pages.
@@ -342,7 +342,8 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
                 Changed(() => Pagination);
                 Changed(() => PushChanges);
             }
-            return items;
+            // The items are built once, so a selection marked on them is what the page is sent.
+            return items.ToList();
         }
 
         public virtual IEnumerable<MediaCollectionItemDTO> Paginate(IEnumerable<IMediaCollectionItem> items)
@@ -351,7 +352,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
             // 10. A currentPage of 0 gives a negative skip, which Skip treats as zero.
             return (from x in items.Skip(PageSize * (Pagination.currentPage - 1))
                                      .Take(PageSize)
-                    select new MediaCollectionItemDTO(x, GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().FileRepository.Find(x.FileGuid.Value)));
+                    select new MediaCollectionItemDTO(x, GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().FileRepository.Find(x.FileGuid ?? GuidString.Empty)));
         }
         public void SaveItems()
         {
@@ -388,7 +389,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
                                     create.Url = $"/_carbon/file/thumbnail?guid={mediaFile.Guid}";
                                     context.MediaCollectionItemRepository.Add(create);
                                     // Saving after each item commits earlier items even if a later
-                                    // one throws; the catch below only logs the error.
+                                    // one throws; the catch below logs and reports the error.
                                     context.MediaCollectionItemRepository.Save();
                                 }
                             }
@@ -399,6 +400,7 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.MediaCollection
             catch (Exception ex)
             {
                 CarbonLogger.LogException(ex);
+                ViewModelItemChanged(this, new VMItemChangedEventArgs { Success = false, Message = ex.Message });
             }
 
             // The saved files are done with: the list is reloaded with the new items.
