@@ -60,6 +60,37 @@ public class ContentTests(HostFixture host)
         }
     }
 
+    /// <summary>With no post component and no source in the directory, a new post still opens and saves, without either.</summary>
+    [Fact]
+    public async Task APostStartsWithoutAComponentOrASource()
+    {
+        await using var admin = await host.Connect();
+        const string post = "EnginePostMasterVM.EnginePostEditVM";
+        List<Data.Directory.Entities.ISource> sources;
+        Data.Directory.Entities.IComponent component;
+        using (var context = Directory())
+        {
+            (sources, component) = (context.SourceRepository.ToList(), context.ComponentRepository.Single(x => x.Name == "Post"));
+            sources.ForEach(context.SourceRepository.Remove);
+            context.ComponentRepository.Remove(component);
+            context.SaveChanges();
+        }
+        try
+        {
+            await admin.Request("EnginePostMasterVM");
+            var edit = await Screen.Add(admin, post, Values(("Name", "Draft")));
+            Assert.Equal((GuidString.Empty.ToString(), GuidString.Empty.ToString()), ((string)edit["ComponentGuid"], (string)edit["SourceGuid"]));
+            await admin.Command(post, "DeleteEntity");
+        }
+        finally
+        {
+            using var context = Directory();
+            sources.ForEach(context.SourceRepository.Add);
+            context.ComponentRepository.Add(component);
+            context.SaveChanges();
+        }
+    }
+
     internal static IDirectoryDbContext Directory() => BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext();
 
     /// <summary>As a user in Tokyo: a blog stored without a parent, a post without a blog, a post's publish date across saves

@@ -99,9 +99,8 @@ namespace ElviLor.Web.ViewModel.Base.Directory
             var source = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
                     .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
                 .FirstOrDefault();
-            // FirstOrDefault gives no source when the repository is empty, and this dereference
-            // then throws.
-            SourceGuid = source.Guid;
+            // With no source in the repository the record starts without one.
+            SourceGuid = source?.Guid ?? GuidString.Empty;
         }
 
         public string? TenantName
@@ -156,7 +155,7 @@ namespace ElviLor.Web.ViewModel.Base.Directory
                     var source = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
                             .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
                         .FirstOrDefault();
-                    entity.SourceGuid = source.Guid;
+                    entity.SourceGuid = source?.Guid ?? GuidString.Empty;
                 }
             }
         }
@@ -214,7 +213,7 @@ namespace ElviLor.Web.ViewModel.Base.Directory
                 var source = BaseManager<ICarbonManagerAdapter, DefaultManagerAdapter>.GetManager()
                         .GetFeature<IDirectoryCarbonFeature>().GetContext().SourceRepository
                     .FirstOrDefault();
-                SourceGuid = source.Guid;
+                SourceGuid = source?.Guid ?? GuidString.Empty;
             }
         }
 

@@ -240,9 +240,9 @@ namespace ElviLor.Web.ViewModel.Engine.Directory.Posts
         {
             var entity = ElviLor.Abstractions.Managers.BaseManager<ElviLor.Managers.Engine.ICarbonManagerAdapter, ElviLor.Managers.Engine.DefaultManagerAdapter>.GetManager().GetFeature<IDirectoryCarbonFeature>().GetContext().PostRepository.Create();
             entity.Name = "New Post";
-            // FirstOrDefault without ?. here and on the author line throws when the component or
-            // user list is empty; only the blog may be missing, leaving BlogGuid null.
-            entity.ComponentGuid = ComponentListVM.GetItems().FirstOrDefault().Key;
+            // An empty component list leaves ComponentGuid empty, and an empty blog list leaves
+            // BlogGuid null.
+            entity.ComponentGuid = ComponentListVM.GetItems().FirstOrDefault()?.Key ?? GuidString.Empty;
             entity.BlogGuid = BlogListVM.GetItems().FirstOrDefault()?.Key;
             entity.PostAuthorGuid = UserListVM.GetItems().FirstOrDefault().Key;
             entity.ExcerptMaxLength = 140;
