@@ -767,8 +767,8 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
         set
         {
             Set(value);
-            // A start request is ignored while a run is going. IsExecuting is only set inside the
-            // background task, so two quick requests can both get past this check.
+            // A start request is ignored while a run is going. IsExecuting is set here, before the
+            // background task starts, so a second quick request is ignored too.
             if (IsExecuting == false)
             {
                 // The success event is raised before the run starts; how the run ends is reported
@@ -779,10 +779,12 @@ public class EngineScaffoldingVM : NotifiableVM<EngineScaffoldingVM>
                     Message = null
                 });
 
-                _executeCancellationTokenSource = new CancellationTokenSource();
+                IsExecuting = true;
+                var cancellationTokenSource = _executeCancellationTokenSource = new CancellationTokenSource();
                 // _ExecuteTask runs on a pool thread, so setting this property returns at once and
-                // the result arrives through PushUpdates.
-                Task.Factory.StartNew(() => _ExecuteTask(_executeCancellationTokenSource), _executeCancellationTokenSource.Token);
+                // the result arrives through PushUpdates. It always runs, so a stop before it starts
+                // ends the run as stopped.
+                Task.Factory.StartNew(() => _ExecuteTask(cancellationTokenSource));
             }
         }
     }
